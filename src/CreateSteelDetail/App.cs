@@ -17,11 +17,9 @@ using Autodesk.Revit.Attributes;
 using Autodesk.Revit.UI.Events;
 using Autodesk.Revit.DB.Events;
 using RvCommon;
-using SteelCommon;
-using SteelCommon.SteelStructure;
 using RvGeom;
-using Autodesk.SteelConnectionsDB;
 using RvSteel;
+using View = Autodesk.Revit.DB.View;
 
 
 namespace CreateSteelDetail

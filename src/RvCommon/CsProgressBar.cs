@@ -490,6 +490,15 @@ namespace RvCommon
       GC.SuppressFinalize(this);
     }
 
+    protected virtual void Dispose(bool disposing)
+    {
+      if (disposing)
+      {
+        if (m_timer != null) { m_timer.Dispose(); m_timer = null; }
+        if (m_startEvent != null) { m_startEvent.Close(); m_startEvent = null; }
+      }
+    }
+
 
 
 

@@ -1,0 +1,3 @@
+// Scaffold: removed once RvGeom and RvSteel join the build.
+namespace RvGeom { }
+namespace RvSteel { }

@@ -1,0 +1,86 @@
+// Plain stand-in for Autodesk Revit's API (RevitAPI): the application services.
+using System;
+using System.Collections.Generic;
+using Autodesk.Revit.DB;
+using Autodesk.Revit.DB.Events;
+
+namespace Autodesk.Revit.ApplicationServices
+{
+    public class Application
+    {
+        private readonly List<Document> m_documents = new List<Document>();
+
+        /// <summary>host</summary>
+        public Application() { ControlledApplication = new ControlledApplication(this); }
+
+        public ControlledApplication ControlledApplication { get; private set; }
+        public string VersionNumber { get { return "2024"; } }
+        public string VersionName { get { return "Autodesk Revit 2024"; } }
+        public string VersionBuild { get { return "stand-in"; } }
+        public string Username { get { return Environment.UserName; } }
+        public IList<Document> Documents { get { return m_documents.AsReadOnly(); } }
+
+        /// <summary>host</summary>
+        public void AddDocument(Document document)
+        {
+            if (!m_documents.Contains(document)) m_documents.Add(document);
+            document.Application = this;
+        }
+
+        public Document NewProjectDocument(string templateFileName)
+        {
+            Document document = new Document(templateFileName == null ? "Project" : System.IO.Path.GetFileNameWithoutExtension(templateFileName));
+            AddDocument(document);
+            return document;
+        }
+    }
+
+    public class ControlledApplication
+    {
+        internal ControlledApplication(Application application) { Application = application; }
+        internal Application Application { get; private set; }
+
+        public event EventHandler<DocumentOpenedEventArgs> DocumentOpened;
+        public event EventHandler<DocumentChangedEventArgs> DocumentChanged;
+
+        /// <summary>host: Revit has opened a document.</summary>
+        public void RaiseDocumentOpened(Document document)
+        {
+            DocumentOpened?.Invoke(Application, new DocumentOpenedEventArgs(document));
+        }
+
+        /// <summary>host: a transaction, undo or redo has changed a document.</summary>
+        public void RaiseDocumentChanged(Document document, UndoOperation operation, IEnumerable<string> transactionNames)
+        {
+            DocumentChanged?.Invoke(Application, new DocumentChangedEventArgs(document, operation, transactionNames));
+        }
+    }
+}
+
+namespace Autodesk.Revit.DB.Events
+{
+    public enum UndoOperation { TransactionCommitted, TransactionUndone, TransactionRedone, TransactionGroupRolledBack, TransactionRolledBack }
+
+    public class RevitAPIEventArgs : EventArgs { }
+
+    public class DocumentOpenedEventArgs : RevitAPIEventArgs
+    {
+        public DocumentOpenedEventArgs(Document document) { Document = document; }
+        public Document Document { get; private set; }
+    }
+
+    public class DocumentChangedEventArgs : RevitAPIEventArgs
+    {
+        private readonly List<string> m_names;
+        public DocumentChangedEventArgs(Document document, UndoOperation operation, IEnumerable<string> transactionNames)
+        {
+            m_document = document;
+            Operation = operation;
+            m_names = new List<string>(transactionNames ?? new string[0]);
+        }
+        private readonly Document m_document;
+        public Document GetDocument() { return m_document; }
+        public UndoOperation Operation { get; private set; }
+        public IList<string> GetTransactionNames() { return m_names.AsReadOnly(); }
+    }
+}
