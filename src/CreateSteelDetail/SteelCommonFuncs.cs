@@ -21,9 +21,9 @@ namespace CreateSteelDetail
         }
 
         /// <summary>
-        /// すけるTONのフォルダを指定する環境変数
+        /// すけるTONのインストールフォルダを指定する環境変数
         /// </summary>
-        public const string SFX_HOME = "SFX_HOME";
+        public const string SFX_INSTALL_DIR = "SFX_INSTALL_DIR";
 
         /// <summary>
         /// すけるTONのフォルダを取得する
@@ -34,13 +34,13 @@ namespace CreateSteelDetail
         /// <returns>enSpath(負の場合はフォルダなし)</returns>
         public static int GetSfxPath(out string sPath, IWin32Window owner, bool bMsg)
         {
-            sPath = Environment.GetEnvironmentVariable(SFX_HOME);
+            sPath = Environment.GetEnvironmentVariable(SFX_INSTALL_DIR);
             if (string.IsNullOrEmpty(sPath) || !Directory.Exists(sPath))
             {
                 sPath = string.Empty;
                 if (bMsg)
                 {
-                    RvMessageBox.Error("すけるTONのインストールフォルダが見つかりません。\n環境変数" + SFX_HOME + "を確認してください。", owner);
+                    RvMessageBox.Error("すけるTONのインストールフォルダが見つかりません。\n環境変数" + SFX_INSTALL_DIR + "を確認してください。", owner);
                 }
                 return (int)enSpath.Error;
             }

@@ -17,6 +17,38 @@ namespace RvCommon
         public static readonly string RbnBtnRcsText = "RCS接合部";                     //!< RCS接合部ボタン
         public static readonly string RbnBtnEditMapping = "定義ファイル編集";          //!< 定義ファイル編集ボタン
 
+        //メニューコマンド名称(リボンボタンのテキスト、トランザクション名)
+        public static readonly string MenuCmdSteelCreatePriBase = "仮ベース配置";
+        public static readonly string MenuCmdCsvCompareChangeColor = "連携判定チェック";
+        public static readonly string MenuCmdHideDetailShape = "詳細部材 表示";
+        public static readonly string MenuCmdAutoDetailTag = "タグ配置";
+        public static readonly string MenuCmdSteelInputPriorityGrid = "通芯丸め優先設定";
+        public static readonly string MenuCmdResetElementColor = "一時的な確認色の解除";
+        public static readonly string MenuCmdDeleteUnusedDirectShapeType = "未使用のDirectShapeTypeの削除";
+        public static readonly string MenuCmdSteelInputPostColumnSetting = "属性設定 柱";
+        public static readonly string MenuCmdSteelInputMiddleBeamSetting = "属性設定 梁";
+        public static readonly string MenuCmdSteelInputMiddleBeamAutoSetting = "属性設定 中間梁";
+        public static readonly string MenuCmdSteelInputBeamStudSetting = "属性設定 梁スタッド";
+        public static readonly string MenuCmdSteelInputExclusionSetting = "属性設定 連携対象外";
+        public static readonly string MenuCmdSteelInputFamilyColorSetting = "属性確認";
+        public static readonly string MenuCmdSteelInputInitBuzaiUseParameter = "属性解除";
+        public static readonly string MenuCmdSetGirderLevelOffset_SetOffset = "始終端レベルオフセット設定";
+        public static readonly string MenuCmdFloorAnalysisOn = "解析用床 全有効化";
+        public static readonly string MenuCmdFloorAnalysisOff = "解析用床 全無効化";
+        public static readonly string MenuCmdCreateAnalysisLine = "解析 全部材自動作成";
+        public static readonly string MenuCmdAutoAnalysisConnect = "解析 全部材自動接続";
+        public static readonly string MenuCmdAreaAnalysisConnect = "解析 範囲部材自動接続";
+        public static readonly string MenuCmdSteelAnalysisAllOrig = "解析 全部材リセット";
+        public static readonly string MenuCmdSteelAnalysisOrig = "解析モデルリセット";
+        public static readonly string MenuCmdAdjustAnalysisLine_AnalyManual = "解析 選択部材調整";
+        public static readonly string MenuCmdCheckAnalysisLine = "解析 全部材接続チェック";
+        public static readonly string MenuCmdSetAnalysisReleaseType = "解析 端部設定";
+        public static readonly string MenuCmdSetAnalysisOption = "解析 オプション";
+        public static readonly string MenuCmdYOffsetConvertMove = "Ｙオフセット→要素移動変換";
+        public static readonly string MenuCmdChangeElementReferenceLevel = "参照レベル調整";
+        public static readonly string MenuCmdColumnDiarhragmFlagOff = "ダイアフラム表示の無効化";
+        public static readonly string MenuCmdFamilyReplace = "トラス束柱ファミリ変換";
+
         /// <summary>
         /// リボンにタブ名が使用されているか確認する
         /// </summary>

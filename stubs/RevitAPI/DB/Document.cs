@@ -58,6 +58,9 @@ namespace Autodesk.Revit.DB
             return element;
         }
 
+        /// <summary>host: adds a view, as opening a project shows one.</summary>
+        public View AddView(string name) { return AddElement(new View(this, name)); }
+
         public ICollection<ElementId> Delete(ElementId id)
         {
             Element element = GetElement(id);

@@ -1,0 +1,86 @@
+// RevitHost: answers the modal dialogs and message boxes an add-in opens, as the person at Revit
+// would. A WinForms timer ticks inside the dialog's own modal loop, finds the open form, hands it
+// to the current handler, and the handler fills it and presses its button.
+using System;
+using System.Collections.Generic;
+using System.Reflection;
+using System.Windows.Forms;
+
+namespace RevitHost
+{
+    public static class DialogDriver
+    {
+        [ThreadStatic] private static Timer s_timer;
+        private static readonly HashSet<Form> s_handled = new HashSet<Form>();
+
+        /// <summary>Called once for each modal form that opens; null leaves forms alone.</summary>
+        public static Action<Form> Handler { get; set; }
+
+        /// <summary>Starts the timer on the calling (UI) thread, once a thread.</summary>
+        public static void Start()
+        {
+            if (s_timer != null) return;
+            s_timer = new Timer { Interval = 50 };
+            s_timer.Tick += (s, e) => Poll();
+            s_timer.Start();
+        }
+
+        private static void Poll()
+        {
+            if (Handler == null) return;
+            List<Form> open = new List<Form>();
+            foreach (Form form in Application.OpenForms) open.Add(form);
+            s_handled.RemoveWhere(f => f.IsDisposed || !open.Contains(f));
+            foreach (Form form in open)
+            {
+                if (!form.Visible || !form.Modal || s_handled.Contains(form)) continue;
+                s_handled.Add(form);
+                Handler(form);
+            }
+        }
+
+        /// <summary>True for the form that MessageBox.Show opens.</summary>
+        public static bool IsMessageBox(Form form)
+        {
+            return form.GetType().FullName == "System.Windows.Forms.MessageBox+MessageBoxForm";
+        }
+
+        /// <summary>The text a message box shows.</summary>
+        public static string MessageBoxText(Form form)
+        {
+            FieldInfo field = form.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance);
+            return field == null ? form.Text : (string)field.GetValue(form);
+        }
+
+        /// <summary>Presses the message box button that gives one of the results, in the order given.</summary>
+        public static DialogResult Press(Form form, params DialogResult[] wanted)
+        {
+            FieldInfo field = form.GetType().GetField("buttons", BindingFlags.NonPublic | BindingFlags.Instance);
+            Button[] buttons = field == null ? new Button[0] : (Button[])field.GetValue(form);
+            foreach (DialogResult result in wanted)
+            {
+                foreach (Button button in buttons)
+                {
+                    if (button != null && button.DialogResult == result)
+                    {
+                        button.PerformClick();
+                        return result;
+                    }
+                }
+            }
+            form.DialogResult = DialogResult.Cancel;
+            form.Close();
+            return DialogResult.Cancel;
+        }
+
+        /// <summary>Every control of a form, depth first.</summary>
+        public static IEnumerable<Control> Controls(Control parent)
+        {
+            foreach (Control child in parent.Controls)
+            {
+                yield return child;
+                foreach (Control grandChild in Controls(child)) yield return grandChild;
+            }
+        }
+    }
+}

@@ -1,0 +1,77 @@
+// RevitHost: the README's example. Starts the add-in as Revit would and presses the buttons named
+// on the command line; message boxes and dialogs are answered from --answer (in order), else with
+// OK, Yes or the dialog's Cancel. Prints each Result and message.
+//
+//   RevitHost.exe [--addin PATH] [--sfx-home DIR] [--answer ok|yes|no|cancel]... [BUTTON]...
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Windows.Forms;
+using Autodesk.Revit.UI;
+
+namespace RevitHost
+{
+    public static class Program
+    {
+        [STAThread]
+        public static int Main(string[] args)
+        {
+            string here = AppDomain.CurrentDomain.BaseDirectory;
+            string addIn = Path.Combine(here, "CreateSteelDetail.dll");
+            string sfxHome = Environment.GetEnvironmentVariable("SFX_INSTALL_DIR");
+            if (string.IsNullOrEmpty(sfxHome)) sfxHome = Path.GetFullPath(Path.Combine(here, "..", "..", "..", "..", "Sfx"));
+            Queue<DialogResult> answers = new Queue<DialogResult>();
+            List<string> buttons = new List<string>();
+            for (int i = 0; i < args.Length; i++)
+            {
+                switch (args[i])
+                {
+                    case "--addin": addIn = Path.GetFullPath(args[++i]); break;
+                    case "--sfx-home": sfxHome = Path.GetFullPath(args[++i]); break;
+                    case "--answer": answers.Enqueue((DialogResult)Enum.Parse(typeof(DialogResult), args[++i], true)); break;
+                    default: buttons.Add(args[i]); break;
+                }
+            }
+
+            // The add-in finds the detailing program's home folder through this setting.
+            Environment.SetEnvironmentVariable("SFX_INSTALL_DIR", sfxHome);
+
+            DialogDriver.Start();
+            DialogDriver.Handler = form => Answer(form, answers);
+
+            RevitSession session = new RevitSession();
+            if (session.Start(addIn) != Result.Succeeded) return 1;
+            session.PrintRibbon();
+            session.OpenDocument("Project1");
+            foreach (string name in buttons)
+            {
+                string message;
+                Result result = session.Press(name, out message);
+                Console.WriteLine("Button " + name + ": " + result + (string.IsNullOrEmpty(message) ? "" : " (" + message + ")"));
+            }
+            session.Shutdown();
+            return 0;
+        }
+
+        private static void Answer(Form form, Queue<DialogResult> answers)
+        {
+            DialogResult wanted = answers.Count > 0 ? answers.Dequeue() : DialogResult.None;
+            if (DialogDriver.IsMessageBox(form))
+            {
+                Console.WriteLine("MessageBox [" + form.Text + "]: " + DialogDriver.MessageBoxText(form).Replace("\n", " / "));
+                DialogResult pressed = wanted == DialogResult.None
+                    ? DialogDriver.Press(form, DialogResult.OK, DialogResult.Yes, DialogResult.Cancel)
+                    : DialogDriver.Press(form, wanted);
+                Console.WriteLine("  answered " + pressed);
+                return;
+            }
+            Console.WriteLine("Dialog " + form.GetType().Name + " [" + form.Text + "]");
+            foreach (Control control in DialogDriver.Controls(form))
+            {
+                if (control is Label || control is TextBox) Console.WriteLine("  " + control.Name + ": " + control.Text.Replace("\n", " / "));
+            }
+            form.DialogResult = wanted == DialogResult.None ? DialogResult.Cancel : wanted;
+            Console.WriteLine("  answered " + form.DialogResult);
+        }
+    }
+}

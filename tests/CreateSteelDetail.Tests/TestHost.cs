@@ -1,0 +1,30 @@
+using System;
+using System.IO;
+using RevitHost;
+
+namespace CreateSteelDetail.Tests
+{
+    /// <summary>
+    /// One stand-in Revit session for the whole run, started as RevitHost starts it: Revit loads
+    /// an add-in once a session.
+    /// </summary>
+    public static class TestHost
+    {
+        private static readonly Lazy<RevitSession> s_session = new Lazy<RevitSession>(Start);
+
+        public static RevitSession Session { get { return s_session.Value; } }
+
+        public static string AddInFolder { get { return Path.GetDirectoryName(typeof(App).Assembly.Location); } }
+
+        private static RevitSession Start()
+        {
+            // The detailing program's home folder: the stand-in scripts beside the sources.
+            string sfxHome = Path.GetFullPath(Path.Combine(AddInFolder, "..", "..", "..", "..", "..", "stubs", "Sfx"));
+            Environment.SetEnvironmentVariable("SFX_INSTALL_DIR", sfxHome);
+            DialogDriver.Start();
+            RevitSession session = new RevitSession { Log = TextWriter.Null };
+            session.Start(typeof(App).Assembly.Location);
+            return session;
+        }
+    }
+}
