@@ -20,6 +20,8 @@ public class SteelSystemCommon
         Common,         //!< 共通
         FamilySpec,     //!< ファミリ仕様
         ExportSpec,     //!< 出力仕様
+        DetailSpec,     //!< 詳細部材仕様(アセンブリ・部材種別のプレフィックス)
+        DetailView,     //!< 詳細部材の表示／非表示
     }
 
     /// <summary>
@@ -58,6 +60,40 @@ public class SteelSystemCommon
         public static readonly ParamKey UPDATE_POPUP = new ParamKey("UPDATE_POPUP", SectionName.Common, "1");
         public static readonly ParamKey FAMILY_PATH = new ParamKey("FAMILY_PATH", SectionName.FamilySpec, "");
         public static readonly ParamKey STEEL_DEFINE_XML = new ParamKey("STEEL_DEFINE_XML", SectionName.FamilySpec, "");
+
+        // アセンブリロール名称のプレフィックス
+        public static readonly ParamKey ASSEMBLY_PREFIX_GJ = new ParamKey("ASSEMBLY_PREFIX_GJ", SectionName.DetailSpec, "GJ");          //!< 大梁継手
+        public static readonly ParamKey ASSEMBLY_PREFIX_BJ = new ParamKey("ASSEMBLY_PREFIX_BJ", SectionName.DetailSpec, "BJ");          //!< 小梁継手
+        public static readonly ParamKey ASSEMBLY_PREFIX_CJ = new ParamKey("ASSEMBLY_PREFIX_CJ", SectionName.DetailSpec, "CJ");          //!< 柱継手
+        public static readonly ParamKey ASSEMBLY_PREFIX_PJ = new ParamKey("ASSEMBLY_PREFIX_PJ", SectionName.DetailSpec, "PJ");          //!< 間柱継手
+        public static readonly ParamKey ASSEMBLY_PREFIX_VJ = new ParamKey("ASSEMBLY_PREFIX_VJ", SectionName.DetailSpec, "VJ");          //!< ブレース継手
+        public static readonly ParamKey ASSEMBLY_PREFIX_GGJ = new ParamKey("ASSEMBLY_PREFIX_GGJ", SectionName.DetailSpec, "GGJ");       //!< 大梁格点
+        public static readonly ParamKey ASSEMBLY_PREFIX_BGJ = new ParamKey("ASSEMBLY_PREFIX_BGJ", SectionName.DetailSpec, "BGJ");       //!< 小梁格点
+        public static readonly ParamKey ASSEMBLY_PREFIX_CGJ = new ParamKey("ASSEMBLY_PREFIX_CGJ", SectionName.DetailSpec, "CGJ");       //!< 柱格点
+        public static readonly ParamKey ASSEMBLY_PREFIX_PGJ = new ParamKey("ASSEMBLY_PREFIX_PGJ", SectionName.DetailSpec, "PGJ");       //!< 間柱格点
+        public static readonly ParamKey ASSEMBLY_PREFIX_VGJ = new ParamKey("ASSEMBLY_PREFIX_VGJ", SectionName.DetailSpec, "VGJ");       //!< ブレース格点
+        public static readonly ParamKey ASSEMBLY_PREFIX_PZ = new ParamKey("ASSEMBLY_PREFIX_PZ", SectionName.DetailSpec, "PZ");          //!< パネルゾーン
+        public static readonly ParamKey ASSEMBLY_PREFIX_BPL = new ParamKey("ASSEMBLY_PREFIX_BPL", SectionName.DetailSpec, "BPL");       //!< 柱脚
+        public static readonly ParamKey ASSEMBLY_PREFIX_DUMBPL = new ParamKey("ASSEMBLY_PREFIX_DUMBPL", SectionName.DetailSpec, "DBPL"); //!< 柱脚ダミー
+
+        // 詳細部材の種別プレフィックス
+        public static readonly ParamKey TYPE_PREFIX_WPL = new ParamKey("TYPE_PREFIX_WPL", SectionName.DetailSpec, "WPL");       //!< 座金
+        public static readonly ParamKey TYPE_PREFIX_JH = new ParamKey("TYPE_PREFIX_JH", SectionName.DetailSpec, "JH");          //!< 高力ボルト(格点)
+        public static readonly ParamKey TYPE_PREFIX_BH = new ParamKey("TYPE_PREFIX_BH", SectionName.DetailSpec, "Bh");          //!< ボルト
+        public static readonly ParamKey TYPE_PREFIX_BPL = new ParamKey("TYPE_PREFIX_BPL", SectionName.DetailSpec, "BPL");       //!< ベースプレート
+        public static readonly ParamKey TYPE_PREFIX_DIA = new ParamKey("TYPE_PREFIX_DIA", SectionName.DetailSpec, "DIA");       //!< ダイアフラム
+        public static readonly ParamKey TYPE_PREFIX_GS = new ParamKey("TYPE_PREFIX_GS", SectionName.DetailSpec, "GS");          //!< 仕口
+        public static readonly ParamKey TYPE_PREFIX_STP = new ParamKey("TYPE_PREFIX_STP", SectionName.DetailSpec, "STP");       //!< スチフナ
+        public static readonly ParamKey TYPE_PREFIX_GWPL = new ParamKey("TYPE_PREFIX_GWPL", SectionName.DetailSpec, "GWPL");    //!< 仕口ウェブPL
+        public static readonly ParamKey TYPE_PREFIX_GHPL = new ParamKey("TYPE_PREFIX_GHPL", SectionName.DetailSpec, "GHPL");    //!< 仕口フランジPL
+        public static readonly ParamKey TYPE_PREFIX_CPLC = new ParamKey("TYPE_PREFIX_CPLC", SectionName.DetailSpec, "CPLC");    //!< ガセットPL(柱)
+        public static readonly ParamKey TYPE_PREFIX_CPLD = new ParamKey("TYPE_PREFIX_CPLD", SectionName.DetailSpec, "CPLD");    //!< ガセットPL(梁)
+        public static readonly ParamKey TYPE_PREFIX_CPLE = new ParamKey("TYPE_PREFIX_CPLE", SectionName.DetailSpec, "CPLE");    //!< ガセットPL(ブレース)
+        public static readonly ParamKey TYPE_PREFIX_DUMPL = new ParamKey("TYPE_PREFIX_DUMPL", SectionName.DetailSpec, "DUMPL"); //!< リブ等の補強PL
+        public static readonly ParamKey TYPE_PREFIX_CHPL = new ParamKey("TYPE_PREFIX_CHPL", SectionName.DetailSpec, "CHPL");    //!< スプライスPL
+        public static readonly ParamKey TYPE_PREFIX_CWPL = new ParamKey("TYPE_PREFIX_CWPL", SectionName.DetailSpec, "CWPL");    //!< スプライスウェブPL
+        public static readonly ParamKey TYPE_PREFIX_HPL = new ParamKey("TYPE_PREFIX_HPL", SectionName.DetailSpec, "HPL");       //!< 水平PL
+        public static readonly ParamKey TYPE_PREFIX_CPLG = new ParamKey("TYPE_PREFIX_CPLG", SectionName.DetailSpec, "CPLG");    //!< ガセットPL(その他)
     }
 
     private static readonly SteelSystemCommon m_instance = new SteelSystemCommon();
@@ -68,6 +104,24 @@ public class SteelSystemCommon
     public static SteelSystemCommon Instance { get { return m_instance; } }
 
     private XDocument m_xml = new XDocument(new XElement("SteelSystemCommon"));
+    private XDocument m_xmlProject = null;          //!< プロジェクト毎の設定(ない場合null)
+    private string m_sProjectFile = string.Empty;    //!< プロジェクト毎の設定XMLのフルパス
+
+    /// <summary>
+    /// 詳細部材の表示／非表示の設定キー(ParamDetailViewIOの引数順)
+    /// </summary>
+    private static readonly string[] m_detailViewKeys = new string[]
+    {
+        "COLM_SPL", "COLM_SPL_PL", "COLM_SPL_BOLT",
+        "GIRDER_SPL", "GIRDER_SPL_PL", "GIRDER_SPL_BOLT",
+        "BRACE_SPL", "BRACE_SPL_PL", "BRACE_SPL_BOLT",
+        "COLM_GPL", "COLM_GPL_PL", "COLM_GPL_RIB", "COLM_GPL_BOLT",
+        "BEAM_GPL", "BEAM_GPL_PL", "BEAM_GPL_RIB", "BEAM_GPL_BOLT",
+        "BRACE_KAME", "BRACE_KAME_PL", "BRACE_KAME_BOLT",
+        "PANELZONE", "PANELZONE_PL", "PANELZONE_DIA",
+        "BASE", "BASE_PL", "BASE_RIB", "BASE_ANC",
+        "ETC", "ETC_PL",
+    };
 
     /// <summary>
     /// 利用するファミリの仕様
@@ -100,8 +154,43 @@ public class SteelSystemCommon
                 bRead = false;
             }
         }
+        m_xmlProject = null;
+        m_sProjectFile = string.Empty;
         UseFamilyType = GetFamilyTypeMode(GetParamValue(ParamKey.STEEL_DEFINE_XML));
         return bRead;
+    }
+
+    /// <summary>
+    /// プロジェクト毎の設定XML(プロジェクトファイルと同じフォルダの「プロジェクト名_SteelSystemCommon.xml」)を読み込む。
+    /// プロジェクトの設定はフォルダの設定より優先する
+    /// </summary>
+    /// <param name="sProjectPath">プロジェクトファイルのフルパス(未保存の場合は空)</param>
+    /// <returns>プロジェクトの設定を読み込めた場合true</returns>
+    public bool LoadProjectXml(string sProjectPath)
+    {
+        m_xmlProject = null;
+        m_sProjectFile = string.Empty;
+        if (string.IsNullOrEmpty(sProjectPath))
+        {
+            return false;
+        }
+        m_sProjectFile = Path.Combine(Path.GetDirectoryName(sProjectPath),
+            Path.GetFileNameWithoutExtension(sProjectPath) + "_" + XmlFileName);
+        if (!File.Exists(m_sProjectFile))
+        {
+            return false;
+        }
+        try
+        {
+            m_xmlProject = XDocument.Load(m_sProjectFile);
+        }
+        catch (Exception)
+        {
+            m_xmlProject = null;
+            return false;
+        }
+        UseFamilyType = GetFamilyTypeMode(GetParamValue(ParamKey.STEEL_DEFINE_XML));
+        return true;
     }
 
     /// <summary>
@@ -141,8 +230,38 @@ public class SteelSystemCommon
     /// </summary>
     public string GetParamValue(ParamKey key)
     {
-        XElement elem = m_xml.Root.Element(key.Section.ToString())?.Element(key.Name);
-        return elem == null ? key.Default : elem.Value;
+        return GetValue(key.Section.ToString(), key.Name, key.Default);
+    }
+
+    /// <summary>
+    /// 設定値を取得する。プロジェクトの設定、フォルダの設定、初期値の順に探す
+    /// </summary>
+    private string GetValue(string sSection, string sName, string sDefault)
+    {
+        XElement elem = null;
+        if (m_xmlProject != null)
+        {
+            elem = m_xmlProject.Root.Element(sSection)?.Element(sName);
+        }
+        if (elem == null)
+        {
+            elem = m_xml.Root.Element(sSection)?.Element(sName);
+        }
+        return elem == null ? sDefault : elem.Value;
+    }
+
+    /// <summary>
+    /// XMLのセクションに値を設定する
+    /// </summary>
+    private static void SetValue(XDocument xml, string sSection, string sName, string sValue)
+    {
+        XElement sec = xml.Root.Element(sSection);
+        if (sec == null)
+        {
+            sec = new XElement(sSection);
+            xml.Root.Add(sec);
+        }
+        sec.SetElementValue(sName, sValue);
     }
 
     /// <summary>
@@ -154,13 +273,88 @@ public class SteelSystemCommon
     /// <param name="value">値</param>
     public void SaveParam<T>(string sPath, ParamKey key, SectionName section, T value)
     {
-        XElement sec = m_xml.Root.Element(section.ToString());
-        if (sec == null)
-        {
-            sec = new XElement(section.ToString());
-            m_xml.Root.Add(sec);
-        }
-        sec.SetElementValue(key.Name, Convert.ToString(value, System.Globalization.CultureInfo.InvariantCulture));
+        SetValue(m_xml, section.ToString(), key.Name, Convert.ToString(value, System.Globalization.CultureInfo.InvariantCulture));
         m_xml.Save(Path.Combine(sPath, XmlFileName));
+    }
+
+    /// <summary>
+    /// 設定値(文字列)を変更し、フォルダの設定XMLに保存する。
+    /// bProjectがtrueで読み込み済みのプロジェクトがある場合はプロジェクトの設定XMLにも保存する
+    /// </summary>
+    /// <param name="sPath">設定XMLのあるフォルダ</param>
+    /// <param name="key">キー</param>
+    /// <param name="sValue">値</param>
+    /// <param name="bProject">プロジェクトの設定XMLにも保存する場合true</param>
+    /// <param name="sSection">セクション名(nullの場合はキーのセクション)</param>
+    public void SaveParam(string sPath, ParamKey key, string sValue, bool bProject, string sSection)
+    {
+        string sec = string.IsNullOrEmpty(sSection) ? key.Section.ToString() : sSection;
+        SetValue(m_xml, sec, key.Name, sValue);
+        m_xml.Save(Path.Combine(sPath, XmlFileName));
+        if (bProject && !string.IsNullOrEmpty(m_sProjectFile))
+        {
+            if (m_xmlProject == null)
+            {
+                m_xmlProject = new XDocument(new XElement("SteelSystemCommon"));
+            }
+            SetValue(m_xmlProject, sec, key.Name, sValue);
+            m_xmlProject.Save(m_sProjectFile);
+        }
+    }
+
+    /// <summary>
+    /// 詳細部材の表示／非表示の設定を読み書きする
+    /// </summary>
+    /// <param name="nIO">0:読み込み(設定がない項目は引数の値のまま) 1:書き込み</param>
+    /// <param name="sPath">設定XMLのあるフォルダ</param>
+    public void ParamDetailViewIO(int nIO, string sPath,
+        ref bool colmSpl, ref bool colmSplPl, ref bool colmSplBolt,
+        ref bool girderSpl, ref bool girderSplPl, ref bool girderSplBolt,
+        ref bool braceSpl, ref bool braceSplPl, ref bool braceSplBolt,
+        ref bool colmGpl, ref bool colmGplPl, ref bool colmGplRib, ref bool colmGplBolt,
+        ref bool beamGpl, ref bool beamGplPl, ref bool beamGplRib, ref bool beamGplBolt,
+        ref bool braceKame, ref bool braceKamePl, ref bool braceKameBolt,
+        ref bool panelZone, ref bool panelZonePl, ref bool panelZoneDia,
+        ref bool baseParts, ref bool basePl, ref bool baseRib, ref bool baseAnc,
+        ref bool etc, ref bool etcPl)
+    {
+        bool[] flags = new bool[]
+        {
+            colmSpl, colmSplPl, colmSplBolt, girderSpl, girderSplPl, girderSplBolt,
+            braceSpl, braceSplPl, braceSplBolt, colmGpl, colmGplPl, colmGplRib, colmGplBolt,
+            beamGpl, beamGplPl, beamGplRib, beamGplBolt, braceKame, braceKamePl, braceKameBolt,
+            panelZone, panelZonePl, panelZoneDia, baseParts, basePl, baseRib, baseAnc, etc, etcPl,
+        };
+        string sSection = SectionName.DetailView.ToString();
+        if (nIO == 1)
+        {
+            // 書き込み("1"/"0")
+            for (int i = 0; i < flags.Length; i++)
+            {
+                SetValue(m_xml, sSection, m_detailViewKeys[i], flags[i] ? "1" : "0");
+            }
+            m_xml.Save(Path.Combine(sPath, XmlFileName));
+            return;
+        }
+
+        // 読み込み(数値でない値は引数の値のまま)
+        for (int i = 0; i < flags.Length; i++)
+        {
+            int nVal;
+            if (int.TryParse(GetValue(sSection, m_detailViewKeys[i], string.Empty), out nVal))
+            {
+                flags[i] = nVal != 0;
+            }
+        }
+        int n = 0;
+        colmSpl = flags[n++]; colmSplPl = flags[n++]; colmSplBolt = flags[n++];
+        girderSpl = flags[n++]; girderSplPl = flags[n++]; girderSplBolt = flags[n++];
+        braceSpl = flags[n++]; braceSplPl = flags[n++]; braceSplBolt = flags[n++];
+        colmGpl = flags[n++]; colmGplPl = flags[n++]; colmGplRib = flags[n++]; colmGplBolt = flags[n++];
+        beamGpl = flags[n++]; beamGplPl = flags[n++]; beamGplRib = flags[n++]; beamGplBolt = flags[n++];
+        braceKame = flags[n++]; braceKamePl = flags[n++]; braceKameBolt = flags[n++];
+        panelZone = flags[n++]; panelZonePl = flags[n++]; panelZoneDia = flags[n++];
+        baseParts = flags[n++]; basePl = flags[n++]; baseRib = flags[n++]; baseAnc = flags[n++];
+        etc = flags[n++]; etcPl = flags[n++];
     }
 }

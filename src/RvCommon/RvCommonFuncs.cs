@@ -1,14 +1,18 @@
 using System;
+using System.Collections.Generic;
 using System.Diagnostics;
+using System.Globalization;
 using System.IO;
 using System.Linq;
+using Autodesk.Revit.DB;
+using Autodesk.Revit.UI;
 
 namespace RvCommon
 {
     /// <summary>
     /// Revitアドイン共通関数
     /// </summary>
-    public static class RvCommonFuncs
+    public static partial class RvCommonFuncs
     {
         //リボン
         public static readonly string AppTabName = "すけるTON";                        //!< リボンタブ名
@@ -134,6 +138,190 @@ namespace RvCommon
             {
                 return false;
             }
+        }
+
+        /// <summary>
+        /// コマンドデータからアプリケーション・ドキュメントを取得する
+        /// </summary>
+        /// <param name="uiApp">[out]UIアプリケーション</param>
+        /// <param name="uiDoc">[out]アクティブなUIドキュメント(開いていない場合null)</param>
+        /// <param name="dbApp">[out]アプリケーション</param>
+        /// <param name="dbDoc">[out]アクティブなドキュメント(開いていない場合null)</param>
+        /// <param name="cmdData">コマンドデータ</param>
+        public static void GetAppInfo(ref UIApplication uiApp, ref UIDocument uiDoc,
+                                      ref Autodesk.Revit.ApplicationServices.Application dbApp, ref Document dbDoc,
+                                      ExternalCommandData cmdData)
+        {
+            uiApp = cmdData.Application;
+            uiDoc = uiApp.ActiveUIDocument;
+            dbApp = uiApp.Application;
+            dbDoc = uiDoc == null ? null : uiDoc.Document;
+        }
+
+        /// <summary>
+        /// 3Dビューを取得する(既定の"{3D}"を優先、テンプレートは除く)
+        /// </summary>
+        /// <param name="dbDoc">ドキュメント</param>
+        /// <returns>3Dビュー(存在しない場合null)</returns>
+        public static View Get3DView(Document dbDoc)
+        {
+            if (dbDoc == null)
+            {
+                return null;
+            }
+            List<View3D> views = new FilteredElementCollector(dbDoc).OfClass(typeof(View3D)).Cast<View3D>()
+                                                                     .Where(v => !v.IsTemplate).ToList();
+            View3D view = views.FirstOrDefault(v => v.Name == "{3D}");
+            return view ?? views.FirstOrDefault();
+        }
+
+        /// <summary>
+        /// DirectShapeに組み込みパラメータ(文字列)を設定する
+        /// </summary>
+        /// <param name="drShape">DirectShape</param>
+        /// <param name="dbDoc">ドキュメント</param>
+        /// <param name="paramId">組み込みパラメータ</param>
+        /// <param name="sValue">値</param>
+        /// <returns>0:正常 1:パラメータなし 2:設定失敗</returns>
+        public static int SetDirectShapeParameter(ref DirectShape drShape, Document dbDoc, BuiltInParameter paramId, string sValue)
+        {
+            if (drShape == null)
+            {
+                return 1;
+            }
+            Parameter param = drShape.get_Parameter(paramId);
+            if (param == null)
+            {
+                return 1;
+            }
+            return SetParameterValue(param, sValue ?? string.Empty) ? 0 : 2;
+        }
+
+        /// <summary>
+        /// 警告を握りつぶすハンドラをトランザクションに設定する
+        /// </summary>
+        /// <param name="trans">開始済みのトランザクション</param>
+        /// <param name="nSwallowerFlag">RvFailureHandler.WarningSwallowerFlag (0:そのまま 1:警告削除・エラーでロールバック 3:エラーでもロールバックしない)</param>
+        /// <param name="logOut">ログ出力クラス</param>
+        /// <param name="sLogPrefix">ログ出力へ付加する文字列</param>
+        /// <returns>設定したハンドラ</returns>
+        public static RvTransactionWarningSwallower CreateTransactionWarningSwallower(Transaction trans, int nSwallowerFlag = 1,
+                                                                                     RvLogOut logOut = null, string sLogPrefix = null)
+        {
+            RvTransactionWarningSwallower swallower = new RvTransactionWarningSwallower(logOut, sLogPrefix);
+            swallower.WarningSwallowerFlag = nSwallowerFlag;
+            FailureHandlingOptions failOpt = trans.GetFailureHandlingOptions();
+            failOpt.SetFailuresPreprocessor(swallower);
+            failOpt.SetClearAfterRollback(true);
+            trans.SetFailureHandlingOptions(failOpt);
+            return swallower;
+        }
+
+        /// <summary>
+        /// ログにエラー情報を出力する
+        /// </summary>
+        /// <param name="logOut">ログ出力クラス(nullの場合出力しない)</param>
+        /// <param name="outLevel">出力レベル</param>
+        /// <param name="sHeader">見出し</param>
+        /// <param name="sMessage">メッセージ</param>
+        /// <param name="nInfoLevel">RvLogOut.logInfoLevel の値(0:情報 1:エラー 2:警告)</param>
+        /// <param name="bFlush">出力後にフラッシュする場合true</param>
+        public static void LogTraceErr(RvLogOut logOut, RvLogOut.logOutLevel outLevel, string sHeader, string sMessage,
+                                       int nInfoLevel = (int)RvLogOut.logInfoLevel.Error, bool bFlush = false)
+        {
+            if (logOut == null)
+            {
+                return;
+            }
+            logOut.Trace(outLevel, CtrlLogNum.None, logOut.GetPreStr((RvLogOut.logInfoLevel)nInfoLevel, sHeader ?? string.Empty) + sMessage);
+            if (bFlush)
+            {
+                logOut.LogFlush();
+            }
+        }
+
+        /// <summary>
+        /// 範囲(最小点～最大点の直方体)の辺をモデル線分で作図する(確認用、トランザクション内で呼ぶ)
+        /// </summary>
+        /// <param name="uiApp">UIアプリケーション</param>
+        /// <param name="ptMin">最小点(フィート)</param>
+        /// <param name="ptMax">最大点(フィート)</param>
+        /// <param name="color">線の色(グラフィックスの上書きに使う)</param>
+        /// <returns>作図した線分の数</returns>
+        public static int CreateModelBoundingLine(UIApplication uiApp, XYZ ptMin, XYZ ptMax, Color color)
+        {
+            Document dbDoc = uiApp.ActiveUIDocument == null ? null : uiApp.ActiveUIDocument.Document;
+            if (dbDoc == null || ptMin == null || ptMax == null)
+            {
+                return 0;
+            }
+            double[] xs = { ptMin.X, ptMax.X };
+            double[] ys = { ptMin.Y, ptMax.Y };
+            double[] zs = { ptMin.Z, ptMax.Z };
+            List<XYZ> corners = new List<XYZ>();
+            foreach (double z in zs) foreach (double y in ys) foreach (double x in xs) corners.Add(new XYZ(x, y, z));
+            int nCount = 0;
+            for (int i = 0; i < corners.Count; i++)
+            {
+                for (int j = i + 1; j < corners.Count; j++)
+                {
+                    // 1軸だけ異なる角どうしが辺になる
+                    int nDiff = (corners[i].X != corners[j].X ? 1 : 0) + (corners[i].Y != corners[j].Y ? 1 : 0) + (corners[i].Z != corners[j].Z ? 1 : 0);
+                    if (nDiff != 1 || corners[i].DistanceTo(corners[j]) < 1.0e-6)
+                    {
+                        continue;
+                    }
+                    XYZ dir = (corners[j] - corners[i]).Normalize();
+                    XYZ normal = Math.Abs(dir.Z) < 0.9 ? dir.CrossProduct(XYZ.BasisZ).Normalize() : dir.CrossProduct(XYZ.BasisX).Normalize();
+                    SketchPlane plane = SketchPlane.Create(dbDoc, Plane.CreateByNormalAndOrigin(normal, corners[i]));
+                    dbDoc.Create.NewModelCurve(Line.CreateBound(corners[i], corners[j]), plane);
+                    nCount++;
+                }
+            }
+            return nCount;
+        }
+
+        /// <summary>
+        /// 値を入れ替える
+        /// </summary>
+        public static void Swap<T>(ref T a, ref T b)
+        {
+            T tmp = a;
+            a = b;
+            b = tmp;
+        }
+
+        /// <summary>
+        /// 要素の重量(共有パラメータ Weight)の合計を取得する
+        /// </summary>
+        /// <param name="elemIds">要素IDリスト</param>
+        /// <param name="dbDoc">ドキュメント</param>
+        /// <returns>重量の合計(パラメータのない要素は数えない)</returns>
+        public static double GetAllWeightParameter(IList<ElementId> elemIds, Document dbDoc)
+        {
+            double dTotal = 0.0;
+            foreach (ElementId id in elemIds)
+            {
+                Element elem = dbDoc.GetElement(id);
+                Parameter param;
+                if (elem == null || RvSharedParameter.Instance.GetParameter(elem, RvSharedParameter.ParameterKey.Weight, out param) != 0)
+                {
+                    continue;
+                }
+                if (param.StorageType == StorageType.Double)
+                {
+                    dTotal += param.AsDouble();
+                }
+                else if (param.StorageType == StorageType.String)
+                {
+                    double dValue;
+                    if (double.TryParse(param.AsString(), NumberStyles.Float, CultureInfo.InvariantCulture, out dValue))
+                    {
+                        dTotal += dValue;
+                    }
+                }
+            }
+            return dTotal;
         }
     }
 }

@@ -3,6 +3,7 @@ using System;
 using System.Collections.Generic;
 using Autodesk.Revit.UI;
 using Autodesk.Revit.DB;
+using CalStbCLI;
 using System.Linq;
 
 namespace RvCommon

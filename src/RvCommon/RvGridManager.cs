@@ -446,7 +446,7 @@ namespace RvCommon
             {
                 XYZ start = grid.Curve.GetEndPoint(0).FeetToMm();
                 XYZ end = grid.Curve.GetEndPoint(1).FeetToMm();
-                Curve curve = Line.CreateBound(start, end);
+                Line curve = Line.CreateBound(start, end);
                 if(RvGeomFuncs.IsLineOnPoint(curve, pnt, alw, false) == true)
                 {
                     headHashSet.Add(grid);

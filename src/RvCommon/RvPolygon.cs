@@ -8,7 +8,7 @@ namespace RvCommon
     /// <summary>
     /// 角丸長方形、円用クラス
     /// </summary>
-    public class RvPolygon
+    public partial class RvPolygon
     {
         /// <summary>
         /// Vertex kinds. SCALLOP, FILLET and CUT get arc or cut data from SetArcInfo; POINT and

@@ -1064,7 +1064,7 @@ namespace RvGeom
 
             CutFailureReason que = default(CutFailureReason);
             // The cutting element is passed first to the check, but second to AddCutBetweenSolids.
-            if (SolidSolidCutUtils.CanElementCutElement(cuttingElem, cutElem, ref que))
+            if (SolidSolidCutUtils.CanElementCutElement(cuttingElem, cutElem, out que))
             {
                 SolidSolidCutUtils.AddCutBetweenSolids(doc, cutElem, cuttingElem);
             }

@@ -1,5 +1,6 @@
 using Autodesk.Revit.DB;
 using RvGeom;
+using CalStbCLI;
 using System.Collections.Generic;
 
 namespace RvSteel

@@ -1,31 +1,14 @@
 using RvCommon;
-using RvCm;
 using RvGeom;
-using ASCenterMgd;
-using ASMaterialMgd;
-using ASObjectsMgd;
-using ASShapeMgd;
 using CalStbCLI;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 
 using Autodesk.Revit.DB;
-using Autodesk.Revit.DB.Plumbing;
 using Autodesk.Revit.DB.Structure;
-using SteelConnectionDataUtility;
 
 
-using RvBeam;
-using RvBrace;
-using RvColumn;
-using RvKCB_PosP;
-using RvKCB_PosS;
-using RvKCB_PosSB;
-using RvKCB_PosSK;
-using RvKCB_PosST;
-using RvPurlin;
-using RvTrussMember;
 
 
 namespace RvSteel

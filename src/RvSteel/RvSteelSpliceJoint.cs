@@ -3,8 +3,6 @@ using System.Windows;
 using Autodesk.Revit.DB;
 using Autodesk.Revit.DB.Structure;
 
-using Autodesk.SteelConnectionsDB;
-using Fasteners;
 
 using RvCommon;
 using RvGeom;

@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Runtime.CompilerServices;
 using RevitHost;
 
 namespace CreateSteelDetail.Tests
@@ -18,13 +19,19 @@ namespace CreateSteelDetail.Tests
 
         private static RevitSession Start()
         {
-            // The detailing program's home folder: the stand-in scripts beside the sources.
-            string sfxHome = Path.GetFullPath(Path.Combine(AddInFolder, "..", "..", "..", "..", "..", "stubs", "Sfx"));
+            // The detailing program's home folder: the stand-in scripts beside the sources (found from
+            // this file's own path, so that it holds wherever the build puts its output).
+            string sfxHome = Path.GetFullPath(Path.Combine(SourceFolder(), "..", "..", "stubs", "Sfx"));
             Environment.SetEnvironmentVariable("SFX_INSTALL_DIR", sfxHome);
             DialogDriver.Start();
             RevitSession session = new RevitSession { Log = TextWriter.Null };
             session.Start(typeof(App).Assembly.Location);
             return session;
+        }
+
+        private static string SourceFolder([CallerFilePath] string sourceFile = "")
+        {
+            return Path.GetDirectoryName(sourceFile);
         }
     }
 }

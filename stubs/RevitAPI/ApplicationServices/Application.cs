@@ -27,6 +27,32 @@ namespace Autodesk.Revit.ApplicationServices
             document.Application = this;
         }
 
+        private Autodesk.Revit.Creation.Application m_create;
+
+        /// <summary>Makes category sets and parameter bindings.</summary>
+        public Autodesk.Revit.Creation.Application Create { get { return m_create ?? (m_create = new Autodesk.Revit.Creation.Application()); } }
+
+        /// <summary>The shared-parameter file OpenSharedParameterFile reads.</summary>
+        public string SharedParametersFilename { get; set; } = string.Empty;
+
+        /// <summary>Reads the shared-parameter file; null when none is set or it cannot be read.</summary>
+        public DefinitionFile OpenSharedParameterFile() { return DefinitionFile.Open(SharedParametersFilename); }
+
+        /// <summary>Opens a project (.rvt) or family (.rfa) file. The file is not parsed: a family file gives a
+        /// family document named after it, a project file an empty project document.</summary>
+        public Document OpenDocumentFile(string fileName)
+        {
+            if (!System.IO.File.Exists(fileName)) throw new System.IO.FileNotFoundException("The file does not exist.", fileName);
+            bool isFamily = string.Equals(System.IO.Path.GetExtension(fileName), ".rfa", StringComparison.OrdinalIgnoreCase);
+            Document document = new Document(System.IO.Path.GetFileNameWithoutExtension(fileName), isFamily);
+            document.PathName = fileName;
+            AddDocument(document);
+            return document;
+        }
+
+        /// <summary>Releases API objects the add-in no longer holds (the stand-in's are garbage collected).</summary>
+        public void PurgeReleasedAPIObjects() { GC.Collect(); }
+
         public Document NewProjectDocument(string templateFileName)
         {
             Document document = new Document(templateFileName == null ? "Project" : System.IO.Path.GetFileNameWithoutExtension(templateFileName));

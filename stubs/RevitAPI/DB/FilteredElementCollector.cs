@@ -37,7 +37,38 @@ namespace Autodesk.Revit.DB
         public ElementId FirstElementId() { Element e = FirstElement(); return e == null ? ElementId.InvalidElementId : e.Id; }
         public int GetElementCount() { return m_elements.Count(); }
 
+        public FilteredElementCollector WherePasses(ElementFilter filter) { return Where(filter.PassesFilter); }
+        public FilteredElementCollector WhereElementIsElementType() { return Where(e => e is ElementType); }
+        public FilteredElementCollector WhereElementIsNotElementType() { return Where(e => !(e is ElementType)); }
+        public FilteredElementCollector OwnedByView(ElementId viewId) { return Where(e => e.OwnerViewId == viewId); }
+
+        /// <summary>An iterator over the elements that pass the filters.</summary>
+        public FilteredElementIterator GetElementIterator() { return new FilteredElementIterator(m_elements.ToList()); }
+
         public IEnumerator<Element> GetEnumerator() { return m_elements.GetEnumerator(); }
         IEnumerator IEnumerable.GetEnumerator() { return GetEnumerator(); }
+    }
+
+    public class FilteredElementIterator : IEnumerator<Element>
+    {
+        private readonly List<Element> m_elements;
+        private int m_index = -1;
+
+        internal FilteredElementIterator(List<Element> elements) { m_elements = elements; }
+
+        public Element Current
+        {
+            get
+            {
+                if (m_index < 0 || m_index >= m_elements.Count) throw new Autodesk.Revit.Exceptions.InvalidOperationException("The iterator is not on an element.");
+                return m_elements[m_index];
+            }
+        }
+
+        object IEnumerator.Current { get { return Current; } }
+        public bool MoveNext() { if (m_index < m_elements.Count) m_index++; return m_index < m_elements.Count; }
+        public void Reset() { m_index = -1; }
+        public bool IsDone() { return m_index >= m_elements.Count; }
+        public void Dispose() { }
     }
 }

@@ -3,6 +3,7 @@
 // do what Revit does (raise events, open documents).
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using Autodesk.Revit.ApplicationServices;
 using Autodesk.Revit.DB;
 using Autodesk.Revit.UI.Events;
@@ -164,9 +165,94 @@ namespace Autodesk.Revit.UI
 
     public class UIDocument
     {
-        public UIDocument(Document document) { Document = document; }
+        private readonly List<UIView> m_openViews = new List<UIView>();
+
+        public UIDocument(Document document)
+        {
+            Document = document;
+            Selection = new Autodesk.Revit.UI.Selection.Selection(document);
+            if (document.ActiveView != null) OpenView(document.ActiveView);
+        }
+
         public Document Document { get; private set; }
-        public View ActiveView { get { return Document.ActiveView; } set { Document.ActiveView = value; } }
+        public Autodesk.Revit.UI.Selection.Selection Selection { get; private set; }
+
+        /// <summary>The active view; making a view active opens a window for it.</summary>
+        public View ActiveView
+        {
+            get { return Document.ActiveView; }
+            set
+            {
+                if (value == null) throw new ArgumentNullException("value");
+                if (value.Document != Document || !value.IsValidObject) throw new ArgumentException("The view is not a view of this document.", "value");
+                if (value.IsTemplate) throw new ArgumentException("A view template cannot be made active.", "value");
+                Document.ActiveView = value;
+                OpenView(value);
+            }
+        }
+
+        private void OpenView(View view)
+        {
+            if (!m_openViews.Exists(v => v.ViewId == view.Id)) m_openViews.Add(new UIView(this, view.Id));
+        }
+
+        /// <summary>The windows open on views of the document (views deleted since are dropped).</summary>
+        public IList<UIView> GetOpenUIViews()
+        {
+            m_openViews.RemoveAll(v => !(Document.GetElement(v.ViewId) is View));
+            return new List<UIView>(m_openViews);
+        }
+
+        /// <summary>Redraws the active view's window.</summary>
+        public void RefreshActiveView() { RefreshCount++; }
+
+        /// <summary>host: how many times the active view has been redrawn.</summary>
+        public int RefreshCount { get; private set; }
+    }
+
+    /// <summary>A window open on a view.</summary>
+    public class UIView
+    {
+        private readonly UIDocument m_uiDocument;
+        private IList<XYZ> m_corners;
+
+        internal UIView(UIDocument uiDocument, ElementId viewId) { m_uiDocument = uiDocument; ViewId = viewId; }
+
+        public ElementId ViewId { get; private set; }
+
+        /// <summary>The window's corners in model coordinates (lower left, upper right).</summary>
+        public IList<XYZ> GetZoomCorners()
+        {
+            return m_corners == null ? new List<XYZ> { new XYZ(-50, -50, 0), new XYZ(50, 50, 0) } : new List<XYZ>(m_corners);
+        }
+
+        public void ZoomAndCenterRectangle(XYZ viewCorner1, XYZ viewCorner2)
+        {
+            m_corners = new List<XYZ> { viewCorner1, viewCorner2 };
+        }
+
+        /// <summary>Zooms to the box around the model elements shown in the view.</summary>
+        public void ZoomToFit()
+        {
+            Document document = m_uiDocument.Document;
+            View view = document.GetElement(ViewId) as View;
+            List<XYZ> points = new List<XYZ>();
+            foreach (Element element in new FilteredElementCollector(document))
+            {
+                if (element is View || element is ElementType) continue;
+                if (element.OwnerViewId != ElementId.InvalidElementId && element.OwnerViewId != ViewId) continue;
+                BoundingBoxXYZ box = element.get_BoundingBox(view);
+                if (box == null) continue;
+                points.Add(box.Min);
+                points.Add(box.Max);
+            }
+            if (points.Count == 0) return;
+            m_corners = new List<XYZ>
+            {
+                new XYZ(points.Min(p => p.X), points.Min(p => p.Y), points.Min(p => p.Z)),
+                new XYZ(points.Max(p => p.X), points.Max(p => p.Y), points.Max(p => p.Z)),
+            };
+        }
     }
 }
 
@@ -203,5 +289,63 @@ namespace Autodesk.Revit.UI.Events
     {
         public MessageBoxShowingEventArgs(string message) : base("") { Message = message; }
         public string Message { get; private set; }
+    }
+}
+
+namespace Autodesk.Revit.UI.Selection
+{
+    public enum ObjectType { Nothing = 0, Element = 1, PointOnElement = 2, Edge = 3, Face = 4, LinkedElement = 5, Subelement = 6 }
+
+    /// <summary>The selection of a document's window. A pick is what the person using Revit picks: the
+    /// host queues picks (RevitHost's command line, a test); with none left a pick throws
+    /// OperationCanceledException, as pressing Esc does.</summary>
+    public class Selection
+    {
+        private readonly Document m_document;
+        private readonly Queue<IList<Reference>> m_picks = new Queue<IList<Reference>>();
+        private readonly List<ElementId> m_selected = new List<ElementId>();
+
+        internal Selection(Document document) { m_document = document; }
+
+        /// <summary>host: the person picks the elements (one pick for PickObject, one batch for PickObjects).</summary>
+        public void QueuePick(params ElementId[] elementIds)
+        {
+            m_picks.Enqueue(elementIds.Select(id => new Reference(m_document.GetElement(id) ?? throw new ArgumentException("No element " + id + " in the document.", "elementIds"))).ToList());
+        }
+
+        /// <summary>host: the picks not yet taken.</summary>
+        public int QueuedPickCount { get { return m_picks.Count; } }
+
+        private IList<Reference> NextPick()
+        {
+            if (m_picks.Count == 0) throw new Autodesk.Revit.Exceptions.OperationCanceledException("The user aborted the pick operation.");
+            return m_picks.Dequeue();
+        }
+
+        public Reference PickObject(ObjectType objectType) { return PickObject(objectType, string.Empty); }
+
+        public Reference PickObject(ObjectType objectType, string statusPrompt)
+        {
+            IList<Reference> pick = NextPick();
+            if (pick.Count == 0) throw new Autodesk.Revit.Exceptions.OperationCanceledException("The user aborted the pick operation.");
+            return pick[0];
+        }
+
+        public IList<Reference> PickObjects(ObjectType objectType, string statusPrompt)
+        {
+            return new List<Reference>(NextPick());
+        }
+
+        public ICollection<ElementId> GetElementIds()
+        {
+            m_selected.RemoveAll(id => m_document.GetElement(id) == null);
+            return new List<ElementId>(m_selected);
+        }
+
+        public void SetElementIds(ICollection<ElementId> elementIds)
+        {
+            m_selected.Clear();
+            m_selected.AddRange(elementIds.Where(id => m_document.GetElement(id) != null));
+        }
     }
 }

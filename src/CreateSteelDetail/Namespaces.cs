@@ -1,3 +1,0 @@
-// Scaffold: removed once RvGeom and RvSteel join the build.
-namespace RvGeom { }
-namespace RvSteel { }

@@ -1,0 +1,284 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+using System.Text;
+using Autodesk.Revit.DB;
+using Autodesk.Revit.UI;
+using RvCommon;
+
+namespace CreateSteelDetail
+{
+    /// <summary>
+    /// 鉄骨詳細コマンドの基底クラス。
+    /// ドキュメント・パスの取得、ライセンス(HASP)の確認、設定の読み込みの後にExecuteMainを呼び出す
+    /// </summary>
+    public class SteelCommandBase : RvCommandBase
+    {
+        /// <summary>
+        /// すけるTON連携の設定ファイル(SfxEnviroment.ini)のSettingセクション
+        /// </summary>
+        public class SettingInfo
+        {
+            public string CmdArg1 { get; set; }     //!< 引数1(プロジェクトファイル等)
+            public string CmdArg2 { get; set; }     //!< 引数2
+            public string CmdArg3 { get; set; }     //!< 引数3
+            public string CmdArg4 { get; set; }     //!< 引数4
+            public string CmdArg5 { get; set; }     //!< 引数5(ログファイル)
+            public string CmdArg6 { get; set; }     //!< 引数6(ログレベル)
+            public string CmdArg7 { get; set; }     //!< 引数7(この設定ファイル)
+            public string CmdArg8 { get; set; }     //!< 引数8(処理フラグ)
+            public string CmdArg9 { get; set; }     //!< 引数9(マスター名称)
+        }
+
+        /// <summary>
+        /// ライセンス(HASP)を確認する場合true
+        /// </summary>
+        protected bool m_bCheckHASP = true;
+
+        /// <summary>
+        /// アプリケーション
+        /// </summary>
+        protected App m_App = App.thisApp;
+
+        /// <summary>
+        /// ライセンスコード入力ツール(すけるTONのtoolフォルダ)
+        /// </summary>
+        public const string LICENSE_TOOL_NAME = "WinMessage.exe";
+
+        /// <summary>
+        /// システム共通設定
+        /// </summary>
+        public SteelSystemCommon SystemCommon { get { return SteelSystemCommon.Instance; } }
+
+        /// <summary>
+        /// コマンドの処理を行います。
+        /// ドキュメントとパスを取得し、ライセンスを確認して設定を読み込んだ後にExecuteMainを呼び出します。
+        /// </summary>
+        /// <param name="cmdData">[in]コマンドデータ</param>
+        /// <param name="msg">[in]コメント</param>
+        /// <param name="elems">[in]要素Set</param>
+        /// <returns>コマンド処理結果</returns>
+        public override Result Execute(ExternalCommandData cmdData, ref string msg, ElementSet elems)
+        {
+            Result res = base.Execute(cmdData, ref msg, elems);
+            if (res != Result.Succeeded)
+            {
+                return res;
+            }
+
+            if (m_bCheckHASP)
+            {
+                // LoginNetHASPはすけるTONのフォルダやフィーチャIDがない場合、ログインせずに0を返す。
+                // ログインに成功した場合のみHLタイプが2になるため、両方を確認する
+                if (m_App.LoginNetHASP(true) != 0)
+                {
+                    msg = "ライセンスが確認できないため、コマンドを実行できません。";
+                    return Result.Failed;
+                }
+                if (m_App.m_nHaspHLType != 2)
+                {
+                    msg = "ライセンスが確認できないため、コマンドを実行できません。";
+                    RvMessageBox.Error(msg, null);
+                    return Result.Failed;
+                }
+            }
+
+            SystemCommon.LoadXml(AssemblyPath);
+            if (DbDoc != null)
+            {
+                SystemCommon.LoadProjectXml(DbDoc.PathName);
+            }
+
+            return ExecuteMain(cmdData, ref msg, elems);
+        }
+
+        /// <summary>
+        /// コマンドの主処理。派生クラスで実装する
+        /// </summary>
+        /// <param name="cmdData">[in]コマンドデータ</param>
+        /// <param name="msg">[in]コメント</param>
+        /// <param name="elems">[in]要素Set</param>
+        /// <returns>コマンド処理結果</returns>
+        public virtual Result ExecuteMain(ExternalCommandData cmdData, ref string msg, ElementSet elems)
+        {
+            msg = string.Format("コマンド[{0}]の処理がありません。", GetType().Name);
+            return Result.Failed;
+        }
+
+        /// <summary>
+        /// 選択セットを解除する
+        /// </summary>
+        /// <param name="bRefresh">アクティブビューを再表示する場合true</param>
+        public void ClearSelectedElementIds(bool bRefresh)
+        {
+            UiDoc.Selection.SetElementIds(new List<ElementId>());
+            if (bRefresh)
+            {
+                UiDoc.RefreshActiveView();
+            }
+        }
+
+        /// <summary>
+        /// 終了メッセージを表示する
+        /// </summary>
+        /// <param name="sMsg">追加のメッセージ(空の場合は終了のみ)</param>
+        public void EndMessageDialog(string sMsg)
+        {
+            string sText = "処理が終了しました。";
+            if (!string.IsNullOrEmpty(sMsg))
+            {
+                sText += "\n" + sMsg;
+            }
+            RvMessageBox.Info(sText, null);
+        }
+
+        /// <summary>
+        /// 詳細部材の種別プレフィックスを設定から取得する
+        /// </summary>
+        public void GetSystemCommonTypePrefix(out string pfWPL, out string pfJH, out string pfBh, out string pfBPL, out string pfDIA,
+            out string pfGS, out string pfSTP, out string pfGWPL, out string pfGHPL, out string pfCPLC, out string pfCPLD,
+            out string pfCPLE, out string pfDUMPL, out string pfCHPL, out string pfCWPL, out string pfHPL, out string pfCPLG)
+        {
+            pfWPL = SystemCommon.GetParamValue(SteelSystemCommon.ParamKey.TYPE_PREFIX_WPL);
+            pfJH = SystemCommon.GetParamValue(SteelSystemCommon.ParamKey.TYPE_PREFIX_JH);
+            pfBh = SystemCommon.GetParamValue(SteelSystemCommon.ParamKey.TYPE_PREFIX_BH);
+            pfBPL = SystemCommon.GetParamValue(SteelSystemCommon.ParamKey.TYPE_PREFIX_BPL);
+            pfDIA = SystemCommon.GetParamValue(SteelSystemCommon.ParamKey.TYPE_PREFIX_DIA);
+            pfGS = SystemCommon.GetParamValue(SteelSystemCommon.ParamKey.TYPE_PREFIX_GS);
+            pfSTP = SystemCommon.GetParamValue(SteelSystemCommon.ParamKey.TYPE_PREFIX_STP);
+            pfGWPL = SystemCommon.GetParamValue(SteelSystemCommon.ParamKey.TYPE_PREFIX_GWPL);
+            pfGHPL = SystemCommon.GetParamValue(SteelSystemCommon.ParamKey.TYPE_PREFIX_GHPL);
+            pfCPLC = SystemCommon.GetParamValue(SteelSystemCommon.ParamKey.TYPE_PREFIX_CPLC);
+            pfCPLD = SystemCommon.GetParamValue(SteelSystemCommon.ParamKey.TYPE_PREFIX_CPLD);
+            pfCPLE = SystemCommon.GetParamValue(SteelSystemCommon.ParamKey.TYPE_PREFIX_CPLE);
+            pfDUMPL = SystemCommon.GetParamValue(SteelSystemCommon.ParamKey.TYPE_PREFIX_DUMPL);
+            pfCHPL = SystemCommon.GetParamValue(SteelSystemCommon.ParamKey.TYPE_PREFIX_CHPL);
+            pfCWPL = SystemCommon.GetParamValue(SteelSystemCommon.ParamKey.TYPE_PREFIX_CWPL);
+            pfHPL = SystemCommon.GetParamValue(SteelSystemCommon.ParamKey.TYPE_PREFIX_HPL);
+            pfCPLG = SystemCommon.GetParamValue(SteelSystemCommon.ParamKey.TYPE_PREFIX_CPLG);
+        }
+
+        /// <summary>
+        /// すけるTONのマスターの選択(確認)を実行し、選択されたマスター名称をドキュメントに保存する
+        /// </summary>
+        /// <param name="bSet">マスターを選択する場合true、現在のマスターを確認する場合false</param>
+        /// <param name="sMasterName">[out]マスター名称</param>
+        /// <returns>処理結果(すけるTONがキャンセル・エラー終了した場合Cancelled)</returns>
+        public Result SkeltonMasterExec(bool bSet, out string sMasterName)
+        {
+            sMasterName = string.Empty;
+            string sSfxHome;
+            if (SteelCommonFuncs.GetSfxPath(out sSfxHome, null, true) < 0)
+            {
+                return Result.Failed;
+            }
+
+            SteelCreateDataStorage.CommonData01 data = new SteelCreateDataStorage.CommonData01();
+            SteelCreateDataStorage.Instance.GetCommonData01(ref data, DbDoc);
+            string sCurrent = data.sSkeletonNameAry[0];
+            if (string.IsNullOrEmpty(sCurrent))
+            {
+                sCurrent = SteelCommonConst.CadToKey.MASTER_DEFAULT;
+            }
+
+            // 連携の設定ファイルはマシン毎の作業フォルダに作成する
+            string sWkinp = Path.Combine(sSfxHome, SteelCommonConst.CadToKey.CAD_WKINP, Environment.MachineName);
+            Directory.CreateDirectory(sWkinp);
+            string sIniFile = Path.Combine(sWkinp, Properties.Resources.INI_SFX_MANAGER);
+            RvIniFile.InitSection<SettingInfo>(Properties.Resources.INI_SFX_SEC_SETTING, sIniFile);
+
+            SettingInfo settingInfo = new SettingInfo();
+            settingInfo.CmdArg1 = DbDoc.PathName;
+            settingInfo.CmdArg2 = SteelCommonConst.CadToKey.CMD_COMMON_NON;
+            settingInfo.CmdArg3 = SteelCommonConst.CadToKey.CMD_COMMON_NON;
+            settingInfo.CmdArg4 = SteelCommonConst.CadToKey.CMD_COMMON_NON;
+            settingInfo.CmdArg5 = SteelCommonConst.CadToKey.CMD_COMMON_NON;
+            settingInfo.CmdArg6 = SteelCommonConst.CadToKey.CMD_COMMON_NON;
+            settingInfo.CmdArg7 = sIniFile;
+            settingInfo.CmdArg8 = bSet ? SteelCommonConst.CadToKey.AUTO_FLG_MASSET : SteelCommonConst.CadToKey.AUTO_FLG_MASCHK;
+            settingInfo.CmdArg9 = sCurrent;
+            RvIniFile.Write<SettingInfo>(Properties.Resources.INI_SFX_SEC_SETTING, settingInfo, sIniFile);
+
+            string sExePath;
+            string sToolPath;
+            string sArg = string.Format("{0} {1} \"{2}\"", SteelCommonConst.CadToKey.CMD_COMMON_ARG_NOBOOT, settingInfo.CmdArg8, sIniFile);
+            ProcessStartInfo processInfo = m_App.GetSkeltonProsess(sSfxHome, sArg, out sExePath, out sToolPath);
+            try
+            {
+                using (Process process = Process.Start(processInfo))
+                {
+                    process.WaitForExit();
+                    if (process.ExitCode != 0)
+                    {
+                        return Result.Cancelled;
+                    }
+                }
+            }
+            catch (SystemException ex)
+            {
+                RvMessageBox.Error(string.Format("すけるTONを起動できませんでした。\n{0}\n{1}", sExePath, ex.Message), null);
+                return Result.Failed;
+            }
+
+            // すけるTONが設定ファイルに書き戻したマスター名称を保存する
+            SettingInfo result = RvIniFile.Read<SettingInfo>(Properties.Resources.INI_SFX_SEC_SETTING, sIniFile);
+            if (string.IsNullOrEmpty(result.CmdArg9))
+            {
+                RvMessageBox.Error("すけるTONからマスター名称が返されませんでした。", null);
+                return Result.Failed;
+            }
+            data.sSkeletonNameAry[0] = result.CmdArg9;
+            data.isSkeletonCreate = true;
+            if (!SteelCreateDataStorage.Instance.SetCommonData01(data, DbDoc, null, RvCommonFuncs.RbnBtnSkeMasterText))
+            {
+                RvMessageBox.Error("マスター名称をプロジェクトに保存できませんでした。", null);
+                return Result.Failed;
+            }
+            sMasterName = result.CmdArg9;
+            return Result.Succeeded;
+        }
+
+        /// <summary>
+        /// ライセンスコード入力ツールを実行する
+        /// </summary>
+        /// <param name="sOption">ツールに渡すオプションとメッセージ</param>
+        /// <param name="sMsg">[out]ツールが出力したメッセージ</param>
+        /// <returns>ツールの終了コード(0:正常 1:キャンセル その他:エラー、起動できない場合-1)</returns>
+        public int WinMessageExec(string sOption, ref string sMsg)
+        {
+            string sSfxHome;
+            if (SteelCommonFuncs.GetSfxPath(out sSfxHome, null, true) < 0)
+            {
+                return -1;
+            }
+
+            string sToolPath = Path.Combine(sSfxHome, "tool");
+            ProcessStartInfo processInfo = new ProcessStartInfo()
+            {
+                UseShellExecute = false,
+                CreateNoWindow = true,
+                RedirectStandardOutput = true,
+                StandardOutputEncoding = Encoding.UTF8,
+                FileName = Path.Combine(sToolPath, LICENSE_TOOL_NAME),
+                Arguments = sOption,
+                WorkingDirectory = sToolPath,
+            };
+            processInfo.EnvironmentVariables["SFX_HOME"] = sSfxHome;
+            try
+            {
+                using (Process process = Process.Start(processInfo))
+                {
+                    sMsg = process.StandardOutput.ReadToEnd().Trim();
+                    process.WaitForExit();
+                    return process.ExitCode;
+                }
+            }
+            catch (SystemException ex)
+            {
+                sMsg = string.Format("ライセンスコード入力ツールを起動できませんでした。\n{0}\n{1}", processInfo.FileName, ex.Message);
+                return -1;
+            }
+        }
+    }
+}

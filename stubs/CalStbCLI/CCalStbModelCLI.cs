@@ -1,0 +1,195 @@
+// Stand-in for the maker's CalStbCLI library, written from its callers: StbModel with its nodes
+// (StbNodes/StbNode) and members (StbMembers: StbColumns, StbPosts, StbGirders, StbBeams,
+// StbBraces), read from the ST-Bridge elements and attributes of the same names.
+using System.Collections.Generic;
+using System.Linq;
+using System.Xml.Linq;
+
+namespace CalStbCLI
+{
+    public partial class CCalStbModelCLI : StbObject
+    {
+        internal CCalStbModelCLI(XElement element, CCalStbRootCLI root) : base(element) { Root = root; }
+
+        internal CCalStbRootCLI Root { get; }
+
+        public CCalStbNodesCLI GetNodes() => new CCalStbNodesCLI(Ensure(Element, "StbNodes"), this);
+
+        public CCalStbMembersCLI GetMembers() => new CCalStbMembersCLI(Ensure(Element, "StbMembers"), this);
+
+        public CCalStbSectionsCLI GetSections() => new CCalStbSectionsCLI(Ensure(Element, "StbSections"), this);
+
+        /// <summary>The objects of one kind under a list element, made by the given view.</summary>
+        internal List<T> List<T>(XElement list, string name, System.Func<XElement, T> make) =>
+            Children(list, name).Select(make).ToList();
+    }
+
+    public class CCalStbNodesCLI : StbObject
+    {
+        private readonly CCalStbModelCLI m_model;
+
+        internal CCalStbNodesCLI(XElement element, CCalStbModelCLI model) : base(element) { m_model = model; }
+
+        /// <summary>The node with that id, or null.</summary>
+        public CCalStbNodeCLI GetNode(int id)
+        {
+            string sId = Text(id);
+            XElement e = Children(Element, "StbNode").FirstOrDefault(n => (string)n.Attribute("id") == sId);
+            return e == null ? null : new CCalStbNodeCLI(e, m_model);
+        }
+
+        /// <summary>All nodes by id.</summary>
+        public IDictionary<int, CCalStbNodeCLI> GetNodes()
+        {
+            var nodes = new SortedDictionary<int, CCalStbNodeCLI>();
+            foreach (XElement e in Children(Element, "StbNode"))
+            {
+                var node = new CCalStbNodeCLI(e, m_model);
+                nodes[node.GetId()] = node;
+            }
+            return nodes;
+        }
+    }
+
+    /// <summary>StbNode: a point in millimetres.</summary>
+    public class CCalStbNodeCLI : StbIdObject
+    {
+        internal CCalStbNodeCLI(XElement element, CCalStbModelCLI model) : base(element, model) { }
+
+        public double GetX() => Dbl("X");
+        public double GetY() => Dbl("Y");
+        public double GetZ() => Dbl("Z");
+    }
+
+    public partial class CCalStbMembersCLI : StbObject
+    {
+        private readonly CCalStbModelCLI m_model;
+
+        internal CCalStbMembersCLI(XElement element, CCalStbModelCLI model) : base(element) { m_model = model; }
+
+        public CCalStbColumnsCLI GetColumns() => new CCalStbColumnsCLI(Ensure(Element, "StbColumns"), m_model);
+        public CCalStbPostsCLI GetPosts() => new CCalStbPostsCLI(Ensure(Element, "StbPosts"), m_model);
+        public CCalStbGirdersCLI GetGirders() => new CCalStbGirdersCLI(Ensure(Element, "StbGirders"), m_model);
+        public CCalStbBeamsCLI GetBeams() => new CCalStbBeamsCLI(Ensure(Element, "StbBeams"), m_model);
+        public CCalStbBracesCLI GetBraces() => new CCalStbBracesCLI(Ensure(Element, "StbBraces"), m_model);
+    }
+
+    public class CCalStbColumnsCLI : StbObject
+    {
+        private readonly CCalStbModelCLI m_model;
+        internal CCalStbColumnsCLI(XElement element, CCalStbModelCLI model) : base(element) { m_model = model; }
+        public List<CCalStbColumnCLI> GetColumns() => m_model.List(Element, "StbColumn", e => new CCalStbColumnCLI(e, m_model));
+    }
+
+    public class CCalStbPostsCLI : StbObject
+    {
+        private readonly CCalStbModelCLI m_model;
+        internal CCalStbPostsCLI(XElement element, CCalStbModelCLI model) : base(element) { m_model = model; }
+        public List<CCalStbPostCLI> GetPosts() => m_model.List(Element, "StbPost", e => new CCalStbPostCLI(e, m_model));
+    }
+
+    public class CCalStbGirdersCLI : StbObject
+    {
+        private readonly CCalStbModelCLI m_model;
+        internal CCalStbGirdersCLI(XElement element, CCalStbModelCLI model) : base(element) { m_model = model; }
+        public List<CCalStbGirderCLI> GetGirders() => m_model.List(Element, "StbGirder", e => new CCalStbGirderCLI(e, m_model));
+    }
+
+    public class CCalStbBeamsCLI : StbObject
+    {
+        private readonly CCalStbModelCLI m_model;
+        internal CCalStbBeamsCLI(XElement element, CCalStbModelCLI model) : base(element) { m_model = model; }
+        public List<CCalStbBeamCLI> GetBeams() => m_model.List(Element, "StbBeam", e => new CCalStbBeamCLI(e, m_model));
+    }
+
+    public class CCalStbBracesCLI : StbObject
+    {
+        private readonly CCalStbModelCLI m_model;
+        internal CCalStbBracesCLI(XElement element, CCalStbModelCLI model) : base(element) { m_model = model; }
+        public List<CCalStbBraceCLI> GetBraces() => m_model.List(Element, "StbBrace", e => new CCalStbBraceCLI(e, m_model));
+    }
+
+    /// <summary>StbColumn: a member from its bottom node to its top node.</summary>
+    public class CCalStbColumnCLI : CCalStbElementCLI
+    {
+        internal CCalStbColumnCLI(XElement element, CCalStbModelCLI model) : base(element, model) { }
+
+        public int GetIdSection() => Int("id_section");
+        public int GetIdNodeBottom() => Int("id_node_bottom");
+        public int GetIdNodeTop() => Int("id_node_top");
+        /// <summary>Rotation of the section in degrees.</summary>
+        public double GetRotate() => Dbl("rotate");
+        /// <summary>"RC", "S", "SRC" or "CFT".</summary>
+        public string GetKindStructure() => Str("kind_structure");
+        public double GetOffsetX() => Dbl("offset_X");
+        public double GetOffsetY() => Dbl("offset_Y");
+        public double GetOffsetBottomX() => Dbl("offset_bottom_X");
+        public double GetOffsetBottomY() => Dbl("offset_bottom_Y");
+        public double GetOffsetBottomZ() => Dbl("offset_bottom_Z");
+        public double GetOffsetTopX() => Dbl("offset_top_X");
+        public double GetOffsetTopY() => Dbl("offset_top_Y");
+        public double GetOffsetTopZ() => Dbl("offset_top_Z");
+        public string GetConditionBottom() => Str("condition_bottom");
+        public string GetConditionTop() => Str("condition_top");
+        /// <summary>Height of the splice above the bottom node; DBL_MIN when the file gives none.</summary>
+        public double GetJointBottom() => Optional("joint_bottom");
+        /// <summary>Height of the splice below the top node; DBL_MIN when the file gives none.</summary>
+        public double GetJointTop() => Optional("joint_top");
+    }
+
+    /// <summary>StbPost: a column standing on a girder.</summary>
+    public class CCalStbPostCLI : CCalStbColumnCLI
+    {
+        internal CCalStbPostCLI(XElement element, CCalStbModelCLI model) : base(element, model) { }
+    }
+
+    /// <summary>StbGirder: a member from its start node to its end node.</summary>
+    public class CCalStbGirderCLI : CCalStbElementCLI
+    {
+        internal CCalStbGirderCLI(XElement element, CCalStbModelCLI model) : base(element, model) { }
+
+        public int GetIdSection() => Int("id_section");
+        public int GetIdNodeStart() => Int("id_node_start");
+        public int GetIdNodeEnd() => Int("id_node_end");
+        /// <summary>Rotation of the section in degrees.</summary>
+        public double GetRotate() => Dbl("rotate");
+        /// <summary>Horizontal offset of the whole member.</summary>
+        public double GetOffset() => Dbl("offset");
+        /// <summary>Vertical offset of the whole member.</summary>
+        public double GetLevel() => Dbl("level");
+        public double GetJointStart() => Dbl("joint_start");
+        public double GetJointEnd() => Dbl("joint_end");
+        /// <summary>How the start is joined (CCalStbConstCLI.STB_KIND_JOINT_*).</summary>
+        public string GetKindJointStart() => Str("kind_joint_start");
+        public string GetKindJointEnd() => Str("kind_joint_end");
+        public double GetOffsetStartX() => Dbl("offset_start_X");
+        public double GetOffsetStartY() => Dbl("offset_start_Y");
+        public double GetOffsetStartZ() => Dbl("offset_start_Z");
+        public double GetOffsetEndX() => Dbl("offset_end_X");
+        public double GetOffsetEndY() => Dbl("offset_end_Y");
+        public double GetOffsetEndZ() => Dbl("offset_end_Z");
+    }
+
+    /// <summary>StbBeam: a girder that is a small beam.</summary>
+    public class CCalStbBeamCLI : CCalStbGirderCLI
+    {
+        internal CCalStbBeamCLI(XElement element, CCalStbModelCLI model) : base(element, model) { }
+    }
+
+    /// <summary>StbBrace: a member from its start node to its end node.</summary>
+    public class CCalStbBraceCLI : CCalStbElementCLI
+    {
+        internal CCalStbBraceCLI(XElement element, CCalStbModelCLI model) : base(element, model) { }
+
+        public int GetIdSection() => Int("id_section");
+        public int GetIdNodeStart() => Int("id_node_start");
+        public int GetIdNodeEnd() => Int("id_node_end");
+        public double GetRotate() => Dbl("rotate");
+        public double GetOffsetStartX() => Dbl("offset_start_X");
+        public double GetOffsetStartY() => Dbl("offset_start_Y");
+        public double GetOffsetStartZ() => Dbl("offset_start_Z");
+        public double GetOffsetEndX() => Dbl("offset_end_X");
+        public double GetOffsetEndY() => Dbl("offset_end_Y");
+        public double GetOffsetEndZ() => Dbl("offset_end_Z");
+    }
+}

@@ -1,0 +1,87 @@
+// Plain stand-in for Autodesk Revit's API (RevitAPI): per-view graphic overrides of elements and
+// categories shown or hidden in a view. Changes are undone with their transaction.
+using System;
+using System.Collections.Generic;
+
+namespace Autodesk.Revit.DB
+{
+    public class OverrideGraphicSettings
+    {
+        public OverrideGraphicSettings()
+        {
+            ProjectionLineColor = Color.InvalidColorValue;
+            SurfaceForegroundPatternColor = Color.InvalidColorValue;
+            CutForegroundPatternColor = Color.InvalidColorValue;
+            SurfaceForegroundPatternId = ElementId.InvalidElementId;
+            CutForegroundPatternId = ElementId.InvalidElementId;
+            IsSurfaceForegroundPatternVisible = true;
+        }
+
+        public OverrideGraphicSettings(OverrideGraphicSettings other)
+        {
+            ProjectionLineColor = other.ProjectionLineColor;
+            SurfaceForegroundPatternColor = other.SurfaceForegroundPatternColor;
+            CutForegroundPatternColor = other.CutForegroundPatternColor;
+            SurfaceForegroundPatternId = other.SurfaceForegroundPatternId;
+            CutForegroundPatternId = other.CutForegroundPatternId;
+            IsSurfaceForegroundPatternVisible = other.IsSurfaceForegroundPatternVisible;
+            Transparency = other.Transparency;
+            Halftone = other.Halftone;
+        }
+
+        public Color ProjectionLineColor { get; private set; }
+        public Color SurfaceForegroundPatternColor { get; private set; }
+        public Color CutForegroundPatternColor { get; private set; }
+        public ElementId SurfaceForegroundPatternId { get; private set; }
+        public ElementId CutForegroundPatternId { get; private set; }
+        public bool IsSurfaceForegroundPatternVisible { get; private set; }
+        public int Transparency { get; private set; }
+        public bool Halftone { get; private set; }
+
+        public OverrideGraphicSettings SetProjectionLineColor(Color color) { ProjectionLineColor = color; return this; }
+        public OverrideGraphicSettings SetSurfaceForegroundPatternColor(Color color) { SurfaceForegroundPatternColor = color; return this; }
+        public OverrideGraphicSettings SetCutForegroundPatternColor(Color color) { CutForegroundPatternColor = color; return this; }
+        public OverrideGraphicSettings SetSurfaceForegroundPatternId(ElementId fillPatternId) { SurfaceForegroundPatternId = fillPatternId; return this; }
+        public OverrideGraphicSettings SetCutForegroundPatternId(ElementId fillPatternId) { CutForegroundPatternId = fillPatternId; return this; }
+        public OverrideGraphicSettings SetSurfaceForegroundPatternVisible(bool visible) { IsSurfaceForegroundPatternVisible = visible; return this; }
+        public OverrideGraphicSettings SetSurfaceTransparency(int transparency)
+        {
+            if (transparency < 0 || transparency > 100) throw new ArgumentOutOfRangeException("transparency");
+            Transparency = transparency;
+            return this;
+        }
+        public OverrideGraphicSettings SetHalftone(bool halftone) { Halftone = halftone; return this; }
+    }
+
+    public partial class View
+    {
+        private readonly Dictionary<ElementId, OverrideGraphicSettings> m_overrides = new Dictionary<ElementId, OverrideGraphicSettings>();
+        private readonly HashSet<ElementId> m_hiddenCategories = new HashSet<ElementId>();
+
+        public void SetElementOverrides(ElementId elementId, OverrideGraphicSettings overrideGraphicSettings)
+        {
+            if (Document.GetElement(elementId) == null) throw new ArgumentException("The id is not the id of an element of the document.", "elementId");
+            if (IsTemplate) throw new Autodesk.Revit.Exceptions.InvalidOperationException("A view template has no element overrides.");
+            OverrideGraphicSettings old;
+            bool had = m_overrides.TryGetValue(elementId, out old);
+            Document.RecordUndo(() => { if (had) m_overrides[elementId] = old; else m_overrides.Remove(elementId); });
+            m_overrides[elementId] = new OverrideGraphicSettings(overrideGraphicSettings);
+        }
+
+        /// <summary>The element's overrides in the view (no overrides when none were set).</summary>
+        public OverrideGraphicSettings GetElementOverrides(ElementId elementId)
+        {
+            OverrideGraphicSettings settings;
+            return m_overrides.TryGetValue(elementId, out settings) ? new OverrideGraphicSettings(settings) : new OverrideGraphicSettings();
+        }
+
+        public bool GetCategoryHidden(ElementId categoryId) { return m_hiddenCategories.Contains(categoryId); }
+
+        public void SetCategoryHidden(ElementId categoryId, bool hide)
+        {
+            bool was = m_hiddenCategories.Contains(categoryId);
+            Document.RecordUndo(() => { if (was) m_hiddenCategories.Add(categoryId); else m_hiddenCategories.Remove(categoryId); });
+            if (hide) m_hiddenCategories.Add(categoryId); else m_hiddenCategories.Remove(categoryId);
+        }
+    }
+}

@@ -1,0 +1,234 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Windows.Forms;
+using Autodesk.Revit.DB;
+using Autodesk.Revit.UI;
+using RevitHost;
+using RvCommon;
+using Xunit;
+
+namespace CreateSteelDetail.Tests
+{
+    /// <summary>
+    /// The jobs of Commands.cs, each through its command class with its dialog driven from here.
+    /// Gated commands are tried behind the licence gate (document and paths set, ExecuteMain called).
+    /// </summary>
+    public class CommandsJobTests
+    {
+        private static T Control<T>(Form form, string name) where T : System.Windows.Forms.Control
+        {
+            return DialogDriver.Controls(form).OfType<T>().First(c => c.Name == name);
+        }
+
+        /// <summary>Presses the named button of the dialog of type TForm; message boxes are noted and answered OK.</summary>
+        private static Action<Form> Answer<TForm>(Action<TForm> fill, string button, System.Collections.Generic.List<string> messages) where TForm : Form
+        {
+            return form =>
+            {
+                if (DialogDriver.IsMessageBox(form))
+                {
+                    messages.Add(DialogDriver.MessageBoxText(form));
+                    DialogDriver.Press(form, DialogResult.OK);
+                    return;
+                }
+                fill((TForm)form);
+                Control<Button>(form, button).PerformClick();
+            };
+        }
+
+        private static T Behind<T>(Document doc) where T : SteelCommandBase, new()
+        {
+            DialogDriver.Start();
+            T command = new T();
+            command.DbDoc = doc;
+            command.UiDoc = TestHost.Session.UIApplication.ActiveUIDocument;
+            command.AssemblyPath = TestHost.AddInFolder;
+            return command;
+        }
+
+        private static Result Run(SteelCommandBase command)
+        {
+            string msg = string.Empty;
+            return command.ExecuteMain(new ExternalCommandData(TestHost.Session.UIApplication), ref msg, new ElementSet());
+        }
+
+        [Fact]
+        public void EditMappingFile_ChoosesRug2022_AndRefusesAMissingFile()
+        {
+            Document doc = TestHost.Session.OpenDocument("EditMapping");
+            var messages = new System.Collections.Generic.List<string>();
+            DialogDriver.Handler = Answer<EditMappingFileDlg>(f => Control<RadioButton>(f, "rdoRug2022").Checked = true, "btnOK", messages);
+            string rug2022 = Path.Combine(TestHost.AddInFolder, "SteelDefine_RUG2022.xml");
+            try
+            {
+                Assert.Equal(Result.Succeeded, Run(Behind<EditMappingFile>(doc)));
+                Assert.Equal(SteelSystemCommon.UseFamilyTypeMode.RUG2022, SteelSystemCommon.Instance.UseFamilyType);
+                Assert.EndsWith("[RUG2022準拠]", App.CmdButtonEditMapFile.ItemText);
+                SteelSystemCommon.Instance.LoadXml(TestHost.AddInFolder);
+                Assert.Equal("SteelDefine_RUG2022.xml", SteelSystemCommon.Instance.GetParamValue(SteelSystemCommon.ParamKey.STEEL_DEFINE_XML));
+
+                File.Move(rug2022, rug2022 + ".away");
+                Assert.Equal(Result.Failed, Run(Behind<EditMappingFile>(doc)));
+                Assert.Contains("使用するマッピングファイルがないため変更できません", Assert.Single(messages));
+            }
+            finally
+            {
+                if (File.Exists(rug2022 + ".away"))
+                {
+                    File.Move(rug2022 + ".away", rug2022);
+                }
+                SteelSystemCommon.Instance.SaveParam(TestHost.AddInFolder, SteelSystemCommon.ParamKey.STEEL_DEFINE_XML, "SteelDefine_RUG.xml", false, null);
+                SteelSystemCommon.Instance.LoadXml(TestHost.AddInFolder);
+                App.SetCmdButtonEditMappingLabel(0);
+            }
+        }
+
+        [Fact]
+        public void FamilyMappingCheck_AsksAgainAfterAWrongPick_AndRatesEachMapping()
+        {
+            Document doc = TestHost.Session.OpenDocument("MappingCheck");
+            string dir = Path.Combine(Path.GetTempPath(), "fmc-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(dir);
+            string sharedFile = Path.Combine(dir, "shared.txt");
+            File.WriteAllText(sharedFile, string.Empty);
+            TestHost.Session.Application.SharedParametersFilename = sharedFile;
+            DefinitionGroup group = TestHost.Session.Application.OpenSharedParameterFile().Groups.Create("S");
+            CategorySet cats = new CategorySet();
+            cats.Insert(Category.GetCategory(doc, BuiltInCategory.OST_StructuralColumns));
+            cats.Insert(Category.GetCategory(doc, BuiltInCategory.OST_StructuralFraming));
+            FamilyInstance column;
+            FamilyInstance beam;
+            using (Transaction tr = new Transaction(doc, "members"))
+            {
+                tr.Start();
+                foreach (string name in new[] { "H", "B", "t1", "t2" })
+                {
+                    doc.ParameterBindings.Insert(group.Definitions.Create(new ExternalDefinitionCreationOptions(name, SpecTypeId.Length)), new TypeBinding(cats));
+                }
+                Level level = Level.Create(doc, 0.0);
+                column = doc.Create.NewFamilyInstance(XYZ.Zero, Symbol(doc, dir, "RUG2022_S柱_H形鋼", BuiltInCategory.OST_StructuralColumns), level, Autodesk.Revit.DB.Structure.StructuralType.Column);
+                beam = doc.Create.NewFamilyInstance(Line.CreateBound(XYZ.Zero, new XYZ(20, 0, 0)), Symbol(doc, dir, "RUG2022_S梁_H形鋼", BuiltInCategory.OST_StructuralFraming), level, Autodesk.Revit.DB.Structure.StructuralType.Beam);
+                tr.Commit();
+            }
+            var messages = new System.Collections.Generic.List<string>();
+            DialogDriver.Handler = Answer<Form>(f => { }, "btnOK", messages);
+            FamilyMappingCheck command = Behind<FamilyMappingCheck>(doc);
+            // the beam picked where a column is asked for is refused, and the column asked again
+            command.UiDoc.Selection.QueuePick(beam.Id);
+            command.UiDoc.Selection.QueuePick(column.Id);
+            command.UiDoc.Selection.QueuePick(beam.Id);
+            try
+            {
+                Assert.Equal(Result.Succeeded, Run(command));
+            }
+            finally
+            {
+                TestHost.Session.Application.SharedParametersFilename = string.Empty;
+                Directory.Delete(dir, true);
+            }
+            Assert.Equal(2, messages.Count);
+            Assert.Equal("S造の構造柱ファミリを選択してください。", messages[0]);
+            Assert.Contains("〇 【RUG2022準拠】： 柱=一致(ColumnH) 梁=一致(BeamH)", messages[1]);
+            Assert.Contains("Ｘ 【旧ファミリ仕様】： 柱=不一致 梁=不一致", messages[1]);
+            Assert.Equal(SteelSystemCommon.UseFamilyTypeMode.RUG2018, SteelSystemCommon.Instance.UseFamilyType);
+        }
+
+        private static FamilySymbol Symbol(Document doc, string dir, string family, BuiltInCategory category)
+        {
+            string file = Path.Combine(dir, family + ".rfa");
+            File.WriteAllBytes(file, new byte[0]);
+            FamilySymbol symbol;
+            Assert.True(doc.LoadFamilySymbol(file, "H-400x200", out symbol));
+            symbol.Family.FamilyCategory = Category.GetCategory(doc, category);
+            symbol.Activate();
+            return symbol;
+        }
+
+        [Fact]
+        public void SelectSkeletonMaster_NeedsASavedProject_ThenLabelsTheChosenMaster()
+        {
+            Document doc = TestHost.Session.OpenDocument("Master");
+            var messages = new System.Collections.Generic.List<string>();
+            DialogDriver.Handler = Answer<Form>(f => { }, "btnOK", messages);
+            Assert.Equal(Result.Failed, Run(Behind<SelectSkeletonMaster>(doc)));
+            Assert.Contains("保存", Assert.Single(messages));
+
+            doc.PathName = Path.Combine(Path.GetTempPath(), "Master.rvt");
+            Environment.SetEnvironmentVariable("SFX_MASTER", "S造_RCS");
+            try
+            {
+                Assert.Equal(Result.Succeeded, Run(Behind<SelectSkeletonMaster>(doc)));
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("SFX_MASTER", null);
+            }
+            Assert.Equal(RvCommonFuncs.RbnBtnSkeMasterText + "\n[S造_RCS]", App.CmdButtonSelSkeletonMaster.ItemText);
+            App.SetCmdButtonSelSkeletonMasterLabel(string.Empty);
+        }
+
+        [Fact]
+        public void SetRCSJointStructure_StoresTheFlagInTheDocument()
+        {
+            Document doc = TestHost.Session.OpenDocument("Rcs");
+            var messages = new System.Collections.Generic.List<string>();
+            DialogDriver.Handler = Answer<SteelColumnRCDlg>(f => Control<CheckBox>(f, "chkRcs").Checked = true, "btnOK", messages);
+            Assert.Equal(Result.Succeeded, Run(Behind<SetRCSJointStructure>(doc)));
+            var data = new SteelCreateDataStorage.CommonData01();
+            Assert.True(SteelCreateDataStorage.Instance.GetCommonData01(ref data, doc));
+            Assert.True(data.isRcSFlg);
+            Assert.EndsWith("[あり]", App.CmdButtonRCSJointStruct.ItemText);
+            App.SetCmdButtonRCSJointStructureLabel(false);
+        }
+
+        [Fact]
+        public void DispVerInfo_ShowsTheHistory_AndSavesThePopupChoice()
+        {
+            DialogDriver.Start();
+            string shown = null;
+            var messages = new System.Collections.Generic.List<string>();
+            DialogDriver.Handler = Answer<SteelDetailVerInfo>(f =>
+            {
+                shown = Control<TextBox>(f, "txtVerInfo").Text;
+                Control<CheckBox>(f, "chkPopup").Checked = false;
+            }, "btnClose", messages);
+            string msg;
+            try
+            {
+                Assert.Equal(Result.Succeeded, TestHost.Session.Press("DispVerInfo", out msg));
+                Assert.Contains("Ver 1.0.0", shown);
+                SteelSystemCommon.Instance.LoadXml(TestHost.AddInFolder);
+                Assert.Equal("0", SteelSystemCommon.Instance.GetParamValue(SteelSystemCommon.ParamKey.UPDATE_POPUP));
+            }
+            finally
+            {
+                SteelSystemCommon.Instance.SaveParam<int>(TestHost.AddInFolder, SteelSystemCommon.ParamKey.UPDATE_POPUP, SteelSystemCommon.SectionName.Common, 1);
+            }
+        }
+
+        [Fact]
+        public void LicenseManager_PermissionCodeIsRefusedByTheTool()
+        {
+            DialogDriver.Start();
+            var messages = new System.Collections.Generic.List<string>();
+            DialogDriver.Handler = Answer<LicenseManagerDlg>(f => { }, "btnACode", messages);
+            string msg;
+            Assert.Equal(Result.Failed, TestHost.Session.Press("LicenseManager", out msg));
+            Assert.Contains("許可コード(Aコード)が正しくありません", Assert.Single(messages));
+        }
+
+        [Fact]
+        public void PathInfo_ListsTheModulePaths()
+        {
+            DialogDriver.Start();
+            string shown = null;
+            var messages = new System.Collections.Generic.List<string>();
+            DialogDriver.Handler = Answer<SteelDetailPathInfo>(f => shown = Control<TextBox>(f, "txtPathInfo").Text, "btnClose", messages);
+            string msg;
+            Assert.Equal(Result.Succeeded, TestHost.Session.Press("PathInfo", out msg));
+            Assert.Contains("CreateSteelDetail.dll", shown);
+            Assert.Contains("SteelDefine_RUG.xml", shown);
+        }
+    }
+}
