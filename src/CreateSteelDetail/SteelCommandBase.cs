@@ -120,6 +120,110 @@ namespace CreateSteelDetail
         }
 
         /// <summary>
+        /// ビュー内の詳細部材を取得する。
+        /// アセンブリインスタンスと、どのアセンブリにも含まれない要素(ボルト等)を分けて返す
+        /// </summary>
+        /// <param name="assemblyIds">[in/out]アセンブリインスタンスのIDリスト(追加する)</param>
+        /// <param name="elementIds">[in/out]アセンブリに含まれない要素のIDリスト(追加する)</param>
+        /// <param name="threadBar">進捗バー(null可)。キャンセルされた場合は中断する</param>
+        /// <param name="log">トレース出力先のログ(null可)</param>
+        /// <param name="view">対象ビュー</param>
+        /// <param name="onlyNoDetailElement">ビューで非表示になっている要素のみを取得する場合true(再表示用)、表示中の要素のみの場合false</param>
+        /// <param name="onlyDetailElement">詳細部材の情報(拡張ストレージ)を持つ要素のみを取得する場合true</param>
+        /// <param name="owner">メッセージの親ウィンドウ(null可)</param>
+        /// <returns>処理結果(0:正常 1:キャンセル -1:対象外のビュー)</returns>
+        public int GetDetailElementIds(ref List<ElementId> assemblyIds, ref List<ElementId> elementIds, RvTreadProgressBar threadBar, RvLogOut log,
+            View view, bool onlyNoDetailElement = false, bool onlyDetailElement = false, System.Windows.Forms.IWin32Window owner = null)
+        {
+            if (view == null || view.IsTemplate)
+            {
+                RvMessageBox.Error("詳細部材を取得できないビューです。", owner);
+                return -1;
+            }
+
+            // ビューに表示できる要素(モデル要素とこのビューの注釈)を集める
+            List<Element> viewElems = new List<Element>();
+            foreach (Element elem in new FilteredElementCollector(DbDoc).WhereElementIsNotElementType())
+            {
+                if (!elem.CanBeHidden(view))
+                {
+                    continue;
+                }
+                // 再表示は非表示の要素、非表示は表示中の要素が対象
+                if (elem.IsHidden(view) != onlyNoDetailElement)
+                {
+                    continue;
+                }
+                viewElems.Add(elem);
+            }
+
+            if (threadBar != null)
+            {
+                threadBar.SetRange(0, viewElems.Count);
+            }
+
+            // アセンブリの構成要素はアセンブリ側で扱う
+            HashSet<ElementId> memberIds = new HashSet<ElementId>();
+            foreach (Element elem in viewElems)
+            {
+                AssemblyInstance asmbInst = elem as AssemblyInstance;
+                if (asmbInst != null)
+                {
+                    memberIds.UnionWith(asmbInst.GetMemberIds());
+                }
+            }
+
+            int nAssembly = 0;
+            int nElement = 0;
+            int nPos = 0;
+            foreach (Element elem in viewElems)
+            {
+                if (threadBar != null)
+                {
+                    if (threadBar.Canceled)
+                    {
+                        if (log != null)
+                        {
+                            log.Trace(RvLogOut.logOutLevel.Log, 0, "詳細部材の取得がキャンセルされました。");
+                        }
+                        return 1;
+                    }
+                    threadBar.SetPos(++nPos);
+                }
+
+                if (elem is AssemblyInstance)
+                {
+                    assemblyIds.Add(elem.Id);
+                    nAssembly++;
+                    continue;
+                }
+                if (memberIds.Contains(elem.Id))
+                {
+                    continue;
+                }
+                if (onlyDetailElement)
+                {
+                    string sGroupType;
+                    string sPartsType;
+                    int nCreatePosition;
+                    int nCreateFlag;
+                    if (!SteelCommonFuncs.GetDetailStorage(DbDoc, elem.Id, out sGroupType, out sPartsType, out nCreatePosition, out nCreateFlag))
+                    {
+                        continue;
+                    }
+                }
+                elementIds.Add(elem.Id);
+                nElement++;
+            }
+
+            if (log != null)
+            {
+                log.Trace(RvLogOut.logOutLevel.Log, 0, "ビュー[{0}]の詳細部材 アセンブリ:{1} 要素:{2}", view.Name, nAssembly, nElement);
+            }
+            return 0;
+        }
+
+        /// <summary>
         /// 終了メッセージを表示する
         /// </summary>
         /// <param name="sMsg">追加のメッセージ(空の場合は終了のみ)</param>

@@ -323,5 +323,43 @@ namespace RvCommon
             }
             return dTotal;
         }
+
+        /// <summary>
+        /// グループボックスの見出しチェックボックスに合わせて、グループ内の項目を有効／無効(折りたたみ)にする
+        /// </summary>
+        /// <param name="chkGroup">グループの見出しチェックボックス(グループボックス内に置かれる)</param>
+        /// <param name="grpBox">グループボックス</param>
+        public static void ManageCheckGroupBox(System.Windows.Forms.CheckBox chkGroup, System.Windows.Forms.GroupBox grpBox)
+        {
+            // 見出しのチェックボックス自体は常に操作できるようにし、それ以外の項目だけを切り替える
+            foreach (System.Windows.Forms.Control ctrl in grpBox.Controls)
+            {
+                if (ctrl == chkGroup)
+                {
+                    continue;
+                }
+                ctrl.Enabled = chkGroup.Checked;
+            }
+        }
+
+        /// <summary>
+        /// 文字列末尾の連番(数字)を削除する
+        /// 例: アセンブリタイプ名 "GJ12" → プレフィックス "GJ"
+        /// </summary>
+        /// <param name="sName">名称</param>
+        /// <returns>末尾の数字を除いた名称(nullの場合は空文字)</returns>
+        public static string DeleteNumberString(string sName)
+        {
+            if (string.IsNullOrEmpty(sName))
+            {
+                return string.Empty;
+            }
+            int nEnd = sName.Length;
+            while (nEnd > 0 && sName[nEnd - 1] >= '0' && sName[nEnd - 1] <= '9')
+            {
+                nEnd--;
+            }
+            return sName.Substring(0, nEnd);
+        }
     }
 }

@@ -2,11 +2,16 @@
 // on the command line; message boxes and dialogs are answered from --answer (in order), else with
 // OK, Yes or the dialog's Cancel. Prints each Result and message.
 //
-//   RevitHost.exe [--addin PATH] [--sfx-home DIR] [--answer ok|yes|no|cancel]... [BUTTON]...
+// Picks come from --pick ID[,ID...] (one pick each, in order); the document's elements are printed
+// when it opens.
+//
+//   RevitHost.exe [--addin PATH] [--sfx-home DIR] [--answer ok|yes|no|cancel]... [--pick IDS]... [BUTTON]...
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Windows.Forms;
+using Autodesk.Revit.DB;
 using Autodesk.Revit.UI;
 
 namespace RevitHost
@@ -22,12 +27,14 @@ namespace RevitHost
             if (string.IsNullOrEmpty(sfxHome)) sfxHome = Path.GetFullPath(Path.Combine(here, "..", "..", "..", "..", "Sfx"));
             Queue<DialogResult> answers = new Queue<DialogResult>();
             List<string> buttons = new List<string>();
+            List<ElementId[]> picks = new List<ElementId[]>();
             for (int i = 0; i < args.Length; i++)
             {
                 switch (args[i])
                 {
                     case "--addin": addIn = Path.GetFullPath(args[++i]); break;
                     case "--sfx-home": sfxHome = Path.GetFullPath(args[++i]); break;
+                    case "--pick": picks.Add(args[++i].Split(',').Select(id => new ElementId(long.Parse(id))).ToArray()); break;
                     case "--answer": answers.Enqueue((DialogResult)Enum.Parse(typeof(DialogResult), args[++i], true)); break;
                     default: buttons.Add(args[i]); break;
                 }
@@ -42,7 +49,15 @@ namespace RevitHost
             RevitSession session = new RevitSession();
             if (session.Start(addIn) != Result.Succeeded) return 1;
             session.PrintRibbon();
-            session.OpenDocument("Project1");
+            Document document = session.OpenDocument("Project1");
+            foreach (Element element in new FilteredElementCollector(document))
+            {
+                Console.WriteLine("Element " + element.Id + " " + element.GetType().Name + " \"" + element.Name + "\"");
+            }
+            foreach (ElementId[] pick in picks)
+            {
+                session.UIApplication.ActiveUIDocument.Selection.QueuePick(pick);
+            }
             foreach (string name in buttons)
             {
                 string message;

@@ -30,22 +30,20 @@ namespace RevitHost
         public Assembly AddInAssembly { get; private set; }
         public TextWriter Log { get; set; } = Console.Out;
 
-        /// <summary>Loads the add-in and calls OnStartup of each IExternalApplication it holds.</summary>
-        public Result Start(string addInPath)
+        /// <summary>
+        /// Loads the add-in and calls OnStartup of its application class, named as Revit's .addin
+        /// manifest names it (FullClassName).
+        /// </summary>
+        public Result Start(string addInPath, string fullClassName = "CreateSteelDetail.App")
         {
             // The add-in joins its own folder from a Windows path: it runs in its own folder, as
             // its files sit there.
             Directory.SetCurrentDirectory(Path.GetDirectoryName(addInPath));
             AddInAssembly = Assembly.LoadFrom(addInPath);
-            Result result = Result.Succeeded;
-            foreach (Type type in AddInAssembly.GetTypes().Where(t => typeof(IExternalApplication).IsAssignableFrom(t) && !t.IsAbstract))
-            {
-                IExternalApplication addIn = (IExternalApplication)Activator.CreateInstance(type);
-                m_addIns.Add(addIn);
-                Result started = addIn.OnStartup(UIControlledApplication);
-                Log.WriteLine("OnStartup " + type.FullName + ": " + started);
-                if (started != Result.Succeeded) result = started;
-            }
+            IExternalApplication addIn = (IExternalApplication)AddInAssembly.CreateInstance(fullClassName);
+            m_addIns.Add(addIn);
+            Result result = addIn.OnStartup(UIControlledApplication);
+            Log.WriteLine("OnStartup " + fullClassName + ": " + result);
             RegisterCommandIds();
             return result;
         }

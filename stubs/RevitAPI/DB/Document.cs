@@ -165,15 +165,6 @@ namespace Autodesk.Revit.DB
             return m_defaultTypes.TryGetValue(defaultTypeId, out id) && GetElement(id) != null ? id : ElementId.InvalidElementId;
         }
 
-        public void SetDefaultElementTypeId(ElementTypeGroup defaultTypeId, ElementId typeId)
-        {
-            if (!(GetElement(typeId) is ElementType)) throw new ArgumentException("The id is not the id of an element type.", "typeId");
-            ElementId old;
-            bool had = m_defaultTypes.TryGetValue(defaultTypeId, out old);
-            RecordUndo(() => { if (had) m_defaultTypes[defaultTypeId] = old; else m_defaultTypes.Remove(defaultTypeId); });
-            m_defaultTypes[defaultTypeId] = typeId;
-        }
-
         /// <summary>What Revit's default project template holds.</summary>
         private void Seed()
         {

@@ -220,15 +220,11 @@ namespace Autodesk.Revit.UI
 
         public ElementId ViewId { get; private set; }
 
-        /// <summary>The window's corners in model coordinates (lower left, upper right).</summary>
+        /// <summary>The window's corners in model coordinates (lower left, upper right); before any zoom, a
+        /// 100-foot square about the origin.</summary>
         public IList<XYZ> GetZoomCorners()
         {
             return m_corners == null ? new List<XYZ> { new XYZ(-50, -50, 0), new XYZ(50, 50, 0) } : new List<XYZ>(m_corners);
-        }
-
-        public void ZoomAndCenterRectangle(XYZ viewCorner1, XYZ viewCorner2)
-        {
-            m_corners = new List<XYZ> { viewCorner1, viewCorner2 };
         }
 
         /// <summary>Zooms to the box around the model elements shown in the view.</summary>

@@ -79,31 +79,6 @@ namespace Autodesk.Revit.DB
             return m_members.Where(id => Document.GetElement(id) != null).ToList();
         }
 
-        public void AddMemberIds(ICollection<ElementId> memberIds)
-        {
-            List<ElementId> saved = new List<ElementId>(m_members);
-            Document.RecordUndo(() => m_members = saved);
-            m_members = m_members.Union(memberIds).ToList();
-        }
-
-        public void RemoveMemberIds(ICollection<ElementId> memberIds)
-        {
-            List<ElementId> saved = new List<ElementId>(m_members);
-            Document.RecordUndo(() => m_members = saved);
-            m_members = m_members.Except(memberIds).ToList();
-        }
-
-        /// <summary>Dissolves the assembly, keeping its members; returns them.</summary>
-        public ICollection<ElementId> Disassemble()
-        {
-            ICollection<ElementId> members = GetMemberIds();
-            List<ElementId> saved = new List<ElementId>(m_members);
-            Document.RecordUndo(() => m_members = saved);
-            m_members = new List<ElementId>();
-            Document.Delete(Id);
-            return members;
-        }
-
         internal override IEnumerable<ElementId> GetDependentIds() { return GetMemberIds(); }
 
         internal override IEnumerable<GeometryObject> GetGeometryObjects(Options options)

@@ -131,14 +131,6 @@ namespace Autodesk.Revit.Creation
             return m_document.AddElement(new Dimension(m_document, view, references, true));
         }
 
-        public Dimension NewDimension(View view, Line line, ReferenceArray references)
-        {
-            if (view == null) throw new ArgumentNullException("view");
-            if (references == null || references.Size < 2) throw new ArgumentException("A dimension needs two references.", "references");
-            m_document.RequireTransaction();
-            return m_document.AddElement(new Dimension(m_document, view, references, false));
-        }
-
         public ModelCurve NewModelCurve(Curve curve, SketchPlane sketchPlane)
         {
             if (curve == null) throw new ArgumentNullException("curve");

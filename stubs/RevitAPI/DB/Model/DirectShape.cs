@@ -95,12 +95,6 @@ namespace Autodesk.Revit.DB
             set { string old = m_applicationId; Document.RecordUndo(() => m_applicationId = old); m_applicationId = value ?? string.Empty; }
         }
 
-        public string ApplicationDataId
-        {
-            get { return m_applicationDataId; }
-            set { string old = m_applicationDataId; Document.RecordUndo(() => m_applicationDataId = old); m_applicationDataId = value ?? string.Empty; }
-        }
-
         /// <summary>Sets the element's geometry (solids, curves, points, meshes, geometry instances).</summary>
         public void SetShape(IList<GeometryObject> shape)
         {

@@ -51,18 +51,6 @@ namespace Autodesk.Revit.DB
         internal override bool Matches(Element element) { return m_filters.Any(f => f.PassesFilter(element)); }
     }
 
-    public class LogicalAndFilter : ElementFilter
-    {
-        private readonly List<ElementFilter> m_filters;
-        public LogicalAndFilter(IList<ElementFilter> filters) : base(false)
-        {
-            if (filters == null || filters.Count == 0) throw new ArgumentException("No filters.", "filters");
-            m_filters = new List<ElementFilter>(filters);
-        }
-        public LogicalAndFilter(ElementFilter filter1, ElementFilter filter2) : this(new List<ElementFilter> { filter1, filter2 }) { }
-        internal override bool Matches(Element element) { return m_filters.All(f => f.PassesFilter(element)); }
-    }
-
     public class ElementArray : System.Collections.IEnumerable
     {
         private readonly List<Element> m_items = new List<Element>();

@@ -95,8 +95,6 @@ namespace Autodesk.Revit.DB
             }
         }
         public FamilyPlacementType FamilyPlacementType { get; internal set; }
-        public bool IsEditable { get { return true; } }
-        public bool IsInPlace { get { return false; } }
 
         /// <summary>Stand-in: a family of the given name, as loading its file makes it.</summary>
         internal static Family Create(Document document, string name)

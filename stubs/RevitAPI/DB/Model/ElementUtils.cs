@@ -140,15 +140,6 @@ namespace Autodesk.Revit.DB
             ElementPairs.Add(document, "void", element.Id, cuttingInstance.Id);
         }
 
-        public static void RemoveInstanceVoidCut(Document document, Element element, Element cuttingInstance)
-        {
-            if (!ElementPairs.Remove(document, "void", p => p.Item1 == element.Id && p.Item2 == cuttingInstance.Id)) throw new ArgumentException("There is no such cut.");
-        }
-
-        public static ICollection<ElementId> GetCuttingVoidInstances(Element element)
-        {
-            return ElementPairs.Of(element.Document, "void").Where(p => p.Item1 == element.Id).Select(p => p.Item2).ToList();
-        }
     }
 
     public static class SolidSolidCutUtils
@@ -169,15 +160,6 @@ namespace Autodesk.Revit.DB
             ElementPairs.Add(document, "solid", solidToBeCut.Id, cuttingSolid.Id);
         }
 
-        public static void RemoveCutBetweenSolids(Document document, Element first, Element second)
-        {
-            ElementPairs.Remove(document, "solid", p => (p.Item1 == first.Id && p.Item2 == second.Id) || (p.Item1 == second.Id && p.Item2 == first.Id));
-        }
-
-        public static ICollection<ElementId> GetCuttingSolids(Element element)
-        {
-            return ElementPairs.Of(element.Document, "solid").Where(p => p.Item1 == element.Id).Select(p => p.Item2).ToList();
-        }
     }
 
     public static class JoinGeometryUtils
@@ -218,9 +200,5 @@ namespace Autodesk.Revit.DB
             return ElementPairs.Of(document, "join").Any(p => p.Item1 == firstElement.Id && p.Item2 == secondElement.Id);
         }
 
-        public static ICollection<ElementId> GetJoinedElements(Document document, Element element)
-        {
-            return ElementPairs.Of(document, "join").Where(p => p.Item1 == element.Id || p.Item2 == element.Id).Select(p => p.Item1 == element.Id ? p.Item2 : p.Item1).ToList();
-        }
     }
 }

@@ -28,8 +28,6 @@ namespace Autodesk.Revit.DB
         {
             /// <summary>Two grids lie on one line.</summary>
             public static FailureDefinitionId DuplicateGrids { get { return new FailureDefinitionId(new Guid("6d6d2a49-3b5f-4e34-8b2f-0d1c1e3f6a01")); } }
-            /// <summary>Two instances of one type stand in one place.</summary>
-            public static FailureDefinitionId DuplicateInstances { get { return new FailureDefinitionId(new Guid("6d6d2a49-3b5f-4e34-8b2f-0d1c1e3f6a02")); } }
         }
     }
 
@@ -69,7 +67,6 @@ namespace Autodesk.Revit.DB
         public FailureSeverity GetSeverity() { return Message.Severity; }
         public string GetDescriptionText() { return Message.Description; }
         public ICollection<ElementId> GetFailingElementIds() { return new List<ElementId>(Message.FailingIds); }
-        public bool HasResolutions() { return Message.Severity == FailureSeverity.Error && Message.FailingIds.Count > 0; }
     }
 
     /// <summary>The failures of the committing transaction.</summary>
@@ -107,19 +104,6 @@ namespace Autodesk.Revit.DB
             m_failures.Remove(failure.Message);
         }
 
-        public void DeleteAllWarnings()
-        {
-            m_failures.RemoveAll(f => f.Severity == FailureSeverity.Warning);
-        }
-
-        /// <summary>Resolves an error by deleting the elements that fail.</summary>
-        public void ResolveFailure(FailureMessageAccessor failure)
-        {
-            if (!failure.HasResolutions()) throw new Autodesk.Revit.Exceptions.InvalidOperationException("The failure has no resolution.");
-            List<ElementId> ids = failure.Message.FailingIds.Where(id => m_document.GetElement(id) != null).ToList();
-            if (ids.Count > 0) m_document.Delete(ids);
-            m_failures.Remove(failure.Message);
-        }
     }
 
     public interface IFailuresPreprocessor

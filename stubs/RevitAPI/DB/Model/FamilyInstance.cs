@@ -13,6 +13,7 @@ namespace Autodesk.Revit.DB
     {
         private XYZ m_hand = XYZ.BasisX;
         private XYZ m_facing = XYZ.BasisY;
+        private bool m_mirrored;
 
         internal FamilyInstance(Document document, FamilySymbol symbol, StructuralType structuralType) : base(document)
         {
@@ -75,9 +76,8 @@ namespace Autodesk.Revit.DB
 
         public Element Host { get; private set; }
         public Reference HostFace { get; private set; }
-        public bool Mirrored { get { return false; } }
-        public bool HandFlipped { get { return false; } }
-        public bool FacingFlipped { get { return false; } }
+        /// <summary>The instance has been mirrored (an odd number of times).</summary>
+        public bool Mirrored { get { return m_mirrored; } }
         public XYZ HandOrientation { get { return m_hand; } }
         public XYZ FacingOrientation { get { return m_facing; } }
 
@@ -138,7 +138,9 @@ namespace Autodesk.Revit.DB
         internal override bool TransformBy(Transform transform)
         {
             XYZ hand = m_hand, facing = m_facing;
-            Document.RecordUndo(() => { m_hand = hand; m_facing = facing; });
+            bool mirrored = m_mirrored;
+            Document.RecordUndo(() => { m_hand = hand; m_facing = facing; m_mirrored = mirrored; });
+            if (transform.BasisX.CrossProduct(transform.BasisY).DotProduct(transform.BasisZ) < 0) m_mirrored = !m_mirrored;
             m_hand = transform.OfVector(m_hand).Normalize();
             m_facing = transform.OfVector(m_facing).Normalize();
             return base.TransformBy(transform);

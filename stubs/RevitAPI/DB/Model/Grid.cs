@@ -80,8 +80,6 @@ namespace Autodesk.Revit.DB
         /// <summary>A copy of the grid's curve.</summary>
         public Curve Curve { get { return m_curve.Clone(); } }
 
-        public bool IsCurved { get { return !(m_curve is Line); } }
-
         public override string Name
         {
             get { return base.Name; }

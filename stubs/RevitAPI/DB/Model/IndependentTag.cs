@@ -55,8 +55,6 @@ namespace Autodesk.Revit.DB
         public TagMode TagMode { get; private set; }
         public TagOrientation TagOrientation { get; private set; }
 
-        public ISet<ElementId> GetTaggedLocalElementIds() { return new HashSet<ElementId> { TaggedElementId }; }
-
         public Element GetTaggedLocalElement() { return Document.GetElement(TaggedElementId); }
 
         /// <summary>The label: the tagged element's name.</summary>
@@ -103,8 +101,6 @@ namespace Autodesk.Revit.DB
             m_elbow = elbow;
         }
 
-        public XYZ GetLeaderElbow(Reference referenceTagged) { CheckLeaderReference(referenceTagged); return m_elbow; }
-
         public void SetLeaderEnd(Reference referenceTagged, XYZ end)
         {
             CheckLeaderReference(referenceTagged);
@@ -113,8 +109,6 @@ namespace Autodesk.Revit.DB
             Document.RecordUndo(() => m_end = old);
             m_end = end;
         }
-
-        public XYZ GetLeaderEnd(Reference referenceTagged) { CheckLeaderReference(referenceTagged); return m_end; }
 
         /// <summary>The label's box around the head, in the view's plane (with the leader when there is one).</summary>
         internal override BoundingBoxXYZ ComputeBoundingBox(View view)

@@ -71,9 +71,5 @@ namespace Autodesk.Revit.DB
             return element;
         }
 
-        public StructuralAsset GetStructuralAsset()
-        {
-            return new StructuralAsset(Name, (StructuralAssetClass)get_Parameter(BuiltInParameter.PROPERTY_SET_ASSET_CLASS).AsInteger());
-        }
     }
 }

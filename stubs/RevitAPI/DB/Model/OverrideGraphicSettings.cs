@@ -14,7 +14,6 @@ namespace Autodesk.Revit.DB
             CutForegroundPatternColor = Color.InvalidColorValue;
             SurfaceForegroundPatternId = ElementId.InvalidElementId;
             CutForegroundPatternId = ElementId.InvalidElementId;
-            IsSurfaceForegroundPatternVisible = true;
         }
 
         public OverrideGraphicSettings(OverrideGraphicSettings other)
@@ -24,9 +23,6 @@ namespace Autodesk.Revit.DB
             CutForegroundPatternColor = other.CutForegroundPatternColor;
             SurfaceForegroundPatternId = other.SurfaceForegroundPatternId;
             CutForegroundPatternId = other.CutForegroundPatternId;
-            IsSurfaceForegroundPatternVisible = other.IsSurfaceForegroundPatternVisible;
-            Transparency = other.Transparency;
-            Halftone = other.Halftone;
         }
 
         public Color ProjectionLineColor { get; private set; }
@@ -34,23 +30,12 @@ namespace Autodesk.Revit.DB
         public Color CutForegroundPatternColor { get; private set; }
         public ElementId SurfaceForegroundPatternId { get; private set; }
         public ElementId CutForegroundPatternId { get; private set; }
-        public bool IsSurfaceForegroundPatternVisible { get; private set; }
-        public int Transparency { get; private set; }
-        public bool Halftone { get; private set; }
 
         public OverrideGraphicSettings SetProjectionLineColor(Color color) { ProjectionLineColor = color; return this; }
         public OverrideGraphicSettings SetSurfaceForegroundPatternColor(Color color) { SurfaceForegroundPatternColor = color; return this; }
         public OverrideGraphicSettings SetCutForegroundPatternColor(Color color) { CutForegroundPatternColor = color; return this; }
         public OverrideGraphicSettings SetSurfaceForegroundPatternId(ElementId fillPatternId) { SurfaceForegroundPatternId = fillPatternId; return this; }
         public OverrideGraphicSettings SetCutForegroundPatternId(ElementId fillPatternId) { CutForegroundPatternId = fillPatternId; return this; }
-        public OverrideGraphicSettings SetSurfaceForegroundPatternVisible(bool visible) { IsSurfaceForegroundPatternVisible = visible; return this; }
-        public OverrideGraphicSettings SetSurfaceTransparency(int transparency)
-        {
-            if (transparency < 0 || transparency > 100) throw new ArgumentOutOfRangeException("transparency");
-            Transparency = transparency;
-            return this;
-        }
-        public OverrideGraphicSettings SetHalftone(bool halftone) { Halftone = halftone; return this; }
     }
 
     public partial class View

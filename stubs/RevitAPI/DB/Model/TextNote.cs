@@ -125,7 +125,6 @@ namespace Autodesk.Revit.DB
         public XYZ UpDirection { get; private set; }
         public HorizontalTextAlignment HorizontalAlignment { get; private set; }
         public VerticalTextAlignment VerticalAlignment { get; private set; }
-        public int LeaderCount { get { return m_leaders.Count; } }
 
         /// <summary>Adds a leader from the text's left or right side; its elbow and end start a little out and down.</summary>
         public Leader AddLeader(TextNoteLeaderTypes leaderType)
@@ -144,11 +143,5 @@ namespace Autodesk.Revit.DB
 
         public IList<Leader> GetLeaders() { return new List<Leader>(m_leaders); }
 
-        public void RemoveLeaders()
-        {
-            List<Leader> saved = new List<Leader>(m_leaders);
-            Document.RecordUndo(() => { m_leaders.Clear(); m_leaders.AddRange(saved); });
-            m_leaders.Clear();
-        }
     }
 }

@@ -46,9 +46,5 @@ namespace Autodesk.Revit.DB
 
         public FillPattern GetFillPattern() { return new FillPattern(m_pattern.Name, m_pattern.Target, m_pattern.IsSolidFill); }
 
-        public static FillPatternElement GetFillPatternElementByName(Document document, FillPatternTarget target, string name)
-        {
-            return document.Elements.OfType<FillPatternElement>().FirstOrDefault(f => f.Name == name && f.m_pattern.Target == target);
-        }
     }
 }

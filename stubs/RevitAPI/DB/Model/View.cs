@@ -111,10 +111,6 @@ namespace Autodesk.Revit.DB
             foreach (ElementId id in elementIds) m_temporaryHidden.Add(id);
         }
 
-        public void DisableTemporaryViewMode(TemporaryViewMode mode) { m_temporaryHidden.Clear(); }
-
-        public bool IsInTemporaryViewMode(TemporaryViewMode mode) { return m_temporaryHidden.Count > 0; }
-
         private void ChangeHidden(HashSet<ElementId> set, ICollection<ElementId> elementIds, bool hide)
         {
             foreach (ElementId id in elementIds)
@@ -154,8 +150,6 @@ namespace Autodesk.Revit.DB
         public XYZ ViewDirection { get { return m_viewDirection; } }
     }
 
-    public enum TemporaryViewMode { TemporaryHideIsolate = 1, RevealHiddenElements = 2, RevealConstraints = 3, WorksharingDisplay = 4 }
-
     public class View3D : View
     {
         private readonly bool m_isTemplate;
@@ -167,12 +161,6 @@ namespace Autodesk.Revit.DB
 
         public override bool IsTemplate { get { return m_isTemplate; } }
 
-        public static View3D CreateIsometric(Document document, ElementId viewFamilyTypeId)
-        {
-            ViewFamilyType.Require(document, viewFamilyTypeId, ViewFamily.ThreeDimensional);
-            View3D view = new View3D(document, View.UniqueName(document, ViewType.ThreeD, "3D ビュー"), viewFamilyTypeId, false);
-            return document.AddElement(view);
-        }
     }
 
     public class ViewPlan : View
