@@ -1,6 +1,5 @@
 using Autodesk.Revit.DB;
 using RvCommon;
-using SteelAssist.CreateSteelFrame.SteelUtils;
 using System.Collections.Generic;
 using static SteelDefine;
 using static RvCommon.RvCommonFuncs;

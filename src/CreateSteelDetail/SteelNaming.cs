@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Text.RegularExpressions;
 
-using RvA = ASRevitLib;
 using RvC = RvCommon;
 using RvS = RvSteel;
 

@@ -94,6 +94,32 @@ public class SteelSystemCommon
         public static readonly ParamKey TYPE_PREFIX_CWPL = new ParamKey("TYPE_PREFIX_CWPL", SectionName.DetailSpec, "CWPL");    //!< スプライスウェブPL
         public static readonly ParamKey TYPE_PREFIX_HPL = new ParamKey("TYPE_PREFIX_HPL", SectionName.DetailSpec, "HPL");       //!< 水平PL
         public static readonly ParamKey TYPE_PREFIX_CPLG = new ParamKey("TYPE_PREFIX_CPLG", SectionName.DetailSpec, "CPLG");    //!< ガセットPL(その他)
+
+        // 詳細部材のタイプ名称(記号)のプレフィックス。空の場合は命名しない
+        public static readonly ParamKey NAMING_ABOLT = new ParamKey("NAMING_ABOLT", SectionName.DetailSpec, "ABL");    //!< アンカーボルト
+        public static readonly ParamKey NAMING_BPL = new ParamKey("NAMING_BPL", SectionName.DetailSpec, "BP");       //!< ベースプレート
+        public static readonly ParamKey NAMING_DIA = new ParamKey("NAMING_DIA", SectionName.DetailSpec, "DA");       //!< ダイアフラム
+        public static readonly ParamKey NAMING_PZ_BOX = new ParamKey("NAMING_PZ_BOX", SectionName.DetailSpec, "PZB");   //!< 仕口(角形鋼管)
+        public static readonly ParamKey NAMING_PZ_H = new ParamKey("NAMING_PZ_H", SectionName.DetailSpec, "PZH");     //!< 仕口(H形鋼)
+        public static readonly ParamKey NAMING_PZ_PIPE = new ParamKey("NAMING_PZ_PIPE", SectionName.DetailSpec, "PZP");  //!< 仕口(鋼管)
+        public static readonly ParamKey NAMING_PZ_PL = new ParamKey("NAMING_PZ_PL", SectionName.DetailSpec, "PZL");    //!< 仕口PL
+        public static readonly ParamKey NAMING_BEAM_GPL = new ParamKey("NAMING_BEAM_GPL", SectionName.DetailSpec, "BG");  //!< 梁付きガセットPL
+        public static readonly ParamKey NAMING_POST_GPL = new ParamKey("NAMING_POST_GPL", SectionName.DetailSpec, "CG");  //!< 柱付きガセットPL
+        public static readonly ParamKey NAMING_BRACE_GPL_V = new ParamKey("NAMING_BRACE_GPL_V", SectionName.DetailSpec, "VGV"); //!< ブレースガセットPL(鉛直)
+        public static readonly ParamKey NAMING_BRACE_GPL_H = new ParamKey("NAMING_BRACE_GPL_H", SectionName.DetailSpec, "VGH"); //!< ブレースガセットPL(水平)
+        public static readonly ParamKey NAMING_RIB = new ParamKey("NAMING_RIB", SectionName.DetailSpec, "RB");       //!< リブPL
+        public static readonly ParamKey NAMING_SPL = new ParamKey("NAMING_SPL", SectionName.DetailSpec, "SP");       //!< スプライスPL
+        public static readonly ParamKey NAMING_BT = new ParamKey("NAMING_BT", SectionName.DetailSpec, "BT");        //!< BT(カットT)
+        public static readonly ParamKey NAMING_CT = new ParamKey("NAMING_CT", SectionName.DetailSpec, "CT");        //!< CT形鋼
+        public static readonly ParamKey NAMING_HAGOITA = new ParamKey("NAMING_HAGOITA", SectionName.DetailSpec, "HG");   //!< 羽子板
+        public static readonly ParamKey NAMING_BOLT = new ParamKey("NAMING_BOLT", SectionName.DetailSpec, "BO");      //!< ボルト
+        public static readonly ParamKey NAMING_HTB = new ParamKey("NAMING_HTB", SectionName.DetailSpec, "HT");       //!< 高力ボルト
+        public static readonly ParamKey NAMING_PLT = new ParamKey("NAMING_PLT", SectionName.DetailSpec, "PT");       //!< プレート
+        public static readonly ParamKey NAMING_JNT_CROSSSEC = new ParamKey("NAMING_JNT_CROSSSEC", SectionName.DetailSpec, "JC"); //!< 交差部継手
+
+        // 材質名称の前後に付ける文字列
+        public static readonly ParamKey MATERIAL_PREFIX = new ParamKey("MATERIAL_PREFIX", SectionName.FamilySpec, "");   //!< 材質名称の接頭辞
+        public static readonly ParamKey MATERIAL_SUFFIX = new ParamKey("MATERIAL_SUFFIX", SectionName.FamilySpec, "");   //!< 材質名称の接尾辞
     }
 
     private static readonly SteelSystemCommon m_instance = new SteelSystemCommon();

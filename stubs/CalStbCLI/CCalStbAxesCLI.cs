@@ -19,7 +19,7 @@ namespace CalStbCLI
     {
         private readonly CCalStbModelCLI m_model;
         internal CCalStbStoriesCLI(XElement element, CCalStbModelCLI model) : base(element) { m_model = model; }
-        public List<CCalStbStoryCLI> GetStories() => m_model.List(Element, "StbStory", e => new CCalStbStoryCLI(e, m_model));
+        public List<CCalStbStoryCLI> GetStories() => m_model.ListOf(Element, "StbStory", e => new CCalStbStoryCLI(e, m_model));
     }
 
     /// <summary>StbStory: a named floor height and the nodes on it.</summary>
@@ -52,9 +52,9 @@ namespace CalStbCLI
         private readonly CCalStbModelCLI m_model;
         internal CCalStbAxesCLI(XElement element, CCalStbModelCLI model) : base(element) { m_model = model; }
 
-        public List<CCalStbXAxisCLI> GetXAxes() => m_model.List(Element, "StbX_Axis", e => new CCalStbXAxisCLI(e, m_model));
+        public List<CCalStbXAxisCLI> GetXAxes() => m_model.ListOf(Element, "StbX_Axis", e => new CCalStbXAxisCLI(e, m_model));
 
-        public List<CCalStbYAxisCLI> GetYAxes() => m_model.List(Element, "StbY_Axis", e => new CCalStbYAxisCLI(e, m_model));
+        public List<CCalStbYAxisCLI> GetYAxes() => m_model.ListOf(Element, "StbY_Axis", e => new CCalStbYAxisCLI(e, m_model));
 
         public List<CCalStbDrawingAxisCLI> GetDrawingAxis() =>
             Children(Element, nameof(CCalStbDrawingAxisCLI)).Select(e => new CCalStbDrawingAxisCLI(e)).ToList();

@@ -13,7 +13,7 @@ namespace CalStbCLI
     {
         private XElement Model => m_root.GetModel().Element;
 
-        private static XElement List(XElement parent, string name) => StbObject.Ensure(parent, name);
+        private static XElement ListElement(XElement parent, string name) => StbObject.Ensure(parent, name);
 
         /// <summary>Adds an element with the next free id of its list and the given attributes.</summary>
         private static int AddWithId(XElement list, string name, params (string, object)[] attributes)
@@ -55,7 +55,7 @@ namespace CalStbCLI
                 int found = FindNode(x, y, z, 0.0);
                 if (found >= 0) return found;
             }
-            return AddWithId(List(Model, "StbNodes"), "StbNode", ("X", x), ("Y", y), ("Z", z), ("kind", kind),
+            return AddWithId(ListElement(Model, "StbNodes"), "StbNode", ("X", x), ("Y", y), ("Z", z), ("kind", kind),
                              ("id_member", idMember == int.MinValue ? null : (object)idMember));
         }
 
@@ -104,7 +104,7 @@ namespace CalStbCLI
                             scaleTopY, scaleTopZ, scaleBottomY, scaleBottomZ, conditionBottom, conditionTop,
                             jointTop, jointBottom, jointIdBottom, jointIdTop);
 
-        private int AddColumnOrPost(string listName, string name, string memberName, int idNodeBottom, int idNodeTop,
+        private int AddColumnOrPost(string listName, string element, string memberName, int idNodeBottom, int idNodeTop,
                                     double rotate, int idSection, string kindStructure, double offsetX, double offsetY,
                                     double offsetBottomX, double offsetBottomY, double offsetBottomZ,
                                     double offsetTopX, double offsetTopY, double offsetTopZ,
@@ -113,7 +113,7 @@ namespace CalStbCLI
                                     int? jointIdBottom, int? jointIdTop)
         {
             if (!NodesExist(idNodeBottom, idNodeTop)) return -1;
-            return AddWithId(List(List(Model, "StbMembers"), listName), name,
+            return AddWithId(ListElement(ListElement(Model, "StbMembers"), listName), element,
                 ("name", memberName), ("id_node_bottom", idNodeBottom), ("id_node_top", idNodeTop), ("rotate", rotate),
                 ("id_section", idSection), ("kind_structure", kindStructure), ("offset_X", offsetX), ("offset_Y", offsetY),
                 ("offset_bottom_X", offsetBottomX), ("offset_bottom_Y", offsetBottomY), ("offset_bottom_Z", offsetBottomZ),
@@ -156,7 +156,7 @@ namespace CalStbCLI
                             jointStart, jointEnd, kindHaunchStart, kindHaunchEnd, typeHaunchH, typeHaunchV,
                             kindJointStart, kindJointEnd, jointIdStart, jointIdEnd, studStartA, studStartB, studEndA, studEndB, idStud);
 
-        private int AddGirderOrBeam(string listName, string name, string memberName, int idNodeStart, int idNodeEnd,
+        private int AddGirderOrBeam(string listName, string element, string memberName, int idNodeStart, int idNodeEnd,
                                     double rotate, int idSection, string kindStructure, bool isFoundation, double offset, double level,
                                     double offsetStartX, double offsetStartY, double offsetStartZ,
                                     double offsetEndX, double offsetEndY, double offsetEndZ,
@@ -168,7 +168,7 @@ namespace CalStbCLI
                                     double studStartA, double studStartB, double studEndA, double studEndB, int idStud)
         {
             if (!NodesExist(idNodeStart, idNodeEnd)) return -1;
-            return AddWithId(List(List(Model, "StbMembers"), listName), name,
+            return AddWithId(ListElement(ListElement(Model, "StbMembers"), listName), element,
                 ("name", memberName), ("id_node_start", idNodeStart), ("id_node_end", idNodeEnd), ("rotate", rotate),
                 ("id_section", idSection), ("kind_structure", kindStructure), ("isFoundation", isFoundation),
                 ("offset", offset), ("level", level),
@@ -192,7 +192,7 @@ namespace CalStbCLI
                             double offsetEndX, double offsetEndY, double offsetEndZ)
         {
             if (!NodesExist(idNodeStart, idNodeEnd)) return -1;
-            return AddWithId(List(List(Model, "StbMembers"), "StbBraces"), "StbBrace",
+            return AddWithId(ListElement(ListElement(Model, "StbMembers"), "StbBraces"), "StbBrace",
                 ("name", name), ("id_node_start", idNodeStart), ("id_node_end", idNodeEnd), ("rotate", rotate),
                 ("id_section", idSection), ("kind_structure", kindStructure),
                 ("condition_start", conditionStart), ("condition_end", conditionEnd), ("kind_brace", kindBrace),
@@ -204,7 +204,7 @@ namespace CalStbCLI
         /// <summary>Adds a story (StbStory) at a height with the nodes on it.</summary>
         public int AddStory(double height, string kind, List<int> nodeIds, string name, string strengthConcrete)
         {
-            XElement list = List(Model, "StbStories");
+            XElement list = ListElement(Model, "StbStories");
             int id = AddWithId(list, "StbStory", ("name", name), ("height", height), ("kind", kind), ("strength_concrete", strengthConcrete));
             AddNodeIds(list.Elements().Last(), nodeIds);
             return id;
@@ -218,7 +218,7 @@ namespace CalStbCLI
 
         private int AddAxis(string element, double distance, List<int> nodeIds, string name)
         {
-            XElement list = List(Model, "StbAxes");
+            XElement list = ListElement(Model, "StbAxes");
             int id = AddWithId(list, element, ("name", name), ("distance", distance));
             AddNodeIds(list.Elements().Last(), nodeIds);
             return id;
@@ -226,12 +226,12 @@ namespace CalStbCLI
 
         /// <summary>Adds the plan line of a grid axis (CCalStbDrawingAxisCLI).</summary>
         public void AddDrawingAxis(string name, double startX, double startY, double endX, double endY) =>
-            StbObject.Make(List(Model, "StbAxes"), nameof(CCalStbDrawingAxisCLI),
+            StbObject.Make(ListElement(Model, "StbAxes"), nameof(CCalStbDrawingAxisCLI),
                            ("name", name), ("start_X", startX), ("start_Y", startY), ("end_X", endX), ("end_Y", endY));
 
         /// <summary>Adds a diagonal grid axis: its plan line and the nodes on it.</summary>
         public void AddNanameAxis(string name, double startX, double startY, double endX, double endY, List<int> nodeIds) =>
-            AddNodeIds(StbObject.Make(List(Model, "StbAxes"), "CCalStbNanameAxisCLI",
+            AddNodeIds(StbObject.Make(ListElement(Model, "StbAxes"), "CCalStbNanameAxisCLI",
                                       ("name", name), ("start_X", startX), ("start_Y", startY), ("end_X", endX), ("end_Y", endY)),
                        nodeIds);
     }

@@ -20,7 +20,7 @@ namespace CalStbCLI
         public CCalStbSectionsCLI GetSections() => new CCalStbSectionsCLI(Ensure(Element, "StbSections"), this);
 
         /// <summary>The objects of one kind under a list element, made by the given view.</summary>
-        internal List<T> List<T>(XElement list, string name, System.Func<XElement, T> make) =>
+        internal List<T> ListOf<T>(XElement list, string name, System.Func<XElement, T> make) =>
             Children(list, name).Select(make).ToList();
     }
 
@@ -78,35 +78,35 @@ namespace CalStbCLI
     {
         private readonly CCalStbModelCLI m_model;
         internal CCalStbColumnsCLI(XElement element, CCalStbModelCLI model) : base(element) { m_model = model; }
-        public List<CCalStbColumnCLI> GetColumns() => m_model.List(Element, "StbColumn", e => new CCalStbColumnCLI(e, m_model));
+        public List<CCalStbColumnCLI> GetColumns() => m_model.ListOf(Element, "StbColumn", e => new CCalStbColumnCLI(e, m_model));
     }
 
     public class CCalStbPostsCLI : StbObject
     {
         private readonly CCalStbModelCLI m_model;
         internal CCalStbPostsCLI(XElement element, CCalStbModelCLI model) : base(element) { m_model = model; }
-        public List<CCalStbPostCLI> GetPosts() => m_model.List(Element, "StbPost", e => new CCalStbPostCLI(e, m_model));
+        public List<CCalStbPostCLI> GetPosts() => m_model.ListOf(Element, "StbPost", e => new CCalStbPostCLI(e, m_model));
     }
 
     public class CCalStbGirdersCLI : StbObject
     {
         private readonly CCalStbModelCLI m_model;
         internal CCalStbGirdersCLI(XElement element, CCalStbModelCLI model) : base(element) { m_model = model; }
-        public List<CCalStbGirderCLI> GetGirders() => m_model.List(Element, "StbGirder", e => new CCalStbGirderCLI(e, m_model));
+        public List<CCalStbGirderCLI> GetGirders() => m_model.ListOf(Element, "StbGirder", e => new CCalStbGirderCLI(e, m_model));
     }
 
     public class CCalStbBeamsCLI : StbObject
     {
         private readonly CCalStbModelCLI m_model;
         internal CCalStbBeamsCLI(XElement element, CCalStbModelCLI model) : base(element) { m_model = model; }
-        public List<CCalStbBeamCLI> GetBeams() => m_model.List(Element, "StbBeam", e => new CCalStbBeamCLI(e, m_model));
+        public List<CCalStbBeamCLI> GetBeams() => m_model.ListOf(Element, "StbBeam", e => new CCalStbBeamCLI(e, m_model));
     }
 
     public class CCalStbBracesCLI : StbObject
     {
         private readonly CCalStbModelCLI m_model;
         internal CCalStbBracesCLI(XElement element, CCalStbModelCLI model) : base(element) { m_model = model; }
-        public List<CCalStbBraceCLI> GetBraces() => m_model.List(Element, "StbBrace", e => new CCalStbBraceCLI(e, m_model));
+        public List<CCalStbBraceCLI> GetBraces() => m_model.ListOf(Element, "StbBrace", e => new CCalStbBraceCLI(e, m_model));
     }
 
     /// <summary>StbColumn: a member from its bottom node to its top node.</summary>
