@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using Autodesk.Revit.DB;
+using CalStbCLI;
 
 namespace CreateSteelDetail
 {

@@ -120,6 +120,28 @@ namespace CreateSteelDetail
         }
 
         /// <summary>
+        /// 設定のアセンブリロール名称のプレフィックスで、アセンブリ管理を作成する
+        /// </summary>
+        /// <returns>アセンブリ管理(連番の初期値は未設定。名称を付ける前にSetAssemblyNameCountを呼ぶ)</returns>
+        public SteelAssemblyManager CreateAssemblyManager()
+        {
+            return new SteelAssemblyManager(DbDoc,
+                SystemCommon.GetParamValue(SteelSystemCommon.ParamKey.ASSEMBLY_PREFIX_GJ),
+                SystemCommon.GetParamValue(SteelSystemCommon.ParamKey.ASSEMBLY_PREFIX_BJ),
+                SystemCommon.GetParamValue(SteelSystemCommon.ParamKey.ASSEMBLY_PREFIX_CJ),
+                SystemCommon.GetParamValue(SteelSystemCommon.ParamKey.ASSEMBLY_PREFIX_PJ),
+                SystemCommon.GetParamValue(SteelSystemCommon.ParamKey.ASSEMBLY_PREFIX_VJ),
+                SystemCommon.GetParamValue(SteelSystemCommon.ParamKey.ASSEMBLY_PREFIX_GGJ),
+                SystemCommon.GetParamValue(SteelSystemCommon.ParamKey.ASSEMBLY_PREFIX_BGJ),
+                SystemCommon.GetParamValue(SteelSystemCommon.ParamKey.ASSEMBLY_PREFIX_CGJ),
+                SystemCommon.GetParamValue(SteelSystemCommon.ParamKey.ASSEMBLY_PREFIX_PGJ),
+                SystemCommon.GetParamValue(SteelSystemCommon.ParamKey.ASSEMBLY_PREFIX_VGJ),
+                SystemCommon.GetParamValue(SteelSystemCommon.ParamKey.ASSEMBLY_PREFIX_PZ),
+                SystemCommon.GetParamValue(SteelSystemCommon.ParamKey.ASSEMBLY_PREFIX_BPL),
+                SystemCommon.GetParamValue(SteelSystemCommon.ParamKey.ASSEMBLY_PREFIX_DUMBPL));
+        }
+
+        /// <summary>
         /// ビュー内の詳細部材を取得する。
         /// アセンブリインスタンスと、どのアセンブリにも含まれない要素(ボルト等)を分けて返す
         /// </summary>

@@ -27,6 +27,43 @@ public class SteelDefine
         ColumnH,                    //!< 柱 H形鋼
         ColumnBox,                  //!< 柱 角形鋼管
         BeamH,                      //!< 梁 H形鋼
+        ColumnPipe,                 //!< 柱 鋼管
+        ColumnChannel,              //!< 柱 溝形鋼
+        ColumnChannelDbl,           //!< 柱 溝形鋼(抱き合わせ)
+        ColumnLipChannel,           //!< 柱 リップ溝形鋼
+        ColumnLipChannelDbl,        //!< 柱 リップ溝形鋼(抱き合わせ)
+        ColumnAngle,                //!< 柱 山形鋼
+        ColumnAngleDbl,             //!< 柱 山形鋼(抱き合わせ)
+        CantiBeamH,                 //!< 片持ち梁 H形鋼
+        BeamBox,                    //!< 梁 角形鋼管
+        BeamPipe,                   //!< 梁 鋼管
+        BeamChannel,                //!< 梁 溝形鋼
+        BeamChannelDbl,             //!< 梁 溝形鋼(抱き合わせ)
+        BeamLightChannel,           //!< 梁 軽溝形鋼
+        BeamLightChannelDbl,        //!< 梁 軽溝形鋼(抱き合わせ)
+        BeamLipChannel,             //!< 梁 リップ溝形鋼
+        BeamLipChannelDbl,          //!< 梁 リップ溝形鋼(抱き合わせ)
+        BeamAngle,                  //!< 梁 山形鋼
+        BeamAngleDbl,               //!< 梁 山形鋼(抱き合わせ)
+        BasePlate,                  //!< ベースプレート
+        BasePlateCut,               //!< ベースプレート(隅切り)
+        BasePlateCut2,              //!< ベースプレート(隅切り2)
+        BasePlateCutAng,            //!< ベースプレート(角度隅切り)
+        BasePlateCutAng2,           //!< ベースプレート(角度隅切り2)
+        ANC,                        //!< アンカーボルト
+        ANCJ,                       //!< アンカーボルト(J形)
+        ANCL,                       //!< アンカーボルト(L形)
+        ANCLA,                      //!< アンカーボルト(LA形)
+        HTB,                        //!< 高力ボルト
+        Diaphragm,                  //!< ダイアフラム
+        InnerDiaphragm,             //!< 内ダイアフラム
+        PzBox,                      //!< 仕口 角形鋼管
+        PzBbox,                     //!< 仕口 角形鋼管(BOX)
+        PzH,                        //!< 仕口 H形鋼
+        PzPipe,                     //!< 仕口 鋼管
+        PzPl,                       //!< 仕口PL
+        SplicePlate1,               //!< スプライスPL(フランジ)
+        SplicePlate2,               //!< スプライスPL(ウェブ)
     }
 
     /// <summary>
@@ -38,7 +75,52 @@ public class SteelDefine
         Column,     //!< 柱
         Girder,     //!< 大梁
         Beam,       //!< 小梁
+        RCColumn,   //!< RC柱
+        Brace,      //!< ブレース
+        Element,    //!< 詳細部材(プレート・ボルト等)
     }
+
+    /// <summary>
+    /// 柱の種別
+    /// </summary>
+    public enum ColumnKind
+    {
+        COLUMN,     //!< 柱
+        POST,       //!< ポスト(間柱)
+    }
+
+    /// <summary>
+    /// 鋼製梁の区分
+    /// </summary>
+    public enum GirderKind
+    {
+        NONE,           //!< その他
+        GIRDER,         //!< 大梁
+        CANTI_GIRDER,   //!< 片持ち梁
+        BEAM,           //!< 小梁
+        BRACE,          //!< ブレース
+    }
+
+    /// <summary>
+    /// プレートの図形の種類(押出しフラグとして渡す。0:z軸プラス方向)
+    /// </summary>
+    public static class FigureType
+    {
+        public const int RECTANGLE = 0;     //!< 矩形
+    }
+
+    /// <summary>
+    /// 仕口PLの最大セット数
+    /// </summary>
+    public const int MAX_PZPL_SETNUM = 4;
+    /// <summary>
+    /// 仕口PL(テーパー)の最大セット数
+    /// </summary>
+    public const int MAX_PZ_TAP_PL_SETNUM = 3;
+    /// <summary>
+    /// 仕口PL(片側テーパー)の最大セット数
+    /// </summary>
+    public const int MAX_PZ_HTAP_PL_SETNUM = 6;
 
     /// <summary>
     /// マッピングで参照するパラメータのキー
@@ -50,6 +132,120 @@ public class SteelDefine
         T,      //!< 板厚
         T1,     //!< ウェブ厚
         T2,     //!< フランジ厚
+        H,                   //!< せい(共通断面)
+        C,                   //!< リップ長
+        D,                   //!< 径
+        R1,                  //!< フィレット(共通断面)
+        R2,                  //!< フィレット2
+        SIDE,                //!< 抱き合わせ方向
+        BUILD,               //!< ビルドH(共通断面)
+        BUILD_T1_T2,         //!< ビルドHのウェブ厚・フランジ厚
+        MATERIAL,            //!< 材質
+        FLN_MATERIAL,        //!< フランジ材質
+        WEB_MATERIAL,        //!< ウェブ材質
+        COLUMN_KIND,         //!< 柱種別
+        DIAPHRAGM_FLAG,      //!< ダイアフラムフラグ
+        IS_CANTI,            //!< 片持ち梁として出力
+        JOINT,               //!< 継手の有無
+        JOINT_COUNT,         //!< 継手数
+        JOINT_HEIGHT,        //!< 継手高さ(下)
+        JOINT_HEIGHT_UP,     //!< 継手高さ(上)
+        INTERVAL,            //!< 間隔
+        START_H,             //!< 始端 せい
+        START_W,             //!< 始端 幅
+        START_WEB_T,         //!< 始端 ウェブ厚
+        START_FLN_T,         //!< 始端 フランジ厚
+        START_FILLET,        //!< 始端 フィレット
+        START_BUILD,         //!< 始端 ビルドH
+        START_FLN_MATERIAL,  //!< 始端 フランジ材質
+        START_WEB_MATERIAL,  //!< 始端 ウェブ材質
+        START_JOINT_DIST,    //!< 始端 継手距離
+        START_WEB_DEHABA,    //!< 始端 ウェブ出幅
+        START_HANCH_L,       //!< 始端 ハンチ長さ
+        START_TAPER_SIZE,    //!< 始端 テーパー寸法
+        START_FLN_ANGLE,     //!< 始端 フランジ角度
+        CENTER_H,            //!< 中央 せい
+        CENTER_W,            //!< 中央 幅
+        CENTER_WEB_T,        //!< 中央 ウェブ厚
+        CENTER_FLN_T,        //!< 中央 フランジ厚
+        CENTER_FILLET,       //!< 中央 フィレット
+        CENTER_FLN_MATERIAL, //!< 中央 フランジ材質
+        CENTER_WEB_MATERIAL, //!< 中央 ウェブ材質
+        END_H,               //!< 終端 せい
+        END_W,               //!< 終端 幅
+        END_WEB_T,           //!< 終端 ウェブ厚
+        END_FLN_T,           //!< 終端 フランジ厚
+        END_FILLET,          //!< 終端 フィレット
+        END_BUILD,           //!< 終端 ビルドH
+        END_FLN_MATERIAL,    //!< 終端 フランジ材質
+        END_WEB_MATERIAL,    //!< 終端 ウェブ材質
+        END_JOINT_DIST,      //!< 終端 継手距離
+        END_WEB_DEHABA,      //!< 終端 ウェブ出幅
+        END_HANCH_L,         //!< 終端 ハンチ長さ
+        END_TAPER_SIZE,      //!< 終端 テーパー寸法
+        END_FLN_ANGLE,       //!< 終端 フランジ角度
+        PL_THICK,            //!< 板厚
+        PL_WIDTH,            //!< 幅
+        PL_HEIGHT,           //!< 高さ
+        PL_SLOPE_W,          //!< 幅方向勾配
+        PL_SLOPE_H,          //!< 高さ方向勾配
+        PL_CORNER_CUT_KIND,  //!< 隅切り種別
+        PL_CORNER_CUT_LEN,   //!< 隅切り長さ
+        BASE_MORTAR_T,       //!< モルタル厚
+        ECCENTRIC_W,         //!< 偏心(幅)
+        ECCENTRIC_H,         //!< 偏心(せい)
+        EDGE_ANGLE,          //!< 端部角度
+        SLOPE_ANGLE,         //!< 勾配角度
+        SWING_ANGLE,         //!< 振れ角度
+        DIA_OFFSET,          //!< ダイアフラム出寸法
+        TAIKO_HEIGHT,        //!< タイコ高さ
+        TAIKO_HEIGHT_L,      //!< タイコ高さ(左)
+        TAIKO_UP_POS,        //!< タイコ上端位置
+        TAIKO_WIDTH_UP,      //!< タイコ上幅
+        TOP_SLOPE_W,         //!< 上フランジ幅勾配
+        TOP_SLOPE_H,         //!< 上フランジ高さ勾配
+        BOTTOM_SLOPE_W,      //!< 下フランジ幅勾配
+        BOTTOM_SLOPE_H,      //!< 下フランジ高さ勾配
+        EXT_LENGTH,          //!< 延長長さ
+        BOLT_TYPE,           //!< ボルト種別
+        BOLT_STRENGTH,       //!< ボルト強度
+        BOLT_LEN,            //!< ボルト長さ
+        BOLT_NUM,            //!< ボルト本数
+        BOLT_POS,            //!< ボルト位置
+        BOLT_POS_SP,         //!< ボルト位置(特殊)
+        BOLT_PX,             //!< ボルトピッチX
+        BOLT_PY,             //!< ボルトピッチY
+        BOLT_EX,             //!< ボルト縁端X
+        BOLT_EY,             //!< ボルト縁端Y
+        WASHER_TYPE,         //!< 座金種別
+        WASHER_T,            //!< 座金厚
+        WASHER_GAI,          //!< 座金外径
+        WASHER_NAI,          //!< 座金内径
+        TEI_TYPE,            //!< 定着板種別
+        TEI_T,               //!< 定着板厚
+        TEI_GAI,             //!< 定着板外径
+        TEI_NAI,             //!< 定着板内径
+        RIB_T,               //!< リブ厚
+        RIB_H,               //!< リブ高さ
+        RIB_NUM,             //!< リブ枚数
+        RIB_HASI,            //!< リブ端あき
+        RIB_ANGLE,           //!< リブ角度
+        RIB_STRENGTH,        //!< リブ材質
+        RIB_T_FLN,           //!< フランジ側リブ厚
+        RIB_H_FLN,           //!< フランジ側リブ高さ
+        RIB_NUM_FLN,         //!< フランジ側リブ枚数
+        RIB_HASI_FLN,        //!< フランジ側リブ端あき
+        RIB_OFFSET_FLN,      //!< フランジ側リブオフセット
+        RIB_T_WEB,           //!< ウェブ側リブ厚
+        RIB_H_WEB,           //!< ウェブ側リブ高さ
+        RIB_NUM_WEB,         //!< ウェブ側リブ枚数
+        RIB_HASI_WEB,        //!< ウェブ側リブ端あき
+        RIB_OFFSET_WEB,      //!< ウェブ側リブオフセット
+        STUD_D,              //!< スタッド径
+        STUD_LEN,            //!< スタッド長さ
+        STUD_PIT,            //!< スタッドピッチ
+        STUD_COL,            //!< スタッド列数
+        STUD_HASHI,          //!< スタッド端あき
     }
 
     /// <summary>
@@ -84,6 +280,46 @@ public class SteelDefine
         }
 
         /// <summary>
+        /// キーに対応するパラメータ名を取得する
+        /// </summary>
+        /// <param name="key">パラメータのキー</param>
+        /// <param name="bOptional">定義がなくてもよいキーの場合true(ログを出力しない)</param>
+        /// <returns>パラメータ名(定義がない場合は空文字)</returns>
+        public string GetParameterName(ParamKey key, bool bOptional = false)
+        {
+            string sName;
+            if (m_params.TryGetValue(key, out sName) && !string.IsNullOrEmpty(sName))
+            {
+                return sName;
+            }
+            if (!bOptional)
+            {
+                CreateSteelDetail.SteelLogOut.Instance.Trace(RvCommon.RvLogOut.logOutLevel.Debug, 0,
+                    "ファミリ[{0}]にキー[{1}]のパラメータ定義がありません。", Name, key);
+            }
+            return string.Empty;
+        }
+
+        /// <summary>
+        /// 断面が全長で同一(共通断面のキーで定義され、始端・中央・終端の断面を持たない)場合true
+        /// </summary>
+        public bool IsSecSameH()
+        {
+            return m_params.ContainsKey(ParamKey.H)
+                && !m_params.ContainsKey(ParamKey.START_H)
+                && !m_params.ContainsKey(ParamKey.CENTER_H)
+                && !m_params.ContainsKey(ParamKey.END_H);
+        }
+
+        /// <summary>
+        /// H形鋼の構造フレーム(梁・片持ち梁)の場合true
+        /// </summary>
+        public bool IsStructuralFrameH()
+        {
+            return FamilyKind == FamilyKind.BeamH || FamilyKind == FamilyKind.CantiBeamH;
+        }
+
+        /// <summary>
         /// 部材の種類がカテゴリ(構造柱/構造フレーム)に合う場合true
         /// </summary>
         public bool IsCategoryOf(Category category)
@@ -92,9 +328,14 @@ public class SteelDefine
             {
                 return false;
             }
-            if (ModelType == ModelType.Column)
+            if (ModelType == ModelType.Column || ModelType == ModelType.RCColumn)
             {
                 return category.Id.Value == (long)BuiltInCategory.OST_StructuralColumns;
+            }
+            if (ModelType == ModelType.Element)
+            {
+                // 詳細部材はカテゴリを問わない
+                return true;
             }
             return category.Id.Value == (long)BuiltInCategory.OST_StructuralFraming;
         }
@@ -138,6 +379,139 @@ public class SteelDefine
             }
             return def.FamilyKind;
         }
+
+        /// <summary>
+        /// 全ファミリに共通のパラメータ名を取得する
+        /// </summary>
+        /// <param name="key">パラメータのキー</param>
+        /// <returns>パラメータ名(定義がない場合は空文字)</returns>
+        public string GetParamValue(ParamKey key)
+        {
+            string sName;
+            return m_owner.m_commonParams.TryGetValue(key, out sName) ? sName : string.Empty;
+        }
+
+        /// <summary>
+        /// 符号(インスタンスのマーク)を取得する
+        /// </summary>
+        /// <param name="fi">ファミリインスタンス</param>
+        /// <returns>符号(取得できない場合は空文字)</returns>
+        public string GetFugo(FamilyInstance fi)
+        {
+            if (fi == null)
+            {
+                return string.Empty;
+            }
+            Parameter param = fi.get_Parameter(BuiltInParameter.ALL_MODEL_MARK);
+            string sMark = param == null ? null : param.AsString();
+            return sMark ?? string.Empty;
+        }
+
+        /// <summary>
+        /// ダイアフラムフラグ(共通パラメータ)を設定する
+        /// </summary>
+        /// <param name="fi">ファミリインスタンス</param>
+        /// <param name="nOnOff">0:OFF, 1:ON</param>
+        /// <returns>0:設定不要／1:設定成功／-1:設定失敗／-2:パラメータ未設定</returns>
+        public int SetDiaphragmFlag(FamilyInstance fi, int nOnOff)
+        {
+            string sName = GetParamValue(ParamKey.DIAPHRAGM_FLAG);
+            if (string.IsNullOrEmpty(sName))
+            {
+                return -2;
+            }
+            Parameter param = RvCommon.RvCommonFuncs.GetFamilyParameter(fi, sName, true);
+            if (param == null)
+            {
+                return -2;
+            }
+            if (param.StorageType == StorageType.Integer && param.AsInteger() == nOnOff)
+            {
+                return 0;
+            }
+            return RvCommon.RvCommonFuncs.SetParameterValue(param, nOnOff) ? 1 : -1;
+        }
+
+        /// <summary>
+        /// 柱の種別を取得する。部材用途がポスト、または柱種別のパラメータが「ポスト」の場合にポスト
+        /// </summary>
+        /// <param name="fi">ファミリインスタンス</param>
+        /// <returns>柱の種別</returns>
+        public ColumnKind GetColumnKind(FamilyInstance fi)
+        {
+            if (RvCommon.RvCommonFuncs.IsParamInstanceBuzaiUse(fi, CreateSteelDetail.SteelCommonConst.SharedParamValue.BUZAI_USE_POST))
+            {
+                return ColumnKind.POST;
+            }
+            string sName = GetParamValue(ParamKey.COLUMN_KIND);
+            if (!string.IsNullOrEmpty(sName))
+            {
+                Parameter param = RvCommon.RvCommonFuncs.GetFamilyParameter(fi, sName, true);
+                if (param != null && param.AsString() == GetColumnKindStr(ColumnKind.POST))
+                {
+                    return ColumnKind.POST;
+                }
+            }
+            return ColumnKind.COLUMN;
+        }
+
+        /// <summary>
+        /// 柱種別のパラメータに設定する文字列を取得する
+        /// </summary>
+        /// <param name="kind">柱の種別</param>
+        /// <returns>柱種別の文字列</returns>
+        public string GetColumnKindStr(ColumnKind kind)
+        {
+            return kind == ColumnKind.POST ? "ポスト" : "柱";
+        }
+
+        /// <summary>
+        /// 鋼製梁の区分を取得する(マッピングの部材の種類と鉄骨種別から判定)
+        /// </summary>
+        /// <param name="fi">ファミリインスタンス</param>
+        /// <param name="lstLog">判定できない理由を追加するリスト(不要の場合null)</param>
+        /// <returns>鋼製梁の区分(マッピングにない場合NONE)</returns>
+        public GirderKind GetGirderKind(FamilyInstance fi, List<string> lstLog = null)
+        {
+            FamilyDefine def = m_owner.GetFamilyDefine(fi);
+            if (def == null)
+            {
+                lstLog?.Add(string.Format("ファミリ[{0}]はマッピングにありません。", fi.Symbol.Family.Name));
+                return GirderKind.NONE;
+            }
+            switch (def.ModelType)
+            {
+                case ModelType.Girder:
+                    return def.FamilyKind == FamilyKind.CantiBeamH ? GirderKind.CANTI_GIRDER : GirderKind.GIRDER;
+                case ModelType.Beam:
+                    return GirderKind.BEAM;
+                case ModelType.Brace:
+                    return GirderKind.BRACE;
+                default:
+                    return GirderKind.NONE;
+            }
+        }
+
+        /// <summary>
+        /// 片持ち梁(鉄骨種別が片持ち梁)の場合true
+        /// </summary>
+        /// <param name="fi">ファミリインスタンス</param>
+        public bool IsCanti(FamilyInstance fi)
+        {
+            if (fi == null || fi.Symbol == null)
+            {
+                return false;
+            }
+            return GetFamilyKind(fi, null, null) == FamilyKind.CantiBeamH;
+        }
+    }
+
+    /// <summary>
+    /// RC柱の共通設定
+    /// </summary>
+    public class RCColumnDefine
+    {
+        public double dFusagi = 24.0;   //!< FC値(N/mm2)
     }
 
     private static readonly SteelDefine m_instance = new SteelDefine();
@@ -148,6 +522,12 @@ public class SteelDefine
     public static SteelDefine Instance { get { return m_instance; } }
 
     private readonly List<FamilyDefine> m_defines = new List<FamilyDefine>();
+    private readonly Dictionary<ParamKey, string> m_commonParams = new Dictionary<ParamKey, string>();  //!< 全ファミリに共通のパラメータ名
+
+    /// <summary>
+    /// RC柱の共通設定
+    /// </summary>
+    public RCColumnDefine RCColumn { get; private set; } = new RCColumnDefine();
 
     /// <summary>
     /// 全ファミリに共通の判定
@@ -168,6 +548,8 @@ public class SteelDefine
     public int LoadXml(string sPath, string sFileName)
     {
         m_defines.Clear();
+        m_commonParams.Clear();
+        RCColumn = new RCColumnDefine();
         string sFile = Path.Combine(sPath, sFileName);
         if (!File.Exists(sFile))
         {
@@ -187,10 +569,24 @@ public class SteelDefine
                 }
                 m_defines.Add(def);
             }
+            XElement common = xml.Root.Element("Common");
+            if (common != null)
+            {
+                foreach (XElement param in common.Elements("Param"))
+                {
+                    m_commonParams[(ParamKey)Enum.Parse(typeof(ParamKey), (string)param.Attribute("Key"))] = (string)param.Attribute("Name");
+                }
+            }
+            XElement rc = xml.Root.Element("RCColumn");
+            if (rc != null && rc.Attribute("Fusagi") != null)
+            {
+                RCColumn.dFusagi = double.Parse((string)rc.Attribute("Fusagi"), System.Globalization.CultureInfo.InvariantCulture);
+            }
         }
         catch (Exception)
         {
             m_defines.Clear();
+            m_commonParams.Clear();
             return -2;
         }
         return 0;
@@ -221,5 +617,194 @@ public class SteelDefine
     {
         string sName = fi.Symbol.Family.Name;
         return m_defines.FirstOrDefault(d => d.Name == sName && d.ModelType == ModelType.Column);
+    }
+
+    /// <summary>
+    /// 鉄骨種別の定義を取得する(同じ種別が複数ある場合は先の定義)
+    /// </summary>
+    /// <returns>定義(ない場合null)</returns>
+    public FamilyDefine GetFamilyDefine(FamilyKind kind)
+    {
+        return m_defines.FirstOrDefault(d => d.FamilyKind == kind);
+    }
+
+    /// <summary>
+    /// ファミリインスタンスの部材の種類を取得する
+    /// </summary>
+    /// <returns>部材の種類(マッピングにない場合None)</returns>
+    public ModelType GetModelType(FamilyInstance fi)
+    {
+        if (fi == null || fi.Symbol == null)
+        {
+            return ModelType.None;
+        }
+        FamilyDefine def = GetFamilyDefine(fi);
+        return def == null ? ModelType.None : def.ModelType;
+    }
+
+    /// <summary>
+    /// ファミリインスタンスの定義からキーに対応するパラメータ名を取得する
+    /// </summary>
+    /// <param name="fi">ファミリインスタンス</param>
+    /// <param name="key">パラメータのキー</param>
+    /// <param name="bOptional">定義がなくてもよいキーの場合true(ログを出力しない)</param>
+    /// <returns>パラメータ名(定義がない場合は空文字)</returns>
+    public string GetParameterName(FamilyInstance fi, ParamKey key, bool bOptional)
+    {
+        FamilyDefine def = (fi == null || fi.Symbol == null) ? null : GetFamilyDefine(fi);
+        return def == null ? string.Empty : def.GetParameterName(key, bOptional);
+    }
+
+    /// <summary>
+    /// 部材のキーに対応するパラメータを取得する(インスタンス、なければタイプ)
+    /// </summary>
+    /// <param name="steel">部材</param>
+    /// <param name="key">パラメータのキー</param>
+    /// <param name="nLogOut">パラメータ未設定時のログ出力／0:出力しない／0以外:出力する</param>
+    /// <returns>パラメータ(ない場合null)</returns>
+    public Parameter GetParameter(RvSteel.RvSteel steel, ParamKey key, int nLogOut)
+    {
+        if (steel == null || steel.IsInstanceNull())
+        {
+            return null;
+        }
+        string sName = GetParameterName(steel.FamilyInstance, key, nLogOut == 0);
+        if (string.IsNullOrEmpty(sName))
+        {
+            return null;
+        }
+        Parameter param = steel.GetParameter(sName);
+        if (param == null && nLogOut != 0)
+        {
+            CreateSteelDetail.SteelLogOut.Instance.Trace(RvCommon.RvLogOut.logOutLevel.Log, 0,
+                "要素ID[{0}]にパラメータ[{1}]がありません。", steel.FamilyInstance.Id, sName);
+        }
+        return param;
+    }
+
+    /// <summary>
+    /// 部材のキーに対応するパラメータに値を設定する
+    /// </summary>
+    /// <param name="steel">部材</param>
+    /// <param name="key">パラメータのキー</param>
+    /// <param name="value">設定値(長さはフィート)</param>
+    /// <returns>設定できた場合true</returns>
+    public bool SetParameter(RvSteel.RvSteel steel, ParamKey key, object value)
+    {
+        Parameter param = GetParameter(steel, key, 1);
+        if (param == null)
+        {
+            return false;
+        }
+        return RvCommon.RvCommonFuncs.SetParameterValue(param, value);
+    }
+
+    /// <summary>
+    /// 断面位置の寸法パラメータのキーを取得する
+    /// </summary>
+    /// <param name="nSec">断面位置(-1:共通断面 0:始端 1:終端 2:中央)</param>
+    /// <param name="keyH">[out]せい</param>
+    /// <param name="keyW">[out]幅</param>
+    /// <param name="keyTw">[out]ウェブ厚</param>
+    /// <param name="keyTf">[out]フランジ厚</param>
+    /// <param name="keyFillet">[out]フィレット</param>
+    /// <param name="keyFw">[out]ビルドHフラグ</param>
+    /// <param name="bIsCanti">片持ち梁の場合true(中央断面を持たないため、中央は終端の断面)</param>
+    /// <returns>断面位置が範囲外の場合false</returns>
+    public static bool GetSecSteelParamKey(int nSec, out ParamKey keyH, out ParamKey keyW, out ParamKey keyTw, out ParamKey keyTf,
+        out ParamKey keyFillet, out ParamKey keyFw, bool bIsCanti)
+    {
+        if (bIsCanti && nSec == 2)
+        {
+            nSec = 1;
+        }
+        switch (nSec)
+        {
+            case -1:
+                keyH = ParamKey.A; keyW = ParamKey.B; keyTw = ParamKey.T1; keyTf = ParamKey.T2; keyFillet = ParamKey.R1; keyFw = ParamKey.BUILD;
+                return true;
+            case 0:
+                keyH = ParamKey.START_H; keyW = ParamKey.START_W; keyTw = ParamKey.START_WEB_T; keyTf = ParamKey.START_FLN_T; keyFillet = ParamKey.START_FILLET; keyFw = ParamKey.START_BUILD;
+                return true;
+            case 1:
+                keyH = ParamKey.END_H; keyW = ParamKey.END_W; keyTw = ParamKey.END_WEB_T; keyTf = ParamKey.END_FLN_T; keyFillet = ParamKey.END_FILLET; keyFw = ParamKey.END_BUILD;
+                return true;
+            case 2:
+                keyH = ParamKey.CENTER_H; keyW = ParamKey.CENTER_W; keyTw = ParamKey.CENTER_WEB_T; keyTf = ParamKey.CENTER_FLN_T; keyFillet = ParamKey.CENTER_FILLET; keyFw = ParamKey.BUILD;
+                return true;
+            default:
+                keyH = keyW = keyTw = keyTf = keyFillet = keyFw = ParamKey.A;
+                return false;
+        }
+    }
+
+    /// <summary>
+    /// ST-Bridgeの断面名(形状と寸法mm)を取得する。例: H-400x200x8x13
+    /// </summary>
+    /// <param name="steel">部材</param>
+    /// <param name="stbMgr">構造モデル情報(null:全鉄骨部材が対象／指定時はモデルに登録済みの断面のみ)</param>
+    /// <param name="nSec">断面位置(-1:共通断面 0:始端 1:終端 2:中央)</param>
+    /// <param name="bIsCanti">片持ち梁の場合true</param>
+    /// <returns>断面名(取得できない場合null)</returns>
+    public string GetSecSteelName(RvSteel.RvSteel steel, CalStbCLI.CCalStbManagerCLI stbMgr, int nSec, bool bIsCanti)
+    {
+        if (steel == null || steel.IsInstanceNull())
+        {
+            return null;
+        }
+        FamilyDefine def = GetFamilyDefine(steel.FamilyInstance);
+        if (def == null)
+        {
+            return null;
+        }
+        ParamKey keyH, keyW, keyTw, keyTf, keyFillet, keyFw;
+        if (!GetSecSteelParamKey(def.IsSecSameH() ? -1 : nSec, out keyH, out keyW, out keyTw, out keyTf, out keyFillet, out keyFw, bIsCanti))
+        {
+            return null;
+        }
+        string sPrefix;
+        ParamKey[] keys;
+        string sKind = def.FamilyKind.ToString();
+        if (sKind.EndsWith("H"))
+        {
+            sPrefix = "H-"; keys = new ParamKey[] { keyH, keyW, keyTw, keyTf };
+        }
+        else if (sKind.EndsWith("Box"))
+        {
+            sPrefix = "BX-"; keys = new ParamKey[] { keyH, keyW, ParamKey.T };
+        }
+        else if (sKind.EndsWith("Pipe"))
+        {
+            sPrefix = "P-"; keys = new ParamKey[] { ParamKey.D, ParamKey.T };
+        }
+        else if (sKind.Contains("Channel"))
+        {
+            sPrefix = sKind.EndsWith("Dbl") ? "2[-" : "[-"; keys = new ParamKey[] { keyH, keyW, keyTw, keyTf };
+        }
+        else if (sKind.Contains("Angle"))
+        {
+            sPrefix = sKind.EndsWith("Dbl") ? "2L-" : "L-"; keys = new ParamKey[] { keyH, keyW, ParamKey.T };
+        }
+        else
+        {
+            return null;
+        }
+        List<string> sizes = new List<string>();
+        foreach (ParamKey key in keys)
+        {
+            Parameter param = GetParameter(steel, key, 1);
+            if (param == null)
+            {
+                return null;
+            }
+            sizes.Add(RvGeom.RvGeomFuncs.FeetToMm(param.AsDouble()).ToString("0.#", System.Globalization.CultureInfo.InvariantCulture));
+        }
+        string sName = sPrefix + string.Join("x", sizes);
+        // 構造モデルが指定された場合は、モデルに登録済みの断面だけを対象にする
+        if (stbMgr != null && stbMgr.GetRoot().GetModel().GetSections().GetSecSteel().FindSecSteel(sName) == null)
+        {
+            return null;
+        }
+        return sName;
     }
 }

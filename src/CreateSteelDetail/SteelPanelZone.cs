@@ -1754,7 +1754,7 @@ namespace CreateSteelDetail
                                     yVec = colmMat.Inverse.OfVector(diaInfoTop2.DiaInfo.MenVec);
                                     if (RvGeom.RvGeomFuncs.IsEqualXYZ(yVec, XYZ.BasisZ, RvGeom.RvGeomFuncs.AlwVec)) { yVec = null; }
                                     famTaiko.FamilyInfo.DsType = RvShapeLibrary.AddSteelType(steelHCode, steelHParam, RvGeom.RvGeomFuncs.FeetToMm(dLength),
-                                    batchTypeName, pzInfo.TaikoInfo.Material, xVec, yVec, vaildCategories: RvCommon.RvDirectShapeLibrary.DS_CATEGORY);
+                                    batchTypeName, pzInfo.TaikoInfo.Material, xVec, yVec, builtCategory: RvCommon.RvDirectShapeLibrary.DS_CATEGORY);
                                     if (famTaiko.FamilyInfo.DsType == null)
                                     {
                                         return false;
@@ -2338,7 +2338,7 @@ namespace CreateSteelDetail
                                 }
                                 SteelCommonFuncs.LogDebugTrace(SteelLogOut.HeaderPz, "ファミリ情報取得---PZPL1枚タイプ生成開始(DS)");
                                 famPzPl.FamilyInfo.DsType = RvShapeLibrary.AddPlateTrapezoid(outerWidthBtm, outerWidthTop, height, offset1, offset2, thick, 1,
-                                    batchTypeName, pzInfo.TaikoInfo.TaperMaterial, vaildCategories: RvCommon.RvDirectShapeLibrary.DS_CATEGORY);
+                                    batchTypeName, pzInfo.TaikoInfo.TaperMaterial, builtCategory: RvCommon.RvDirectShapeLibrary.DS_CATEGORY);
                                 if (famPzPl.FamilyInfo.DsType == null)
                                 {
                                     return false;

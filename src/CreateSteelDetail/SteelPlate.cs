@@ -368,7 +368,7 @@ namespace CreateSteelDetail
             // No instance parameters to set is still a success.
             if (dic.Count() <= 0) return 0;
 
-            if (!SetParamaters(SteelLogOut.HeaderPlate, this, dic))
+            if (!SteelCommonFuncs.SetParamaters(SteelLogOut.HeaderPlate, this, dic))
                 return 2;
 
             return 0;

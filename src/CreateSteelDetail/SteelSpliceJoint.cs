@@ -1,4 +1,3 @@
-using RvConvert;
 using RvGeom;
 using static RvGeom.RvGeomFuncs;
 using RvCommon;

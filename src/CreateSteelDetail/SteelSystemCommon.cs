@@ -120,6 +120,9 @@ public class SteelSystemCommon
         // 材質名称の前後に付ける文字列
         public static readonly ParamKey MATERIAL_PREFIX = new ParamKey("MATERIAL_PREFIX", SectionName.FamilySpec, "");   //!< 材質名称の接頭辞
         public static readonly ParamKey MATERIAL_SUFFIX = new ParamKey("MATERIAL_SUFFIX", SectionName.FamilySpec, "");   //!< 材質名称の接尾辞
+
+        // 柱脚
+        public static readonly ParamKey MORTAR_THICK = new ParamKey("MORTAR_THICK", SectionName.DetailSpec, "30");    //!< ベースモルタルの厚さ(mm)
     }
 
     private static readonly SteelSystemCommon m_instance = new SteelSystemCommon();

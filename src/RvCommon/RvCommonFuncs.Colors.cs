@@ -18,11 +18,16 @@ namespace RvCommon
         /// </summary>
         /// <param name="view">ビュー</param>
         /// <param name="elemId">要素ID</param>
-        /// <param name="color">色(線と塗り潰し)</param>
+        /// <param name="color">色(線と塗り潰し、nullの場合は上書きを解除)</param>
         /// <param name="fillPatternId">塗り潰しパターン(InvalidElementIdの場合は線の色のみ)</param>
         public static void SetFamilyColor(View view, ElementId elemId, Color color, ElementId fillPatternId)
         {
             OverrideGraphicSettings ogs = new OverrideGraphicSettings();
+            if (color == null)
+            {
+                view.SetElementOverrides(elemId, ogs);
+                return;
+            }
             ogs.SetProjectionLineColor(color);
             if (fillPatternId != null && fillPatternId != ElementId.InvalidElementId)
             {

@@ -78,6 +78,23 @@ namespace RvCommon
             }
         }
 
+        /// <summary>
+        /// パラメータの種類名(Length、LENGTH、Integer ...、大文字小文字は区別しない)から仕様を取得する
+        /// </summary>
+        public static ForgeTypeId GetSpecTypeId(string sType)
+        {
+            switch ((sType ?? string.Empty).ToUpperInvariant())
+            {
+                case "LENGTH": return SpecTypeId.Length;
+                case "ANGLE": return SpecTypeId.Angle;
+                case "NUMBER": return SpecTypeId.Number;
+                case "INTEGER": return SpecTypeId.Int.Integer;
+                case "YESNO": return SpecTypeId.Boolean.YesNo;
+                case "MATERIAL": return new ForgeTypeId("autodesk.spec.reference:material-1.0.0");
+                default: return SpecTypeId.String.Text;
+            }
+        }
+
         /// <summary>The structural usage of the instance (its STRUCTURAL_USAGE_PARAM when it has one).</summary>
         public static StructuralInstanceUsage GetParamInstanceStructUsage(FamilyInstance inst)
         {

@@ -274,7 +274,8 @@ namespace RvCommon
                     XYZ dir = (corners[j] - corners[i]).Normalize();
                     XYZ normal = Math.Abs(dir.Z) < 0.9 ? dir.CrossProduct(XYZ.BasisZ).Normalize() : dir.CrossProduct(XYZ.BasisX).Normalize();
                     SketchPlane plane = SketchPlane.Create(dbDoc, Plane.CreateByNormalAndOrigin(normal, corners[i]));
-                    dbDoc.Create.NewModelCurve(Line.CreateBound(corners[i], corners[j]), plane);
+                    ModelCurve curve = dbDoc.Create.NewModelCurve(Line.CreateBound(corners[i], corners[j]), plane);
+                    SetFamilyColor(uiApp.ActiveUIDocument.ActiveView, curve.Id, color, ElementId.InvalidElementId);
                     nCount++;
                 }
             }
@@ -360,6 +361,109 @@ namespace RvCommon
                 nEnd--;
             }
             return sName.Substring(0, nEnd);
+        }
+
+        /// <summary>
+        /// 特殊部材用途のインスタンスパラメータ名
+        /// </summary>
+        public static readonly string BuzaiUseParamName = "部材用途";
+
+        /// <summary>
+        /// 特殊部材用途(インスタンスパラメータ「部材用途」、複数はカンマ区切り)に用途が設定されているか判定する
+        /// </summary>
+        /// <param name="inst">ファミリインスタンス</param>
+        /// <param name="sUse">用途(SteelCommonConst.SharedParamValue.BUZAI_USE_～)</param>
+        /// <returns>設定されている場合true</returns>
+        public static bool IsParamInstanceBuzaiUse(FamilyInstance inst, string sUse)
+        {
+            if (inst == null || string.IsNullOrEmpty(sUse))
+            {
+                return false;
+            }
+            Parameter param = inst.LookupParameter(BuzaiUseParamName);
+            if (param == null || param.StorageType != StorageType.String)
+            {
+                return false;
+            }
+            return SplitBuzaiUse(param.AsString()).Contains(sUse);
+        }
+
+        /// <summary>
+        /// 特殊部材用途に用途を追加／削除する
+        /// </summary>
+        /// <param name="inst">ファミリインスタンス</param>
+        /// <param name="sUse">用途(SteelCommonConst.SharedParamValue.BUZAI_USE_～)</param>
+        /// <param name="bDelete">削除する場合true、追加する場合false</param>
+        /// <returns>1:変更した 0:変更不要 -1:パラメータがない／設定できない</returns>
+        public static int SetParamInstanceBuzaiUse(FamilyInstance inst, string sUse, bool bDelete)
+        {
+            if (inst == null || string.IsNullOrEmpty(sUse))
+            {
+                return -1;
+            }
+            Parameter param = inst.LookupParameter(BuzaiUseParamName);
+            if (param == null || param.IsReadOnly || param.StorageType != StorageType.String)
+            {
+                return -1;
+            }
+            List<string> uses = SplitBuzaiUse(param.AsString());
+            if (uses.Contains(sUse) != bDelete)
+            {
+                return 0;
+            }
+            if (bDelete)
+            {
+                uses.Remove(sUse);
+            }
+            else
+            {
+                uses.Add(sUse);
+            }
+            return param.Set(string.Join(",", uses)) ? 1 : -1;
+        }
+
+        /// <summary>
+        /// 特殊部材用途の値を用途毎に分ける
+        /// </summary>
+        private static List<string> SplitBuzaiUse(string sValue)
+        {
+            if (string.IsNullOrEmpty(sValue))
+            {
+                return new List<string>();
+            }
+            return sValue.Split(',').Select(s => s.Trim()).Where(s => s.Length > 0).ToList();
+        }
+
+        /// <summary>
+        /// アセンブリタイプ名の「プレフィックス＋連番」から、次に付ける連番を取得する
+        /// 例: GJ1, GJ3 がある場合 GJ は 4、ない場合は 1
+        /// </summary>
+        /// <param name="dbDoc">ドキュメント</param>
+        /// <param name="assembTypeIds">アセンブリタイプのIDリスト</param>
+        /// <param name="sPrefix">プレフィックス</param>
+        /// <returns>次に付ける連番(プレフィックスが空の場合は0)</returns>
+        public static int GetAssemblyPrefixLastNumbers(Document dbDoc, ICollection<ElementId> assembTypeIds, string sPrefix)
+        {
+            if (string.IsNullOrEmpty(sPrefix))
+            {
+                return 0;
+            }
+            int nLast = 0;
+            foreach (ElementId id in assembTypeIds)
+            {
+                Element elem = dbDoc.GetElement(id);
+                if (elem == null || elem.Name == null || !elem.Name.StartsWith(sPrefix, StringComparison.Ordinal))
+                {
+                    continue;
+                }
+                string sNum = elem.Name.Substring(sPrefix.Length);
+                int nNum;
+                if (sNum.Length > 0 && sNum.All(c => c >= '0' && c <= '9') && int.TryParse(sNum, out nNum) && nNum > nLast)
+                {
+                    nLast = nNum;
+                }
+            }
+            return nLast + 1;
         }
     }
 }

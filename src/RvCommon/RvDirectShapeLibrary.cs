@@ -10,6 +10,11 @@ namespace RvCommon
     public class RvDirectShapeLibrary
     {
         /// <summary>
+        /// ライブラリに登録するダイレクトシェイプタイプのカテゴリ(各Add～Typeの既定値と同じ)
+        /// </summary>
+        public static readonly BuiltInCategory DS_CATEGORY = BuiltInCategory.OST_GenericModel;
+
+        /// <summary>
         /// ドキュメント
         /// </summary>
         public Document DbDoc { get; set; }

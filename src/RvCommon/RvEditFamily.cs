@@ -107,7 +107,7 @@ namespace RvCommon
                 {
                     continue;
                 }
-                fm.AddParameter(info.sName, new ForgeTypeId(info.sGroup), SpecOf(info.sType), info.bInstance);
+                fm.AddParameter(info.sName, new ForgeTypeId(info.sGroup), RvCommonFuncs.GetSpecTypeId(info.sType), info.bInstance);
                 if (!info.bInstance && !string.IsNullOrEmpty(info.sValue) && !SetOnEveryType(fm, info.sName, info.sValue))
                 {
                     return 1;
@@ -185,20 +185,6 @@ namespace RvCommon
                     return true;
                 default:
                     return false;
-            }
-        }
-
-        /// <summary>The spec of a parameter type named as in the parameter lists (Text, Length, Integer ...).</summary>
-        private static ForgeTypeId SpecOf(string sType)
-        {
-            switch (sType)
-            {
-                case "Length": return SpecTypeId.Length;
-                case "Angle": return SpecTypeId.Angle;
-                case "Number": return SpecTypeId.Number;
-                case "Integer": return SpecTypeId.Int.Integer;
-                case "YesNo": return SpecTypeId.Boolean.YesNo;
-                default: return SpecTypeId.String.Text;
             }
         }
     }

@@ -154,7 +154,7 @@ namespace RvCommon
                     Definition def = group.Definitions[define.Name];
                     if (def == null)
                     {
-                        ExternalDefinitionCreationOptions opt = new ExternalDefinitionCreationOptions(define.Name, GetSpec(define.Type));
+                        ExternalDefinitionCreationOptions opt = new ExternalDefinitionCreationOptions(define.Name, RvCommonFuncs.GetSpecTypeId(define.Type));
                         opt.GUID = define.Guid;
                         def = group.Definitions.Create(opt);
                     }
@@ -224,20 +224,6 @@ namespace RvCommon
             return m_defines.Count > 0;
         }
 
-        /// <summary>
-        /// 定義の種類から仕様を取得する
-        /// </summary>
-        private static ForgeTypeId GetSpec(string sType)
-        {
-            switch (sType)
-            {
-                case "LENGTH": return SpecTypeId.Length;
-                case "NUMBER": return SpecTypeId.Number;
-                case "INTEGER": return SpecTypeId.Int.Integer;
-                case "MATERIAL": return new ForgeTypeId("autodesk.spec.reference:material-1.0.0");
-                default: return SpecTypeId.String.Text;
-            }
-        }
         #endregion
 
         #region 取得

@@ -123,12 +123,7 @@ namespace RvCommon
             {
                 return null;
             }
-            Parameter param = inst.LookupParameter(sParamName);
-            if (param == null && inst.Symbol != null)
-            {
-                param = inst.Symbol.LookupParameter(sParamName);
-            }
-            return param;
+            return RvCommonFuncs.GetFamilyParameter(inst, sParamName, true);
         }
     }
 }

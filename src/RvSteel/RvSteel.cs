@@ -1013,6 +1013,28 @@ namespace RvSteel
         }
 
         /// <summary>
+        /// 部材を構成する要素のIDを取得する。
+        /// 基底クラスは部材自身(ファミリインスタンス・ダイレクトシェイプ)で、子コンポーネントを持つ部材は派生クラスで定義する
+        /// </summary>
+        /// <param name="dicAssemblyParam">[out]アセンブリに設定する構成要素の情報(基底クラスでは設定しない)</param>
+        /// <param name="dicTypePrefix">[out]要素毎のタイプ名の接頭辞(基底クラスでは設定しない)</param>
+        /// <param name="nParamType">構成要素の共有パラメータ取得のタイプ</param>
+        /// <returns>要素IDリスト</returns>
+        public virtual IList<ElementId> GetElementIds(ref Dictionary<string, string> dicAssemblyParam, ref Dictionary<ElementId, string> dicTypePrefix, int nParamType = 0)
+        {
+            IList<ElementId> elemList = new List<ElementId>();
+            if (!IsInstanceNull())
+            {
+                elemList.Add(FamilyInstance.Id);
+            }
+            if (!IsDirectShapeNull())
+            {
+                elemList.Add(DirectShapeInstance.Id);
+            }
+            return elemList;
+        }
+
+        /// <summary>
         /// 配置座標
         /// </summary>
         public Transform GetTransform()

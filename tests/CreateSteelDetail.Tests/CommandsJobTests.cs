@@ -47,6 +47,49 @@ namespace CreateSteelDetail.Tests
             return command;
         }
 
+        /// <summary>
+        /// Activates each progress bar the command shows, as the window manager would. Xvfb runs
+        /// none, so a form shown on the progress bar's own thread never gets its Activated event,
+        /// and RvTreadProgressBar.Show waits for that event on the command's thread.
+        /// </summary>
+        private static IDisposable ActivateProgressBars()
+        {
+            var stop = new System.Threading.ManualResetEvent(false);
+            var onActivated = typeof(Form).GetMethod("OnActivated", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
+            var thread = new System.Threading.Thread(() =>
+            {
+                var seen = new System.Collections.Generic.HashSet<Form>();
+                while (!stop.WaitOne(50))
+                {
+                    Form[] open;
+                    try
+                    {
+                        open = Application.OpenForms.Cast<Form>().ToArray();
+                    }
+                    catch (InvalidOperationException)
+                    {
+                        continue;
+                    }
+                    foreach (Form form in open)
+                    {
+                        if (form is RvProgressBar && form.IsHandleCreated && seen.Add(form))
+                        {
+                            form.BeginInvoke(new MethodInvoker(() => onActivated.Invoke(form, new object[] { EventArgs.Empty })));
+                        }
+                    }
+                }
+            }) { IsBackground = true };
+            thread.Start();
+            return new Stopper(() => { stop.Set(); thread.Join(); });
+        }
+
+        private sealed class Stopper : IDisposable
+        {
+            private readonly Action m_stop;
+            public Stopper(Action stop) { m_stop = stop; }
+            public void Dispose() { m_stop(); }
+        }
+
         private static Result Run(SteelCommandBase command)
         {
             string msg = string.Empty;
@@ -180,6 +223,84 @@ namespace CreateSteelDetail.Tests
             Assert.True(data.isRcSFlg);
             Assert.EndsWith("[あり]", App.CmdButtonRCSJointStruct.ItemText);
             App.SetCmdButtonRCSJointStructureLabel(false);
+        }
+
+        [Fact]
+        public void HideDetailShape_HidesTheCheckedPartsOfAnAssembly_AndShowsThemAgain()
+        {
+            Document doc = TestHost.Session.OpenDocument("HideDetail");
+            DirectShape plate;
+            DirectShape bolt;
+            DirectShape anchor;
+            AssemblyInstance assembly;
+            using (Transaction tr = new Transaction(doc, "detail"))
+            {
+                tr.Start();
+                ElementId category = new ElementId(BuiltInCategory.OST_StructConnectionPlates);
+                plate = DirectShape.CreateElement(doc, category);
+                bolt = DirectShape.CreateElement(doc, category);
+                anchor = DirectShape.CreateElement(doc, category);
+                // a column splice (CJ) of a plate and a bolt, and an anchor bolt of a base outside any assembly
+                SteelCommonFuncs.SetDetailStorage(doc, plate.Id, "CJ", "CHPL", 1, 0);
+                SteelCommonFuncs.SetDetailStorage(doc, bolt.Id, "CJ", "Bh", 1, 0);
+                SteelCommonFuncs.SetDetailStorage(doc, anchor.Id, "BPL", "WPL", 1, 0);
+                assembly = AssemblyInstance.Create(doc, new System.Collections.Generic.List<ElementId> { plate.Id, bolt.Id }, category);
+                assembly.AssemblyTypeName = "CJ1";
+                tr.Commit();
+            }
+            Autodesk.Revit.DB.View view = doc.ActiveView;
+            string settings = Path.Combine(TestHost.AddInFolder, SteelSystemCommon.XmlFileName);
+            string saved = File.ReadAllText(settings);
+            var messages = new System.Collections.Generic.List<string>();
+            string button = "btnHide";
+            DialogDriver.Handler = form =>
+            {
+                if (DialogDriver.IsMessageBox(form))
+                {
+                    messages.Add(DialogDriver.MessageBoxText(form));
+                    DialogDriver.Press(form, DialogResult.OK);
+                    return;
+                }
+                if (!(form is HideDetailShapeDlg))
+                {
+                    return;
+                }
+                // only the splice plates of column splices; the bolts and every other group stay shown
+                foreach (CheckBox check in DialogDriver.Controls(form).OfType<CheckBox>())
+                {
+                    check.Checked = false;
+                }
+                Control<CheckBox>(form, "chkColmSplJnt").Checked = true;
+                Control<CheckBox>(form, "chkColmSPL").Checked = true;
+                Control<Button>(form, button).PerformClick();
+            };
+            try
+            {
+                using (ActivateProgressBars())
+                {
+                    Assert.Equal(Result.Succeeded, Run(Behind<HideDetailShape>(doc)));
+                }
+                Assert.True(assembly.IsHidden(view));
+                Assert.True(plate.IsHidden(view));
+                Assert.False(bolt.IsHidden(view));
+                Assert.False(anchor.IsHidden(view));
+
+                button = "btnHideReset";
+                using (ActivateProgressBars())
+                {
+                    Assert.Equal(Result.Succeeded, Run(Behind<HideDetailShape>(doc)));
+                }
+                Assert.False(assembly.IsHidden(view));
+                Assert.False(plate.IsHidden(view));
+                // each run ends with its end message and the time it took
+                Assert.Equal(2, messages.Count);
+                Assert.All(messages, m => Assert.StartsWith("処理が終了しました。", m));
+            }
+            finally
+            {
+                File.WriteAllText(settings, saved);
+                SteelSystemCommon.Instance.LoadXml(TestHost.AddInFolder);
+            }
         }
 
         [Fact]
