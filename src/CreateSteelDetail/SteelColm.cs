@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using Autodesk.Revit.DB;
-using CalStbCLI;
 
 namespace CreateSteelDetail
 {

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using RvtDB = Autodesk.Revit.DB;
-using CalStbCLI;
 
 using RvCMat = RvCommon.RvMaterialManager;
 using RvCF   = RvCommon.RvCommonFuncs;

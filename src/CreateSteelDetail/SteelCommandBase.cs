@@ -249,9 +249,9 @@ namespace CreateSteelDetail
         /// 終了メッセージを表示する
         /// </summary>
         /// <param name="sMsg">追加のメッセージ(空の場合は終了のみ)</param>
-        public void EndMessageDialog(string sMsg)
+        public void EndMessageDialog(string sMsg = "")
         {
-            string sText = "処理が終了しました。";
+            string sText = Properties.Resources.COM_COMMAND_END;
             if (!string.IsNullOrEmpty(sMsg))
             {
                 sText += "\n" + sMsg;

@@ -59,9 +59,7 @@ namespace CreateSteelDetail
                 return (int)enSpath.Error;
             }
 
-            SteelSystemCommon xmlFile = SteelSystemCommon.Instance;
-            xmlFile.LoadXml(App.m_staPath);
-            if (string.IsNullOrEmpty(xmlFile.GetParamValue(SteelSystemCommon.ParamKey.FAMILY_PATH)))
+            if (string.IsNullOrEmpty(SteelSystemCommon.Instance.GetParamValue(SteelSystemCommon.ParamKey.FAMILY_PATH)))
             {
                 return (int)enSpath.Init;
             }

@@ -394,7 +394,7 @@ namespace RvCommon
         /// <param name="inst">ファミリインスタンス</param>
         /// <param name="sUse">用途(SteelCommonConst.SharedParamValue.BUZAI_USE_～)</param>
         /// <param name="bDelete">削除する場合true、追加する場合false</param>
-        /// <returns>1:変更した 0:変更不要 -1:パラメータがない／設定できない</returns>
+        /// <returns>0:変更した 1:変更不要 -1:パラメータがない／設定できない</returns>
         public static int SetParamInstanceBuzaiUse(FamilyInstance inst, string sUse, bool bDelete)
         {
             if (inst == null || string.IsNullOrEmpty(sUse))
@@ -409,7 +409,7 @@ namespace RvCommon
             List<string> uses = SplitBuzaiUse(param.AsString());
             if (uses.Contains(sUse) != bDelete)
             {
-                return 0;
+                return 1;
             }
             if (bDelete)
             {
@@ -419,7 +419,7 @@ namespace RvCommon
             {
                 uses.Add(sUse);
             }
-            return param.Set(string.Join(",", uses)) ? 1 : -1;
+            return param.Set(string.Join(",", uses)) ? 0 : -1;
         }
 
         /// <summary>

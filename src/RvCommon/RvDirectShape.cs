@@ -3,7 +3,6 @@ using System;
 using System.Collections.Generic;
 using Autodesk.Revit.UI;
 using Autodesk.Revit.DB;
-using CalStbCLI;
 using System.Linq;
 
 namespace RvCommon

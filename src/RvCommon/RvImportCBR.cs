@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Autodesk.Revit.DB;
-using CalStbCLI;
 
 using RvGeom; //2021 add
 

@@ -1,6 +1,5 @@
 using Autodesk.Revit.DB;
 using RvGeom;
-using CalStbCLI;
 using System.Collections.Generic;
 
 namespace RvSteel

@@ -1,6 +1,7 @@
 // RevitHost: answers the modal dialogs and message boxes an add-in opens, as the person at Revit
 // would. A WinForms timer ticks inside the dialog's own modal loop, finds the open form, hands it
-// to the current handler, and the handler fills it and presses its button.
+// to the current handler, and the handler fills it and presses its button. It also does the
+// window manager's part, which Xvfb lacks: each form shown, on any thread, is activated.
 using System;
 using System.Collections.Generic;
 using System.Reflection;
@@ -11,6 +12,7 @@ namespace RevitHost
     public static class DialogDriver
     {
         [ThreadStatic] private static Timer s_timer;
+        private static System.Threading.Thread s_windowManager;
         private static readonly HashSet<Form> s_handled = new HashSet<Form>();
 
         /// <summary>Called once for each modal form that opens; null leaves forms alone.</summary>
@@ -19,10 +21,43 @@ namespace RevitHost
         /// <summary>Starts the timer on the calling (UI) thread, once a thread.</summary>
         public static void Start()
         {
+            if (s_windowManager == null)
+            {
+                s_windowManager = new System.Threading.Thread(ActivateShownForms) { IsBackground = true };
+                s_windowManager.Start();
+            }
             if (s_timer != null) return;
             s_timer = new Timer { Interval = 50 };
             s_timer.Tick += (s, e) => Poll();
             s_timer.Start();
+        }
+
+        /// <summary>Raises Activated once for each form shown, on the form's own thread.</summary>
+        private static void ActivateShownForms()
+        {
+            MethodInfo onActivated = typeof(Form).GetMethod("OnActivated", BindingFlags.NonPublic | BindingFlags.Instance);
+            HashSet<Form> seen = new HashSet<Form>();
+            while (true)
+            {
+                System.Threading.Thread.Sleep(50);
+                List<Form> open = new List<Form>();
+                try
+                {
+                    foreach (Form form in Application.OpenForms) open.Add(form);
+                }
+                catch (InvalidOperationException)
+                {
+                    continue;
+                }
+                seen.RemoveWhere(f => f.IsDisposed);
+                foreach (Form form in open)
+                {
+                    if (form.IsHandleCreated && form.Visible && seen.Add(form))
+                    {
+                        form.BeginInvoke(new MethodInvoker(() => onActivated.Invoke(form, new object[] { EventArgs.Empty })));
+                    }
+                }
+            }
         }
 
         private static void Poll()
@@ -61,7 +96,8 @@ namespace RevitHost
             {
                 foreach (Button button in buttons)
                 {
-                    if (button != null && button.DialogResult == result)
+                    // Mono's message box buttons carry no DialogResult: their text names it.
+                    if (button != null && (button.DialogResult == result || button.Text.Replace("&", "") == result.ToString()))
                     {
                         button.PerformClick();
                         return result;

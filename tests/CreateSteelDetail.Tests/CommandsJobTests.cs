@@ -47,49 +47,6 @@ namespace CreateSteelDetail.Tests
             return command;
         }
 
-        /// <summary>
-        /// Activates each progress bar the command shows, as the window manager would. Xvfb runs
-        /// none, so a form shown on the progress bar's own thread never gets its Activated event,
-        /// and RvTreadProgressBar.Show waits for that event on the command's thread.
-        /// </summary>
-        private static IDisposable ActivateProgressBars()
-        {
-            var stop = new System.Threading.ManualResetEvent(false);
-            var onActivated = typeof(Form).GetMethod("OnActivated", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
-            var thread = new System.Threading.Thread(() =>
-            {
-                var seen = new System.Collections.Generic.HashSet<Form>();
-                while (!stop.WaitOne(50))
-                {
-                    Form[] open;
-                    try
-                    {
-                        open = Application.OpenForms.Cast<Form>().ToArray();
-                    }
-                    catch (InvalidOperationException)
-                    {
-                        continue;
-                    }
-                    foreach (Form form in open)
-                    {
-                        if (form is RvProgressBar && form.IsHandleCreated && seen.Add(form))
-                        {
-                            form.BeginInvoke(new MethodInvoker(() => onActivated.Invoke(form, new object[] { EventArgs.Empty })));
-                        }
-                    }
-                }
-            }) { IsBackground = true };
-            thread.Start();
-            return new Stopper(() => { stop.Set(); thread.Join(); });
-        }
-
-        private sealed class Stopper : IDisposable
-        {
-            private readonly Action m_stop;
-            public Stopper(Action stop) { m_stop = stop; }
-            public void Dispose() { m_stop(); }
-        }
-
         private static Result Run(SteelCommandBase command)
         {
             string msg = string.Empty;
@@ -276,20 +233,14 @@ namespace CreateSteelDetail.Tests
             };
             try
             {
-                using (ActivateProgressBars())
-                {
-                    Assert.Equal(Result.Succeeded, Run(Behind<HideDetailShape>(doc)));
-                }
+                Assert.Equal(Result.Succeeded, Run(Behind<HideDetailShape>(doc)));
                 Assert.True(assembly.IsHidden(view));
                 Assert.True(plate.IsHidden(view));
                 Assert.False(bolt.IsHidden(view));
                 Assert.False(anchor.IsHidden(view));
 
                 button = "btnHideReset";
-                using (ActivateProgressBars())
-                {
-                    Assert.Equal(Result.Succeeded, Run(Behind<HideDetailShape>(doc)));
-                }
+                Assert.Equal(Result.Succeeded, Run(Behind<HideDetailShape>(doc)));
                 Assert.False(assembly.IsHidden(view));
                 Assert.False(plate.IsHidden(view));
                 // each run ends with its end message and the time it took
