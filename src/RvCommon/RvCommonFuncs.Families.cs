@@ -1,7 +1,7 @@
-// Written to fill a gap in the first commit: the helpers of RvCommonFuncs for family types and
-// transactions that RvSteel's symbol manager calls: finding a family type by family and type name,
-// the failure handler a transaction reports its warnings through, and the parameter descriptions
-// (ParamInfo, ParamValue) handed to the family editor.
+// 初回コミットの欠落を補うために追加：RvSteel のシンボル管理（RvSteelSymbolManager）が呼ぶ、
+// ファミリタイプとトランザクション用の RvCommonFuncs ヘルパー。ファミリ名・タイプ名によるファミリタイプ検索、
+// トランザクションが警告を報告する失敗ハンドラ、ファミリ編集に渡すパラメータ記述
+// (ParamInfo, ParamValue)。
 using System.Linq;
 using Autodesk.Revit.DB;
 
@@ -9,7 +9,7 @@ namespace RvCommon
 {
     public static partial class RvCommonFuncs
     {
-        /// <summary>A parameter to add to (or rename in) a family.</summary>
+        /// <summary>ファミリに追加（または名前変更）するパラメータ</summary>
         public class ParamInfo
         {
             public string sName;            // パラメータ名
@@ -29,7 +29,7 @@ namespace RvCommon
             }
         }
 
-        /// <summary>A type parameter's wanted value, as text; lengths in millimetres.</summary>
+        /// <summary>タイプパラメータの設定値（文字列、長さは mm）</summary>
         public class ParamValue
         {
             public string sValue;           // 値
@@ -41,7 +41,7 @@ namespace RvCommon
             }
         }
 
-        /// <summary>The type of that name of the family of that name, or null.</summary>
+        /// <summary>指定ファミリ名・タイプ名のファミリタイプを取得する（無ければ null）</summary>
         public static FamilySymbol GetFamilySymbol(Document doc, string famName, string famTypeName)
         {
             return new FilteredElementCollector(doc).OfClass(typeof(FamilySymbol)).Cast<FamilySymbol>()
@@ -49,8 +49,8 @@ namespace RvCommon
         }
 
         /// <summary>
-        /// Makes the transaction report its failures through an RvFailureHandler that logs to
-        /// <paramref name="logOut"/> with <paramref name="sLogPrefix"/>, and returns the handler.
+        /// トランザクションの失敗を、<paramref name="logOut"/> に <paramref name="sLogPrefix"/> 付きで
+        /// ログ出力する RvFailureHandler 経由で報告させ、そのハンドラを返す
         /// </summary>
         public static RvFailureHandler CreateFailureHandler(Transaction trans, RvLogOut logOut, string sLogPrefix)
         {
@@ -61,7 +61,7 @@ namespace RvCommon
             return handler;
         }
 
-        /// <summary>The log and prefix of the transaction's RvFailureHandler; null when it has none.</summary>
+        /// <summary>トランザクションの RvFailureHandler のログとプレフィックスを取得する（無ければ null）</summary>
         public static RvLogOut GetFailureHandlerLogInfo(Transaction trans, out string sLogPrefix)
         {
             RvFailureHandler handler = trans.GetFailureHandlingOptions().GetFailuresPreprocessor() as RvFailureHandler;

@@ -1,6 +1,6 @@
-// Written to fill a gap in the first commit: the parameter helpers of RvCommonFuncs that RvSteel
-// calls (reading a family instance's parameter by name or built-in id, setting a parameter from a
-// value of any kind, and the structural usage of an instance).
+// 初回コミットの欠落を補うために追加：RvSteel が呼ぶ RvCommonFuncs のパラメータ用ヘルパー
+// （ファミリインスタンスのパラメータを名前または組み込み ID で取得、任意の型の値からパラメータを設定、
+// インスタンスの構造用途の取得）。
 using System;
 using Autodesk.Revit.DB;
 using Autodesk.Revit.DB.Structure;
@@ -10,8 +10,8 @@ namespace RvCommon
     public static partial class RvCommonFuncs
     {
         /// <summary>
-        /// The instance's parameter of that name; with <paramref name="bSymbol"/> its type's when the
-        /// instance has none. Null when neither has it.
+        /// インスタンスの指定名のパラメータを取得する。<paramref name="bSymbol"/> が true なら、インスタンスに無ければ
+        /// タイプのものを取得する。どちらにも無ければ null
         /// </summary>
         public static Parameter GetFamilyParameter(FamilyInstance inst, string paramName, bool bSymbol = false)
         {
@@ -28,8 +28,8 @@ namespace RvCommon
         }
 
         /// <summary>
-        /// The instance's built-in parameter; with <paramref name="bSymbol"/> its type's when the
-        /// instance has none. Null when neither has it.
+        /// インスタンスの組み込みパラメータを取得する。<paramref name="bSymbol"/> が true なら、インスタンスに無ければ
+        /// タイプのものを取得する。どちらにも無ければ null
         /// </summary>
         public static Parameter GetFamilyParameter(FamilyInstance inst, BuiltInParameter paramId, bool bSymbol = false)
         {
@@ -46,9 +46,9 @@ namespace RvCommon
         }
 
         /// <summary>
-        /// Sets a parameter from a value of any kind, converted to the parameter's storage: a number
-        /// or enum to a double or integer, anything to its text, an ElementId or number to an id.
-        /// False for a missing or read-only parameter, or a value that does not convert.
+        /// 任意の型の値をパラメータの格納型に変換して設定する：数値・enum は double または整数に、
+        /// 任意の値は文字列に、ElementId または数値は ID に変換する。
+        /// パラメータが無い・読み取り専用、または値を変換できない場合は false
         /// </summary>
         public static bool SetParameterValue(Parameter param, object value)
         {
@@ -95,7 +95,7 @@ namespace RvCommon
             }
         }
 
-        /// <summary>The structural usage of the instance (its STRUCTURAL_USAGE_PARAM when it has one).</summary>
+        /// <summary>インスタンスの構造用途を取得する（STRUCTURAL_USAGE_PARAM があればその値）</summary>
         public static StructuralInstanceUsage GetParamInstanceStructUsage(FamilyInstance inst)
         {
             Parameter param = inst.get_Parameter(BuiltInParameter.STRUCTURAL_USAGE_PARAM);

@@ -1,7 +1,7 @@
-// Written to fill a gap in the first commit: RvEditFamily, the family editor RvSteel's symbol
-// manager calls. It finds loaded families and their types, and edits a family through its family
-// document (Document.EditFamily): new types with given parameter values, renamed and added
-// parameters, changed values; the edited family is then loaded back into the project.
+// 初回コミットの欠落を補うために追加：RvSteel のシンボル管理（RvSteelSymbolManager）が呼ぶファミリ編集
+// クラス RvEditFamily。ロード済みファミリとそのタイプを検索し、ファミリドキュメント
+// (Document.EditFamily) 経由でファミリを編集する（指定パラメータ値での新規タイプ、パラメータの名前変更・追加、
+// 値の変更）。編集後のファミリはプロジェクトに再ロードする。
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -25,13 +25,13 @@ namespace RvCommon
             LogOut = rvLogOut;
         }
 
-        /// <summary>The loaded family of that name, or null.</summary>
+        /// <summary>指定名のロード済みファミリを取得する（無ければ null）</summary>
         public Family GetFamily(string famName)
         {
             return new FilteredElementCollector(DbDoc).OfClass(typeof(Family)).Cast<Family>().FirstOrDefault(f => f.Name == famName);
         }
 
-        /// <summary>The type of that name in the family, or else in the next family; null in neither.</summary>
+        /// <summary>指定ファミリの指定名タイプを取得し、無ければ次のファミリから取得する（どちらにも無ければ null）</summary>
         public FamilySymbol GetNextFamilyTypeSymbol(string famName, string sNextFamName, string famTypeName)
         {
             return RvCommonFuncs.GetFamilySymbol(DbDoc, famName, famTypeName)
@@ -39,9 +39,9 @@ namespace RvCommon
         }
 
         /// <summary>
-        /// Adds a type to a loaded family with the given parameter values (lengths in mm) and loads
-        /// the family back. 0 on success; 1 no such family, 2 a value cannot be set, -1 the edit failed.
-        /// Not while a transaction of the project is open.
+        /// ロード済みファミリに指定パラメータ値（長さは mm）のタイプを追加し、ファミリを再ロードする。
+        /// 0:成功、1:ファミリ無し、2:値を設定できない、-1:編集失敗
+        /// プロジェクトのトランザクション実行中は呼ばないこと
         /// </summary>
         public int AddFamilyTypes(string famName, string famTypeName, Dictionary<string, string> dicFamParamValue)
         {
@@ -78,7 +78,7 @@ namespace RvCommon
             return 0;
         }
 
-        /// <summary>Renames family parameters (key: present name, value: the new name). 0, or 1 when one is missing.</summary>
+        /// <summary>ファミリパラメータの名前を変更する（キー:現在の名前、値:新しい名前）。0、パラメータが無ければ 1</summary>
         public int ChangeParameterName(Document docEdit, string famName, Dictionary<string, RvCommonFuncs.ParamInfo> chgFamParam, Transaction trans)
         {
             FamilyManager fm = docEdit.FamilyManager;
@@ -95,8 +95,8 @@ namespace RvCommon
         }
 
         /// <summary>
-        /// Adds family parameters that the family does not have yet, with their default value (on
-        /// every type) when one is given. 0, or 1 when a default value cannot be set.
+        /// ファミリに未定義のファミリパラメータを追加し、既定値があれば（全タイプに）設定する。
+        /// 0、既定値を設定できなければ 1
         /// </summary>
         public int AddParameterSet(Document docEdit, string famName, List<RvCommonFuncs.ParamInfo> addFamParam, Transaction trans)
         {
@@ -116,7 +116,7 @@ namespace RvCommon
             return 0;
         }
 
-        /// <summary>Sets family parameters to the given values (lengths in mm) on every type. 0, or 1 when one cannot be set.</summary>
+        /// <summary>全タイプのファミリパラメータに指定値（長さは mm）を設定する。0、設定できなければ 1</summary>
         public int ChangeParameterValue(Document docEdit, string famName, Dictionary<string, string> chgFamValue, Transaction trans)
         {
             FamilyManager fm = docEdit.FamilyManager;
@@ -130,7 +130,7 @@ namespace RvCommon
             return 0;
         }
 
-        /// <summary>Loads the edited family back into the project and closes its family document.</summary>
+        /// <summary>編集したファミリをプロジェクトに再ロードし、ファミリドキュメントを閉じる</summary>
         public void LoadFamilyToDoc(Document docEdit)
         {
             docEdit.LoadFamily(DbDoc);
@@ -158,7 +158,7 @@ namespace RvCommon
             }
         }
 
-        /// <summary>Sets a family parameter of the current type from text (a length in mm). False when it does not fit.</summary>
+        /// <summary>現在のタイプのファミリパラメータに文字列の値（長さは mm）を設定する。合わなければ false</summary>
         private static bool SetValue(FamilyManager fm, string name, string value)
         {
             FamilyParameter fp = fm.get_Parameter(name);

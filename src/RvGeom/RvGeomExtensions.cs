@@ -4,7 +4,7 @@ using Autodesk.Revit.DB;
 namespace RvGeom
 {
     /// <summary>
-    /// Extension forms of the RvGeomFuncs unit helpers, for values read in feet from Revit.
+    /// Revit から読み取ったフィート値用の、RvGeomFuncs 単位変換ヘルパーの拡張メソッド版
     /// </summary>
     public static class RvGeomExtensions
     {
