@@ -77,24 +77,15 @@ namespace CreateSteelDetail
             m_boltKind = stlDefKind;
 
             // ボルト長さ算出用の厚さと材質を設定する
-            SteelDefine.FamilyDefine famDefine = SteelDefine.Instance.GetFamilyDefine(stlDefKind);
-            if (famDefine == null)
+            Dictionary<string, string> dic = SteelPlate.GetFamilyInstParamValue(stlDefKind, mat);
+            if (dic == null)
             {
                 return 2;
             }
-            Dictionary<string, string> dic = new Dictionary<string, string>();
-            string sParam = famDefine.GetParameterName(SteelDefine.ParamKey.BOLT_LEN, true);
+            string sParam = SteelDefine.Instance.GetFamilyDefine(stlDefKind).GetParameterName(SteelDefine.ParamKey.BOLT_LEN, true);
             if (!string.IsNullOrEmpty(sParam))
             {
                 dic.Add(sParam, dBoltLength.ToString());
-            }
-            if (mat != null)
-            {
-                sParam = famDefine.GetParameterName(SteelDefine.ParamKey.MATERIAL, true);
-                if (!string.IsNullOrEmpty(sParam))
-                {
-                    dic.Add(sParam, mat.Id.ToString());
-                }
             }
             if (dic.Count <= 0)
             {

@@ -454,13 +454,8 @@ namespace CreateSteelDetail
         public static void GetSteelSpliceJointHeight(ref double[] dSplHigh, ref double dWebT, int nKind, int nSeFlg, int nHanch,
             double[] dSizeStart, double[] dSizeCenter, double[] dSizeEnd)
         {
-            // 継手側の断面。ハンチのある端部や寸法が取れない場合は中央断面
+            // 継手側の断面(ハンチのある場合、呼び出し側が中央断面を渡す)
             double[] size = (nSeFlg == 0) ? dSizeStart : dSizeEnd;
-            bool bHanch = (nSeFlg == 0) ? (nHanch & 0x01) != 0 : (nHanch & 0x02) != 0;
-            if (bHanch || size == null || size.Length < 4 || RvGeom.RvGeomFuncs.IsZero(size[0]))
-            {
-                size = dSizeCenter;
-            }
             dSplHigh[0] = size[0] / 2.0;
             dSplHigh[1] = size[0] / 2.0 - size[3];
             dSplHigh[2] = 0.0;
@@ -472,7 +467,7 @@ namespace CreateSteelDetail
         /// <summary>
         /// スプライスプレートの配置点(8個)を取得する
         /// </summary>
-        /// <param name="splPosList">[out]配置点 [0]:上フランジ外側 [5][6]:上フランジ内側(右・左) [1][2]:下フランジ内側(右・左) [7]:下フランジ外側 [3][4]:ウェブ(表・裏)</param>
+        /// <param name="splPosList">[out]配置点 [0]:上フランジ外側 [1][2]:上フランジ内側(左・右) [5][6]:下フランジ内側(左・右) [7]:下フランジ外側 [3][4]:ウェブ(表・裏)</param>
         /// <param name="nKind">部材(0:柱 せい方向がY軸・幅方向がX軸／1:梁 せい方向がZ軸・幅方向がY軸)</param>
         /// <param name="jntMat">継手位置を原点とする部材の座標系</param>
         /// <param name="dInsidePos">継手位置から板までの材軸方向の距離</param>
@@ -490,10 +485,10 @@ namespace CreateSteelDetail
             double dInner = (dWebT / 2.0 + dSize[1] / 2.0) / 2.0;
 
             splPosList[0] = basePos + vecHigh * dSplHigh[0];
-            splPosList[5] = basePos + vecHigh * dSplHigh[1] + vecWidth * dInner;
-            splPosList[6] = basePos + vecHigh * dSplHigh[1] - vecWidth * dInner;
-            splPosList[1] = basePos + vecHigh * dSplHigh[3] + vecWidth * dInner;
-            splPosList[2] = basePos + vecHigh * dSplHigh[3] - vecWidth * dInner;
+            splPosList[1] = basePos + vecHigh * dSplHigh[1] + vecWidth * dInner;
+            splPosList[2] = basePos + vecHigh * dSplHigh[1] - vecWidth * dInner;
+            splPosList[5] = basePos + vecHigh * dSplHigh[3] + vecWidth * dInner;
+            splPosList[6] = basePos + vecHigh * dSplHigh[3] - vecWidth * dInner;
             splPosList[7] = basePos + vecHigh * dSplHigh[4];
             splPosList[3] = basePos + vecHigh * dSplHigh[2] + vecWidth * (dWebT / 2.0);
             splPosList[4] = basePos + vecHigh * dSplHigh[2] - vecWidth * (dWebT / 2.0);

@@ -77,7 +77,6 @@ public class SteelDefine
         Beam,       //!< 小梁
         RCColumn,   //!< RC柱
         Brace,      //!< ブレース
-        Element,    //!< 詳細部材(プレート・ボルト等)
     }
 
     /// <summary>
@@ -331,11 +330,6 @@ public class SteelDefine
             if (ModelType == ModelType.Column || ModelType == ModelType.RCColumn)
             {
                 return category.Id.Value == (long)BuiltInCategory.OST_StructuralColumns;
-            }
-            if (ModelType == ModelType.Element)
-            {
-                // 詳細部材はカテゴリを問わない
-                return true;
             }
             return category.Id.Value == (long)BuiltInCategory.OST_StructuralFraming;
         }

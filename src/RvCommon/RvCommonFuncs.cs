@@ -366,7 +366,7 @@ namespace RvCommon
         /// <summary>
         /// 特殊部材用途のインスタンスパラメータ名
         /// </summary>
-        public static readonly string BuzaiUseParamName = "部材用途";
+        private static readonly string BuzaiUseParamName = "部材用途";
 
         /// <summary>
         /// 特殊部材用途(インスタンスパラメータ「部材用途」、複数はカンマ区切り)に用途が設定されているか判定する
@@ -380,7 +380,7 @@ namespace RvCommon
             {
                 return false;
             }
-            Parameter param = inst.LookupParameter(BuzaiUseParamName);
+            Parameter param = GetFamilyParameter(inst, BuzaiUseParamName);
             if (param == null || param.StorageType != StorageType.String)
             {
                 return false;
@@ -394,17 +394,13 @@ namespace RvCommon
         /// <param name="inst">ファミリインスタンス</param>
         /// <param name="sUse">用途(SteelCommonConst.SharedParamValue.BUZAI_USE_～)</param>
         /// <param name="bDelete">削除する場合true、追加する場合false</param>
-        /// <returns>0:変更した 1:変更不要 -1:パラメータがない／設定できない</returns>
+        /// <returns>1:成功 0:属性(パラメータ)が存在しない -1:エラーで更新失敗</returns>
         public static int SetParamInstanceBuzaiUse(FamilyInstance inst, string sUse, bool bDelete)
         {
-            if (inst == null || string.IsNullOrEmpty(sUse))
+            Parameter param = GetFamilyParameter(inst, BuzaiUseParamName);
+            if (param == null || param.StorageType != StorageType.String)
             {
-                return -1;
-            }
-            Parameter param = inst.LookupParameter(BuzaiUseParamName);
-            if (param == null || param.IsReadOnly || param.StorageType != StorageType.String)
-            {
-                return -1;
+                return 0;
             }
             List<string> uses = SplitBuzaiUse(param.AsString());
             if (uses.Contains(sUse) != bDelete)
@@ -419,7 +415,7 @@ namespace RvCommon
             {
                 uses.Add(sUse);
             }
-            return param.Set(string.Join(",", uses)) ? 0 : -1;
+            return SetParameterValue(param, string.Join(",", uses)) ? 1 : -1;
         }
 
         /// <summary>

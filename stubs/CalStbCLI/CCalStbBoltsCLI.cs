@@ -26,7 +26,6 @@ namespace CalStbCLI
     {
         internal CCalStbBoltCLI(XElement element) : base(element) { }
 
-        public int GetId() => Int("Id");
         public int GetKind() => Int("Kind");
         public new int GetType() => Int("Type");
         public int GetKei() => Int("Kei");
