@@ -1,7 +1,6 @@
 namespace CreateSteelDetail
 {
     using Autodesk.AdvanceSteel.CADAccess;
-    using Autodesk.AdvanceSteel.ConstructionTypes;
     using Autodesk.AdvanceSteel.Geometry;
     using Autodesk.AdvanceSteel.Modelling;
     using Autodesk.Revit.Attributes;
@@ -10,7 +9,6 @@ namespace CreateSteelDetail
     using Autodesk.Revit.Exceptions;
     using Autodesk.Revit.UI;
     using Autodesk.Revit.UI.Selection;
-    using Autodesk.SteelConnectionsDB;
     using RvGeom;
     using RvSteel;
     using System;

@@ -2,7 +2,6 @@ using Autodesk.Revit.DB;
 using Autodesk.Revit.Attributes;
 using RvCommon;
 using RvGeom;
-using SteelConnections;
 using System.Diagnostics;
 
 namespace CreateSteelDetail
@@ -77,17 +76,17 @@ namespace CreateSteelDetail
                 // The same solid variable is reused for each definition; a definition is only
                 // added when creation returns 0, so a failed shape leaves its name undefined and
                 // the later CreateGeometryInstance calls for that name will not find it.
-                if (rvdirshape.CreatePlateRectangle(ref solid, 200, 410, 12) == 0)    // 床型鋼
+                if (rvdirshape.CreatePlateRectangle(ref solid, 200, 410, 12, 0, XYZ.Zero, XYZ.BasisX, XYZ.BasisY, XYZ.BasisZ) == 0)    // 床型鋼
                 {
                     // The definition names "SPL1", "SPL2" and "SPL3" must match the strings passed
                     // to CreateGeometryInstance in the copy loop.
                     rvDsl.AddDefinition("SPL1", solid);
                 }
-                if (rvdirshape.CreatePlateRectangle(ref solid, 80, 410, 12) == 0)     // 壁型鋼
+                if (rvdirshape.CreatePlateRectangle(ref solid, 80, 410, 12, 0, XYZ.Zero, XYZ.BasisX, XYZ.BasisY, XYZ.BasisZ) == 0)     // 壁型鋼
                 {
                     rvDsl.AddDefinition("SPL2", solid);
                 }
-                if (rvdirshape.CreatePlateRectangle(ref solid, 290, 440, 9) == 0)     // ウオール型鋼
+                if (rvdirshape.CreatePlateRectangle(ref solid, 290, 440, 9, 0, XYZ.Zero, XYZ.BasisX, XYZ.BasisY, XYZ.BasisZ) == 0)     // ウオール型鋼
                 {
                     rvDsl.AddDefinition("SPL3", solid);
                 }

@@ -51,7 +51,7 @@ namespace CreateSteelDetail
             FamilyInstance familyInst = m_Doc.GetElement(hRef) as FamilyInstance;
             if (familyInst == null)
             {
-                RvMessageBox.Error("ファミリ取得失敗", "");
+                RvMessageBox.Error("ファミリ取得失敗", null);
                 return Result.Failed;
             }
             Options opt = new Options();
@@ -101,7 +101,7 @@ namespace CreateSteelDetail
                     UnitUtils.Convert(dMinMax[1, 0], UnitTypeId.Feet, UnitTypeId.Millimeters),
                     UnitUtils.Convert(dMinMax[1, 1], UnitTypeId.Feet, UnitTypeId.Millimeters),
                     UnitUtils.Convert(dMinMax[1, 2], UnitTypeId.Feet, UnitTypeId.Millimeters));
-            RvMessageBox.Info(message, "");
+            RvMessageBox.Info(message, null);
 
             // processing end
 
@@ -412,7 +412,7 @@ namespace CreateSteelDetail
                 Solid SPL1 = null;
                 // A return value of 0 means the plate was built. On any other value, the type
                 // keeps no shape and no library definition is added under that name.
-                if (rvDirectShape.CreatePlateRectangle(ref SPL1, 200.0, 410.0, 12.0) == 0)
+                if (rvDirectShape.CreatePlateRectangle(ref SPL1, 200.0, 410.0, 12.0, 0, XYZ.Zero, XYZ.BasisX, XYZ.BasisY, XYZ.BasisZ) == 0)
                 {
                     IList<GeometryObject> geometryObjects = new List<GeometryObject>();
                     geometryObjects.Add(SPL1);
@@ -424,7 +424,7 @@ namespace CreateSteelDetail
                 }
 
                 Solid SPL2 = null;
-                if (rvDirectShape.CreatePlateRectangle(ref SPL2, 80.0, 410.0, 12.0) == 0)
+                if (rvDirectShape.CreatePlateRectangle(ref SPL2, 80.0, 410.0, 12.0, 0, XYZ.Zero, XYZ.BasisX, XYZ.BasisY, XYZ.BasisZ) == 0)
                 {
                     IList<GeometryObject> geometryObjects = new List<GeometryObject>();
                     geometryObjects.Add(SPL2);
@@ -433,7 +433,7 @@ namespace CreateSteelDetail
                 }
 
                 Solid SPL3 = null;
-                if (rvDirectShape.CreatePlateRectangle(ref SPL3, 290.0, 440.0, 9.0) == 0)
+                if (rvDirectShape.CreatePlateRectangle(ref SPL3, 290.0, 440.0, 9.0, 0, XYZ.Zero, XYZ.BasisX, XYZ.BasisY, XYZ.BasisZ) == 0)
                 {
                     IList<GeometryObject> geometryObjects = new List<GeometryObject>();
                     geometryObjects.Add(SPL3);

@@ -73,5 +73,22 @@ namespace CreateSteelDetail
                 SetElementExtStorage01(dbDoc, elemId, hostId);
             }
         }
+
+        /// <summary>
+        /// 要素に設定したホストフレームのIdを取得する
+        /// </summary>
+        /// <param name="dbDoc">ドキュメント</param>
+        /// <param name="elemId">要素ID</param>
+        /// <returns>ホストフレームのId(設定されていない場合はnull)</returns>
+        public ElementId GetElementExtStorageHostId(Document dbDoc, ElementId elemId)
+        {
+            Element elem = (elemId == null) ? null : dbDoc.GetElement(elemId);
+            Entity entity = (elem == null) ? null : elem.GetEntity(GetExt01Schema());
+            if (entity == null || !entity.IsValid())
+            {
+                return null;
+            }
+            return entity.Get<ElementId>("HostElementId");
+        }
     }
 }

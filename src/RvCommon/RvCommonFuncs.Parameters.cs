@@ -95,6 +95,14 @@ namespace RvCommon
             }
         }
 
+        /// <summary>
+        /// パラメータグループ名(PG_IDENTITY_DATA、PG_IFC ...)からグループの識別子を取得する(ファミリ編集の AddParameterSet と同じ識別子)
+        /// </summary>
+        public static ForgeTypeId GetShareBuiltInGroup(string sGroup)
+        {
+            return new ForgeTypeId(sGroup);
+        }
+
         /// <summary>インスタンスの構造用途を取得する（STRUCTURAL_USAGE_PARAM があればその値）</summary>
         public static StructuralInstanceUsage GetParamInstanceStructUsage(FamilyInstance inst)
         {

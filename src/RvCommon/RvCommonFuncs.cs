@@ -271,15 +271,33 @@ namespace RvCommon
                     {
                         continue;
                     }
-                    XYZ dir = (corners[j] - corners[i]).Normalize();
-                    XYZ normal = Math.Abs(dir.Z) < 0.9 ? dir.CrossProduct(XYZ.BasisZ).Normalize() : dir.CrossProduct(XYZ.BasisX).Normalize();
-                    SketchPlane plane = SketchPlane.Create(dbDoc, Plane.CreateByNormalAndOrigin(normal, corners[i]));
-                    ModelCurve curve = dbDoc.Create.NewModelCurve(Line.CreateBound(corners[i], corners[j]), plane);
-                    SetFamilyColor(uiApp.ActiveUIDocument.ActiveView, curve.Id, color, ElementId.InvalidElementId);
+                    CreateModelLine(uiApp, corners[i], corners[j], color);
                     nCount++;
                 }
             }
             return nCount;
+        }
+
+        /// <summary>
+        /// 2点間にモデル線分を作図する(確認用、トランザクション内で呼ぶ)
+        /// </summary>
+        /// <param name="uiApp">UIアプリケーション</param>
+        /// <param name="pt0">始点(フィート)</param>
+        /// <param name="pt1">終点(フィート)</param>
+        /// <param name="color">線の色(nullの場合は上書きしない)</param>
+        /// <returns>作図したモデル線分</returns>
+        public static ModelCurve CreateModelLine(UIApplication uiApp, XYZ pt0, XYZ pt1, Color color)
+        {
+            Document dbDoc = uiApp.ActiveUIDocument.Document;
+            XYZ dir = (pt1 - pt0).Normalize();
+            XYZ normal = Math.Abs(dir.Z) < 0.9 ? dir.CrossProduct(XYZ.BasisZ).Normalize() : dir.CrossProduct(XYZ.BasisX).Normalize();
+            SketchPlane plane = SketchPlane.Create(dbDoc, Plane.CreateByNormalAndOrigin(normal, pt0));
+            ModelCurve curve = dbDoc.Create.NewModelCurve(Line.CreateBound(pt0, pt1), plane);
+            if (color != null)
+            {
+                SetFamilyColor(uiApp.ActiveUIDocument.ActiveView, curve.Id, color, ElementId.InvalidElementId);
+            }
+            return curve;
         }
 
         /// <summary>

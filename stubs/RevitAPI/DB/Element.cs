@@ -81,6 +81,7 @@ namespace Autodesk.Revit.DB
         public int Size { get { return m_items.Count; } }
         public bool IsEmpty { get { return m_items.Count == 0; } }
         public bool Insert(Category item) { if (m_items.Contains(item)) return false; m_items.Add(item); return true; }
+        public bool Contains(Category item) { return m_items.Contains(item); }
         public IEnumerator<Category> GetEnumerator() { return m_items.GetEnumerator(); }
         IEnumerator IEnumerable.GetEnumerator() { return m_items.GetEnumerator(); }
     }

@@ -50,7 +50,9 @@ namespace Autodesk.Revit.DB
 
         public bool Contains(Definition key) { return IndexOf(key) >= 0; }
 
+        [System.Runtime.CompilerServices.IndexerName("Items")]
         public Binding this[Definition key] { get { int i = IndexOf(key); return i < 0 ? null : m_items[i].Value; } }
+        public Binding get_Item(Definition key) { return this[key]; }
 
         /// <summary>Binds the definition; false when it is bound already.</summary>
         public bool Insert(Definition key, Binding item)

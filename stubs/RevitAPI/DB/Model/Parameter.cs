@@ -394,7 +394,9 @@ namespace Autodesk.Revit.DB
 
         public int Size { get { return m_groups.Count; } }
         public bool IsEmpty { get { return m_groups.Count == 0; } }
+        [System.Runtime.CompilerServices.IndexerName("Items")]
         public DefinitionGroup this[string name] { get { return m_groups.FirstOrDefault(g => g.Name == name); } }
+        public DefinitionGroup get_Item(string name) { return this[name]; }
 
         internal DefinitionGroup AddGroup(string name)
         {
@@ -436,7 +438,9 @@ namespace Autodesk.Revit.DB
 
         public int Size { get { return m_items.Count; } }
         public bool IsEmpty { get { return m_items.Count == 0; } }
+        [System.Runtime.CompilerServices.IndexerName("Items")]
         public Definition this[string name] { get { return m_items.FirstOrDefault(d => d.Name == name); } }
+        public Definition get_Item(string name) { return this[name]; }
         internal void Add(Definition definition) { m_items.Add(definition); }
 
         /// <summary>Adds a definition to the group and writes the file.</summary>
