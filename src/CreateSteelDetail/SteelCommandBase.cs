@@ -52,6 +52,29 @@ namespace CreateSteelDetail
         public SteelSystemCommon SystemCommon { get { return SteelSystemCommon.Instance; } }
 
         /// <summary>
+        /// ドキュメントの解析モデルと構造部材の関連付けの管理
+        /// </summary>
+        public Autodesk.Revit.DB.Structure.AnalyticalToPhysicalAssociationManager AnalyticalMgr
+        {
+            get { return Autodesk.Revit.DB.Structure.AnalyticalToPhysicalAssociationManager.GetAnalyticalToPhysicalAssociationManager(DbDoc); }
+        }
+
+        /// <summary>
+        /// 共有のログ(SteelLogOut)に見出し付きで出力する
+        /// </summary>
+        /// <param name="bError">エラーとして出力する場合true(行頭に"E")</param>
+        /// <param name="sHeader">見出し</param>
+        /// <param name="sFormat">出力する文字列(argsがある場合は書式)</param>
+        /// <param name="args">書式の引数</param>
+        public static void LogTrace(bool bError, string sHeader, string sFormat, params object[] args)
+        {
+            RvLogOut log = SteelLogOut.Instance;
+            string sText = args.Length == 0 ? sFormat : string.Format(sFormat, args);
+            log.Trace(RvLogOut.logOutLevel.Log, LogHeadLevel.Zero,
+                log.GetPreStr(bError ? RvLogOut.logInfoLevel.Error : RvLogOut.logInfoLevel.Info, sHeader) + sText);
+        }
+
+        /// <summary>
         /// コマンドの処理を行います。
         /// ドキュメントとパスを取得し、ライセンスを確認して設定を読み込んだ後にExecuteMainを呼び出します。
         /// </summary>

@@ -73,9 +73,11 @@ public class SteelDefine
     {
         None,       //!< なし
         Column,     //!< 柱
+        Post,       //!< 間柱
         Girder,     //!< 大梁
         Beam,       //!< 小梁
         RCColumn,   //!< RC柱
+        RCGirder,   //!< RC梁
         Brace,      //!< ブレース
     }
 
@@ -311,6 +313,14 @@ public class SteelDefine
         }
 
         /// <summary>
+        /// H形鋼(柱・梁・片持ち梁)の場合true
+        /// </summary>
+        public bool IsSecH()
+        {
+            return FamilyKind == FamilyKind.ColumnH || IsStructuralFrameH();
+        }
+
+        /// <summary>
         /// H形鋼の構造フレーム(梁・片持ち梁)の場合true
         /// </summary>
         public bool IsStructuralFrameH()
@@ -327,7 +337,7 @@ public class SteelDefine
             {
                 return false;
             }
-            if (ModelType == ModelType.Column || ModelType == ModelType.RCColumn)
+            if (ModelType == ModelType.Column || ModelType == ModelType.Post || ModelType == ModelType.RCColumn)
             {
                 return category.Id.Value == (long)BuiltInCategory.OST_StructuralColumns;
             }
@@ -758,6 +768,36 @@ public class SteelDefine
         }
         string sPrefix;
         ParamKey[] keys;
+        if (!GetSecSteelShapeKeys(def, keyH, keyW, keyTw, keyTf, out sPrefix, out keys))
+        {
+            return null;
+        }
+        List<string> sizes = new List<string>();
+        foreach (ParamKey key in keys)
+        {
+            Parameter param = GetParameter(steel, key, 1);
+            if (param == null)
+            {
+                return null;
+            }
+            sizes.Add(RvGeom.RvGeomFuncs.FeetToMm(param.AsDouble()).ToString("0.#", System.Globalization.CultureInfo.InvariantCulture));
+        }
+        string sName = sPrefix + string.Join("x", sizes);
+        // 構造モデルが指定された場合は、モデルに登録済みの断面だけを対象にする
+        if (stbMgr != null && stbMgr.GetRoot().GetModel().GetSections().GetSecSteel().FindSecSteel(sName) == null)
+        {
+            return null;
+        }
+        return sName;
+    }
+
+    /// <summary>
+    /// 鉄骨種別から断面名の形状記号と寸法のキー(せい・幅を先頭に、鋼管は径)を取得する
+    /// </summary>
+    /// <returns>断面名を作れない種別の場合false</returns>
+    private static bool GetSecSteelShapeKeys(FamilyDefine def, ParamKey keyH, ParamKey keyW, ParamKey keyTw, ParamKey keyTf,
+        out string sPrefix, out ParamKey[] keys)
+    {
         string sKind = def.FamilyKind.ToString();
         if (sKind.EndsWith("H"))
         {
@@ -781,24 +821,52 @@ public class SteelDefine
         }
         else
         {
-            return null;
+            sPrefix = null; keys = null;
+            return false;
         }
-        List<string> sizes = new List<string>();
-        foreach (ParamKey key in keys)
+        return true;
+    }
+
+    /// <summary>
+    /// 部材の断面寸法(mm)を取得する。せい・幅・板厚の順(鋼管は径・板厚)
+    /// </summary>
+    /// <param name="dSize">[in/out]寸法(mm)。キーの数(最大4)以上の長さ</param>
+    /// <param name="nIdxH">[out]せいの位置</param>
+    /// <param name="nIdxW">[out]幅の位置</param>
+    /// <param name="steel">部材</param>
+    /// <param name="nSec">断面位置(-1:共通断面 0:始端 1:終端 2:中央)</param>
+    /// <returns>取得した寸法の数(鉄骨断面でない・パラメータがない場合0)</returns>
+    public int GetSecSteelSize(ref double[] dSize, ref int nIdxH, ref int nIdxW, RvSteel.RvSteel steel, int nSec)
+    {
+        if (steel == null || steel.IsInstanceNull())
         {
-            Parameter param = GetParameter(steel, key, 1);
+            return 0;
+        }
+        FamilyDefine def = GetFamilyDefine(steel.FamilyInstance);
+        if (def == null)
+        {
+            return 0;
+        }
+        ParamKey keyH, keyW, keyTw, keyTf, keyFillet, keyFw;
+        string sPrefix;
+        ParamKey[] keys;
+        if (!GetSecSteelParamKey(def.IsSecSameH() ? -1 : nSec, out keyH, out keyW, out keyTw, out keyTf, out keyFillet, out keyFw, Common.IsCanti(steel.FamilyInstance))
+            || !GetSecSteelShapeKeys(def, keyH, keyW, keyTw, keyTf, out sPrefix, out keys))
+        {
+            return 0;
+        }
+        for (int n = 0; n < keys.Length; n++)
+        {
+            Parameter param = GetParameter(steel, keys[n], 1);
             if (param == null)
             {
-                return null;
+                return 0;
             }
-            sizes.Add(RvGeom.RvGeomFuncs.FeetToMm(param.AsDouble()).ToString("0.#", System.Globalization.CultureInfo.InvariantCulture));
+            dSize[n] = RvGeom.RvGeomFuncs.FeetToMm(param.AsDouble());
         }
-        string sName = sPrefix + string.Join("x", sizes);
-        // 構造モデルが指定された場合は、モデルに登録済みの断面だけを対象にする
-        if (stbMgr != null && stbMgr.GetRoot().GetModel().GetSections().GetSecSteel().FindSecSteel(sName) == null)
-        {
-            return null;
-        }
-        return sName;
+        // 鋼管は径がせいと幅
+        nIdxH = 0;
+        nIdxW = keys[0] == ParamKey.D ? 0 : 1;
+        return keys.Length;
     }
 }

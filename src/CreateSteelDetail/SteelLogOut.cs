@@ -22,5 +22,26 @@ namespace CreateSteelDetail
         public static readonly string HeaderSplice = "[継手]";
         /// <summary>柱脚作成の見出し</summary>
         public static readonly string HeaderCreateBase = "[柱脚]";
+        /// <summary>その他の処理の見出し</summary>
+        public static readonly string HeaderEtc = "[その他]";
+
+        /// <summary>
+        /// ログの出力レベルを取得する
+        /// </summary>
+        /// <param name="bDebug">デバッグ情報(経過時間・呼び出し元)も出力する場合true</param>
+        /// <returns>出力レベル</returns>
+        public static RvLogOut.logOutLevel GetOutLevelFlg(bool bDebug)
+        {
+            return bDebug ? RvLogOut.logOutLevel.Debug : RvLogOut.logOutLevel.Log;
+        }
+    }
+
+    /// <summary>
+    /// ログの呼び出し元の階層(RvLogOut.TraceのnCallerIndex)
+    /// </summary>
+    public static class LogHeadLevel
+    {
+        /// <summary>Traceを呼び出したメソッド</summary>
+        public const int Zero = 0;
     }
 }

@@ -10,7 +10,7 @@ using System.Runtime.CompilerServices;
 
 namespace Autodesk.Revit.DB.Structure
 {
-    public enum AnalyticalElementSelector { StartOrBase = 0, Start = 0, EndOrTop = 1, End = 1, Whole = 2, StartPoint = 3, EndPoint = 4 }
+    public enum AnalyticalElementSelector { StartOrBase = 0, Start = 0, StartPoint = 0, EndOrTop = 1, End = 1, EndPoint = 1, Whole = 2 }
 
     public enum AnalyticalStructuralRole
     {
