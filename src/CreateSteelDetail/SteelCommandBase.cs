@@ -16,7 +16,7 @@ namespace CreateSteelDetail
     public class SteelCommandBase : RvCommandBase
     {
         /// <summary>
-        /// すけるTON連携の設定ファイル(SfxEnviroment.ini)のSettingセクション
+        /// 詳細プログラム連携の設定ファイル(SfxEnviroment.ini)のSettingセクション
         /// </summary>
         public class SettingInfo
         {
@@ -42,7 +42,7 @@ namespace CreateSteelDetail
         protected App m_App = App.thisApp;
 
         /// <summary>
-        /// ライセンスコード入力ツール(すけるTONのtoolフォルダ)
+        /// ライセンスコード入力ツール(詳細プログラムのtoolフォルダ)
         /// </summary>
         public const string LICENSE_TOOL_NAME = "WinMessage.exe";
 
@@ -69,7 +69,7 @@ namespace CreateSteelDetail
 
             if (m_bCheckHASP)
             {
-                // LoginNetHASPはすけるTONのフォルダやフィーチャIDがない場合、ログインせずに0を返す。
+                // LoginNetHASPは詳細プログラムのフォルダやフィーチャIDがない場合、ログインせずに0を返す。
                 // ログインに成功した場合のみHLタイプが2になるため、両方を確認する
                 if (m_App.LoginNetHASP(true) != 0)
                 {
@@ -286,11 +286,11 @@ namespace CreateSteelDetail
         }
 
         /// <summary>
-        /// すけるTONのマスターの選択(確認)を実行し、選択されたマスター名称をドキュメントに保存する
+        /// 詳細プログラムのマスターの選択(確認)を実行し、選択されたマスター名称をドキュメントに保存する
         /// </summary>
         /// <param name="bSet">マスターを選択する場合true、現在のマスターを確認する場合false</param>
         /// <param name="sMasterName">[out]マスター名称</param>
-        /// <returns>処理結果(すけるTONがキャンセル・エラー終了した場合Cancelled)</returns>
+        /// <returns>処理結果(詳細プログラムがキャンセル・エラー終了した場合Cancelled)</returns>
         public Result SkeltonMasterExec(bool bSet, out string sMasterName)
         {
             sMasterName = string.Empty;
@@ -343,15 +343,15 @@ namespace CreateSteelDetail
             }
             catch (SystemException ex)
             {
-                RvMessageBox.Error(string.Format("すけるTONを起動できませんでした。\n{0}\n{1}", sExePath, ex.Message), null);
+                RvMessageBox.Error(string.Format("詳細プログラムを起動できませんでした。\n{0}\n{1}", sExePath, ex.Message), null);
                 return Result.Failed;
             }
 
-            // すけるTONが設定ファイルに書き戻したマスター名称を保存する
+            // 詳細プログラムが設定ファイルに書き戻したマスター名称を保存する
             SettingInfo result = RvIniFile.Read<SettingInfo>(Properties.Resources.INI_SFX_SEC_SETTING, sIniFile);
             if (string.IsNullOrEmpty(result.CmdArg9))
             {
-                RvMessageBox.Error("すけるTONからマスター名称が返されませんでした。", null);
+                RvMessageBox.Error("詳細プログラムからマスター名称が返されませんでした。", null);
                 return Result.Failed;
             }
             data.sSkeletonNameAry[0] = result.CmdArg9;

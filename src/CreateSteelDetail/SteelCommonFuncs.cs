@@ -15,7 +15,7 @@ namespace CreateSteelDetail
     public static class SteelCommonFuncs
     {
         /// <summary>
-        /// すけるTONのフォルダ取得結果
+        /// 詳細プログラムのフォルダ取得結果
         /// </summary>
         public enum enSpath
         {
@@ -25,7 +25,7 @@ namespace CreateSteelDetail
         }
 
         /// <summary>
-        /// すけるTONのインストールフォルダを指定する環境変数
+        /// 詳細プログラムのインストールフォルダを指定する環境変数
         /// </summary>
         public const string SFX_INSTALL_DIR = "SFX_INSTALL_DIR";
 
@@ -40,9 +40,9 @@ namespace CreateSteelDetail
         private static readonly Guid m_guidDetail = new Guid("6A0C5F3E-2B7D-4C1A-9E55-3F1D7B20C201");
 
         /// <summary>
-        /// すけるTONのフォルダを取得する
+        /// 詳細プログラムのフォルダを取得する
         /// </summary>
-        /// <param name="sPath">[out]すけるTONのフォルダ</param>
+        /// <param name="sPath">[out]詳細プログラムのフォルダ</param>
         /// <param name="owner">メッセージの親ウィンドウ</param>
         /// <param name="bMsg">見つからない場合にメッセージを表示する場合true</param>
         /// <returns>enSpath(負の場合はフォルダなし)</returns>
@@ -54,7 +54,7 @@ namespace CreateSteelDetail
                 sPath = string.Empty;
                 if (bMsg)
                 {
-                    RvMessageBox.Error("すけるTONのインストールフォルダが見つかりません。\n環境変数" + SFX_INSTALL_DIR + "を確認してください。", owner);
+                    RvMessageBox.Error("詳細プログラムのインストールフォルダが見つかりません。\n環境変数" + SFX_INSTALL_DIR + "を確認してください。", owner);
                 }
                 return (int)enSpath.Error;
             }
@@ -67,7 +67,7 @@ namespace CreateSteelDetail
         }
 
         /// <summary>
-        /// すけるTONのファミリフォルダを設定XMLに設定する
+        /// 詳細プログラムのファミリフォルダを設定XMLに設定する
         /// </summary>
         /// <param name="bTrace">設定したパスをトレース出力する場合true</param>
         public static void SetFamilyPath(bool bTrace)

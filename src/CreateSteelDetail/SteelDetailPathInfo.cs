@@ -11,7 +11,7 @@ namespace CreateSteelDetail
     public partial class SteelDetailPathInfo : System.Windows.Forms.Form
     {
         /// <summary>
-        /// コンストラクタ。アドイン、RevitAPI、設定XML、マッピングXML、すけるTONのフォルダのパスを表示する
+        /// コンストラクタ。アドイン、RevitAPI、設定XML、マッピングXML、詳細プログラムのフォルダのパスを表示する
         /// </summary>
         public SteelDetailPathInfo()
         {
@@ -29,7 +29,7 @@ namespace CreateSteelDetail
             lines.Add("RevitAPI：" + typeof(Autodesk.Revit.DB.Document).Assembly.Location);
             lines.Add("設定ファイル：" + Path.Combine(sAddinPath, SteelSystemCommon.XmlFileName));
             lines.Add("マッピングファイル：" + Path.Combine(sAddinPath, SteelSystemCommon.Instance.GetParamValue(SteelSystemCommon.ParamKey.STEEL_DEFINE_XML)));
-            lines.Add("すけるTON：" + sSfxPath);
+            lines.Add("詳細プログラム：" + sSfxPath);
             this.txtPathInfo.Text = string.Join("\r\n", lines);
             this.txtPathInfo.Select(0, 0);
         }

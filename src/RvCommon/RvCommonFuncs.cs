@@ -15,8 +15,8 @@ namespace RvCommon
     public static partial class RvCommonFuncs
     {
         //リボン
-        public static readonly string AppTabName = "すけるTON";                        //!< リボンタブ名
-        public static readonly string RibbonMenuUnderTitle = "すけるTON for Revit";    //!< リボンパネル名
+        public static readonly string AppTabName = "鉄骨詳細";                         //!< リボンタブ名
+        public static readonly string RibbonMenuUnderTitle = "鉄骨詳細";               //!< リボンパネル名
         public static readonly string RbnBtnSkeMasterText = "マスター選択";            //!< マスター選択ボタン
         public static readonly string RbnBtnRcsText = "RCS接合部";                     //!< RCS接合部ボタン
         public static readonly string RbnBtnEditMapping = "定義ファイル編集";          //!< 定義ファイル編集ボタン

@@ -62,10 +62,10 @@ namespace RvCommon
         }
 
         /// <summary>
-        /// スケルトンの製品名から既製品を検索する
+        /// 詳細プログラムの製品名から既製品を検索する
         /// </summary>
         /// <param name="sktonCode">[out]見つかったカタログ名(HiBase, BasePack)</param>
-        /// <param name="sSktonName">スケルトンの製品名</param>
+        /// <param name="sSktonName">詳細プログラムの製品名</param>
         /// <returns>既製品(見つからない場合null)</returns>
         public RvSteelReadyMade SearchSktonName(out string sktonCode, string sSktonName)
         {

@@ -1,5 +1,5 @@
 #!/bin/sh
-# SfxManagerExec.cmd - stand-in for the detailing program's (すけるTON) SfxManagerExec.cmd.
+# SfxManagerExec.cmd - stand-in for the detailing program's SfxManagerExec.cmd.
 # - At Revit start-up (App.InitSkeltonExec) it is started with "-N skton -NODLG -Revit",
 #   SFX_HOME set to this folder and <home>/tool as working directory: it does no work,
 #   names its arguments and succeeds.

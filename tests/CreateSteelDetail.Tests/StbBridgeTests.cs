@@ -21,7 +21,9 @@ namespace CreateSteelDetail.Tests
             if (File.Exists(m_file)) File.Delete(m_file);
         }
 
-        private const string Model =
+        private static readonly string Ext = "<CCalStbExtPropertyCLI identifier=\"" + RvSTBridge.ExtIdentifier + "\" object_name=\"";
+
+        private static readonly string Model =
             "<ST_BRIDGE xmlns=\"https://www.building-smart.or.jp/dl\" version=\"2.0.2\"><StbModel>" +
             "<StbNodes><StbNode id=\"1\" X=\"0\" Y=\"0\" Z=\"0\"/><StbNode id=\"2\" X=\"0\" Y=\"0\" Z=\"3500\"/>" +
             "<StbNode id=\"3\" X=\"6000\" Y=\"0\" Z=\"3500\"/></StbNodes>" +
@@ -40,12 +42,12 @@ namespace CreateSteelDetail.Tests
             "<StbSecRoll-H name=\"H-600x200x11x17\" type=\"H\" A=\"600\" B=\"200\" t1=\"11\" t2=\"17\" r=\"13\"/>" +
             "<StbSecFlatBar name=\"FB-9x65\" B=\"65\" t=\"9\"/></StbSecSteel>" +
             "</StbSections></StbModel>" +
-            "<CCalStbExtPropertyCLI identifier=\"PelletoRevitExport\" object_name=\"StbColumn\" id_object=\"1\" key=\"ElementId\" value=\"4711\"/>" +
-            "<CCalStbExtPropertyCLI identifier=\"PelletoRevitExport\" object_name=\"StbGirder\" id_object=\"1\" key=\"ElementId\" value=\"4712\"/>" +
-            "<CCalStbExtPropertyCLI identifier=\"PelletoRevitExport\" object_name=\"StbGirder\" id_object=\"1\" key=\"web_edge_start_X\" value=\"10\"/>" +
-            "<CCalStbExtPropertyCLI identifier=\"PelletoRevitExport\" object_name=\"StbGirder\" id_object=\"1\" key=\"web_edge_start_Y\" value=\"0\"/>" +
-            "<CCalStbExtPropertyCLI identifier=\"PelletoRevitExport\" object_name=\"StbGirder\" id_object=\"1\" key=\"web_edge_start_Z\" value=\"3200\"/>" +
-            "<CCalStbExtPropertyCLI identifier=\"PelletoRevitExport\" object_name=\"StbBrace\" id_object=\"1\" key=\"ElementId\" value=\"4713\"/>" +
+            Ext + "StbColumn\" id_object=\"1\" key=\"ElementId\" value=\"4711\"/>" +
+            Ext + "StbGirder\" id_object=\"1\" key=\"ElementId\" value=\"4712\"/>" +
+            Ext + "StbGirder\" id_object=\"1\" key=\"web_edge_start_X\" value=\"10\"/>" +
+            Ext + "StbGirder\" id_object=\"1\" key=\"web_edge_start_Y\" value=\"0\"/>" +
+            Ext + "StbGirder\" id_object=\"1\" key=\"web_edge_start_Z\" value=\"3200\"/>" +
+            Ext + "StbBrace\" id_object=\"1\" key=\"ElementId\" value=\"4713\"/>" +
             "</ST_BRIDGE>";
 
         [Fact]
