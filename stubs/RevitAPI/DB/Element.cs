@@ -97,7 +97,7 @@ namespace Autodesk.Revit.DB
         IEnumerator IEnumerable.GetEnumerator() { return m_items.GetEnumerator(); }
     }
 
-    public class Element : IDisposable
+    public partial class Element : IDisposable
     {
         private Dictionary<Guid, Entity> m_entities = new Dictionary<Guid, Entity>();
         private List<Parameter> m_parameters = new List<Parameter>();
