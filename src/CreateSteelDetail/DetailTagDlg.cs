@@ -9,7 +9,7 @@ using Autodesk.Revit.UI;
 
 using RevitApplication = Autodesk.Revit.ApplicationServices.Application;
 
-using SteelCommonFuncs;
+using static CreateSteelDetail.SteelCommonFuncs;
 using RvCommon;
 
 namespace CreateSteelDetail

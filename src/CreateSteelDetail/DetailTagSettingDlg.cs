@@ -1,18 +1,13 @@
 using Autodesk.Revit.ApplicationServices;
 using System;
-using Autodesk.AutoCAD.Geometry;
 using Autodesk.Revit.DB;
 using Autodesk.Revit.DB.Structure;
 using Autodesk.Revit.UI;
 using Autodesk.Revit.Exceptions;
-using AdEntity = Autodesk.AutoCAD.DatabaseServices.Entity;
-using CSPartDeform;
-using Autodesk.Revit.DB.Visual;
 using RvCommon;
 using System.Collections.Generic;
 using Autodesk.Revit.UI.Selection;
 using System.Windows.Forms;
-using Autodesk.SteelConnectionsDB;
 
 namespace CreateSteelDetail
 {

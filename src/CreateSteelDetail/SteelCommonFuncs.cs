@@ -197,6 +197,28 @@ namespace CreateSteelDetail
         }
 
         /// <summary>
+        /// 詳細部材(アセンブリ・要素)のホストフレームのIdを取得する
+        /// </summary>
+        /// <param name="doc">ドキュメント</param>
+        /// <param name="elemId">要素ID</param>
+        /// <returns>ホストフレームのId(設定がない場合null)</returns>
+        public static ElementId GetDetailStorageHostId(Document doc, ElementId elemId)
+        {
+            Element elem = doc.GetElement(elemId);
+            if (elem == null)
+            {
+                return null;
+            }
+            Entity entity = elem.GetEntity(SteelExtensionStorage.GetExt01Schema());
+            if (!entity.IsValid())
+            {
+                return null;
+            }
+            ElementId hostId = entity.Get<ElementId>("HostElementId");
+            return (hostId == ElementId.InvalidElementId) ? null : hostId;
+        }
+
+        /// <summary>
         /// ログを出力する(共有のログが開いている場合のみ)
         /// </summary>
         /// <param name="sHeader">処理の見出し(SteelLogOut.Header～)</param>
@@ -547,6 +569,34 @@ namespace CreateSteelDetail
                 uvList.Add(new UV(bolt.GetPosX(), bolt.GetPosY()));
             }
             return uvList;
+        }
+
+        /// <summary>
+        /// 詳細部材タグの設定(タグファミリと配置)。詳細部材タグ設定ダイアログの1行分
+        /// </summary>
+        public class DetailTagSettingInfo
+        {
+            public bool bCreate = false;                    //!< タグ生成フラグ
+            public string sTagSymbolName = string.Empty;    //!< タグのファミリ名
+            public string sTagTypeName = string.Empty;      //!< タグのタイプ名
+            public int nLeaderBasePos = 4;                  //!< 基準位置(0:左上～8:右下、4:芯)
+            public double dLeaderBaseOfsX = 0.0;            //!< 基準位置のオフセットX(mm)
+            public double dLeaderBaseOfsY = 0.0;            //!< 基準位置のオフセットY(mm)
+            public bool bLeaderDisp = true;                 //!< 引出線の有無
+            public int nLeaderElbowType = 0;                //!< 折れ曲がり種別(0:X座標指定, 1:60度, 2:45度)
+            public double dLeaderElbowOfsX = 500.0;         //!< 折れ曲がり位置X(mm)
+            public double dLeaderElbowOfsY = 500.0;         //!< 折れ曲がり位置Y(mm)
+            public double dLeaderLavelOfsX = 500.0;         //!< テキスト位置X(mm)
+            public double dLeaderLavelOfsY = 0.0;           //!< テキスト位置Y(mm)
+            public int nLeaderTextDir = 1;                  //!< テキストの向き(-1:左, 1:右)
+
+            /// <summary>
+            /// テキストを引出線の左に置く(ラベルの幅だけ左へずらす)場合true
+            /// </summary>
+            public bool bTagLabelLeftBase
+            {
+                get { return nLeaderTextDir == -1; }
+            }
         }
     }
 }

@@ -29,7 +29,7 @@ namespace CreateSteelDetail
         /// <summary>
         /// ホストフレームの情報のスキーマを取得する(未登録の場合は登録する)
         /// </summary>
-        private static Schema GetExt01Schema()
+        internal static Schema GetExt01Schema()
         {
             Schema schema = Schema.Lookup(m_guidExt01);
             if (schema != null)

@@ -22,6 +22,25 @@ public class SteelSystemCommon
         ExportSpec,     //!< 出力仕様
         DetailSpec,     //!< 詳細部材仕様(アセンブリ・部材種別のプレフィックス)
         DetailView,     //!< 詳細部材の表示／非表示
+        DetailTag,      //!< 詳細部材タグ
+    }
+
+    /// <summary>
+    /// 設定の入出力(Param～IOの引数)
+    /// </summary>
+    public enum eIOAct
+    {
+        READ = 0,       //!< 読み込み
+        WRITE = 1,      //!< 書き込み
+    }
+
+    /// <summary>
+    /// 詳細部材タグのファミリの種類
+    /// </summary>
+    public enum FamilyCategory
+    {
+        SPL_PROJECT,    //!< スプライス継手用(アセンブリタグ)
+        PL_PROJECT,     //!< PL用(構造接合プレートタグ)
     }
 
     /// <summary>
@@ -60,6 +79,8 @@ public class SteelSystemCommon
         public static readonly ParamKey UPDATE_POPUP = new ParamKey("UPDATE_POPUP", SectionName.Common, "1");
         public static readonly ParamKey FAMILY_PATH = new ParamKey("FAMILY_PATH", SectionName.FamilySpec, "");
         public static readonly ParamKey STEEL_DEFINE_XML = new ParamKey("STEEL_DEFINE_XML", SectionName.FamilySpec, "");
+        public static readonly ParamKey TAG_DEF_FAMILY_DIR = new ParamKey("TAG_DEF_FAMILY_DIR", SectionName.FamilySpec, "");   //!< 標準タグのフォルダ
+        public static readonly ParamKey TOOLTIP_SCALE = new ParamKey("TOOLTIP_SCALE", SectionName.Common, "1");              //!< ツールチップの画像の拡大率
 
         // アセンブリロール名称のプレフィックス
         public static readonly ParamKey ASSEMBLY_PREFIX_GJ = new ParamKey("ASSEMBLY_PREFIX_GJ", SectionName.DetailSpec, "GJ");          //!< 大梁継手
@@ -150,6 +171,15 @@ public class SteelSystemCommon
         "PANELZONE", "PANELZONE_PL", "PANELZONE_DIA",
         "BASE", "BASE_PL", "BASE_RIB", "BASE_ANC",
         "ETC", "ETC_PL",
+    };
+
+    /// <summary>
+    /// 詳細部材タグの設定キー(ParamDetailTagIOで「TAG(ビュー)_(部位)_(区分)_」の後に付ける)
+    /// </summary>
+    private static readonly string[] m_detailTagKeys = new string[]
+    {
+        "CREATE", "SYMBOL", "TYPE", "BASE_POS", "BASE_OFS_X", "BASE_OFS_Y", "LEADER",
+        "ELBOW_TYPE", "ELBOW_OFS_X", "ELBOW_OFS_Y", "LABEL_OFS_X", "LABEL_OFS_Y", "TEXT_DIR",
     };
 
     /// <summary>
@@ -385,5 +415,77 @@ public class SteelSystemCommon
         panelZone = flags[n++]; panelZonePl = flags[n++]; panelZoneDia = flags[n++];
         baseParts = flags[n++]; basePl = flags[n++]; baseRib = flags[n++]; baseAnc = flags[n++];
         etc = flags[n++]; etcPl = flags[n++];
+    }
+
+    /// <summary>
+    /// 詳細部材タグの設定(タグファミリと配置)を読み書きする。ビューの種類・部位・区分ごとに保存する
+    /// </summary>
+    /// <param name="nIO">eIOAct(READ:設定がない項目は初期値 WRITE:書き込み)</param>
+    /// <param name="nFJMode">ビューの種類(0:伏図 1:軸組図など)</param>
+    /// <param name="nPart">部位(0:柱, 1:梁, 2:ブレース)</param>
+    /// <param name="nIndx">区分(0:スプライス, 1:ガセット, 2:ダイアフラム, 3:その他PL)</param>
+    /// <param name="sPath">設定XMLのあるフォルダ</param>
+    /// <param name="info">タグ設定情報(READの場合は読み込んだ情報を返す)</param>
+    /// <param name="doc">ドキュメント(bProjectの場合、保存済みであること)</param>
+    /// <param name="bProject">プロジェクトの設定XMLにも保存する場合true</param>
+    public void ParamDetailTagIO(int nIO, int nFJMode, int nPart, int nIndx, string sPath,
+        ref CreateSteelDetail.SteelCommonFuncs.DetailTagSettingInfo info, Autodesk.Revit.DB.Document doc, bool bProject)
+    {
+        string sSection = SectionName.DetailTag.ToString();
+        string sKey = string.Format("TAG{0}_{1}_{2}_", nFJMode, nPart, nIndx);
+        System.Globalization.CultureInfo inv = System.Globalization.CultureInfo.InvariantCulture;
+        if (nIO == (int)eIOAct.WRITE)
+        {
+            string[] values = new string[]
+            {
+                info.bCreate ? "1" : "0", info.sTagSymbolName, info.sTagTypeName, info.nLeaderBasePos.ToString(),
+                info.dLeaderBaseOfsX.ToString(inv), info.dLeaderBaseOfsY.ToString(inv), info.bLeaderDisp ? "1" : "0",
+                info.nLeaderElbowType.ToString(), info.dLeaderElbowOfsX.ToString(inv), info.dLeaderElbowOfsY.ToString(inv),
+                info.dLeaderLavelOfsX.ToString(inv), info.dLeaderLavelOfsY.ToString(inv), info.nLeaderTextDir.ToString(),
+            };
+            bool bSaveProject = bProject && doc != null && !string.IsNullOrEmpty(doc.PathName) && !string.IsNullOrEmpty(m_sProjectFile);
+            if (bSaveProject && m_xmlProject == null)
+            {
+                m_xmlProject = new XDocument(new XElement("SteelSystemCommon"));
+            }
+            for (int i = 0; i < values.Length; i++)
+            {
+                SetValue(m_xml, sSection, sKey + m_detailTagKeys[i], values[i]);
+                if (bSaveProject)
+                {
+                    SetValue(m_xmlProject, sSection, sKey + m_detailTagKeys[i], values[i]);
+                }
+            }
+            m_xml.Save(Path.Combine(sPath, XmlFileName));
+            if (bSaveProject)
+            {
+                m_xmlProject.Save(m_sProjectFile);
+            }
+            return;
+        }
+
+        // 読み込み(設定がない・数値でない項目は初期値のまま)
+        info = new CreateSteelDetail.SteelCommonFuncs.DetailTagSettingInfo();
+        string[] read = new string[m_detailTagKeys.Length];
+        for (int i = 0; i < read.Length; i++)
+        {
+            read[i] = GetValue(sSection, sKey + m_detailTagKeys[i], null);
+        }
+        int nVal;
+        double dVal;
+        System.Globalization.NumberStyles num = System.Globalization.NumberStyles.Float;
+        if (read[0] != null) info.bCreate = read[0] == "1";
+        if (read[1] != null) info.sTagSymbolName = read[1];
+        if (read[2] != null) info.sTagTypeName = read[2];
+        if (int.TryParse(read[3], out nVal)) info.nLeaderBasePos = nVal;
+        if (double.TryParse(read[4], num, inv, out dVal)) info.dLeaderBaseOfsX = dVal;
+        if (double.TryParse(read[5], num, inv, out dVal)) info.dLeaderBaseOfsY = dVal;
+        if (read[6] != null) info.bLeaderDisp = read[6] == "1";
+        if (int.TryParse(read[7], out nVal)) info.nLeaderElbowType = nVal;
+        if (double.TryParse(read[8], num, inv, out dVal)) info.dLeaderElbowOfsX = dVal;
+        if (double.TryParse(read[9], num, inv, out dVal)) info.dLeaderElbowOfsY = dVal;
+        if (double.TryParse(read[10], num, inv, out dVal)) info.dLeaderLavelOfsX = dVal;
+        if (double.TryParse(read[11], num, inv, out dVal)) info.dLeaderLavelOfsY = dVal;
+        if (int.TryParse(read[12], out nVal)) info.nLeaderTextDir = nVal;
     }
 }
