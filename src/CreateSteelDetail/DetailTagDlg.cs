@@ -567,7 +567,7 @@ namespace CreateSteelDetail
             // ファイル選択ダイアログ
             var fileDlg = new RvOpenFileDialog(
                     "ロードするタグファミリ(*.rfa)を選択してください。", "ファミリファイル(*.rfa)|*.rfa", this.AssemblyPath, true, true, true);
-            if (fileDlg.ShowDialog() != DialogResult.OK)
+            if (fileDlg.ShowDialog() != 1)
             {
                 //中断
                 return;

@@ -73,6 +73,7 @@ public class SteelDefine
     {
         None,       //!< なし
         Column,     //!< 柱
+        Post,       //!< 間柱
         Girder,     //!< 大梁
         Beam,       //!< 小梁
         RCColumn,   //!< RC柱

@@ -49,6 +49,36 @@ namespace RvCommon
         }
 
         /// <summary>
+        /// ファミリファイルをまとめてロードする(ロード済みのファミリはそのまま)
+        /// </summary>
+        /// <param name="doc">ドキュメント</param>
+        /// <param name="familysPath">ファミリファイル(*.rfa)のパス</param>
+        /// <param name="owner">メッセージの親ウィンドウ</param>
+        /// <returns>true:成功, false:ロードできないファイルがあった(何もロードしない)</returns>
+        public static bool LoadFamily(Document doc, string[] familysPath, System.Windows.Forms.IWin32Window owner)
+        {
+            using (Transaction trans = new Transaction(doc, "ファミリロード"))
+            {
+                trans.Start();
+                foreach (string sPath in familysPath)
+                {
+                    try
+                    {
+                        doc.LoadFamily(sPath);
+                    }
+                    catch (System.Exception ex)
+                    {
+                        trans.RollBack();
+                        RvMessageBox.Error("ファミリをロードできませんでした。\n" + sPath + "\n" + ex.Message, owner);
+                        return false;
+                    }
+                }
+                trans.Commit();
+            }
+            return true;
+        }
+
+        /// <summary>
         /// トランザクションの失敗を、<paramref name="logOut"/> に <paramref name="sLogPrefix"/> 付きで
         /// ログ出力する RvFailureHandler 経由で報告させ、そのハンドラを返す
         /// </summary>

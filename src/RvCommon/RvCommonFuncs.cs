@@ -344,6 +344,64 @@ namespace RvCommon
         }
 
         /// <summary>
+        /// 画面の拡大率(96dpiを1.0とする)を取得する
+        /// </summary>
+        /// <returns>拡大率</returns>
+        public static double GetWindowDpiScale()
+        {
+            using (System.Drawing.Graphics g = System.Drawing.Graphics.FromHwnd(IntPtr.Zero))
+            {
+                return g.DpiX / 96.0;
+            }
+        }
+
+        /// <summary>
+        /// 入力文字列を数値にし、範囲内か判定する
+        /// </summary>
+        /// <param name="dVal">[out]数値(数値でない場合0)</param>
+        /// <param name="sText">入力文字列</param>
+        /// <param name="dMin">最小値</param>
+        /// <param name="dMax">最大値</param>
+        /// <returns>数値で最小値～最大値の範囲内の場合true</returns>
+        public static bool GetInputDouble(out double dVal, string sText, double dMin, double dMax)
+        {
+            if (!double.TryParse(sText, out dVal))
+            {
+                dVal = 0.0;
+                return false;
+            }
+            return dVal >= dMin && dVal <= dMax;
+        }
+
+        /// <summary>
+        /// テキストボックスに入力されたキーが数値の入力として使えるか判定する(KeyPressイベント用)
+        /// </summary>
+        /// <param name="sender">テキストボックス</param>
+        /// <param name="e">KeyPressイベントの引数</param>
+        /// <param name="bInteger">整数のみ(小数点を使えない)の場合true</param>
+        /// <param name="bMinus">負の値(先頭の「-」)を使える場合true</param>
+        /// <returns>使えるキー(数字・制御キー・小数点・符号)の場合true</returns>
+        public static bool CheckKeyPressNumbers(object sender, System.Windows.Forms.KeyPressEventArgs e, bool bInteger, bool bMinus)
+        {
+            if (char.IsControl(e.KeyChar) || (e.KeyChar >= '0' && e.KeyChar <= '9'))
+            {
+                return true;
+            }
+            // 選択範囲は入力で置き換わるので、残る文字列で小数点・符号の有無を判定する
+            System.Windows.Forms.TextBoxBase txt = sender as System.Windows.Forms.TextBoxBase;
+            string sRest = (txt == null) ? string.Empty : txt.Text.Remove(txt.SelectionStart, txt.SelectionLength);
+            if (e.KeyChar == '.')
+            {
+                return !bInteger && !sRest.Contains(".");
+            }
+            if (e.KeyChar == '-')
+            {
+                return bMinus && !sRest.Contains("-") && (txt == null || txt.SelectionStart == 0);
+            }
+            return false;
+        }
+
+        /// <summary>
         /// 文字列末尾の連番(数字)を削除する
         /// 例: アセンブリタイプ名 "GJ12" → プレフィックス "GJ"
         /// </summary>

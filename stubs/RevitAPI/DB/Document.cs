@@ -246,7 +246,7 @@ namespace Autodesk.Revit.DB
             Family existing = new FilteredElementCollector(this).OfClass(typeof(Family)).Cast<Family>().FirstOrDefault(f => f.Name == name);
             if (existing != null) return false;
             family = Family.Create(this, name);
-            family.AddSymbol(name);
+            if (!family.ReadFamilyFile(fileName)) family.AddSymbol(name);
             return true;
         }
 

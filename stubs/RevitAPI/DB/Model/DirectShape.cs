@@ -132,7 +132,8 @@ namespace Autodesk.Revit.DB
             DirectShapeType type = Document.GetElement(GetTypeId()) as DirectShapeType;
             if (type != null && m_placement != null)
             {
-                all.AddRange(type.Shape.Select(g => g.TransformedBy(m_placement)));
+                // As in Revit, an instance of a type hands out the type's geometry as one instance.
+                all.Add(new GeometryInstance(new GeometryElement(type.Shape), m_placement));
             }
             return all.Count == 0 ? null : all;
         }

@@ -80,7 +80,7 @@ namespace Autodesk.Revit.DB
     }
 
     /// <summary>A loaded family.</summary>
-    public class Family : Element
+    public partial class Family : Element
     {
         private Family(Document document) : base(document) { }
 

@@ -1,0 +1,39 @@
+// Plain stand-in for Autodesk Revit's API (RevitAPI): what a family file gives the family it loads.
+// A real .rfa is not read. A stand-in family file may hold plain XML naming the family's category
+// and types, as the detail-tag families do:
+//   <Family Category="OST_AssemblyTags"><Type Name="標準" /></Family>
+// An empty (placeholder) file gives nothing, and the family gets one type named after it.
+using System;
+using System.IO;
+using System.Xml.Linq;
+
+namespace Autodesk.Revit.DB
+{
+    public partial class Family
+    {
+        /// <summary>Stand-in: sets the category and adds the types the file names; false when it names none.</summary>
+        internal bool ReadFamilyFile(string fileName)
+        {
+            if (new FileInfo(fileName).Length == 0) return false;
+            XElement root;
+            try
+            {
+                root = XDocument.Load(fileName).Root;
+            }
+            catch (System.Xml.XmlException)
+            {
+                return false;
+            }
+            if (root == null || root.Name != "Family") return false;
+            string category = (string)root.Attribute("Category");
+            if (category != null) FamilyCategory = Category.GetCategory(Document, (BuiltInCategory)Enum.Parse(typeof(BuiltInCategory), category));
+            bool any = false;
+            foreach (XElement type in root.Elements("Type"))
+            {
+                AddSymbol((string)type.Attribute("Name"));
+                any = true;
+            }
+            return any;
+        }
+    }
+}
