@@ -75,6 +75,19 @@ namespace CreateSteelDetail
         }
 
         /// <summary>
+        /// 共有のログ(SteelLogOut)に見出し付きでデバッグ情報を出力する(デバッグレベルで開いている場合のみ)
+        /// </summary>
+        /// <param name="sHeader">見出し</param>
+        /// <param name="sFormat">出力する文字列(argsがある場合は書式)</param>
+        /// <param name="args">書式の引数</param>
+        public static void LogTraceDebug(string sHeader, string sFormat, params object[] args)
+        {
+            RvLogOut log = SteelLogOut.Instance;
+            string sText = args.Length == 0 ? sFormat : string.Format(sFormat, args);
+            log.Trace(RvLogOut.logOutLevel.Debug, LogHeadLevel.Zero, log.GetPreStr(RvLogOut.logInfoLevel.Info, sHeader) + sText);
+        }
+
+        /// <summary>
         /// コマンドの処理を行います。
         /// ドキュメントとパスを取得し、ライセンスを確認して設定を読み込んだ後にExecuteMainを呼び出します。
         /// </summary>
@@ -427,6 +440,26 @@ namespace CreateSteelDetail
             {
                 sMsg = string.Format("ライセンスコード入力ツールを起動できませんでした。\n{0}\n{1}", processInfo.FileName, ex.Message);
                 return -1;
+            }
+        }
+
+        /// <summary>
+        /// ファミリシンボル管理(コマンド毎に作成)
+        /// </summary>
+        private RvSteel.RvSteelSymbolManager m_symbolMgr = null;
+
+        /// <summary>
+        /// ファミリシンボル管理。ロードするファミリのパスはCheckExistFamilyで登録する
+        /// </summary>
+        public RvSteel.RvSteelSymbolManager SymbolMgr
+        {
+            get
+            {
+                if (m_symbolMgr == null)
+                {
+                    m_symbolMgr = new RvSteel.RvSteelSymbolManager(DbDoc, SteelLogOut.Instance);
+                }
+                return m_symbolMgr;
             }
         }
     }

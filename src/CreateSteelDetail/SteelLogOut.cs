@@ -22,6 +22,8 @@ namespace CreateSteelDetail
         public static readonly string HeaderSplice = "[継手]";
         /// <summary>柱脚作成の見出し</summary>
         public static readonly string HeaderCreateBase = "[柱脚]";
+        /// <summary>梁の編集(ウェブ出幅・端部の後退)の見出し</summary>
+        public static readonly string HeaderEditBeam = "[梁編集]";
         /// <summary>その他の処理の見出し</summary>
         public static readonly string HeaderEtc = "[その他]";
 
