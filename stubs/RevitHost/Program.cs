@@ -1,11 +1,12 @@
 // RevitHost: the README's example. Starts the add-in as Revit would and presses the buttons named
 // on the command line; message boxes and dialogs are answered from --answer (in order), else with
-// OK, Yes or the dialog's Cancel. Prints each Result and message.
+// OK, Yes or the dialog's Cancel; --check TEXT ticks the check box of that name or text in the
+// dialogs. Prints each Result and message.
 //
 // Picks come from --pick ID[,ID...] (one pick each, in order); the document's elements are printed
 // when it opens.
 //
-//   RevitHost.exe [--addin PATH] [--sfx-home DIR] [--answer ok|yes|no|cancel]... [--pick IDS]... [BUTTON]...
+//   RevitHost.exe [--addin PATH] [--sfx-home DIR] [--answer ok|yes|no|cancel]... [--check TEXT]... [--pick IDS]... [BUTTON]...
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -27,6 +28,7 @@ namespace RevitHost
             if (string.IsNullOrEmpty(sfxHome)) sfxHome = Path.GetFullPath(Path.Combine(here, "..", "..", "..", "..", "Sfx"));
             Queue<DialogResult> answers = new Queue<DialogResult>();
             List<string> buttons = new List<string>();
+            List<string> checks = new List<string>();
             List<ElementId[]> picks = new List<ElementId[]>();
             for (int i = 0; i < args.Length; i++)
             {
@@ -36,6 +38,7 @@ namespace RevitHost
                     case "--sfx-home": sfxHome = Path.GetFullPath(args[++i]); break;
                     case "--pick": picks.Add(args[++i].Split(',').Select(id => new ElementId(long.Parse(id))).ToArray()); break;
                     case "--answer": answers.Enqueue((DialogResult)Enum.Parse(typeof(DialogResult), args[++i], true)); break;
+                    case "--check": checks.Add(args[++i]); break;
                     default: buttons.Add(args[i]); break;
                 }
             }
@@ -44,7 +47,7 @@ namespace RevitHost
             Environment.SetEnvironmentVariable("SFX_INSTALL_DIR", sfxHome);
 
             DialogDriver.Start();
-            DialogDriver.Handler = form => Answer(form, answers);
+            DialogDriver.Handler = form => Answer(form, answers, checks);
 
             RevitSession session = new RevitSession();
             if (session.Start(addIn) != Result.Succeeded) return 1;
@@ -68,7 +71,7 @@ namespace RevitHost
             return 0;
         }
 
-        private static void Answer(Form form, Queue<DialogResult> answers)
+        private static void Answer(Form form, Queue<DialogResult> answers, List<string> checks)
         {
             DialogResult wanted = answers.Count > 0 ? answers.Dequeue() : DialogResult.None;
             if (DialogDriver.IsMessageBox(form))
@@ -83,10 +86,23 @@ namespace RevitHost
             Console.WriteLine("Dialog " + form.GetType().Name + " [" + form.Text + "]");
             foreach (Control control in DialogDriver.Controls(form))
             {
-                if (control is Label || control is TextBox) Console.WriteLine("  " + control.Name + ": " + control.Text.Replace("\n", " / "));
+                if (control is CheckBox box)
+                {
+                    if (checks.Contains(box.Name) || checks.Contains(box.Text)) box.Checked = true;
+                    Console.WriteLine("  " + box.Name + ": [" + (box.Checked ? "x" : " ") + "] " + box.Text);
+                }
+                else if (control is Label || control is TextBox) Console.WriteLine("  " + control.Name + ": " + control.Text.Replace("\n", " / "));
             }
-            form.DialogResult = wanted == DialogResult.None ? DialogResult.Cancel : wanted;
-            Console.WriteLine("  answered " + form.DialogResult);
+            // The dialog's own button for the answer is pressed, so that its click handler runs; a
+            // dialog that its button leaves open is closed with the answer.
+            Button button = DialogDriver.Controls(form).OfType<Button>().FirstOrDefault(b => b.Visible && wanted != DialogResult.None
+                && (b.DialogResult == wanted || string.Equals(b.Text.Replace("&", ""), wanted.ToString(), StringComparison.OrdinalIgnoreCase)));
+            if (button != null) button.PerformClick();
+            if (button == null || (form.DialogResult == DialogResult.None && form.Visible))
+            {
+                form.DialogResult = wanted == DialogResult.None ? DialogResult.Cancel : wanted;
+            }
+            Console.WriteLine("  answered " + (button != null ? button.Text : form.DialogResult.ToString()));
         }
     }
 }

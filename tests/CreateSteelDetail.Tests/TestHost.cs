@@ -17,12 +17,15 @@ namespace CreateSteelDetail.Tests
 
         public static string AddInFolder { get { return Path.GetDirectoryName(typeof(App).Assembly.Location); } }
 
+        /// <summary>
+        /// The detailing program's home folder: the stand-in scripts beside the sources (found from
+        /// this file's own path, so that it holds wherever the build puts its output).
+        /// </summary>
+        public static string SfxHome { get { return Path.GetFullPath(Path.Combine(SourceFolder(), "..", "..", "stubs", "Sfx")); } }
+
         private static RevitSession Start()
         {
-            // The detailing program's home folder: the stand-in scripts beside the sources (found from
-            // this file's own path, so that it holds wherever the build puts its output).
-            string sfxHome = Path.GetFullPath(Path.Combine(SourceFolder(), "..", "..", "stubs", "Sfx"));
-            Environment.SetEnvironmentVariable("SFX_INSTALL_DIR", sfxHome);
+            Environment.SetEnvironmentVariable("SFX_INSTALL_DIR", SfxHome);
             DialogDriver.Start();
             RevitSession session = new RevitSession { Log = TextWriter.Null };
             session.Start(typeof(App).Assembly.Location);
