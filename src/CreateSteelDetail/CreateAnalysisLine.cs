@@ -12,13 +12,6 @@ using Autodesk.Revit.DB.Structure;
 using Autodesk.Revit.UI;
 using Autodesk.Revit.ApplicationServices;
 
-using ASGeometryMgdWrapper;
-using ASObjectsMgdWrapper;
-using StbCommonOp;
-using StbModelCheck;
-using RevitTools;
-using RvRebarAlgorithm;
-using RvCalStb;
 using RvCommon;
 using RvGeom;
 using RvSteel;
@@ -44,9 +37,9 @@ namespace CreateSteelDetail
                 return Autodesk.Revit.UI.Result.Failed;
             }
 
-            DialogResult dlgResult = RvMessageBox.YesNo(Properties.Resources.TOOL_ANALYSIS_CREATE, false, null);
-            // Only a dialog result of None cancels here; any other answer continues.
-            if (dlgResult == DialogResult.None)
+            int dlgResult = RvMessageBox.YesNo(Properties.Resources.TOOL_ANALYSIS_CREATE, false, null);
+            // Cancel stops here; OK continues.
+            if (dlgResult == RvMessageBoxResults.No)
             {
                 return Autodesk.Revit.UI.Result.Cancelled;
             }

@@ -5,16 +5,13 @@ using System.Xml.Linq;
 
 using Autodesk.Revit;
 using Autodesk.Revit.Exceptions;
-using static Autodesk.Revit.UI.Selection.ObjectSnapTypes;
 using Autodesk.Revit.Attributes;
 using Autodesk.Revit.DB;
 using Autodesk.Revit.UI;
 using Autodesk.Revit.UI.Selection;
-using Autodesk.Revit.DB.Extensibility;
 using Autodesk.Revit.ApplicationServices;
 using Autodesk.Revit.DB.Structure;
 using static Autodesk.Revit.DB.BuiltInParameter;
-using Autodesk.Revit.DB.Visual;
 
 namespace CreateSteelDetail
 {

@@ -10,7 +10,6 @@ using Autodesk.Revit.DB.Structure;
 
 using RvCommon;
 using RvSteel;
-using SteelConnection = Autodesk.SteelConnectionsDB.SteelConnection;
 
 namespace CreateSteelDetail
 {

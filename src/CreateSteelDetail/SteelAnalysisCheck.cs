@@ -59,7 +59,7 @@ namespace CreateSteelDetail
                     // newly chosen path.
                     SteelLogOut.Instance.LogClose();
                 }
-                SteelLogOut.Instance.LogOpen(sLogPath, SteelLogOut.GetOutLevelFlg(false), outputCons: true, outputEvent: true);
+                SteelLogOut.Instance.LogOpen(sLogPath, SteelLogOut.GetOutLevelFlg(false), true, true);
 
                 // ログ出力
                 string str = $"{dlg.m_dMin:f3} ～ {dlg.m_dMax:f3} [mm]";

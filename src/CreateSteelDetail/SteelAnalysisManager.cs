@@ -2118,6 +2118,67 @@ namespace CreateSteelDetail
             return ElementIdList.Count;
         }
 
+        /// <summary>
+        /// 条件に合う要素(床等)の解析モデルの有効／無効を切り替える。切り替えた要素のIDはElementIdListに入る
+        /// </summary>
+        /// <param name="exfilters">対象の要素の条件(いずれかに合う要素が対象)</param>
+        /// <param name="targetIds">対象とする要素ID(nullの場合はドキュメント全体)</param>
+        /// <param name="excludeIds">対象外とする要素ID(null可)</param>
+        /// <param name="nOnOff">1:有効 0:無効</param>
+        /// <param name="nMode">1:要素毎にRegenerateする それ以外:途中でRegenerateしない</param>
+        /// <param name="prgBar">進捗バー(null可)。キャンセルされた場合は元に戻す</param>
+        /// <param name="sTransactionName">トランザクション名</param>
+        /// <returns>切り替えた要素数 -1:ドキュメントがない・キャンセル -2:例外</returns>
+        public int TurnOff(List<ElementFilter> exfilters, ICollection<ElementId> targetIds, ICollection<ElementId> excludeIds,
+            int nOnOff, int nMode, RvCommon.RvTreadProgressBar prgBar, string sTransactionName)
+        {
+            ElementIdList.Clear();
+            if (DbDoc == null)
+            {
+                return -1;
+            }
+            FilteredElementCollector collector = targetIds == null ? new FilteredElementCollector(DbDoc) : new FilteredElementCollector(DbDoc, targetIds);
+            collector.WhereElementIsNotElementType().WherePasses(new LogicalOrFilter(exfilters));
+            if (excludeIds != null && excludeIds.Count > 0)
+            {
+                collector.Excluding(excludeIds);
+            }
+            IList<Element> elems = collector.ToElements();
+            using (Transaction tran = new Transaction(DbDoc, sTransactionName))
+            {
+                tran.Start();
+                try
+                {
+                    foreach (Element elem in elems)
+                    {
+                        if (prgBar != null && prgBar.Canceled)
+                        {
+                            tran.RollBack();
+                            ElementIdList.Clear();
+                            return -1;
+                        }
+                        if (GetParameterValue(elem) == nOnOff || !SetParameterOnOff(elem, nOnOff))
+                        {
+                            continue;
+                        }
+                        ElementIdList.Add(elem.Id);
+                        if (nMode == 1)
+                        {
+                            DbDoc.Regenerate();
+                        }
+                    }
+                    tran.Commit();
+                }
+                catch
+                {
+                    tran.RollBack();
+                    ElementIdList.Clear();
+                    return -2;
+                }
+            }
+            return ElementIdList.Count;
+        }
+
         public static bool IsExistAnalyticalLink(Document doc, out IEnumerable<Autodesk.Revit.DB.Structure.AnalyticalLink> alinks)
         {
             bool ret = false;

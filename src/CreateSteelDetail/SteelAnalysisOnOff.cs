@@ -8,7 +8,6 @@ using Autodesk.Revit.UI;
 using Autodesk.Revit.UI.Selection;
 using Autodesk.Revit.ApplicationServices;
 using Autodesk.Revit.Attributes;
-using Autodesk.Revit.DB.Analysis;
 using Autodesk.Revit.DB.Structure;
 
 namespace CreateSteelDetail

@@ -13,7 +13,7 @@ namespace CreateSteelDetail
     /// 鉄骨詳細コマンドの基底クラス。
     /// ドキュメント・パスの取得、ライセンス(HASP)の確認、設定の読み込みの後にExecuteMainを呼び出す
     /// </summary>
-    public class SteelCommandBase : RvCommandBase
+    public partial class SteelCommandBase : RvCommandBase
     {
         /// <summary>
         /// 詳細プログラム連携の設定ファイル(SfxEnviroment.ini)のSettingセクション

@@ -22,6 +22,19 @@ namespace CreateSteelDetail
             public List<ElementId> vLinkPriorityGridIds = new List<ElementId>();    //!< 優先通り芯
         }
 
+        /// <summary>
+        /// 共通データ03(解析オプション:解析モデルでRC柱・RC梁として扱うファミリ)
+        /// </summary>
+        public class CommonData03
+        {
+            public bool isRCOption = false;                         //!< 解析オプションを設定済みの場合true
+            public List<string> listRcColm = new List<string>();    //!< RC柱のファミリ名
+            public List<string> listRcBeam = new List<string>();    //!< RC梁のファミリ名
+        }
+
+        private static readonly Guid m_guidData03 = new Guid("6A0C5F3E-2B7D-4C1A-9E55-3F1D7B20C103");
+        private const string m_schemaData03 = "SteelCreateCommonData03";
+
         private static readonly Guid m_guidData01 = new Guid("6A0C5F3E-2B7D-4C1A-9E55-3F1D7B20C101");
         private const string m_schemaData01 = "SteelCreateCommonData01";
 
@@ -112,6 +125,86 @@ namespace CreateSteelDetail
                 entity.Set<IList<string>>("sSkeletonNameAry", data.sSkeletonNameAry.ToList());
                 entity.Set("isRcSFlg", data.isRcSFlg);
                 entity.Set<IList<ElementId>>("vLinkPriorityGridIds", data.vLinkPriorityGridIds.ToList());
+                storage.SetEntity(entity);
+                if (ownTr != null)
+                {
+                    ownTr.Commit();
+                }
+                return true;
+            }
+            catch (Exception)
+            {
+                if (ownTr != null && ownTr.HasStarted() && !ownTr.HasEnded())
+                {
+                    ownTr.RollBack();
+                }
+                return false;
+            }
+        }
+
+        /// <summary>
+        /// 共通データ03のスキーマを取得する(未登録の場合は登録する)
+        /// </summary>
+        private static Schema GetSchema03()
+        {
+            Schema schema = Schema.Lookup(m_guidData03);
+            if (schema != null)
+            {
+                return schema;
+            }
+            SchemaBuilder builder = new SchemaBuilder(m_guidData03);
+            builder.SetSchemaName(m_schemaData03);
+            builder.AddSimpleField("isRCOption", typeof(bool));
+            builder.AddArrayField("listRcColm", typeof(string));
+            builder.AddArrayField("listRcBeam", typeof(string));
+            return builder.Finish();
+        }
+
+        /// <summary>
+        /// 共通データ03を取得する。保存されていない場合は初期値のまま
+        /// </summary>
+        /// <param name="data">[out]共通データ03</param>
+        /// <param name="doc">ドキュメント</param>
+        /// <returns>保存データがあった場合true</returns>
+        public bool GetCommonData03(ref CommonData03 data, Document doc)
+        {
+            Schema schema = GetSchema03();
+            DataStorage storage = FindStorage(doc, schema);
+            if (storage == null)
+            {
+                return false;
+            }
+            Entity entity = storage.GetEntity(schema);
+            data.isRCOption = entity.Get<bool>("isRCOption");
+            data.listRcColm = entity.Get<IList<string>>("listRcColm").ToList();
+            data.listRcBeam = entity.Get<IList<string>>("listRcBeam").ToList();
+            return true;
+        }
+
+        /// <summary>
+        /// 共通データ03を保存する
+        /// </summary>
+        /// <param name="data">共通データ03</param>
+        /// <param name="doc">ドキュメント</param>
+        /// <param name="tr">開始済みのトランザクション(nullの場合はここで開始・コミットする)</param>
+        /// <param name="sTransactionName">トランザクション名</param>
+        /// <returns>保存できた場合true</returns>
+        public bool SetCommonData03(CommonData03 data, Document doc, Transaction tr, string sTransactionName)
+        {
+            Schema schema = GetSchema03();
+            Transaction ownTr = null;
+            try
+            {
+                if (tr == null)
+                {
+                    ownTr = new Transaction(doc, sTransactionName);
+                    ownTr.Start();
+                }
+                DataStorage storage = FindStorage(doc, schema) ?? DataStorage.Create(doc);
+                Entity entity = new Entity(schema);
+                entity.Set("isRCOption", data.isRCOption);
+                entity.Set<IList<string>>("listRcColm", data.listRcColm.ToList());
+                entity.Set<IList<string>>("listRcBeam", data.listRcBeam.ToList());
                 storage.SetEntity(entity);
                 if (ownTr != null)
                 {

@@ -647,6 +647,21 @@ public class SteelDefine
     }
 
     /// <summary>
+    /// 連携(ST-Bridge出力)の部材の種類が指定の種類の場合true。マッピングで柱の部材は、柱の種別がポストの場合に間柱とする
+    /// </summary>
+    /// <param name="fi">ファミリインスタンス</param>
+    /// <param name="modelType">部材の種類</param>
+    public bool IsStbExportFamily(FamilyInstance fi, ModelType modelType)
+    {
+        ModelType type = GetModelType(fi);
+        if (type == ModelType.Column && Common.GetColumnKind(fi) == ColumnKind.POST)
+        {
+            type = ModelType.Post;
+        }
+        return type == modelType;
+    }
+
+    /// <summary>
     /// ファミリインスタンスの定義からキーに対応するパラメータ名を取得する
     /// </summary>
     /// <param name="fi">ファミリインスタンス</param>

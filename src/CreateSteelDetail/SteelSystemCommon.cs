@@ -22,6 +22,7 @@ public class SteelSystemCommon
         ExportSpec,     //!< 出力仕様
         DetailSpec,     //!< 詳細部材仕様(アセンブリ・部材種別のプレフィックス)
         DetailView,     //!< 詳細部材の表示／非表示
+        ToolSpec,       //!< ツール(解析モデル)の設定
         DetailTag,      //!< 詳細部材タグ
     }
 
@@ -144,6 +145,15 @@ public class SteelSystemCommon
 
         // 柱脚
         public static readonly ParamKey MORTAR_THICK = new ParamKey("MORTAR_THICK", SectionName.DetailSpec, "30");    //!< ベースモルタルの厚さ(mm)
+
+        // 解析モデルのツール(ParamToolAutoConnectIO・ParamToolConnectChkIO・解析 端部設定)。値はカンマ区切り
+        public static readonly ParamKey TOOL_AUTOCONNECT_TARGET = new ParamKey("TOOL_AUTOCONNECT_TARGET", SectionName.ToolSpec, "1,1,1,1,1,0");   //!< 自動接続の対象(本柱,間柱,大梁,小梁,ブレース,大梁⇒小梁)
+        public static readonly ParamKey TOOL_AUTOCONNECT_ALW = new ParamKey("TOOL_AUTOCONNECT_ALW", SectionName.ToolSpec,
+            "500,500,500,500,500,500,1,300,5,500,500,500,500,300");                                                                              //!< 自動接続の許容値(mm、角度は度。ParamToolAutoConnectIOの順)
+        public static readonly ParamKey TOOL_AUTOCONNECT_RESET = new ParamKey("TOOL_AUTOCONNECT_RESET", SectionName.ToolSpec, "0");               //!< 接続前に解析モデルを再作成する
+        public static readonly ParamKey TOOL_CONNECTCHK = new ParamKey("TOOL_CONNECTCHK", SectionName.ToolSpec, "");                              //!< 接続チェック(許容値mm,両端部未接続,片端部未接続)
+        public static readonly ParamKey TOOL_RELEASE_CHECK = new ParamKey("TOOL_RELEASE_CHECK", SectionName.ToolSpec, "1,1,1,1");                 //!< 端部設定の対象(大梁,小梁,間柱,片持ち梁)
+        public static readonly ParamKey TOOL_RELEASE_TYPE = new ParamKey("TOOL_RELEASE_TYPE", SectionName.ToolSpec, "0,0,1,1,1,0,0");             //!< 端部設定(0:剛 1:ピン 2:溶接。大梁始端,終端,小梁,間柱始端,終端,片持ち梁始端,終端)
     }
 
     private static readonly SteelSystemCommon m_instance = new SteelSystemCommon();
@@ -487,5 +497,87 @@ public class SteelSystemCommon
         if (double.TryParse(read[10], num, inv, out dVal)) info.dLeaderLavelOfsX = dVal;
         if (double.TryParse(read[11], num, inv, out dVal)) info.dLeaderLavelOfsY = dVal;
         if (int.TryParse(read[12], out nVal)) info.nLeaderTextDir = nVal;
+    }
+
+    /// <summary>
+    /// 解析モデル自動接続の設定を読み書きする
+    /// </summary>
+    /// <param name="nIO">0:読み込み 1:書き込み</param>
+    /// <param name="sPath">設定XMLのあるフォルダ</param>
+    /// <param name="bConnect">[in/out]接続対象(本柱,間柱,大梁,小梁,ブレース,大梁⇒小梁)</param>
+    /// <param name="dAlw">[in/out]許容値(mm)。水平 本柱,小梁,ブレース／垂直 本柱,小梁,ブレース／未接続判定／ブレーススナップ／
+    /// 梁同方向角度(度)／水平 間柱,大梁／垂直 間柱,大梁／梁柱頭スナップ の順</param>
+    /// <param name="bAutoDetect">[in/out]接続前に解析モデルを再作成する場合true</param>
+    /// <param name="doc">ドキュメント(保存済みの場合はプロジェクト毎の設定を使う)</param>
+    /// <param name="bProject">プロジェクト毎の設定を使う場合true</param>
+    /// <param name="logOut">設定値を出力するログ(null可)</param>
+    public void ParamToolAutoConnectIO(int nIO, string sPath, ref bool[] bConnect, ref double[] dAlw, ref bool bAutoDetect,
+        Autodesk.Revit.DB.Document doc, bool bProject = true, RvCommon.RvLogOut logOut = null)
+    {
+        bool bUseProject = bProject && doc != null && !string.IsNullOrEmpty(doc.PathName);
+        if (bUseProject)
+        {
+            LoadProjectXml(doc.PathName);
+        }
+        if (nIO == 1)
+        {
+            SaveParam(sPath, ParamKey.TOOL_AUTOCONNECT_TARGET, string.Join(",", Array.ConvertAll(bConnect, b => b ? "1" : "0")), bUseProject, null);
+            SaveParam(sPath, ParamKey.TOOL_AUTOCONNECT_ALW, string.Join(",", Array.ConvertAll(dAlw, d => d.ToString(System.Globalization.CultureInfo.InvariantCulture))), bUseProject, null);
+            SaveParam(sPath, ParamKey.TOOL_AUTOCONNECT_RESET, bAutoDetect ? "1" : "0", bUseProject, null);
+        }
+        else
+        {
+            // 初期値の後に設定値を読む(数値でない項目は初期値のまま)
+            string[] sDefFlags = ParamKey.TOOL_AUTOCONNECT_TARGET.Default.Split(',');
+            string[] sDefAlw = ParamKey.TOOL_AUTOCONNECT_ALW.Default.Split(',');
+            string[] sFlags = GetParamValue(ParamKey.TOOL_AUTOCONNECT_TARGET).Split(',');
+            string[] sAlw = GetParamValue(ParamKey.TOOL_AUTOCONNECT_ALW).Split(',');
+            bConnect = new bool[sDefFlags.Length];
+            dAlw = new double[sDefAlw.Length];
+            for (int i = 0; i < bConnect.Length; i++)
+            {
+                bConnect[i] = (i < sFlags.Length ? sFlags[i] : sDefFlags[i]).Trim() == "1";
+            }
+            for (int i = 0; i < dAlw.Length; i++)
+            {
+                if (i >= sAlw.Length || !double.TryParse(sAlw[i], System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out dAlw[i]))
+                {
+                    dAlw[i] = double.Parse(sDefAlw[i], System.Globalization.CultureInfo.InvariantCulture);
+                }
+            }
+            bAutoDetect = GetParamValue(ParamKey.TOOL_AUTOCONNECT_RESET).Trim() == "1";
+        }
+        if (logOut != null)
+        {
+            logOut.Trace(logOut.OutLevel, 0, "{0},{1}", ParamKey.TOOL_AUTOCONNECT_TARGET, string.Join(",", Array.ConvertAll(bConnect, b => b ? "1" : "0")));
+            logOut.Trace(logOut.OutLevel, 0, "{0},{1}", ParamKey.TOOL_AUTOCONNECT_ALW, string.Join(",", Array.ConvertAll(dAlw, d => d.ToString(System.Globalization.CultureInfo.InvariantCulture))));
+            logOut.Trace(logOut.OutLevel, 0, "{0},{1}", ParamKey.TOOL_AUTOCONNECT_RESET, bAutoDetect ? "1" : "0");
+        }
+    }
+
+    /// <summary>
+    /// 解析線チェックの設定を読み書きする
+    /// </summary>
+    /// <param name="nIO">0:読み込み(設定がない場合は引数の値のまま) 1:書き込み</param>
+    /// <param name="sPath">設定XMLのあるフォルダ</param>
+    /// <param name="dAlw">[in/out]接続判定許容値(mm)</param>
+    /// <param name="bCheckBoth">[in/out]両端部未接続の部材を表示する場合true</param>
+    /// <param name="bCheckSide">[in/out]片端部未接続の部材を表示する場合true</param>
+    public void ParamToolConnectChkIO(int nIO, string sPath, ref double dAlw, ref bool bCheckBoth, ref bool bCheckSide)
+    {
+        if (nIO == 1)
+        {
+            SaveParam(sPath, ParamKey.TOOL_CONNECTCHK, string.Format(System.Globalization.CultureInfo.InvariantCulture, "{0},{1},{2}",
+                dAlw, bCheckBoth ? 1 : 0, bCheckSide ? 1 : 0), false, null);
+            return;
+        }
+        string[] read = GetParamValue(ParamKey.TOOL_CONNECTCHK).Split(',');
+        double dVal;
+        if (read.Length == 3 && double.TryParse(read[0], System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out dVal))
+        {
+            dAlw = dVal;
+            bCheckBoth = read[1].Trim() == "1";
+            bCheckSide = read[2].Trim() == "1";
+        }
     }
 }

@@ -55,4 +55,13 @@ namespace RvCommon
             return MessageBox.Show(msg, Caption, buttons, MessageBoxIcon.Question);
         }
     }
+
+    /// <summary>
+    /// RvMessageBox.YesNoの戻り値
+    /// </summary>
+    public static class RvMessageBoxResults
+    {
+        public const int No = 0;    //!< いいえ・キャンセル
+        public const int Yes = 1;   //!< はい・OK
+    }
 }

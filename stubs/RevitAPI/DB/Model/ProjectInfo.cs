@@ -34,6 +34,9 @@ namespace Autodesk.Revit.DB
             return categoryId == BuiltInCategory.INVALID ? null : Category.GetCategory(m_document, categoryId);
         }
 
+        [System.Runtime.CompilerServices.IndexerName("Entry")]
+        public Category this[BuiltInCategory categoryId] { get { return get_Item(categoryId); } }
+
         public Category get_Item(string name)
         {
             return All().FirstOrDefault(c => c.Name == name);

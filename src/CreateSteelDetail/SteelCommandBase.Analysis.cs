@@ -1,0 +1,385 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using Autodesk.Revit.DB;
+using Autodesk.Revit.DB.Structure;
+using RvCommon;
+
+namespace CreateSteelDetail
+{
+    /// <summary>
+    /// 部材を一つ選択する場合のエラー(SelectPickBuzaiの戻り値)
+    /// </summary>
+    public enum SelectPickBuzaiError
+    {
+        Cancel = -1,            //!< 選択がキャンセルされた
+        MultipleElement = -2,   //!< 複数の要素が選択されている
+        NotBuzai = -3,          //!< 対象の部材ではない
+    }
+
+    /// <summary>
+    /// 鉄骨詳細コマンドの基底クラス:解析モデルのコマンドが使う部材の選択・取得とログ
+    /// </summary>
+    public partial class SteelCommandBase
+    {
+        /// <summary>
+        /// 部材を選択する。選択セットがある場合は選択セットから、ない場合はユーザーが選択する。
+        /// 対象外の部材は除く
+        /// </summary>
+        /// <param name="selBuzai">[out]選択された部材</param>
+        /// <param name="objType">選択の種類</param>
+        /// <param name="sPrompt">選択時のメッセージ</param>
+        /// <param name="pSelectColm">柱を対象とする場合true</param>
+        /// <param name="pSelectPost">間柱を対象とする場合true</param>
+        /// <param name="pSelectBeam">大梁を対象とする場合true</param>
+        /// <param name="pSelectMiddleBeam">小梁を対象とする場合true</param>
+        /// <param name="pSelectBrace">ブレースを対象とする場合true</param>
+        /// <param name="pSelectResetColm">RC柱を対象とする場合true</param>
+        /// <param name="pCheckExclusion">連携対象外に設定済みの部材を除く場合true</param>
+        /// <returns>選択された部材数(キャンセルの場合0) -1:選択に失敗</returns>
+        public int SelectPickBuzai(ref List<FamilyInstance> selBuzai, Autodesk.Revit.UI.Selection.ObjectType objType, string sPrompt,
+            bool pSelectColm = true, bool pSelectPost = true, bool pSelectBeam = true, bool pSelectMiddleBeam = true, bool pSelectBrace = true,
+            bool pSelectResetColm = true, bool pCheckExclusion = false)
+        {
+            selBuzai.Clear();
+            List<Element> elems = new List<Element>();
+            try
+            {
+                ICollection<ElementId> selIds = UiDoc.Selection.GetElementIds();
+                if (selIds.Count > 0)
+                {
+                    foreach (ElementId id in selIds)
+                    {
+                        elems.Add(DbDoc.GetElement(id));
+                    }
+                }
+                else
+                {
+                    foreach (Reference r in UiDoc.Selection.PickObjects(objType, sPrompt))
+                    {
+                        elems.Add(DbDoc.GetElement(r));
+                    }
+                }
+            }
+            catch (Autodesk.Revit.Exceptions.OperationCanceledException)
+            {
+                return 0;
+            }
+            catch (Exception)
+            {
+                return -1;
+            }
+
+            foreach (Element elem in elems)
+            {
+                FamilyInstance fi = elem as FamilyInstance;
+                if (fi == null || selBuzai.Contains(fi))
+                {
+                    continue;
+                }
+                bool bTarget = false;
+                switch (SteelDefine.Instance.GetModelType(fi))
+                {
+                case SteelDefine.ModelType.Column:
+                    bTarget = new SteelColm(fi).IsPost() ? pSelectPost : pSelectColm;
+                    break;
+                case SteelDefine.ModelType.RCColumn:
+                    bTarget = pSelectResetColm;
+                    break;
+                case SteelDefine.ModelType.Girder:
+                case SteelDefine.ModelType.RCGirder:
+                    bTarget = pSelectBeam;
+                    break;
+                case SteelDefine.ModelType.Beam:
+                    bTarget = pSelectMiddleBeam;
+                    break;
+                case SteelDefine.ModelType.Brace:
+                    bTarget = pSelectBrace;
+                    break;
+                }
+                if (bTarget && pCheckExclusion && RvCommonFuncs.IsParamInstanceBuzaiUse(fi, SteelCommonConst.SharedParamValue.BUZAI_USE_EXCLUSION))
+                {
+                    bTarget = false;
+                }
+                if (bTarget)
+                {
+                    selBuzai.Add(fi);
+                }
+            }
+            return selBuzai.Count;
+        }
+
+        /// <summary>
+        /// 連携対象の部材を取得する。選択セットがある場合は選択セットから、ない場合は図面全体から取得する
+        /// </summary>
+        /// <param name="pCheckColumn">柱(RC柱を含む)を対象とする場合true</param>
+        /// <param name="pCheckBeamKensaku">梁(大梁・小梁)を対象とする場合true</param>
+        /// <param name="pCheckKaigai">ブレースを対象とする場合true</param>
+        /// <param name="bIsSearchDesignAll">柱に間柱を含める場合true</param>
+        /// <param name="pCheckFamily">0:連携対象外の部材も含める 0以外:連携対象外の部材を除く</param>
+        /// <returns>部材のリスト</returns>
+        public List<FamilyInstance> GetExportTargetFamily(bool pCheckColumn, bool pCheckBeamKensaku, bool pCheckKaigai, bool bIsSearchDesignAll, int pCheckFamily)
+        {
+            List<Element> elems = new List<Element>();
+            ICollection<ElementId> selIds = UiDoc == null ? new List<ElementId>() : UiDoc.Selection.GetElementIds();
+            if (selIds.Count > 0)
+            {
+                foreach (ElementId id in selIds)
+                {
+                    elems.Add(DbDoc.GetElement(id));
+                }
+            }
+            else
+            {
+                elems.AddRange(FetchElements(typeof(FamilyInstance), BuiltInCategory.OST_StructuralColumns));
+                elems.AddRange(FetchElements(typeof(FamilyInstance), BuiltInCategory.OST_StructuralFraming));
+            }
+            return GetExportTargetFamily(elems, pCheckColumn, pCheckBeamKensaku, pCheckKaigai, bIsSearchDesignAll, pCheckFamily);
+        }
+
+        /// <summary>
+        /// 要素のリストから連携対象の部材を取得する
+        /// </summary>
+        /// <param name="targetElms">要素のリスト</param>
+        /// <param name="pCheckColumn">柱(RC柱を含む)を対象とする場合true</param>
+        /// <param name="pCheckBeam">梁(大梁・小梁)を対象とする場合true</param>
+        /// <param name="pCheckRenkeiTaisyogai">ブレースを対象とする場合true</param>
+        /// <param name="pCheckAutoLevelFlag">柱に間柱を含める場合true</param>
+        /// <param name="pCheckFamily">0:連携対象外の部材も含める 0以外:連携対象外の部材を除く</param>
+        /// <returns>部材のリスト</returns>
+        public List<FamilyInstance> GetExportTargetFamily(List<Element> targetElms, bool pCheckColumn, bool pCheckBeam, bool pCheckRenkeiTaisyogai, bool pCheckAutoLevelFlag, int pCheckFamily)
+        {
+            List<FamilyInstance> famList = new List<FamilyInstance>();
+            foreach (Element elem in targetElms)
+            {
+                FamilyInstance fi = elem as FamilyInstance;
+                if (fi == null || famList.Contains(fi))
+                {
+                    continue;
+                }
+                bool bTarget = false;
+                switch (SteelDefine.Instance.GetModelType(fi))
+                {
+                case SteelDefine.ModelType.Column:
+                    bTarget = pCheckColumn && (pCheckAutoLevelFlag || !new SteelColm(fi).IsPost());
+                    break;
+                case SteelDefine.ModelType.RCColumn:
+                    bTarget = pCheckColumn;
+                    break;
+                case SteelDefine.ModelType.Girder:
+                case SteelDefine.ModelType.Beam:
+                case SteelDefine.ModelType.RCGirder:
+                    bTarget = pCheckBeam;
+                    break;
+                case SteelDefine.ModelType.Brace:
+                    bTarget = pCheckRenkeiTaisyogai;
+                    break;
+                }
+                if (bTarget && pCheckFamily != 0 && RvCommonFuncs.IsParamInstanceBuzaiUse(fi, SteelCommonConst.SharedParamValue.BUZAI_USE_EXCLUSION))
+                {
+                    bTarget = false;
+                }
+                if (bTarget)
+                {
+                    famList.Add(fi);
+                }
+            }
+            return famList;
+        }
+
+        /// <summary>
+        /// 部材を一つ選択する。選択セットがある場合は選択セットの要素、ない場合はユーザーが選択する
+        /// </summary>
+        /// <param name="selBuzai">[out]選択された部材</param>
+        /// <param name="objType">選択の種類</param>
+        /// <param name="sPrompt">選択時のメッセージ</param>
+        /// <param name="pSelectColm">柱を対象とする場合true</param>
+        /// <param name="pSelectPost">間柱を対象とする場合true</param>
+        /// <param name="pSelectBeam">大梁を対象とする場合true</param>
+        /// <param name="pSelectMiddleBeam">小梁を対象とする場合true</param>
+        /// <param name="pSelectBrace">ブレースを対象とする場合true</param>
+        /// <param name="pSelectResetColm">RC柱を対象とする場合true</param>
+        /// <returns>1:選択された 負:SelectPickBuzaiError</returns>
+        public int SelectPickBuzai(out FamilyInstance selBuzai, Autodesk.Revit.UI.Selection.ObjectType objType, string sPrompt,
+            bool pSelectColm, bool pSelectPost, bool pSelectBeam, bool pSelectMiddleBeam, bool pSelectBrace, bool pSelectResetColm)
+        {
+            selBuzai = null;
+            Element elem;
+            ICollection<ElementId> selIds = UiDoc.Selection.GetElementIds();
+            if (selIds.Count > 1)
+            {
+                return (int)SelectPickBuzaiError.MultipleElement;
+            }
+            try
+            {
+                elem = selIds.Count == 1 ? DbDoc.GetElement(selIds.First()) : DbDoc.GetElement(UiDoc.Selection.PickObject(objType, sPrompt));
+            }
+            catch (Autodesk.Revit.Exceptions.OperationCanceledException)
+            {
+                return (int)SelectPickBuzaiError.Cancel;
+            }
+
+            FamilyInstance fi = elem as FamilyInstance;
+            bool bTarget = false;
+            switch (fi == null ? SteelDefine.ModelType.None : SteelDefine.Instance.GetModelType(fi))
+            {
+            case SteelDefine.ModelType.Column:
+                bTarget = new SteelColm(fi).IsPost() ? pSelectPost : pSelectColm;
+                break;
+            case SteelDefine.ModelType.RCColumn:
+                bTarget = pSelectResetColm;
+                break;
+            case SteelDefine.ModelType.Girder:
+            case SteelDefine.ModelType.RCGirder:
+                bTarget = pSelectBeam;
+                break;
+            case SteelDefine.ModelType.Beam:
+                bTarget = pSelectMiddleBeam;
+                break;
+            case SteelDefine.ModelType.Brace:
+                bTarget = pSelectBrace;
+                break;
+            }
+            if (!bTarget)
+            {
+                return (int)SelectPickBuzaiError.NotBuzai;
+            }
+            selBuzai = fi;
+            return 1;
+        }
+
+        /// <summary>
+        /// 共有のログ(SteelLogOut)をプロジェクトと同じフォルダの「プロジェクト名+名称.log」に開く
+        /// </summary>
+        /// <param name="sProjectPath">プロジェクトファイルのフルパス</param>
+        /// <param name="sName">ログの名称(プロジェクト名に続ける)</param>
+        /// <returns>開けた場合true</returns>
+        public bool LogOpen(string sProjectPath, string sName)
+        {
+            if (string.IsNullOrEmpty(sProjectPath))
+            {
+                return false;
+            }
+            string sLogFile = Path.Combine(Path.GetDirectoryName(sProjectPath), Path.GetFileNameWithoutExtension(sProjectPath) + sName + ".log");
+            if (!SteelLogOut.Instance.LogOpen(sLogFile, RvLogOut.logOutLevel.Log, false, true))
+            {
+                return false;
+            }
+            LogTrace(false, string.Empty, "開始 {0:yyyy/MM/dd HH:mm:ss}", DateTime.Now);
+            return true;
+        }
+
+        /// <summary>
+        /// 共有のログを閉じる
+        /// </summary>
+        /// <param name="bClose">ファイルを閉じる場合true。falseの場合は続く処理が同じログに出力する</param>
+        /// <param name="bEndTime">処理時間を出力する場合true</param>
+        public void LogClose(bool bClose, bool bEndTime)
+        {
+            RvLogOut log = SteelLogOut.Instance;
+            if (bEndTime)
+            {
+                log.Trace(RvLogOut.logOutLevel.Log, 0, string.Format("処理時間：{0} ﾐﾘ秒", log.GetElapsedMilliseconds()));
+            }
+            log.LogFlush();
+            if (bClose)
+            {
+                log.LogClose();
+            }
+        }
+
+        /// <summary>
+        /// 解析リンクの有無を確認し、ある場合は処理を続けるかユーザーに確認する
+        /// (解析モデルを作り直すと、解析リンクでつないだ節点がなくなるため)
+        /// </summary>
+        /// <returns>0:解析リンクなし 1:解析リンクあり(続ける) 2:解析リンクあり(中止する)</returns>
+        public int CheckExistAnalyticalLink()
+        {
+            IEnumerable<AnalyticalLink> links;
+            if (!SteelAnalysisManager.IsExistAnalyticalLink(DbDoc, out links))
+            {
+                return 0;
+            }
+            string sMsg = string.Format("解析リンクが{0}本あります。\r\n解析モデルを変更すると、解析リンクでつないだ箇所が外れることがあります。\r\n処理を続けますか？", links.Count());
+            if (RvMessageBox.YesNo(sMsg, true) == RvMessageBoxResults.No)
+            {
+                return 2;
+            }
+            return 1;
+        }
+
+        /// <summary>
+        /// 解析オプションを確認し、マッピングでRC柱・RC梁とされるファミリが配置されていて
+        /// 解析オプションのRC柱・RC梁に登録されていない場合は登録する
+        /// </summary>
+        public void AddAnalysisOptionRCSteelDefine()
+        {
+            SteelCreateDataStorage.CommonData03 data = new SteelCreateDataStorage.CommonData03();
+            SteelCreateDataStorage.Instance.GetCommonData03(ref data, DbDoc);
+            bool bAdd = false;
+            List<Element> elems = FetchElements(typeof(FamilyInstance), BuiltInCategory.OST_StructuralColumns);
+            elems.AddRange(FetchElements(typeof(FamilyInstance), BuiltInCategory.OST_StructuralFraming));
+            foreach (FamilyInstance fi in elems.OfType<FamilyInstance>())
+            {
+                SteelDefine.ModelType type = SteelDefine.Instance.GetModelType(fi);
+                List<string> list = type == SteelDefine.ModelType.RCColumn ? data.listRcColm
+                    : type == SteelDefine.ModelType.RCGirder ? data.listRcBeam : null;
+                if (list != null && !list.Contains(fi.Symbol.Family.Name))
+                {
+                    list.Add(fi.Symbol.Family.Name);
+                    bAdd = true;
+                }
+            }
+            if (bAdd)
+            {
+                SteelCreateDataStorage.Instance.SetCommonData03(data, DbDoc, null, RvCommonFuncs.MenuCmdSetAnalysisOption);
+            }
+        }
+
+        /// <summary>
+        /// 解析オプションでRC柱・RC梁に登録されたファミリの部材を、部材リストに追加する(既にあるものは除く)
+        /// </summary>
+        /// <param name="famInstList">[in/out]部材リスト</param>
+        /// <param name="bColm">RC柱を追加する場合true</param>
+        /// <param name="bBeam">RC梁を追加する場合true</param>
+        /// <param name="bExclusion">連携対象外に設定された部材を除く場合true</param>
+        public void GetAnalysisOptionRCElementIds(ref List<FamilyInstance> famInstList, bool bColm, bool bBeam, bool bExclusion)
+        {
+            SteelCreateDataStorage.CommonData03 data = new SteelCreateDataStorage.CommonData03();
+            SteelCreateDataStorage.Instance.GetCommonData03(ref data, DbDoc);
+            HashSet<ElementId> ids = new HashSet<ElementId>(famInstList.Select(fi => fi.Id));
+            List<Element> elems = new List<Element>();
+            if (bColm)
+            {
+                elems.AddRange(FetchElements(typeof(FamilyInstance), BuiltInCategory.OST_StructuralColumns)
+                    .Where(e => data.listRcColm.Contains(((FamilyInstance)e).Symbol.Family.Name)));
+            }
+            if (bBeam)
+            {
+                elems.AddRange(FetchElements(typeof(FamilyInstance), BuiltInCategory.OST_StructuralFraming)
+                    .Where(e => data.listRcBeam.Contains(((FamilyInstance)e).Symbol.Family.Name)));
+            }
+            foreach (FamilyInstance fi in elems)
+            {
+                if (ids.Contains(fi.Id)
+                    || (bExclusion && RvCommonFuncs.IsParamInstanceBuzaiUse(fi, SteelCommonConst.SharedParamValue.BUZAI_USE_EXCLUSION)))
+                {
+                    continue;
+                }
+                famInstList.Add(fi);
+                ids.Add(fi.Id);
+            }
+        }
+
+        /// <summary>
+        /// RCS接合部(RC柱とS梁の混合構造)ありの設定の場合true
+        /// </summary>
+        public bool IsRcsFlag()
+        {
+            SteelCreateDataStorage.CommonData01 data = new SteelCreateDataStorage.CommonData01();
+            SteelCreateDataStorage.Instance.GetCommonData01(ref data, DbDoc);
+            return data.isRcSFlg;
+        }
+    }
+}
