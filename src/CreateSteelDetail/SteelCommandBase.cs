@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
+using System.Linq;
 using System.Text;
 using Autodesk.Revit.DB;
 using Autodesk.Revit.UI;
@@ -89,6 +90,7 @@ namespace CreateSteelDetail
             {
                 SystemCommon.LoadProjectXml(DbDoc.PathName);
             }
+            SteelDefine.Instance.LoadXml(AssemblyPath, SteelDefineXmlPath);
 
             return ExecuteMain(cmdData, ref msg, elems);
         }
@@ -405,6 +407,375 @@ namespace CreateSteelDetail
                 sMsg = string.Format("ライセンスコード入力ツールを起動できませんでした。\n{0}\n{1}", processInfo.FileName, ex.Message);
                 return -1;
             }
+        }
+
+        /// <summary>
+        /// ファミリシンボル管理(コマンド毎に作成)
+        /// </summary>
+        private RvSteel.RvSteelSymbolManager m_symbolMgr = null;
+
+        /// <summary>
+        /// ファミリシンボル管理。ロードするファミリのパスはCheckExistFamilyで登録する
+        /// </summary>
+        public RvSteel.RvSteelSymbolManager SymbolMgr
+        {
+            get
+            {
+                if (m_symbolMgr == null)
+                {
+                    m_symbolMgr = new RvSteel.RvSteelSymbolManager(DbDoc, SteelLogOut.Instance);
+                }
+                return m_symbolMgr;
+            }
+        }
+
+        /// <summary>
+        /// マッピングファイル(鋼材定義XML)のファイル名(アセンブリフォルダからの相対)
+        /// </summary>
+        public string SteelDefineXmlPath
+        {
+            get { return SystemCommon.GetParamValue(SteelSystemCommon.ParamKey.STEEL_DEFINE_XML); }
+        }
+
+        /// <summary>
+        /// エラー終了のメッセージを表示する
+        /// </summary>
+        /// <param name="sMsg">追加のメッセージ(空の場合は終了のみ)</param>
+        public void EndMessageErrDialog(string sMsg = "")
+        {
+            string sText = "処理中にエラーが発生しました。";
+            if (!string.IsNullOrEmpty(sMsg))
+            {
+                sText += "\n" + sMsg;
+            }
+            RvMessageBox.Error(sText, null);
+        }
+
+        /// <summary>
+        /// ドキュメントにないファミリについて、ファミリフォルダ(FAMILY_PATH)のファミリファイルをロード対象に登録する
+        /// </summary>
+        /// <param name="famNameList">ファミリ名のリスト</param>
+        /// <returns>0:正常 -1:ファミリフォルダを検索できない</returns>
+        public int CheckExistFamily(List<string> famNameList)
+        {
+            return SymbolMgr.CheckExistFamily(SystemCommon.GetParamValue(SteelSystemCommon.ParamKey.FAMILY_PATH), famNameList);
+        }
+
+        /// <summary>
+        /// 部材を選択する。選択セットがある場合は選択セットから、ない場合はユーザーが選択する。
+        /// 対象外の部材は除く
+        /// </summary>
+        /// <param name="selBuzai">[out]選択された部材</param>
+        /// <param name="objType">選択の種類</param>
+        /// <param name="sPrompt">選択時のメッセージ</param>
+        /// <param name="pSelectColm">柱を対象とする場合true</param>
+        /// <param name="pSelectPost">間柱を対象とする場合true</param>
+        /// <param name="pSelectBeam">大梁を対象とする場合true</param>
+        /// <param name="pSelectMiddleBeam">小梁を対象とする場合true</param>
+        /// <param name="pSelectBrace">ブレースを対象とする場合true</param>
+        /// <param name="pSelectResetColm">RC柱を対象とする場合true</param>
+        /// <param name="pCheckExclusion">連携対象外に設定済みの部材を除く場合true</param>
+        /// <returns>選択された部材数(キャンセルの場合0) -1:選択に失敗</returns>
+        public int SelectPickBuzai(ref List<FamilyInstance> selBuzai, Autodesk.Revit.UI.Selection.ObjectType objType, string sPrompt,
+            bool pSelectColm = true, bool pSelectPost = true, bool pSelectBeam = true, bool pSelectMiddleBeam = true, bool pSelectBrace = true,
+            bool pSelectResetColm = true, bool pCheckExclusion = false)
+        {
+            selBuzai.Clear();
+            List<Element> elems = new List<Element>();
+            try
+            {
+                ICollection<ElementId> selIds = UiDoc.Selection.GetElementIds();
+                if (selIds.Count > 0)
+                {
+                    foreach (ElementId id in selIds)
+                    {
+                        elems.Add(DbDoc.GetElement(id));
+                    }
+                }
+                else
+                {
+                    foreach (Reference r in UiDoc.Selection.PickObjects(objType, sPrompt))
+                    {
+                        elems.Add(DbDoc.GetElement(r));
+                    }
+                }
+            }
+            catch (Autodesk.Revit.Exceptions.OperationCanceledException)
+            {
+                return 0;
+            }
+            catch (Exception)
+            {
+                return -1;
+            }
+
+            foreach (Element elem in elems)
+            {
+                FamilyInstance fi = elem as FamilyInstance;
+                if (fi == null || selBuzai.Contains(fi))
+                {
+                    continue;
+                }
+                bool bTarget = false;
+                switch (SteelDefine.Instance.GetModelType(fi))
+                {
+                case SteelDefine.ModelType.Column:
+                    bTarget = new SteelColm(fi).IsPost() ? pSelectPost : pSelectColm;
+                    break;
+                case SteelDefine.ModelType.RCColumn:
+                    bTarget = pSelectResetColm;
+                    break;
+                case SteelDefine.ModelType.Girder:
+                    bTarget = pSelectBeam;
+                    break;
+                case SteelDefine.ModelType.Beam:
+                    bTarget = pSelectMiddleBeam;
+                    break;
+                case SteelDefine.ModelType.Brace:
+                    bTarget = pSelectBrace;
+                    break;
+                }
+                if (bTarget && pCheckExclusion && RvCommonFuncs.IsParamInstanceBuzaiUse(fi, SteelCommonConst.SharedParamValue.BUZAI_USE_EXCLUSION))
+                {
+                    bTarget = false;
+                }
+                if (bTarget)
+                {
+                    selBuzai.Add(fi);
+                }
+            }
+            return selBuzai.Count;
+        }
+
+        /// <summary>
+        /// 連携対象の部材を取得する。選択セットがある場合は選択セットから、ない場合は図面全体から取得する
+        /// </summary>
+        /// <param name="pCheckColumn">柱(RC柱を含む)を対象とする場合true</param>
+        /// <param name="pCheckBeamKensaku">梁(大梁・小梁)を対象とする場合true</param>
+        /// <param name="pCheckKaigai">ブレースを対象とする場合true</param>
+        /// <param name="bIsSearchDesignAll">柱に間柱を含める場合true</param>
+        /// <param name="pCheckFamily">0:連携対象外の部材も含める 0以外:連携対象外の部材を除く</param>
+        /// <returns>部材のリスト</returns>
+        public List<FamilyInstance> GetExportTargetFamily(bool pCheckColumn, bool pCheckBeamKensaku, bool pCheckKaigai, bool bIsSearchDesignAll, int pCheckFamily)
+        {
+            List<Element> elems = new List<Element>();
+            ICollection<ElementId> selIds = UiDoc == null ? new List<ElementId>() : UiDoc.Selection.GetElementIds();
+            if (selIds.Count > 0)
+            {
+                foreach (ElementId id in selIds)
+                {
+                    elems.Add(DbDoc.GetElement(id));
+                }
+            }
+            else
+            {
+                elems.AddRange(FetchElements(typeof(FamilyInstance), BuiltInCategory.OST_StructuralColumns));
+                elems.AddRange(FetchElements(typeof(FamilyInstance), BuiltInCategory.OST_StructuralFraming));
+            }
+            return GetExportTargetFamily(elems, pCheckColumn, pCheckBeamKensaku, pCheckKaigai, bIsSearchDesignAll, pCheckFamily);
+        }
+
+        /// <summary>
+        /// 要素のリストから連携対象の部材を取得する
+        /// </summary>
+        /// <param name="targetElms">要素のリスト</param>
+        /// <param name="pCheckColumn">柱(RC柱を含む)を対象とする場合true</param>
+        /// <param name="pCheckBeam">梁(大梁・小梁)を対象とする場合true</param>
+        /// <param name="pCheckRenkeiTaisyogai">ブレースを対象とする場合true</param>
+        /// <param name="pCheckAutoLevelFlag">柱に間柱を含める場合true</param>
+        /// <param name="pCheckFamily">0:連携対象外の部材も含める 0以外:連携対象外の部材を除く</param>
+        /// <returns>部材のリスト</returns>
+        public List<FamilyInstance> GetExportTargetFamily(List<Element> targetElms, bool pCheckColumn, bool pCheckBeam, bool pCheckRenkeiTaisyogai, bool pCheckAutoLevelFlag, int pCheckFamily)
+        {
+            List<FamilyInstance> famList = new List<FamilyInstance>();
+            foreach (Element elem in targetElms)
+            {
+                FamilyInstance fi = elem as FamilyInstance;
+                if (fi == null || famList.Contains(fi))
+                {
+                    continue;
+                }
+                bool bTarget = false;
+                switch (SteelDefine.Instance.GetModelType(fi))
+                {
+                case SteelDefine.ModelType.Column:
+                    bTarget = pCheckColumn && (pCheckAutoLevelFlag || !new SteelColm(fi).IsPost());
+                    break;
+                case SteelDefine.ModelType.RCColumn:
+                    bTarget = pCheckColumn;
+                    break;
+                case SteelDefine.ModelType.Girder:
+                case SteelDefine.ModelType.Beam:
+                    bTarget = pCheckBeam;
+                    break;
+                case SteelDefine.ModelType.Brace:
+                    bTarget = pCheckRenkeiTaisyogai;
+                    break;
+                }
+                if (bTarget && pCheckFamily != 0 && RvCommonFuncs.IsParamInstanceBuzaiUse(fi, SteelCommonConst.SharedParamValue.BUZAI_USE_EXCLUSION))
+                {
+                    bTarget = false;
+                }
+                if (bTarget)
+                {
+                    famList.Add(fi);
+                }
+            }
+            return famList;
+        }
+
+        /// <summary>
+        /// 部材の属性(部材用途・自動レベル)に応じてビューの表示色を一時変更する。
+        /// 部材毎に、適用する属性のうち最初に該当する色(連携対象外、溶接、中間梁、自動レベル、間柱の順)を設定し、
+        /// 該当しない部材や色がnullの場合は表示色を戻す
+        /// </summary>
+        /// <param name="view">ビュー</param>
+        /// <param name="famList">部材のリスト</param>
+        /// <param name="bAppMiddleBeam">中間梁(大梁)の色を適用する場合true</param>
+        /// <param name="bAppPost">間柱の色を適用する場合true</param>
+        /// <param name="bAppAutoLevel">自動レベルの柱の色を適用する場合true</param>
+        /// <param name="bAppMiddleBeam2">中間梁(小梁)の色を適用する場合true</param>
+        /// <param name="bKaigaiApp">連携対象外(柱・梁)の色を適用する場合true</param>
+        /// <param name="bKaigaiApp2">連携対象外(ブレース)の色を適用する場合true</param>
+        /// <param name="bAppWeld">溶接梁の色を適用する場合true</param>
+        /// <param name="middleColor">中間梁(大梁)の色</param>
+        /// <param name="postColor">間柱の色</param>
+        /// <param name="autoLevelColor">自動レベルの柱の色</param>
+        /// <param name="middleColor2">中間梁(小梁)の色</param>
+        /// <param name="kaigaiColor">連携対象外(柱・梁)の色</param>
+        /// <param name="kaigaiColor2">連携対象外(ブレース)の色</param>
+        /// <param name="weldColor">溶接梁の色</param>
+        /// <param name="sTransName">トランザクション名</param>
+        public void CheckFamilyColor(View view, List<FamilyInstance> famList,
+            bool bAppMiddleBeam, bool bAppPost, bool bAppAutoLevel, bool bAppMiddleBeam2, bool bKaigaiApp, bool bKaigaiApp2, bool bAppWeld,
+            Color middleColor, Color postColor, Color autoLevelColor, Color middleColor2, Color kaigaiColor, Color kaigaiColor2, Color weldColor,
+            string sTransName)
+        {
+            ElementId pattern = RvCommonFuncs.GetFillPatternId(DbDoc, "");
+            using (Transaction trans = new Transaction(DbDoc, sTransName))
+            {
+                trans.Start();
+                foreach (FamilyInstance fi in famList)
+                {
+                    SteelDefine.ModelType modelType = SteelDefine.Instance.GetModelType(fi);
+                    bool bColumn = modelType == SteelDefine.ModelType.Column || modelType == SteelDefine.ModelType.RCColumn;
+                    bool bBrace = modelType == SteelDefine.ModelType.Brace;
+                    int nAutoLevel = 0;
+                    Color color = null;
+                    if (RvCommonFuncs.IsParamInstanceBuzaiUse(fi, SteelCommonConst.SharedParamValue.BUZAI_USE_EXCLUSION) && (bBrace ? bKaigaiApp2 : bKaigaiApp))
+                    {
+                        color = bBrace ? kaigaiColor2 : kaigaiColor;
+                    }
+                    else if (!bColumn && bAppWeld && (RvCommonFuncs.IsParamInstanceBuzaiUse(fi, SteelCommonConst.SharedParamValue.BUZAI_USE_WELD_START)
+                        || RvCommonFuncs.IsParamInstanceBuzaiUse(fi, SteelCommonConst.SharedParamValue.BUZAI_USE_WELD_END)))
+                    {
+                        color = weldColor;
+                    }
+                    else if (modelType == SteelDefine.ModelType.Girder && bAppMiddleBeam && RvCommonFuncs.IsParamInstanceBuzaiUse(fi, SteelCommonConst.SharedParamValue.BUZAI_USE_MIDDLE_BEAM))
+                    {
+                        color = middleColor;
+                    }
+                    else if (modelType == SteelDefine.ModelType.Beam && bAppMiddleBeam2 && RvCommonFuncs.IsParamInstanceBuzaiUse(fi, SteelCommonConst.SharedParamValue.BUZAI_USE_MIDDLE_BEAM))
+                    {
+                        color = middleColor2;
+                    }
+                    else if (bColumn && bAppAutoLevel && SteelExtensionStorage.Instance.GetElementMainExtStorage01(ref nAutoLevel, DbDoc, fi.Id) && nAutoLevel == 1)
+                    {
+                        color = autoLevelColor;
+                    }
+                    else if (bColumn && bAppPost && new SteelColm(fi).IsPost())
+                    {
+                        color = postColor;
+                    }
+                    RvCommonFuncs.SetFamilyColor(view, fi.Id, color, pattern);
+                }
+                trans.Commit();
+            }
+        }
+
+        /// <summary>
+        /// 図面上の柱脚(ベースプレート・仮ベース・柱脚アセンブリの部材)を取得する
+        /// </summary>
+        /// <param name="targetIds">対象の要素ID(nullの場合は図面全体)</param>
+        /// <param name="log">ログ(null可)</param>
+        /// <param name="manager">アセンブリ管理(柱脚アセンブリのプレフィックス)</param>
+        /// <param name="baseList">[out]柱脚の要素 → 既製品柱脚の定義(既製品でない場合null)</param>
+        /// <param name="readyMadeIds">[in/out]既製品柱脚の要素ID(nullの場合は取得しない)</param>
+        public void GetBaseElement(ICollection<ElementId> targetIds, RvLogOut log, SteelAssemblyManager manager,
+            out Dictionary<Element, RvSteel.RvSteelReadyMade> baseList, ref HashSet<ElementId> readyMadeIds)
+        {
+            baseList = new Dictionary<Element, RvSteel.RvSteelReadyMade>();
+            IEnumerable<Element> elems = targetIds == null
+                ? new FilteredElementCollector(DbDoc).WhereElementIsNotElementType().ToElements()
+                : (IEnumerable<Element>)targetIds.Select(id => DbDoc.GetElement(id)).Where(e => e != null).ToList();
+            foreach (Element elem in elems)
+            {
+                bool bBase = false;
+                FamilyInstance fi = elem as FamilyInstance;
+                if (fi != null && fi.Symbol != null)
+                {
+                    SteelDefine.FamilyDefine def = SteelDefine.Instance.GetFamilyDefine(fi);
+                    bBase = def != null && (def.FamilyKind == SteelDefine.FamilyKind.BasePlate || def.FamilyKind == SteelDefine.FamilyKind.BasePlateCut
+                        || def.FamilyKind == SteelDefine.FamilyKind.BasePlateCut2 || def.FamilyKind == SteelDefine.FamilyKind.BasePlateCutAng
+                        || def.FamilyKind == SteelDefine.FamilyKind.BasePlateCutAng2);
+                }
+                string sGroupType;
+                string sPartsType;
+                int nCreatePosition;
+                int nCreateFlag;
+                if (!bBase && SteelCommonFuncs.GetDetailStorage(DbDoc, elem.Id, out sGroupType, out sPartsType, out nCreatePosition, out nCreateFlag))
+                {
+                    bBase = sGroupType == SteelAssemblyManager.UndefinedAssemblyName.sTempBase
+                        || (manager != null && !string.IsNullOrEmpty(manager.PrefixBPL) && sGroupType == manager.PrefixBPL);
+                }
+                if (bBase)
+                {
+                    baseList[elem] = null;
+                }
+            }
+            if (log != null)
+            {
+                log.Trace(RvLogOut.logOutLevel.Log, 0, "柱脚の要素:{0}", baseList.Count);
+            }
+        }
+
+        /// <summary>
+        /// 柱の下端・上端に柱脚があるか判定する。柱脚の範囲(BoundingBox)に柱端のベース配置位置が含まれる場合、柱脚ありとする
+        /// </summary>
+        /// <param name="baseList">柱脚の要素(GetBaseElementで取得)</param>
+        /// <param name="steelColm">柱</param>
+        /// <param name="lowerBase">[out]下端の柱脚(ない場合null)</param>
+        /// <param name="upperBase">[out]上端の柱脚(ない場合null)</param>
+        public void IsOnBase(Dictionary<Element, RvSteel.RvSteelReadyMade> baseList, SteelColm steelColm, out Element lowerBase, out Element upperBase)
+        {
+            Element[] bases = new Element[2];
+            for (int i = 0; i < 2; i++)
+            {
+                Transform colmMat;
+                Face face;
+                XYZ pos;
+                if (SteelColmBase.GetBasePosFace(steelColm, i, out colmMat, out face, out pos) < 0 || pos == null)
+                {
+                    continue;
+                }
+                foreach (Element elem in baseList.Keys)
+                {
+                    BoundingBoxXYZ box = elem.get_BoundingBox(null);
+                    if (box == null)
+                    {
+                        continue;
+                    }
+                    double dAlw = RvGeom.RvGeomFuncs.MmToFeet(1.0);
+                    if (pos.X >= box.Min.X - dAlw && pos.X <= box.Max.X + dAlw && pos.Y >= box.Min.Y - dAlw && pos.Y <= box.Max.Y + dAlw
+                        && pos.Z >= box.Min.Z - dAlw && pos.Z <= box.Max.Z + dAlw)
+                    {
+                        bases[i] = elem;
+                        break;
+                    }
+                }
+            }
+            lowerBase = bases[0];
+            upperBase = bases[1];
         }
     }
 }

@@ -140,6 +140,7 @@ namespace CreateSteelDetail
             builder.AddSimpleField("PartsType", typeof(string));
             builder.AddSimpleField("CreatePosition", typeof(int));
             builder.AddSimpleField("CreateFlag", typeof(int));
+            builder.AddSimpleField("HostId", typeof(ElementId));
             return builder.Finish();
         }
 
@@ -161,6 +162,24 @@ namespace CreateSteelDetail
             entity.Set("CreatePosition", nCreatePosition);
             entity.Set("CreateFlag", nCreateFlag);
             doc.GetElement(elemId).SetEntity(entity);
+        }
+
+        /// <summary>
+        /// 取り付く部材(柱等)を持つ詳細部材の情報を要素に設定する。開始済みのトランザクションが必要
+        /// </summary>
+        /// <param name="doc">ドキュメント</param>
+        /// <param name="elemId">要素ID</param>
+        /// <param name="hostId">取り付く部材の要素ID</param>
+        /// <param name="sGroupType">グループ種別(仮ベースの場合"TempBase")</param>
+        /// <param name="sPartsType">部材種別(記号のプレフィックス)</param>
+        /// <param name="nCreatePosition">作図位置(柱脚の場合 0:下端 1:上端)</param>
+        public static void SetDetailStorage(Document doc, ElementId elemId, ElementId hostId, string sGroupType, string sPartsType, int nCreatePosition)
+        {
+            SetDetailStorage(doc, elemId, sGroupType, sPartsType, nCreatePosition, 0);
+            Element elem = doc.GetElement(elemId);
+            Entity entity = elem.GetEntity(GetDetailSchema());
+            entity.Set("HostId", hostId);
+            elem.SetEntity(entity);
         }
 
         /// <summary>

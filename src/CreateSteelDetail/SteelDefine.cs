@@ -77,6 +77,7 @@ public class SteelDefine
         Beam,       //!< 小梁
         RCColumn,   //!< RC柱
         Brace,      //!< ブレース
+        Post,       //!< 間柱
     }
 
     /// <summary>
@@ -584,6 +585,27 @@ public class SteelDefine
             return -2;
         }
         return 0;
+    }
+
+    /// <summary>
+    /// マッピングのファミリ名のリストを取得する(重複なし)
+    /// </summary>
+    /// <returns>ファミリ名のリスト</returns>
+    public List<string> GetFamilyList()
+    {
+        return m_defines.Select(d => d.Name).Distinct().ToList();
+    }
+
+    /// <summary>
+    /// マッピングの定義(ファミリ名・鉄骨種別・部材の種類)をログに出力する
+    /// </summary>
+    public void LogOut()
+    {
+        foreach (FamilyDefine def in m_defines)
+        {
+            CreateSteelDetail.SteelLogOut.Instance.Trace(RvCommon.RvLogOut.logOutLevel.Log, 0,
+                "マッピング ファミリ[{0}] 鉄骨種別[{1}] 部材の種類[{2}]", def.Name, def.FamilyKind, def.ModelType);
+        }
     }
 
     /// <summary>

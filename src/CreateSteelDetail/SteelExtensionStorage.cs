@@ -22,6 +22,11 @@ namespace CreateSteelDetail
         /// </summary>
         private static readonly Guid m_guidExt01 = new Guid("6A0C5F3E-2B7D-4C1A-9E55-3F1D7B20C202");
 
+        /// <summary>
+        /// 部材(柱)の情報(メイン拡張ストレージ01:自動レベルのフラグ)のスキーマ
+        /// </summary>
+        private static readonly Guid m_guidMainExt01 = new Guid("6A0C5F3E-2B7D-4C1A-9E55-3F1D7B20C203");
+
         private SteelExtensionStorage()
         {
         }
@@ -72,6 +77,54 @@ namespace CreateSteelDetail
             {
                 SetElementExtStorage01(dbDoc, elemId, hostId);
             }
+        }
+
+        /// <summary>
+        /// 部材の情報のスキーマを取得する(未登録の場合は登録する)
+        /// </summary>
+        private static Schema GetMainExt01Schema()
+        {
+            Schema schema = Schema.Lookup(m_guidMainExt01);
+            if (schema != null)
+            {
+                return schema;
+            }
+            SchemaBuilder builder = new SchemaBuilder(m_guidMainExt01);
+            builder.SetSchemaName("SteelElementMainExtStorage01");
+            builder.AddSimpleField("AutoLevel", typeof(int));
+            return builder.Finish();
+        }
+
+        /// <summary>
+        /// 部材に自動レベルのフラグを設定する。開始済みのトランザクションが必要
+        /// </summary>
+        /// <param name="dbDoc">ドキュメント</param>
+        /// <param name="elemId">要素ID</param>
+        /// <param name="nValue">1:自動レベル 0:なし</param>
+        public void SetElementMainExtStorage01(Document dbDoc, ElementId elemId, int nValue)
+        {
+            Entity entity = new Entity(GetMainExt01Schema());
+            entity.Set("AutoLevel", nValue);
+            dbDoc.GetElement(elemId).SetEntity(entity);
+        }
+
+        /// <summary>
+        /// 部材の自動レベルのフラグを取得する
+        /// </summary>
+        /// <param name="nValue">[out]1:自動レベル 0:なし</param>
+        /// <param name="dbDoc">ドキュメント</param>
+        /// <param name="elemId">要素ID</param>
+        /// <returns>フラグが設定されている場合true</returns>
+        public bool GetElementMainExtStorage01(ref int nValue, Document dbDoc, ElementId elemId)
+        {
+            Element elem = dbDoc.GetElement(elemId);
+            Entity entity = elem == null ? null : elem.GetEntity(GetMainExt01Schema());
+            if (entity == null || !entity.IsValid())
+            {
+                return false;
+            }
+            nValue = entity.Get<int>("AutoLevel");
+            return true;
         }
     }
 }

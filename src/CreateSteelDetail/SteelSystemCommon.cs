@@ -22,6 +22,8 @@ public class SteelSystemCommon
         ExportSpec,     //!< 出力仕様
         DetailSpec,     //!< 詳細部材仕様(アセンブリ・部材種別のプレフィックス)
         DetailView,     //!< 詳細部材の表示／非表示
+        EditSetInfo,    //!< 属性確認の表示色
+        JudgeResultColor, //!< 判定結果の表示色
     }
 
     /// <summary>
@@ -60,6 +62,12 @@ public class SteelSystemCommon
         public static readonly ParamKey UPDATE_POPUP = new ParamKey("UPDATE_POPUP", SectionName.Common, "1");
         public static readonly ParamKey FAMILY_PATH = new ParamKey("FAMILY_PATH", SectionName.FamilySpec, "");
         public static readonly ParamKey STEEL_DEFINE_XML = new ParamKey("STEEL_DEFINE_XML", SectionName.FamilySpec, "");
+
+        // 属性設定(柱)の前回値
+        public static readonly ParamKey POST_PARAM = new ParamKey("POST_PARAM", SectionName.FamilySpec, "1");                        //!< 間柱の部材用途を設定する
+        public static readonly ParamKey SETATR_COLM_GRP = new ParamKey("SETATR_COLM_GRP", SectionName.FamilySpec, "0");              //!< 柱をグループ化(自動レベル)する
+        public static readonly ParamKey SETATR_POST_GRP = new ParamKey("SETATR_POST_GRP", SectionName.FamilySpec, "1");              //!< 間柱を設定する
+        public static readonly ParamKey SETATR_COLM_AUTOLEVEL = new ParamKey("SETATR_COLM_AUTOLEVEL", SectionName.FamilySpec, "0");  //!< 自動レベル
 
         // アセンブリロール名称のプレフィックス
         public static readonly ParamKey ASSEMBLY_PREFIX_GJ = new ParamKey("ASSEMBLY_PREFIX_GJ", SectionName.DetailSpec, "GJ");          //!< 大梁継手
@@ -263,6 +271,19 @@ public class SteelSystemCommon
     }
 
     /// <summary>
+    /// 設定値を取得する。設定がない場合は初期値
+    /// </summary>
+    /// <param name="key">キー</param>
+    /// <param name="bOn">[out]値が0以外の数値の場合true</param>
+    public string GetParamValue(ParamKey key, out bool bOn)
+    {
+        string sValue = GetParamValue(key);
+        int nVal;
+        bOn = int.TryParse(sValue, out nVal) && nVal != 0;
+        return sValue;
+    }
+
+    /// <summary>
     /// 設定値を取得する。プロジェクトの設定、フォルダの設定、初期値の順に探す
     /// </summary>
     private string GetValue(string sSection, string sName, string sDefault)
@@ -385,5 +406,89 @@ public class SteelSystemCommon
         panelZone = flags[n++]; panelZonePl = flags[n++]; panelZoneDia = flags[n++];
         baseParts = flags[n++]; basePl = flags[n++]; baseRib = flags[n++]; baseAnc = flags[n++];
         etc = flags[n++]; etcPl = flags[n++];
+    }
+
+    /// <summary>
+    /// 設定のグループを読み書きする。読み込みで設定がない項目は初期値
+    /// </summary>
+    /// <param name="nIO">0:読み込み 1:書き込み</param>
+    /// <param name="sPath">設定XMLのあるフォルダ</param>
+    /// <param name="section">セクション</param>
+    /// <param name="keys">キー</param>
+    /// <param name="defaults">初期値</param>
+    /// <param name="values">[in/out]値</param>
+    private void ParamGroupIO(int nIO, string sPath, SectionName section, string[] keys, string[] defaults, string[] values)
+    {
+        string sSection = section.ToString();
+        if (nIO == 1)
+        {
+            for (int i = 0; i < keys.Length; i++)
+            {
+                SetValue(m_xml, sSection, keys[i], values[i]);
+            }
+            m_xml.Save(Path.Combine(sPath, XmlFileName));
+            return;
+        }
+        for (int i = 0; i < keys.Length; i++)
+        {
+            values[i] = GetValue(sSection, keys[i], defaults[i]);
+        }
+    }
+
+    /// <summary>
+    /// 属性確認の表示色(適用の有無と色"R,G,B")を読み書きする
+    /// </summary>
+    /// <param name="nIO">0:読み込み 1:書き込み</param>
+    /// <param name="sPath">設定XMLのあるフォルダ</param>
+    public void ParamEditSetInfoIO(int nIO, string sPath,
+        ref bool bAppPost, ref bool bAppMiddleBeam,
+        ref string sPostColor, ref string sMiddleColor,
+        ref bool bAppAutoLevel, ref string sAutoLevelColor,
+        ref string sReserve,
+        ref bool bAppMiddleBeam2, ref string sMiddleColor2,
+        ref bool bKaigaiApp, ref string sKaigaiColor,
+        ref bool bKaigaiApp2, ref string sKaigaiColor2,
+        ref bool bAppWeld, ref string sWeldColor)
+    {
+        string[] keys = { "APP_POST", "APP_MIDDLE", "POST_COLOR", "MIDDLE_COLOR", "APP_AUTOLEVEL", "AUTOLEVEL_COLOR", "RESERVE",
+            "APP_MIDDLE2", "MIDDLE_COLOR2", "APP_EXCLUSION", "EXCLUSION_COLOR", "APP_EXCLUSION2", "EXCLUSION_COLOR2", "APP_WELD", "WELD_COLOR" };
+        string[] defaults = { "1", "1", "255,0,0", "0,160,0", "0", "0,0,255", "", "1", "0,160,160", "1", "128,128,128", "1", "80,80,80", "0", "255,0,255" };
+        string[] values = { B(bAppPost), B(bAppMiddleBeam), sPostColor, sMiddleColor, B(bAppAutoLevel), sAutoLevelColor, sReserve,
+            B(bAppMiddleBeam2), sMiddleColor2, B(bKaigaiApp), sKaigaiColor, B(bKaigaiApp2), sKaigaiColor2, B(bAppWeld), sWeldColor };
+        ParamGroupIO(nIO, sPath, SectionName.EditSetInfo, keys, defaults, values);
+        int n = 0;
+        bAppPost = values[n++] == "1"; bAppMiddleBeam = values[n++] == "1"; sPostColor = values[n++]; sMiddleColor = values[n++];
+        bAppAutoLevel = values[n++] == "1"; sAutoLevelColor = values[n++]; sReserve = values[n++];
+        bAppMiddleBeam2 = values[n++] == "1"; sMiddleColor2 = values[n++];
+        bKaigaiApp = values[n++] == "1"; sKaigaiColor = values[n++]; bKaigaiApp2 = values[n++] == "1"; sKaigaiColor2 = values[n++];
+        bAppWeld = values[n++] == "1"; sWeldColor = values[n++];
+    }
+
+    /// <summary>
+    /// 判定結果の表示色(△・×・連携NGの適用の有無と色"R,G,B")を読み書きする
+    /// </summary>
+    /// <param name="nIO">0:読み込み 1:書き込み</param>
+    /// <param name="sPath">設定XMLのあるフォルダ</param>
+    public void ParamJudgeResultColorIO(int nIO, string sPath, ref bool bChkWarning, ref bool bChkError, ref bool bChkUnlink,
+        ref string sColWarning, ref string sColError, ref string sColUnlink)
+    {
+        string[] keys = { "CHK_WARNING", "CHK_ERROR", "CHK_UNLINK", "COLOR_WARNING", "COLOR_ERROR", "COLOR_UNLINK" };
+        string[] defaults = { "1", "1", "1", "255,200,0", "255,0,0", "0,0,255" };
+        string[] values = { B(bChkWarning), B(bChkError), B(bChkUnlink), sColWarning, sColError, sColUnlink };
+        ParamGroupIO(nIO, sPath, SectionName.JudgeResultColor, keys, defaults, values);
+        bChkWarning = values[0] == "1";
+        bChkError = values[1] == "1";
+        bChkUnlink = values[2] == "1";
+        sColWarning = values[3];
+        sColError = values[4];
+        sColUnlink = values[5];
+    }
+
+    /// <summary>
+    /// フラグを設定値("1"/"0")にする
+    /// </summary>
+    private static string B(bool bFlag)
+    {
+        return bFlag ? "1" : "0";
     }
 }

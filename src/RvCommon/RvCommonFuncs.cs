@@ -461,5 +461,32 @@ namespace RvCommon
             }
             return nLast + 1;
         }
+
+        /// <summary>
+        /// テキストボックスの数値入力で、押されたキーを受け付けるか判定する
+        /// </summary>
+        /// <param name="sender">テキストボックス</param>
+        /// <param name="e">キー入力</param>
+        /// <param name="bInteger">整数のみ(小数点を受け付けない)場合true</param>
+        /// <param name="bMinus">負の数(先頭のマイナス)を受け付ける場合true</param>
+        /// <returns>受け付ける場合true</returns>
+        public static bool CheckKeyPressNumbers(object sender, System.Windows.Forms.KeyPressEventArgs e, bool bInteger, bool bMinus)
+        {
+            if (char.IsControl(e.KeyChar) || (e.KeyChar >= '0' && e.KeyChar <= '9'))
+            {
+                return true;
+            }
+            System.Windows.Forms.TextBoxBase text = sender as System.Windows.Forms.TextBoxBase;
+            string sOther = text == null ? string.Empty : text.Text.Remove(text.SelectionStart, text.SelectionLength);
+            if (e.KeyChar == '.')
+            {
+                return !bInteger && !sOther.Contains(".");
+            }
+            if (e.KeyChar == '-')
+            {
+                return bMinus && !sOther.Contains("-") && (text == null || text.SelectionStart == 0);
+            }
+            return false;
+        }
     }
 }

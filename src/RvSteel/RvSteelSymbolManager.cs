@@ -138,10 +138,9 @@ namespace RvSteel
 
             FamilySymbol fsym = GetFamilySymbolEx(famName, famTypeName, dicFamParamValue, sNextFamName);
 
-            // If the caller's transaction had been rolled back, a failure handler is attached
-            // again and the transaction is restarted, so the caller gets back a started
-            // transaction.
-            if (transObj != null && transObj.GetStatus() == TransactionStatus.RolledBack)
+            // The caller's transaction, committed or rolled back above, gets a failure handler again
+            // and is restarted, so the caller gets back a started transaction.
+            if (transObj != null && transObj.GetStatus() != TransactionStatus.Started)
             {
                 RvCommonFuncs.CreateFailureHandler(transObj, transLogOut, sFailKey);
                 transObj.Start();
