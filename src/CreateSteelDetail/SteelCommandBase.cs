@@ -76,6 +76,19 @@ namespace CreateSteelDetail
         }
 
         /// <summary>
+        /// 共有のログ(SteelLogOut)に見出し付きでデバッグ情報を出力する(デバッグレベルで開いている場合のみ)
+        /// </summary>
+        /// <param name="sHeader">見出し</param>
+        /// <param name="sFormat">出力する文字列(argsがある場合は書式)</param>
+        /// <param name="args">書式の引数</param>
+        public static void LogTraceDebug(string sHeader, string sFormat, params object[] args)
+        {
+            RvLogOut log = SteelLogOut.Instance;
+            string sText = args.Length == 0 ? sFormat : string.Format(sFormat, args);
+            log.Trace(RvLogOut.logOutLevel.Debug, LogHeadLevel.Zero, log.GetPreStr(RvLogOut.logInfoLevel.Info, sHeader) + sText);
+        }
+
+        /// <summary>
         /// コマンドの処理を行います。
         /// ドキュメントとパスを取得し、ライセンスを確認して設定を読み込んだ後にExecuteMainを呼び出します。
         /// </summary>

@@ -57,7 +57,7 @@ namespace Autodesk.Revit.DB
                     faces.Add(new CurvedFace(new List<List<Curve>> { boundary }, uv => basis.EvaluateRaw(uv.U) + dir * uv.V, facets, uvs));
                 }
             }
-            return new Solid(faces);
+            return new Solid(faces) { MaterialId = options == null ? ElementId.InvalidElementId : options.MaterialId };
         }
 
         /// <summary>Revolves closed profile loops about the frame's Z axis from
@@ -125,7 +125,7 @@ namespace Autodesk.Revit.DB
                         uv => Transform.CreateRotationAtPoint(axis, uv.V, o).OfPoint(basis.EvaluateRaw(uv.U)), facets, uvs));
                 }
             }
-            Solid solid = new Solid(faces);
+            Solid solid = new Solid(faces) { MaterialId = options == null ? ElementId.InvalidElementId : options.MaterialId };
             return solid;
         }
 

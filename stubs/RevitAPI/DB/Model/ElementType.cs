@@ -124,6 +124,7 @@ namespace Autodesk.Revit.DB
             symbol.Name = name;
             symbol.Category = Category;
             Document.AddElement(symbol);
+            ApplySectionShape(symbol);
             return symbol;
         }
 
@@ -131,7 +132,7 @@ namespace Autodesk.Revit.DB
     }
 
     /// <summary>A type of a family.</summary>
-    public class FamilySymbol : ElementType
+    public partial class FamilySymbol : ElementType
     {
         private bool m_active;
 
