@@ -3,16 +3,12 @@ using Autodesk.Revit.DB;
 using Autodesk.Revit.DB.Structure;
 using Autodesk.Revit.UI;
 using Autodesk.Revit.UI.Selection;
-using RvCodeSupplement;
 using RvCommon;
 using RvGeom;
-using SteelCommon;
-using SteelConnectCommon;
 using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using static SteelCommon.SteelCommonConst;
 
 namespace CreateSteelDetail
 {
