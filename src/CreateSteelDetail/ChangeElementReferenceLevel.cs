@@ -6,7 +6,6 @@ using Autodesk.Revit.DB;
 using Autodesk.Revit.DB.Structure;
 using Autodesk.Revit.UI;
 using Autodesk.Revit.UI.Selection;
-using ASRevitModel;
 using CreateSteelDetail.Properties;
 using RvCommon;
 using RvGeom;

@@ -14,8 +14,6 @@ using System.Linq;
 using RvCommon;
 using Autodesk.Revit;
 
-using ViewClipperNameSpace;
-using Autodesk.Revit.DB.Visual;
 using Autodesk.Revit.UI.Events;
 using System.Windows.Media.Media3D;
 using System.Linq;
@@ -35,7 +33,7 @@ namespace CreateSteelDetail
             string diaFlg = SteelDefine.Instance.Common.GetDiaphragmFlagParamName();
             if(RvMessageBox.YesNo(string.Format("柱ファミリに以下のダイアフラム表示を行うパラメータが\r\n" +
                                                                "存在する場合は無効にします。よろしいですか？\r\n\r\nパラメータ名：{0}", diaFlg), false)
-                                                                !=System.Windows.Forms.DialogResult.OK)
+                                                                != 1)
             {
                 return Result.Cancelled;
             }

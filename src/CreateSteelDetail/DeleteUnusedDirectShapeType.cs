@@ -11,8 +11,6 @@ using System.Windows;
 using RvCommon;
 using Autodesk.Revit;
 
-using ViewClipperNameSpace;
-using Autodesk.Revit.DB.Visual;
 
  
 namespace CreateSteelDetail
@@ -28,7 +26,7 @@ namespace CreateSteelDetail
         {
             #region 未使用 DirectShapeType 削除
             //削除しますか？
-            if (RvMessageBox.YesNo("未使用の DirectShapeType を削除しますか？", true) != System.Windows.Forms.DialogResult.OK)
+            if (RvMessageBox.YesNo("未使用の DirectShapeType を削除しますか？", true) != 1)
             {
                 return Result.Cancelled;
             }

@@ -9,18 +9,10 @@ using Autodesk.Revit.DB.Events;
 using Autodesk.Revit.UI;
 using Autodesk.Revit.ApplicationServices;
 using System.Windows.Forms;
-using ASGeometryMgdWrapper;
-using ASObjectsMgdWrapper;
-using StbCommonOp;
-using StbModelCheck;
-using RevitTools;
-using RvRebarAlgorithm;
-using RvCalStb;
 using Autodesk.Revit.DB.Structure;
 using RvCommon;
 using RvGeom;
 using RvSteel;
-using RvStbExpImp;
 
 namespace CreateSteelDetail
 {

@@ -14,8 +14,6 @@ using System.Linq;
 using RvCommon;
 using Autodesk.Revit;
 
-using ViewClipperNameSpace;
-using Autodesk.Revit.DB.Visual;
 using static Autodesk.Revit.DB.SpecTypeId;
 using System.Windows.Controls;
 
@@ -39,7 +37,7 @@ namespace CreateSteelDetail
             }
 
             //解除しますか？
-            if (RvMessageBox.YesNo("要素のチェック／確認色の解除をしますか？", true) != System.Windows.Forms.DialogResult.OK)
+            if (RvMessageBox.YesNo("要素のチェック／確認色の解除をしますか？", true) != 1)
             {
                 return Result.Cancelled;
             }

@@ -406,5 +406,175 @@ namespace CreateSteelDetail
                 return -1;
             }
         }
+
+        /// <summary>
+        /// モデルの部材(柱・梁・ブレース)を取得する
+        /// </summary>
+        /// <param name="pCheckColumn">柱(本柱・間柱・RC柱)を対象とする場合true</param>
+        /// <param name="pCheckBeamKensaku">梁(大梁・小梁)を対象とする場合true</param>
+        /// <param name="pCheckKaigai">ブレースを対象とする場合true</param>
+        /// <param name="bIsSearchDesignAll">選択によらず図面全体を対象とする場合true(falseの場合、選択されていれば選択のみ対象)</param>
+        /// <param name="pCheckFamily">除外する部材(0:除外しない 1:連携対象外 2:解析モデルなし)</param>
+        /// <returns>部材のリスト(要素ID順)</returns>
+        public List<FamilyInstance> GetExportTargetFamily(bool pCheckColumn, bool pCheckBeamKensaku, bool pCheckKaigai, bool bIsSearchDesignAll, int pCheckFamily)
+        {
+            List<Element> elems = new List<Element>();
+            ICollection<ElementId> selIds = (bIsSearchDesignAll || UiDoc == null) ? new List<ElementId>() : UiDoc.Selection.GetElementIds();
+            if (selIds.Count > 0)
+            {
+                foreach (ElementId id in selIds)
+                {
+                    elems.Add(DbDoc.GetElement(id));
+                }
+            }
+            else
+            {
+                elems.AddRange(new FilteredElementCollector(DbDoc).OfClass(typeof(FamilyInstance)).ToElements());
+            }
+
+            List<FamilyInstance> targets = new List<FamilyInstance>();
+            foreach (Element elem in elems)
+            {
+                FamilyInstance fi = elem as FamilyInstance;
+                if (fi == null)
+                {
+                    continue;
+                }
+                SteelDefine.ModelType modelType = SteelDefine.Instance.GetModelType(fi);
+                bool bColumn = modelType == SteelDefine.ModelType.Column || modelType == SteelDefine.ModelType.RCColumn;
+                if (!(pCheckColumn && bColumn)
+                    && !(pCheckBeamKensaku && (modelType == SteelDefine.ModelType.Girder || modelType == SteelDefine.ModelType.Beam))
+                    && !(pCheckKaigai && modelType == SteelDefine.ModelType.Brace))
+                {
+                    continue;
+                }
+                if (pCheckFamily != 0 && (bColumn ? new SteelColm(fi).IsExclusion(pCheckFamily) : new SteelGirder(fi).IsExclusion(pCheckFamily)))
+                {
+                    continue;
+                }
+                targets.Add(fi);
+            }
+            return targets;
+        }
+
+        /// <summary>
+        /// 部材を選択する。選択済みの要素があればその要素、なければ選択してもらった要素から、指定の種類の部材を取得する
+        /// </summary>
+        /// <param name="famInstList">[out]選択された部材</param>
+        /// <param name="objType">選択する対象</param>
+        /// <param name="sPrompt">選択時のメッセージ</param>
+        /// <param name="pSelectColm">本柱</param>
+        /// <param name="pSelectPost">間柱</param>
+        /// <param name="pSelectBeam">大梁</param>
+        /// <param name="pSelectMiddleBeam">小梁</param>
+        /// <param name="pSelectBrace">ブレース</param>
+        /// <param name="pSelectResetColm">RC柱</param>
+        /// <param name="pCheckExclusion">連携対象外の部材を除く場合true</param>
+        /// <returns>選択された部材数(選択を中止した場合0)、選択できなかった場合-1</returns>
+        public int SelectPickBuzai(ref List<FamilyInstance> famInstList, Autodesk.Revit.UI.Selection.ObjectType objType, string sPrompt,
+            bool pSelectColm, bool pSelectPost, bool pSelectBeam, bool pSelectMiddleBeam, bool pSelectBrace, bool pSelectResetColm, bool pCheckExclusion)
+        {
+            famInstList.Clear();
+            List<ElementId> ids = new List<ElementId>(UiDoc.Selection.GetElementIds());
+            if (ids.Count <= 0)
+            {
+                try
+                {
+                    foreach (Reference reference in UiDoc.Selection.PickObjects(objType, sPrompt))
+                    {
+                        ids.Add(reference.ElementId);
+                    }
+                }
+                catch (Autodesk.Revit.Exceptions.OperationCanceledException)
+                {
+                    return 0;
+                }
+                catch (Exception)
+                {
+                    return -1;
+                }
+            }
+
+            foreach (ElementId id in ids)
+            {
+                FamilyInstance fi = DbDoc.GetElement(id) as FamilyInstance;
+                if (fi == null)
+                {
+                    continue;
+                }
+                bool bSelect;
+                switch (SteelDefine.Instance.GetModelType(fi))
+                {
+                    case SteelDefine.ModelType.Column:
+                        bSelect = new SteelColm(fi).IsPost() ? pSelectPost : pSelectColm;
+                        break;
+                    case SteelDefine.ModelType.RCColumn:
+                        bSelect = pSelectResetColm;
+                        break;
+                    case SteelDefine.ModelType.Girder:
+                        bSelect = pSelectBeam;
+                        break;
+                    case SteelDefine.ModelType.Beam:
+                        bSelect = pSelectMiddleBeam;
+                        break;
+                    case SteelDefine.ModelType.Brace:
+                        bSelect = pSelectBrace;
+                        break;
+                    default:
+                        bSelect = false;
+                        break;
+                }
+                if (bSelect && pCheckExclusion && RvCommonFuncs.IsParamInstanceBuzaiUse(fi, SteelCommonConst.SharedParamValue.BUZAI_USE_EXCLUSION))
+                {
+                    bSelect = false;
+                }
+                if (bSelect)
+                {
+                    famInstList.Add(fi);
+                }
+            }
+            return famInstList.Count;
+        }
+
+        /// <summary>
+        /// どの要素からも使われていないDirectShapeTypeを削除する
+        /// </summary>
+        /// <param name="sTransName">トランザクション名</param>
+        /// <returns>削除した数、例外が発生した場合-1</returns>
+        public int DeleteUnusedDirectShapeType(string sTransName)
+        {
+            HashSet<ElementId> usedIds = new HashSet<ElementId>();
+            foreach (Element elem in new FilteredElementCollector(DbDoc).WhereElementIsNotElementType().ToElements())
+            {
+                usedIds.Add(elem.GetTypeId());
+            }
+            List<ElementId> unusedIds = new List<ElementId>();
+            foreach (Element type in new FilteredElementCollector(DbDoc).OfClass(typeof(DirectShapeType)).ToElements())
+            {
+                if (!usedIds.Contains(type.Id))
+                {
+                    unusedIds.Add(type.Id);
+                }
+            }
+            if (unusedIds.Count <= 0)
+            {
+                return 0;
+            }
+            using (Transaction trans = new Transaction(DbDoc, sTransName))
+            {
+                try
+                {
+                    trans.Start();
+                    DbDoc.Delete(unusedIds);
+                    trans.Commit();
+                }
+                catch (Exception)
+                {
+                    trans.RollBack();
+                    return -1;
+                }
+            }
+            return unusedIds.Count;
+        }
     }
 }

@@ -596,4 +596,13 @@ namespace CreateSteelDetail
     } // class CommandHelpURL
 
   }  // class SteelCommonConst
+
+  /// <summary>
+  /// Revit共通の名称定数
+  /// </summary>
+  public static class CommonDefine
+  {
+    /// <summary>塗り潰しパターン 塗り潰し</summary>
+    public static readonly string FillNameSolidFill = "<塗り潰し>";
+  }
 }

@@ -12,7 +12,7 @@ namespace CreateSteelDetail
     /// <summary>
     /// 鉄骨詳細の共通関数
     /// </summary>
-    public static class SteelCommonFuncs
+    public static partial class SteelCommonFuncs
     {
         /// <summary>
         /// すけるTONのフォルダ取得結果

@@ -77,6 +77,7 @@ public class SteelDefine
         Beam,       //!< 小梁
         RCColumn,   //!< RC柱
         Brace,      //!< ブレース
+        Post,       //!< 間柱
     }
 
     /// <summary>
@@ -402,6 +403,15 @@ public class SteelDefine
         }
 
         /// <summary>
+        /// ダイアフラムフラグ(共通パラメータ)のパラメータ名を取得する
+        /// </summary>
+        /// <returns>パラメータ名(定義がない場合は空文字)</returns>
+        public string GetDiaphragmFlagParamName()
+        {
+            return GetParamValue(ParamKey.DIAPHRAGM_FLAG);
+        }
+
+        /// <summary>
         /// ダイアフラムフラグ(共通パラメータ)を設定する
         /// </summary>
         /// <param name="fi">ファミリインスタンス</param>
@@ -527,6 +537,11 @@ public class SteelDefine
     /// 全ファミリに共通の判定
     /// </summary>
     public CommonDefine Common { get; private set; }
+
+    /// <summary>
+    /// Hストラット(束材)の解析モデルを柱として扱う場合true
+    /// </summary>
+    public bool HStructFlg { get; set; }
 
     private SteelDefine()
     {

@@ -315,7 +315,7 @@ public class SteelSystemCommon
     /// <param name="sValue">値</param>
     /// <param name="bProject">プロジェクトの設定XMLにも保存する場合true</param>
     /// <param name="sSection">セクション名(nullの場合はキーのセクション)</param>
-    public void SaveParam(string sPath, ParamKey key, string sValue, bool bProject, string sSection)
+    public void SaveParam(string sPath, ParamKey key, string sValue, bool bProject = true, string sSection = null)
     {
         string sec = string.IsNullOrEmpty(sSection) ? key.Section.ToString() : sSection;
         SetValue(m_xml, sec, key.Name, sValue);

@@ -2,7 +2,9 @@
 // ファミリタイプとトランザクション用の RvCommonFuncs ヘルパー。ファミリ名・タイプ名によるファミリタイプ検索、
 // トランザクションが警告を報告する失敗ハンドラ、ファミリ編集に渡すパラメータ記述
 // (ParamInfo, ParamValue)。
+using System.IO;
 using System.Linq;
+using System.Text.RegularExpressions;
 using Autodesk.Revit.DB;
 
 namespace RvCommon
@@ -67,6 +69,27 @@ namespace RvCommon
             RvFailureHandler handler = trans.GetFailureHandlingOptions().GetFailuresPreprocessor() as RvFailureHandler;
             sLogPrefix = handler == null ? null : handler.LogOutPrefix;
             return handler == null ? null : handler.LogOutClass;
+        }
+
+        /// <summary>
+        /// ファイルを保存した際にできるバックアップファイル(名前.0001.rfa など)を削除する
+        /// </summary>
+        /// <param name="sFile">保存したファイル</param>
+        public static void RemoveOldFiles(string sFile)
+        {
+            string sDir = Path.GetDirectoryName(sFile);
+            string sName = Path.GetFileNameWithoutExtension(sFile);
+            string sExt = Path.GetExtension(sFile);
+            Regex backup = new Regex(
+                "^" + Regex.Escape(sName) + @"\.\d{4}" + Regex.Escape(sExt) + "$",
+                RegexOptions.IgnoreCase);
+            foreach (string sOld in Directory.GetFiles(sDir))
+            {
+                if (backup.IsMatch(Path.GetFileName(sOld)))
+                {
+                    File.Delete(sOld);
+                }
+            }
         }
     }
 }

@@ -52,6 +52,7 @@ namespace RvCommon
         public static readonly string MenuCmdChangeElementReferenceLevel = "参照レベル調整";
         public static readonly string MenuCmdColumnDiarhragmFlagOff = "ダイアフラム表示の無効化";
         public static readonly string MenuCmdFamilyReplace = "トラス束柱ファミリ変換";
+        public static readonly string MenuCmdZOffsetConvertLevelOffset = "Ｚオフセット→レベルオフセット変換";
 
         /// <summary>
         /// リボンにタブ名が使用されているか確認する
