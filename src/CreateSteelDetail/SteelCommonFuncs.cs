@@ -15,7 +15,7 @@ namespace CreateSteelDetail
     public static partial class SteelCommonFuncs
     {
         /// <summary>
-        /// すけるTONのフォルダ取得結果
+        /// 詳細プログラムのフォルダ取得結果
         /// </summary>
         public enum enSpath
         {
@@ -25,7 +25,7 @@ namespace CreateSteelDetail
         }
 
         /// <summary>
-        /// すけるTONのインストールフォルダを指定する環境変数
+        /// 詳細プログラムのインストールフォルダを指定する環境変数
         /// </summary>
         public const string SFX_INSTALL_DIR = "SFX_INSTALL_DIR";
 
@@ -40,9 +40,9 @@ namespace CreateSteelDetail
         private static readonly Guid m_guidDetail = new Guid("6A0C5F3E-2B7D-4C1A-9E55-3F1D7B20C201");
 
         /// <summary>
-        /// すけるTONのフォルダを取得する
+        /// 詳細プログラムのフォルダを取得する
         /// </summary>
-        /// <param name="sPath">[out]すけるTONのフォルダ</param>
+        /// <param name="sPath">[out]詳細プログラムのフォルダ</param>
         /// <param name="owner">メッセージの親ウィンドウ</param>
         /// <param name="bMsg">見つからない場合にメッセージを表示する場合true</param>
         /// <returns>enSpath(負の場合はフォルダなし)</returns>
@@ -54,7 +54,7 @@ namespace CreateSteelDetail
                 sPath = string.Empty;
                 if (bMsg)
                 {
-                    RvMessageBox.Error("すけるTONのインストールフォルダが見つかりません。\n環境変数" + SFX_INSTALL_DIR + "を確認してください。", owner);
+                    RvMessageBox.Error("詳細プログラムのインストールフォルダが見つかりません。\n環境変数" + SFX_INSTALL_DIR + "を確認してください。", owner);
                 }
                 return (int)enSpath.Error;
             }
@@ -67,7 +67,7 @@ namespace CreateSteelDetail
         }
 
         /// <summary>
-        /// すけるTONのファミリフォルダを設定XMLに設定する
+        /// 詳細プログラムのファミリフォルダを設定XMLに設定する
         /// </summary>
         /// <param name="bTrace">設定したパスをトレース出力する場合true</param>
         public static void SetFamilyPath(bool bTrace)
@@ -140,6 +140,7 @@ namespace CreateSteelDetail
             builder.AddSimpleField("PartsType", typeof(string));
             builder.AddSimpleField("CreatePosition", typeof(int));
             builder.AddSimpleField("CreateFlag", typeof(int));
+            builder.AddSimpleField("HostId", typeof(ElementId));
             return builder.Finish();
         }
 
@@ -161,6 +162,24 @@ namespace CreateSteelDetail
             entity.Set("CreatePosition", nCreatePosition);
             entity.Set("CreateFlag", nCreateFlag);
             doc.GetElement(elemId).SetEntity(entity);
+        }
+
+        /// <summary>
+        /// 取り付く部材(柱等)を持つ詳細部材の情報を要素に設定する。開始済みのトランザクションが必要
+        /// </summary>
+        /// <param name="doc">ドキュメント</param>
+        /// <param name="elemId">要素ID</param>
+        /// <param name="hostId">取り付く部材の要素ID</param>
+        /// <param name="sGroupType">グループ種別(仮ベースの場合"TempBase")</param>
+        /// <param name="sPartsType">部材種別(記号のプレフィックス)</param>
+        /// <param name="nCreatePosition">作図位置(柱脚の場合 0:下端 1:上端)</param>
+        public static void SetDetailStorage(Document doc, ElementId elemId, ElementId hostId, string sGroupType, string sPartsType, int nCreatePosition)
+        {
+            SetDetailStorage(doc, elemId, sGroupType, sPartsType, nCreatePosition, 0);
+            Element elem = doc.GetElement(elemId);
+            Entity entity = elem.GetEntity(GetDetailSchema());
+            entity.Set("HostId", hostId);
+            elem.SetEntity(entity);
         }
 
         /// <summary>
@@ -194,6 +213,28 @@ namespace CreateSteelDetail
             nCreatePosition = entity.Get<int>("CreatePosition");
             nCreateFlag = entity.Get<int>("CreateFlag");
             return true;
+        }
+
+        /// <summary>
+        /// 詳細部材(アセンブリ・要素)のホストフレームのIdを取得する
+        /// </summary>
+        /// <param name="doc">ドキュメント</param>
+        /// <param name="elemId">要素ID</param>
+        /// <returns>ホストフレームのId(設定がない場合null)</returns>
+        public static ElementId GetDetailStorageHostId(Document doc, ElementId elemId)
+        {
+            Element elem = doc.GetElement(elemId);
+            if (elem == null)
+            {
+                return null;
+            }
+            Entity entity = elem.GetEntity(SteelExtensionStorage.GetExt01Schema());
+            if (!entity.IsValid())
+            {
+                return null;
+            }
+            ElementId hostId = entity.Get<ElementId>("HostElementId");
+            return (hostId == ElementId.InvalidElementId) ? null : hostId;
         }
 
         /// <summary>
@@ -547,6 +588,34 @@ namespace CreateSteelDetail
                 uvList.Add(new UV(bolt.GetPosX(), bolt.GetPosY()));
             }
             return uvList;
+        }
+
+        /// <summary>
+        /// 詳細部材タグの設定(タグファミリと配置)。詳細部材タグ設定ダイアログの1行分
+        /// </summary>
+        public class DetailTagSettingInfo
+        {
+            public bool bCreate = false;                    //!< タグ生成フラグ
+            public string sTagSymbolName = string.Empty;    //!< タグのファミリ名
+            public string sTagTypeName = string.Empty;      //!< タグのタイプ名
+            public int nLeaderBasePos = 4;                  //!< 基準位置(0:左上～8:右下、4:芯)
+            public double dLeaderBaseOfsX = 0.0;            //!< 基準位置のオフセットX(mm)
+            public double dLeaderBaseOfsY = 0.0;            //!< 基準位置のオフセットY(mm)
+            public bool bLeaderDisp = true;                 //!< 引出線の有無
+            public int nLeaderElbowType = 0;                //!< 折れ曲がり種別(0:X座標指定, 1:60度, 2:45度)
+            public double dLeaderElbowOfsX = 500.0;         //!< 折れ曲がり位置X(mm)
+            public double dLeaderElbowOfsY = 500.0;         //!< 折れ曲がり位置Y(mm)
+            public double dLeaderLavelOfsX = 500.0;         //!< テキスト位置X(mm)
+            public double dLeaderLavelOfsY = 0.0;           //!< テキスト位置Y(mm)
+            public int nLeaderTextDir = 1;                  //!< テキストの向き(-1:左, 1:右)
+
+            /// <summary>
+            /// テキストを引出線の左に置く(ラベルの幅だけ左へずらす)場合true
+            /// </summary>
+            public bool bTagLabelLeftBase
+            {
+                get { return nLeaderTextDir == -1; }
+            }
         }
     }
 }
