@@ -813,5 +813,46 @@ namespace CreateSteelDetail
             lowerBase = bases[0];
             upperBase = bases[1];
         }
+
+        /// <summary>
+        /// どの要素からも使われていないDirectShapeTypeを削除する
+        /// </summary>
+        /// <param name="sTransName">トランザクション名</param>
+        /// <returns>削除した数、例外が発生した場合-1</returns>
+        public int DeleteUnusedDirectShapeType(string sTransName)
+        {
+            HashSet<ElementId> usedIds = new HashSet<ElementId>();
+            foreach (Element elem in new FilteredElementCollector(DbDoc).WhereElementIsNotElementType().ToElements())
+            {
+                usedIds.Add(elem.GetTypeId());
+            }
+            List<ElementId> unusedIds = new List<ElementId>();
+            foreach (Element type in new FilteredElementCollector(DbDoc).OfClass(typeof(DirectShapeType)).ToElements())
+            {
+                if (!usedIds.Contains(type.Id))
+                {
+                    unusedIds.Add(type.Id);
+                }
+            }
+            if (unusedIds.Count <= 0)
+            {
+                return 0;
+            }
+            using (Transaction trans = new Transaction(DbDoc, sTransName))
+            {
+                try
+                {
+                    trans.Start();
+                    DbDoc.Delete(unusedIds);
+                    trans.Commit();
+                }
+                catch (Exception)
+                {
+                    trans.RollBack();
+                    return -1;
+                }
+            }
+            return unusedIds.Count;
+        }
     }
 }

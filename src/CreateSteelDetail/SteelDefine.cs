@@ -412,6 +412,15 @@ public class SteelDefine
         }
 
         /// <summary>
+        /// ダイアフラムフラグ(共通パラメータ)のパラメータ名を取得する
+        /// </summary>
+        /// <returns>パラメータ名(定義がない場合は空文字)</returns>
+        public string GetDiaphragmFlagParamName()
+        {
+            return GetParamValue(ParamKey.DIAPHRAGM_FLAG);
+        }
+
+        /// <summary>
         /// ダイアフラムフラグ(共通パラメータ)を設定する
         /// </summary>
         /// <param name="fi">ファミリインスタンス</param>
@@ -537,6 +546,11 @@ public class SteelDefine
     /// 全ファミリに共通の判定
     /// </summary>
     public CommonDefine Common { get; private set; }
+
+    /// <summary>
+    /// Hストラット(束材)の解析モデルを柱として扱う場合true
+    /// </summary>
+    public bool HStructFlg { get; set; }
 
     private SteelDefine()
     {
