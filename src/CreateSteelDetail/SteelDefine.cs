@@ -412,6 +412,15 @@ public class SteelDefine
         }
 
         /// <summary>
+        /// ダイアフラムフラグ(共通パラメータ)のパラメータ名を取得する
+        /// </summary>
+        /// <returns>パラメータ名(定義がない場合は空文字)</returns>
+        public string GetDiaphragmFlagParamName()
+        {
+            return GetParamValue(ParamKey.DIAPHRAGM_FLAG);
+        }
+
+        /// <summary>
         /// ダイアフラムフラグ(共通パラメータ)を設定する
         /// </summary>
         /// <param name="fi">ファミリインスタンス</param>
@@ -538,6 +547,11 @@ public class SteelDefine
     /// </summary>
     public CommonDefine Common { get; private set; }
 
+    /// <summary>
+    /// Hストラット(束材)の解析モデルを柱として扱う場合true
+    /// </summary>
+    public bool HStructFlg { get; set; }
+
     private SteelDefine()
     {
         Common = new CommonDefine(this);
@@ -594,6 +608,27 @@ public class SteelDefine
             return -2;
         }
         return 0;
+    }
+
+    /// <summary>
+    /// マッピングのファミリ名のリストを取得する(重複なし)
+    /// </summary>
+    /// <returns>ファミリ名のリスト</returns>
+    public List<string> GetFamilyList()
+    {
+        return m_defines.Select(d => d.Name).Distinct().ToList();
+    }
+
+    /// <summary>
+    /// マッピングの定義(ファミリ名・鉄骨種別・部材の種類)をログに出力する
+    /// </summary>
+    public void LogOut()
+    {
+        foreach (FamilyDefine def in m_defines)
+        {
+            CreateSteelDetail.SteelLogOut.Instance.Trace(RvCommon.RvLogOut.logOutLevel.Log, 0,
+                "マッピング ファミリ[{0}] 鉄骨種別[{1}] 部材の種類[{2}]", def.Name, def.FamilyKind, def.ModelType);
+        }
     }
 
     /// <summary>
