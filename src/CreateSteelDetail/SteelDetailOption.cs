@@ -26,6 +26,43 @@ namespace CreateSteelDetail
             NoRegen = 2,            //!< 解析モデルを再作成しない
         }
 
+        /// <summary>
+        /// 大梁の節点にレベルを使うか
+        /// </summary>
+        public enum enGirderUseLevelAlw
+        {
+            Use = 0,                //!< 許容値内のレベルを使う
+            NoUse = 1,              //!< レベルを使わない
+        }
+
+        /// <summary>
+        /// ダミーレベル(柱の端部の高さにレベルがない場合に一時的に作成するレベル)の作成
+        /// </summary>
+        public enum enDumLevel
+        {
+            All = 0,                //!< 全ての本柱の端部で作成する
+            Option = 1,             //!< 作成を指定した本柱の端部のみ作成する
+            None = 2,               //!< 作成しない
+        }
+
+        /// <summary>
+        /// 中間梁の判定
+        /// </summary>
+        public enum enBeamMiddle
+        {
+            All = 0,                //!< 全ての梁を判定する
+            Middle = 1,             //!< 中間梁の属性の梁のみ
+        }
+
+        /// <summary>
+        /// 連携対象外の部材の除外(GetExportTargetFamilyのpCheckFamily)
+        /// </summary>
+        public enum enExclusion
+        {
+            All = 1,                //!< 連携対象外の部材を全て除く
+            Analytical = 2,         //!< 連携対象外の部材を除く(解析モデルの連携)
+        }
+
         private static readonly SteelDetailOption m_instance = new SteelDetailOption();
 
         /// <summary>
@@ -38,10 +75,14 @@ namespace CreateSteelDetail
             AutoAnalysis = true;
             JointBolt = enJointBolt.BoltFamily;
             AnalysisMode = (int)enAnalysis.Original;
+            GridAlw = 100.0;
+            LevelAlw = 100.0;
         }
 
         public bool AutoAnalysis { get; set; }              //!< 解析モデルを自動作成する場合true
         public enJointBolt JointBolt { get; set; }          //!< 継手ボルトの作成方法
         public int AnalysisMode { get; set; }               //!< 解析モデルの作成方法(enAnalysis)
+        public double GridAlw { get; set; }                 //!< 通り芯の丸めの許容値(mm)
+        public double LevelAlw { get; set; }                //!< レベルの丸めの許容値(mm)
     }
 }

@@ -6,8 +6,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 
-using SteelSystemCommon;
-using static CreateSteelDetail.SteelConnectionData;
 using static CreateSteelDetail.SteelExport;
 using Autodesk.Revit.DB;
 using static CreateSteelDetail.SteelCommandBase;

@@ -8,11 +8,6 @@ using Autodesk.Revit.DB.Structure;
 using Autodesk.Revit.Attributes;
 using Autodesk.Revit.DB.ExtensibleStorage;
 using RvA = Autodesk.Revit.UI;
-using RvGeom = RevitUtil.RvGeometry;
-using RvSteel = RevitUtil.SteelUtility;
-using RvCommon = RevitUtil.CommonUtility;
-using RevitWrapper;
-using SteelCommonConst;
 
 
 namespace CreateSteelDetail

@@ -1,13 +1,8 @@
 using Autodesk.Revit.Attributes;
 using Autodesk.Revit.DB;
-using Autodesk.Revit.DB.Electrical;
 using Autodesk.Revit.DB.Structure;
 using Autodesk.Revit.UI;
 using Autodesk.Revit.UI.Selection;
-using CoclaAccessWrapper;
-using CreateStbELJUtil;
-using FuncModules;
-using RvANA;
 using RvCommon;
 using RvGeom;
 using System;
@@ -17,13 +12,11 @@ using System.Data.Common;
 using System.Linq;
 using System.Runtime.CompilerServices;
 using System.Runtime.InteropServices;
-using System.Runtime.Intrinsics.X86;
 using System.Security.Cryptography;
 using System.Security.Permissions;
 using System.Windows.Interop;
 using System.Windows.Threading;
 using System.Xml.Linq;
-using static ASObjectsMgd.GeoCClass;
 
 namespace CreateSteelDetail
 {

@@ -5,9 +5,7 @@ using Autodesk.Revit.DB;
 using Autodesk.Revit.UI;
 using Autodesk.Revit.Attributes;
 using Autodesk.Revit.DB.Structure;
-using StbExportCsCliInterface;
 using Autodesk.Revit.ApplicationServices;
-using Autodesk.SteelConnectionsProject;
 using System.Linq;
 using MessageBox = System.Windows.Forms.MessageBox;
 

@@ -8,8 +8,6 @@ using Autodesk.Revit.Attributes;
 using Autodesk.Revit.DB;
 using Autodesk.Revit.UI;
 using RvCommon;
-using SteelCommon;
-using SteelDetail;
 using TransactionMode = Autodesk.Revit.Attributes.TransactionMode;
 using RvGeom;
 
