@@ -29,6 +29,56 @@ namespace CreateSteelDetail
         }
 
         /// <summary>
+        /// コンストラクタ(ボルトのファミリインスタンス)
+        /// </summary>
+        public SteelBolt(FamilyInstance fmInst) : base(fmInst)
+        {
+            SteelDefine.FamilyDefine def = fmInst == null ? null : SteelDefine.Instance.GetFamilyDefine(fmInst);
+            if (def != null)
+            {
+                m_boltKind = def.FamilyKind;
+            }
+        }
+
+        /// <summary>
+        /// コンストラクタ(ボルトのダイレクトシェイプ)
+        /// </summary>
+        public SteelBolt(DirectShape dShape) : base(dShape)
+        {
+        }
+
+        /// <summary>
+        /// ボルト(アンカーボルト)のファミリタイプのパラメータ値。径(ファミリタイプのパラメータ)は径区分のタイプ、長さは指定の値
+        /// </summary>
+        /// <param name="famName">[out]ファミリ名</param>
+        /// <param name="kind">ボルトの鉄骨種別</param>
+        /// <param name="dLeng">ボルトの長さ(mm)</param>
+        /// <param name="keiSymbolId">径区分のファミリタイプ(入れ子のファミリのタイプ)</param>
+        /// <returns>パラメータ値(ファミリ定義がない場合null)</returns>
+        public static Dictionary<string, RvCommonFuncs.ParamValue> GetFamilyParamValue(out string famName, SteelDefine.FamilyKind kind, double dLeng, ElementId keiSymbolId)
+        {
+            famName = string.Empty;
+            SteelDefine.FamilyDefine def = SteelDefine.Instance.GetFamilyDefine(kind);
+            if (def == null)
+            {
+                return null;
+            }
+            famName = def.Name;
+            Dictionary<string, RvCommonFuncs.ParamValue> dic = new Dictionary<string, RvCommonFuncs.ParamValue>();
+            string sKeyD = def.GetParameterName(SteelDefine.ParamKey.D, true);
+            if (!string.IsNullOrEmpty(sKeyD) && keiSymbolId != null)
+            {
+                dic[sKeyD] = new RvCommonFuncs.ParamValue(keiSymbolId.Value.ToString(), false);
+            }
+            string sKeyL = def.GetParameterName(SteelDefine.ParamKey.BOLT_LEN, true);
+            if (!string.IsNullOrEmpty(sKeyL))
+            {
+                dic[sKeyL] = new RvCommonFuncs.ParamValue(dLeng.ToString(), true);
+            }
+            return dic;
+        }
+
+        /// <summary>
         /// ボルトのファミリインスタンスを面に配置する
         /// </summary>
         /// <param name="rvtDoc">ドキュメント</param>

@@ -2,7 +2,6 @@ using Autodesk.Revit.DB;
 using Autodesk.Revit.DB.Structure;
 using RvCommon;
 using RvGeom;
-using RvRebar;
 using RvSteel;
 using System;
 using System.Collections.Generic;

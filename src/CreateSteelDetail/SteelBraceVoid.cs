@@ -3,7 +3,6 @@ using RvCommon;
 using RvSteel;
 using System;
 using RvGeom;
-using RvSection;
 
 namespace CreateSteelDetail
 {

@@ -52,6 +52,139 @@ namespace CreateSteelDetail
         public SteelSystemCommon SystemCommon { get { return SteelSystemCommon.Instance; } }
 
         /// <summary>
+        /// 連携データの拡張プロパティの識別子
+        /// </summary>
+        public static string m_sStbExtIdentifier = RvSteel.RvSTBridge.ExtIdentifier;
+
+        private RvSteel.RvSteelSymbolManager m_symbolMgr = null;
+
+        /// <summary>
+        /// ファミリシンボル管理(ログは共有のログに出力する)
+        /// </summary>
+        public RvSteel.RvSteelSymbolManager SymbolMgr
+        {
+            get
+            {
+                if (m_symbolMgr == null)
+                {
+                    m_symbolMgr = new RvSteel.RvSteelSymbolManager(DbDoc, SteelLogOut.Instance);
+                }
+                return m_symbolMgr;
+            }
+        }
+
+        /// <summary>
+        /// ファミリがドキュメントにあるかを確認し、ないファミリは設定のファミリ格納フォルダから読み込めるようにする
+        /// </summary>
+        /// <param name="famNameList">ファミリ名のリスト</param>
+        /// <returns>0:正常 -1:ファミリ格納フォルダを検索できない</returns>
+        public int CheckExistFamily(List<string> famNameList)
+        {
+            return SymbolMgr.CheckExistFamily(SystemCommon.GetParamValue(SteelSystemCommon.ParamKey.FAMILY_PATH), famNameList);
+        }
+
+        /// <summary>
+        /// 共有のログを開く(基準のファイルと同じフォルダ)
+        /// </summary>
+        /// <param name="sBasePath">基準のファイル(連携データ等)</param>
+        /// <param name="code">コマンド</param>
+        /// <param name="mode">実行モード</param>
+        /// <returns>開けた場合true</returns>
+        public bool LogOpen(string sBasePath, SteelSystemCommon.CommandCode code, SteelSystemCommon.ExecuteMode mode)
+        {
+            string sLogFile = SystemCommon.GetLogFile(sBasePath, code, mode);
+            return SteelLogOut.Instance.LogOpen(sLogFile, RvLogOut.logOutLevel.Log, true);
+        }
+
+        /// <summary>
+        /// 共有のログをプロジェクトと同じフォルダに開く
+        /// </summary>
+        public bool LogOpen(SteelSystemCommon.CommandCode code, SteelSystemCommon.ExecuteMode mode)
+        {
+            return LogOpen(DbDoc.PathName, code, mode);
+        }
+
+        /// <summary>
+        /// 共有のログを閉じる
+        /// </summary>
+        /// <param name="bClose">ファイルを閉じる場合true。falseの場合は続く処理が同じログに出力する</param>
+        /// <param name="bEndTime">処理時間を出力する場合true</param>
+        public void LogClose(bool bClose, bool bEndTime)
+        {
+            RvLogOut log = SteelLogOut.Instance;
+            if (bEndTime)
+            {
+                log.Trace(RvLogOut.logOutLevel.Log, 0, string.Format("処理時間：{0} ﾐﾘ秒", log.GetElapsedMilliseconds()));
+            }
+            log.LogFlush();
+            if (bClose)
+            {
+                log.LogClose();
+            }
+        }
+
+        /// <summary>
+        /// 共有のログに出力する
+        /// </summary>
+        /// <param name="bError">エラーの場合true</param>
+        /// <param name="sHeader">見出し</param>
+        /// <param name="sFormat">書式(引数がない場合はそのまま出力する)</param>
+        /// <param name="args">引数</param>
+        public static void LogTrace(bool bError, string sHeader, string sFormat, params object[] args)
+        {
+            LogOutput(RvLogOut.logOutLevel.Log, bError, sHeader, sFormat, args);
+        }
+
+        /// <summary>
+        /// 共有のログに出力する(見出しなし)
+        /// </summary>
+        public static void LogTrace(bool bError, string sMsg)
+        {
+            LogOutput(RvLogOut.logOutLevel.Log, bError, string.Empty, sMsg);
+        }
+
+        /// <summary>
+        /// 共有のログにデバッグ情報を出力する(ログのレベルがDebugの場合のみ)
+        /// </summary>
+        public static void LogTraceDebug(string sHeader, string sFormat, params object[] args)
+        {
+            LogOutput(RvLogOut.logOutLevel.Debug, false, sHeader, sFormat, args);
+        }
+
+        /// <summary>
+        /// 共有のログに日時と使用メモリを付けて出力する
+        /// </summary>
+        /// <returns>出力した場合true(ログが開いていない場合false)</returns>
+        public bool LogTraceDateAndMemory(bool bError, string sMsg)
+        {
+            return LogTraceDateAndMemory(bError, string.Empty, sMsg);
+        }
+
+        /// <summary>
+        /// 共有のログに日時と使用メモリを付けて出力する
+        /// </summary>
+        /// <returns>出力した場合true(ログが開いていない場合false)</returns>
+        public bool LogTraceDateAndMemory(bool bError, string sHeader, string sFormat, params object[] args)
+        {
+            string sMsg = (args != null && args.Length > 0) ? string.Format(sFormat, args) : sFormat;
+            return LogOutput(RvLogOut.logOutLevel.Log, bError, sHeader, "{0} [{1:yyyy/MM/dd HH:mm:ss} {2:N0}KB]",
+                sMsg, DateTime.Now, GC.GetTotalMemory(false) / 1024);
+        }
+
+        private static bool LogOutput(RvLogOut.logOutLevel level, bool bError, string sHeader, string sFormat, params object[] args)
+        {
+            RvLogOut log = SteelLogOut.Instance;
+            if (!log.IsOpen())
+            {
+                return false;
+            }
+            string sMsg = (args != null && args.Length > 0) ? string.Format(sFormat, args) : sFormat;
+            string sPre = log.GetPreStr(bError ? RvLogOut.logInfoLevel.Error : RvLogOut.logInfoLevel.Info, sHeader ?? string.Empty);
+            log.Trace(level, 0, sPre + sMsg);
+            return true;
+        }
+
+        /// <summary>
         /// コマンドの処理を行います。
         /// ドキュメントとパスを取得し、ライセンスを確認して設定を読み込んだ後にExecuteMainを呼び出します。
         /// </summary>

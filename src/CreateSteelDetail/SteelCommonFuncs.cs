@@ -197,6 +197,17 @@ namespace CreateSteelDetail
         }
 
         /// <summary>
+        /// 要素の詳細部材の情報とホスト要素IDを取得する
+        /// </summary>
+        /// <param name="hostId">[out]ホスト要素ID(ない場合null)</param>
+        /// <returns>詳細部材の情報がある場合true</returns>
+        public static bool GetDetailStorage(Document doc, ElementId elemId, out ElementId hostId, out string sGroupType, out string sPartsType, out int nCreatePosition, out int nCreateFlag)
+        {
+            hostId = SteelExtensionStorage.Instance.GetElementExtStorageHostId(doc, elemId);
+            return GetDetailStorage(doc, elemId, out sGroupType, out sPartsType, out nCreatePosition, out nCreateFlag);
+        }
+
+        /// <summary>
         /// ログを出力する(共有のログが開いている場合のみ)
         /// </summary>
         /// <param name="sHeader">処理の見出し(SteelLogOut.Header～)</param>

@@ -64,6 +64,35 @@ public class SteelDefine
         PzPl,                       //!< 仕口PL
         SplicePlate1,               //!< スプライスPL(フランジ)
         SplicePlate2,               //!< スプライスPL(ウェブ)
+        BraceH,                     //!< ブレース H形鋼
+        BraceBox,                   //!< ブレース 角形鋼管
+        BracePipe,                  //!< ブレース 鋼管
+        BraceChannel,               //!< ブレース 溝形鋼
+        BraceChannelDbl,            //!< ブレース 溝形鋼(抱き合わせ)
+        BraceLipChannel,            //!< ブレース リップ溝形鋼
+        BraceLipChannelDbl,         //!< ブレース リップ溝形鋼(抱き合わせ)
+        BraceAngle,                 //!< ブレース 山形鋼
+        BraceAngleDbl,              //!< ブレース 山形鋼(抱き合わせ)
+        BraceFB,                    //!< ブレース 平鋼
+        BraceReBar,                 //!< ブレース 丸鋼
+        BraceGusset1,               //!< ブレースのガセットPL(一枚)
+        BraceGusset2,               //!< ブレースのガセットPL(二面せん断)
+        BraceJointCrsSec,           //!< ブレースの交差部継手
+        GirderSplJoint,             //!< 梁継手
+        GussetPlatePoly,            //!< ガセットPL(多角形)
+        GussetPlatePolySingleEdged, //!< ガセットPL(多角形・片側傾斜)
+        GussetPlatePolyDoubleEdged, //!< ガセットPL(多角形・両側傾斜)
+        GussetPlateRect,            //!< ガセットPL(矩形)
+        GussetPlateRectSingleEdged, //!< ガセットPL(矩形・片側傾斜)
+        GussetPlateRectDoubleEdged, //!< ガセットPL(矩形・両側傾斜)
+        GussetPlateTwoPlaneShear,   //!< ガセットPL(二面せん断)
+        GussetPlateTypeBT,          //!< ガセットPL(柱フェース形ハチ)
+        GussetPlateTypeCT,          //!< ガセットPL(心REV形ハチ)
+        GussetPlateTypeDouble,      //!< ガセットPL(二枚取付け)
+        RibPlate1,                  //!< リブPL
+        TagConnect,                 //!< 構造接合タグ
+        Void,                       //!< ボイド
+        None = FamilyKind_Unknown,  //!< なし
     }
 
     /// <summary>
@@ -77,6 +106,26 @@ public class SteelDefine
         Beam,       //!< 小梁
         RCColumn,   //!< RC柱
         Brace,      //!< ブレース
+        Post,       //!< 間柱
+        Base,       //!< 柱脚(構造接合)
+        Detail,     //!< 詳細部材(構造接合)
+    }
+
+    /// <summary>
+    /// 柱の端部(EditInfoの添字)
+    /// </summary>
+    public enum EdgeKind
+    {
+        Bottom = 0,     //!< 下端(始端)
+        Top = 1,        //!< 上端(終端)
+    }
+
+    /// <summary>
+    /// 取り込みで作成・編集する対象(EditCreateFlagMgrのフラグの番号)
+    /// </summary>
+    public enum InitCreateFlgMgr
+    {
+        Girder = 1,     //!< 梁の編集(EditCreateFlag.GIRDER)
     }
 
     /// <summary>
@@ -245,6 +294,17 @@ public class SteelDefine
         STUD_PIT,            //!< スタッドピッチ
         STUD_COL,            //!< スタッド列数
         STUD_HASHI,          //!< スタッド端あき
+        GIRDER_SPL_H,        //!< 梁継手 せい
+        GIRDER_SPL_WEB_T,    //!< 梁継手 ウェブ厚
+        GIRDER_SPL_FLN_T,    //!< 梁継手 フランジ厚
+        BRACE_VOID_W,        //!< ブレースのボイド 幅
+        BRACE_VOID_L,        //!< ブレースのボイド 長さ
+        BRACE_VOID_H,        //!< ブレースのボイド 高さ
+        BRACE_VOID_ANGLE,    //!< ブレースのボイド 角度
+        GUS_JNC_WIDTH,       //!< ガセットPL 取付け部の幅
+        GUS_JNC_HEIGHT,      //!< ガセットPL 取付け部の高さ
+        GUS_JNC_POS,         //!< ガセットPL 取付け位置
+        GUS_KATABA,          //!< ガセットPL 片刃の辺
     }
 
     /// <summary>
@@ -257,12 +317,60 @@ public class SteelDefine
         public string Name { get; private set; }                //!< ファミリ名
         public FamilyKind FamilyKind { get; private set; }      //!< 鉄骨種別
         public ModelType ModelType { get; private set; }        //!< 部材の種類
+        public string TypeName { get; set; }                    //!< 使うタイプ名(タグ等。初期値はファミリ名)
 
         public FamilyDefine(string sName, FamilyKind kind, ModelType modelType)
         {
             Name = sName;
             FamilyKind = kind;
             ModelType = modelType;
+            TypeName = sName;
+        }
+
+        /// <summary>柱・間柱の場合true</summary>
+        public bool IsColumn()
+        {
+            return ModelType == ModelType.Column || ModelType == ModelType.Post;
+        }
+
+        /// <summary>大梁・小梁の場合true</summary>
+        public bool IsGirder()
+        {
+            return ModelType == ModelType.Girder || ModelType == ModelType.Beam;
+        }
+
+        /// <summary>ブレースの場合true</summary>
+        public bool IsBrace()
+        {
+            return ModelType == ModelType.Brace;
+        }
+
+        /// <summary>H形鋼の場合true</summary>
+        public bool IsSecH()
+        {
+            return FamilyKind == FamilyKind.ColumnH || FamilyKind == FamilyKind.BeamH
+                || FamilyKind == FamilyKind.CantiBeamH || FamilyKind == FamilyKind.BraceH;
+        }
+
+        /// <summary>断面が左右非対称(ミラーすると始終端が逆になる)の場合true</summary>
+        public bool IsSideDepend()
+        {
+            switch (FamilyKind)
+            {
+                case FamilyKind.ColumnChannel:
+                case FamilyKind.ColumnLipChannel:
+                case FamilyKind.ColumnAngle:
+                case FamilyKind.BeamChannel:
+                case FamilyKind.BeamLightChannel:
+                case FamilyKind.BeamLipChannel:
+                case FamilyKind.BeamAngle:
+                case FamilyKind.BraceChannel:
+                case FamilyKind.BraceLipChannel:
+                case FamilyKind.BraceAngle:
+                    return true;
+                default:
+                    return false;
+            }
         }
 
         /// <summary>
@@ -327,9 +435,13 @@ public class SteelDefine
             {
                 return false;
             }
-            if (ModelType == ModelType.Column || ModelType == ModelType.RCColumn)
+            if (ModelType == ModelType.Column || ModelType == ModelType.RCColumn || ModelType == ModelType.Post)
             {
                 return category.Id.Value == (long)BuiltInCategory.OST_StructuralColumns;
+            }
+            if (ModelType == ModelType.Base || ModelType == ModelType.Detail)
+            {
+                return category.Id.Value == (long)BuiltInCategory.OST_StructConnections;
             }
             return category.Id.Value == (long)BuiltInCategory.OST_StructuralFraming;
         }
@@ -346,6 +458,11 @@ public class SteelDefine
         {
             m_owner = owner;
         }
+
+        /// <summary>
+        /// 梁端の基準(0:ウェブ 1:フランジ)。マッピングXMLのCommon要素のGirderEdgeBase属性
+        /// </summary>
+        public int GirderEdgeBase { get; set; }
 
         /// <summary>
         /// 鉄骨種別を取得する。ファミリ名がマッピングにあり、定義のパラメータが全てタイプ(またはインスタンス)にある場合にその種別
@@ -561,11 +678,20 @@ public class SteelDefine
                 {
                     def.AddParameterName((ParamKey)Enum.Parse(typeof(ParamKey), (string)param.Attribute("Key")), (string)param.Attribute("Name"));
                 }
+                if (fam.Attribute("TypeName") != null)
+                {
+                    def.TypeName = (string)fam.Attribute("TypeName");
+                }
                 m_defines.Add(def);
             }
             XElement common = xml.Root.Element("Common");
+            Common.GirderEdgeBase = 0;
             if (common != null)
             {
+                if (common.Attribute("GirderEdgeBase") != null)
+                {
+                    Common.GirderEdgeBase = (int)common.Attribute("GirderEdgeBase");
+                }
                 foreach (XElement param in common.Elements("Param"))
                 {
                     m_commonParams[(ParamKey)Enum.Parse(typeof(ParamKey), (string)param.Attribute("Key"))] = (string)param.Attribute("Name");
@@ -620,6 +746,58 @@ public class SteelDefine
     public FamilyDefine GetFamilyDefine(FamilyKind kind)
     {
         return m_defines.FirstOrDefault(d => d.FamilyKind == kind);
+    }
+
+    /// <summary>
+    /// マッピングにあるファミリ名の一覧(重複なし)
+    /// </summary>
+    public List<string> GetFamilyList()
+    {
+        return m_defines.Select(d => d.Name).Distinct().ToList();
+    }
+
+    /// <summary>
+    /// ファミリインスタンスが連携する部材(マッピングにある部材の種類)か
+    /// </summary>
+    /// <param name="fi">ファミリインスタンス</param>
+    /// <param name="type">部材の種類</param>
+    public bool IsStbExportFamily(FamilyInstance fi, ModelType type)
+    {
+        return type != ModelType.None && GetModelType(fi) == type;
+    }
+
+    /// <summary>
+    /// 連携データの鋼材の断面から鉄骨種別を求める
+    /// </summary>
+    /// <param name="type">部材の種類(柱・間柱、梁、ブレース)</param>
+    /// <param name="secKind">鋼材の断面の種類</param>
+    /// <param name="sMemo">鋼材の名称(抱き合わせは「2」で始まる)</param>
+    /// <param name="nSize">寸法の数</param>
+    /// <param name="nGirderType">梁の種類(0:小梁 1:大梁)</param>
+    /// <returns>鉄骨種別(ない場合FamilyKind_Unknown)</returns>
+    public FamilyKind GetFamilyKindFromSTB(ModelType type, CalStbCLI.SEC_STEEL_ENUM_CLI secKind, string sMemo, int nSize, int nGirderType)
+    {
+        bool bDbl = !string.IsNullOrEmpty(sMemo) && sMemo.StartsWith("2");
+        string sPrefix = (type == ModelType.Column || type == ModelType.Post) ? "Column" : (type == ModelType.Brace) ? "Brace" : "Beam";
+        string sShape;
+        switch (secKind)
+        {
+            case CalStbCLI.SEC_STEEL_ENUM_CLI.SEC_STEEL_H: sShape = "H"; break;
+            case CalStbCLI.SEC_STEEL_ENUM_CLI.SEC_STEEL_BOX: sShape = "Box"; break;
+            case CalStbCLI.SEC_STEEL_ENUM_CLI.SEC_STEEL_PIPE: sShape = "Pipe"; break;
+            case CalStbCLI.SEC_STEEL_ENUM_CLI.SEC_STEEL_C: sShape = "Channel"; break;
+            case CalStbCLI.SEC_STEEL_ENUM_CLI.SEC_STEEL_LIPC: sShape = "LipChannel"; break;
+            case CalStbCLI.SEC_STEEL_ENUM_CLI.SEC_STEEL_L: sShape = "Angle"; break;
+            case CalStbCLI.SEC_STEEL_ENUM_CLI.SEC_STEEL_FB: sShape = "FB"; break;
+            case CalStbCLI.SEC_STEEL_ENUM_CLI.SEC_STEEL_RB: sShape = "ReBar"; break;
+            default: return FamilyKind.FamilyKind_Unknown;
+        }
+        FamilyKind kind;
+        if ((bDbl && Enum.TryParse(sPrefix + sShape + "Dbl", out kind)) || Enum.TryParse(sPrefix + sShape, out kind))
+        {
+            return kind;
+        }
+        return FamilyKind.FamilyKind_Unknown;
     }
 
     /// <summary>

@@ -66,6 +66,21 @@ namespace CreateSteelDetail
         /// <param name="dbDoc">ドキュメント</param>
         /// <param name="elemIds">要素IDリスト</param>
         /// <param name="hostId">ホストフレームのId(nullの場合は設定しない)</param>
+        /// <summary>
+        /// 要素のホスト要素IDを取得する
+        /// </summary>
+        /// <returns>ホスト要素ID(設定されていない場合null)</returns>
+        public ElementId GetElementExtStorageHostId(Document dbDoc, ElementId elemId)
+        {
+            Element elem = (elemId == null) ? null : dbDoc.GetElement(elemId);
+            if (elem == null)
+            {
+                return null;
+            }
+            Entity entity = elem.GetEntity(GetExt01Schema());
+            return entity.IsValid() ? entity.Get<ElementId>("HostElementId") : null;
+        }
+
         public void SetElementExtStorage01(Document dbDoc, IList<ElementId> elemIds, ElementId hostId)
         {
             foreach (ElementId elemId in elemIds)

@@ -6,10 +6,8 @@ using System.Linq;
 using Autodesk.Revit.DB;
 using Autodesk.Revit.DB.Structure;
 using System.Runtime.ExceptionServices;
-using Autodesk.Revit.DB.Electrical;
 using System.Drawing.Text;
 using Autodesk.Revit.Attributes;
-using Autodesk.Revit.DB.Plumbing;
 using CalStbCLI;
 using Autodesk.Revit.UI;
 
@@ -96,7 +94,7 @@ namespace CreateSteelDetail
             List<UV> pntBolts = new List<UV>(); ;
             // When joint bolts are turned off, the bolt count stays 0 and the bolt list stays
             // empty, so a plate type is made with no bolt type.
-            if (SteelDetailOption.Instance.JointBolt != SteelBrace.JointBoltType.NoUse)
+            if (SteelDetailOption.Instance.JointBolt != SteelDetailOption.enJointBolt.BoltNone)
             {
                 nIdBolt = stbJointKame.GetIdBolt();
                 nBoltNum = stbJointKame.GetIdBoltNum();
@@ -226,7 +224,7 @@ namespace CreateSteelDetail
                             {
                                 string extKey = (tCreateData.nEdge == 0) ? SteelCommonConst.ExtPropertyKey.COLM_BOTTOM_EDGE : SteelCommonConst.ExtPropertyKey.COLM_TOP_EDGE;
                                 XYZ ptym = GetExtPropPoint(stbColm, extKey);
-                                CreateColumnBasePL(ptym, tCreateData, steelColm);
+                                CreateColumnBasePL(ptym, tCreateData, steelColm, null);
                             }
                             else if (tCreateData.IsNew)
                             {
@@ -405,7 +403,7 @@ namespace CreateSteelDetail
                             {
                                 if (IsDirectShapeMode)
                                 {
-                                    ret = steelSpliceJoint.CreateDirectShapeC(DbDoc, steelColm, (int)index, jntpos[index], pJoint_info);
+                                    ret = steelSpliceJoint.CreateDirectShapeC(DbDoc, steelColm, (int)index, jntpos[index], pJoint_info, transObj);
                                 }
                                 else
                                 {
@@ -624,7 +622,7 @@ namespace CreateSteelDetail
                                 if (IsDirectShapeMode)
                                 {
                                     SteelCommonFuncs.LogDebugTrace(SteelLogOut.HeaderSplice, "スプライス継手 CreateDirectShapeG 開始");
-                                    ret = steelSpliceJoint.CreateDirectShapeG(DbDoc, steelGirder, index, jntpos[index], pJoint_info);
+                                    ret = steelSpliceJoint.CreateDirectShapeG(DbDoc, steelGirder, index, jntpos[index], pJoint_info, transObj);
                                     SteelCommonFuncs.LogDebugTrace(SteelLogOut.HeaderSplice, "スプライス継手 CreateDirectShapeG 終了");
                                 }
                                 else

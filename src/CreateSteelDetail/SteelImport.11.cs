@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using Autodesk.Revit.DB;
 using Autodesk.Revit.DB.Structure;
-using Autodesk.Revit.DB.Structure.StructuralSections;
 using Autodesk.Revit.DB.ExtensibleStorage;
 using Autodesk.Revit.UI;
 using Autodesk.Revit.Attributes;
@@ -13,13 +12,11 @@ using RvGeom;
 using System.Collections;
 using System.Drawing.Imaging;
 using Autodesk.Revit.ApplicationServices;
-using static SteelCommandBase;
+using static CreateSteelDetail.SteelCommandBase;
 using Autodesk.Revit.Exceptions;
 using CreateSteelDetail.Properties;
-using SteelCommon;
 using System.Linq;
-using static SteelCommonConst;
-using Autodesk.Revit.DB.Plumbing;
+using static CreateSteelDetail.SteelCommonConst;
 
 namespace CreateSteelDetail
 {
@@ -190,7 +187,7 @@ namespace CreateSteelDetail
                 // --- 詳細部材の編集 --------------------------
                 nextPos = nextPos2;
                 nextPos2 = this.m_prgAdd + (int)(this.m_prgPower * 90);
-                prgBar.SetPos(Resources.IMP_PROG_EDIT_DETAIL, nextPos);
+                prgBar.SetPos(string.Format(Resources.IMP_PROG_EDIT_DETAIL, "本柱"), nextPos);
                 result = CreateDetailElement(prgBar, nextPos2);
                 if (result != Retcode.Normal)
                 {

@@ -3,19 +3,11 @@ using System.Collections.Generic;
 using System.Linq;
 
 using Autodesk.Revit.DB;
-using Autodesk.Revit.DB.Analysis;
 using Autodesk.Revit.DB.Structure;
 using Autodesk.Revit.UI;
 using Autodesk.Revit.Attributes;
 using CalStbCLI;
-using Calc;
-using ASObjectPropertyCLI;
-using ASObjectsCLI;
-using ASGeometryCLI;
-using ASExtCommandManagerCLI;
-using SrclibDevex;
 using String = System.String;
-using Steel;
 
 
 namespace CreateSteelDetail
@@ -290,7 +282,7 @@ namespace CreateSteelDetail
                 string sEdgeKey = string.Format(SteelDefine.Instance.Common.GirderEdgeBase == 1 ? SteelCommonConst.ExtPropertyKey.FLN_EDGE : SteelCommonConst.ExtPropertyKey.WEB_EDGE, SteelCommonConst.ExtPropertyKey.START_END[nStartEnd]);
 
                 //拡張データ登録ありの場合上書き
-                XYZ stbEdgePnt = this.GetExtPropPoint(stbGirder, sEdgeKey);
+                XYZ stbEdgePnt = GetExtPropPoint(stbGirder, sEdgeKey);
 
                 // A stored edge point overrides the node+offset point only when it exists and
                 // passes IsCheckXYZ. Otherwise the computed point stays.
@@ -603,7 +595,7 @@ namespace CreateSteelDetail
                                                     steelGirder.GetParamEndJoinCutback() : - steelGirder.GetParamEndExtension();
 
             // カットバック値を求める。
-            BoundLine startBoundLine = RvGeom.RvGeomFuncs.CreateBoundLine(editInfo.sePnt[0], editInfo.sePnt[1], false);
+            Line startBoundLine = RvGeom.RvGeomFuncs.CreateBoundLine(editInfo.sePnt[0], editInfo.sePnt[1], false);
             // CreateBoundLine returns null when the two end points coincide. The line object is
             // only used as this degeneracy check.
             if (startBoundLine == null)

@@ -1,10 +1,7 @@
 using Autodesk.Revit.ApplicationServices;
 using Autodesk.Revit.Attributes;
 using Autodesk.Revit.DB;
-using Autodesk.Revit.DB.Electrical;
 using Autodesk.Revit.DB.ExtensibleStorage;
-using Autodesk.Revit.DB.Mechanical;
-using Autodesk.Revit.DB.Plumbing;
 using Autodesk.Revit.DB.Structure;
 using Autodesk.Revit.UI;
 using Autodesk.Revit.UI.Events;
@@ -12,7 +9,7 @@ using CalStbCLI;
 using CreateSteelDetail.Properties;
 using RvCommon;
 using RvGeom;
-using SteelCommonConst;
+using static CreateSteelDetail.SteelCommonConst;
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -261,7 +258,7 @@ namespace CreateSteelDetail
             editInfo.nType = SteelDefine.ModelType.Brace;
 
             // 構造用途（S25）
-            int structUsage = steelbrace.GetParamInstanceStructUsage();
+            int structUsage = (int)steelbrace.GetParamInstanceStructUsage();
             // ファミリ定義の取得
             SteelDefine.FamilyDefine famDef = SteelDefine.Instance.GetFamilyDefine(steelbrace.FamilyInstance);
 

@@ -442,7 +442,7 @@ namespace CreateSteelDetail
                 // returned.
                 if (level != null)
                 {
-                    View viewPlan = this.ConfimationView.GetViewPlan(level);
+                    Autodesk.Revit.DB.View viewPlan = this.ConfimationView.GetViewPlan(level);
                     if (viewPlan != null)
                     {
                         //タグを配置する座標を計算

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics.Eventing.Reader;
 using System.Linq;
-using System.Reflection.Metadata.Ecma335;
 using System.Windows.Documents;
 
 using Autodesk.Revit.ApplicationServices;
@@ -15,12 +14,10 @@ using Autodesk.Revit.UI.Selection;
 
 using RvCommon;
 using RvGeom;
-using RvFileIO;
 
 using System.Reflection;
 
 using System.Windows.Markup;
-using SteelConnectionsDB;
 using System.Security.AccessControl;
 
 namespace CreateSteelDetail

@@ -2,15 +2,11 @@ using Autodesk.Revit.Attributes;
 using Autodesk.Revit.DB;
 using Autodesk.Revit.DB.Structure;
 using Autodesk.Revit.UI;
-using CreateSteelDetail.CommonUtils;
 
 using System;
 using System.Collections.Generic;
 using System.Windows;
-using Autodesk.Revit.DB.Visual;
 using Autodesk.Revit.UI.Selection;
-using AS.STB.STJ;
-using AS.USR.Service;
 using Autodesk.Revit.DB.ExtensibleStorage;
 using System.Net.Http.Headers;
 using RvCommon;

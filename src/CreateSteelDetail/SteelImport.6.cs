@@ -3,7 +3,6 @@ using System.Collections.Generic;
 
 using Autodesk.Revit.UI.Selection;
 using Autodesk.Revit.DB;
-using Autodesk.Revit.DB.Architecture;
 using Autodesk.Revit.Attributes;
 using Autodesk.Revit.Exceptions;
 using System.Windows.Interop;
@@ -11,8 +10,9 @@ using Microsoft.Win32;
 using System.Windows.Forms;
 using RvCommon;
 
-using SteelSystemCommon;
-using SteelDefine;
+using static SteelSystemCommon;
+using static SteelDefine;
+using ParamKey = SteelSystemCommon.ParamKey;
 
 namespace CreateSteelDetail
 {
@@ -510,7 +510,7 @@ namespace CreateSteelDetail
 
             // When bolts are turned off, no bolt data is read. The bolt position list stays empty,
             // the diameter and length stay 0, and the bolt name stays empty.
-            if (SteelDetailOption.Instance.JointBolt != SteelDetailOption.enJointBolt.Not)
+            if (SteelDetailOption.Instance.JointBolt != SteelDetailOption.enJointBolt.BoltNone)
             {
                 // ボルトの取得
                 listUvBasePosisitons = GetStbBolt(nIdBolt, nIdBoltNum, ref nStbBoltNum, ref nStbBoltType, ref dStbBoltDiameter,

@@ -6,20 +6,10 @@ using System.Windows.Forms;
 using Autodesk.Revit.DB;
 using Autodesk.Revit.UI;
 using Autodesk.Revit.DB.Structure;
-using Autodesk.Revit.DB.Structure.StructuralSections;
 using Autodesk.Revit.Attributes;
 
 
-using RvCommon = SkeletonRevitAddinCommon;
-using RvGeom = SkeletonRevitAddinGeometory;
-using RvSteel = SkeletonRevitAddinSteel;
-using RvShape = SkeletonRevitAddinShape;
-using SteelSystemCommon = SteelModelCommon_x64.SystemCommon;
-using SteelCommon = SteelModelCommon_x64;
-using SkeletonRevitAddinCommon;
-using SkeletonRevitAddinSteel;
 using CreateSteelDetail.Properties;
-using static CreateSteelDetail.SteelQuantity;
 using static CreateSteelDetail.SteelColmBase;
 
 namespace CreateSteelDetail
@@ -914,7 +904,7 @@ namespace CreateSteelDetail
             }
 
             //ベースプレートの拡張情報があるかで、ベースプレートが配置されているかを判定する
-            ExtPoint posInfo = GetExtPropPoint(brace, SteelCommonConst.ExtPropertyKey.BPL_POS);
+            XYZ posInfo = GetExtPropPoint(brace, SteelCommonConst.ExtPropertyKey.BPL_POS);
             // Braces without a base-plate position property are treated as having no base plate
             // and are not recorded.
             if (posInfo == null)

@@ -1,6 +1,5 @@
 using System;
 using CalStbCLI;
-using ASObjectsMgd;
 using Autodesk.Revit.UI;
 using Autodesk.Revit.DB;
 using Autodesk.Revit.DB.Structure;
@@ -10,12 +9,8 @@ using System.Collections.Generic;
 using RvCommon;
 using RvSteel;
 using RvGeom;
-using RvWind;
+using static SteelDefine;
 
-using SteelDefine;
-using SteelTables;
-using SteelMessages;
-using SteelMemberTags;
 
 namespace CreateSteelDetail
 {
@@ -322,7 +317,7 @@ namespace CreateSteelDetail
 				{
 					if (stbBaseInfo != null)
 					{
-						if (SteelDetailOption.Instance.JointBolt != SteelDetailOption.enJointBolt.Nothing)
+						if (SteelDetailOption.Instance.JointBolt != SteelDetailOption.enJointBolt.BoltNone)
 						{
 							string stbMaterial = SteelCommonFuncs.GetSteelMaterial(DbDoc, stbBaseInfo.BoltMaterial);
 							info.boltKind = FamilyKind.ANC;
@@ -452,11 +447,11 @@ namespace CreateSteelDetail
 			}
 			if (nEdge == 0)
 			{
-				stbBaseInfo.BotRibPlList = CreateRibPlateInfo(ref nCnt, ribId, ribNum);
+				stbBaseInfo.BotRibPlList = CreateRibPlateInfo(ref nCnt, ribId, ribNum, null);
 			}
 			else
 			{
-				stbBaseInfo.TopRibPlList = CreateRibPlateInfo(ref nCnt, ribId, ribNum);
+				stbBaseInfo.TopRibPlList = CreateRibPlateInfo(ref nCnt, ribId, ribNum, null);
 			}
 			return true;
 		}
@@ -774,7 +769,7 @@ namespace CreateSteelDetail
 					subTrans.Start();
 					try
 					{
-						nRet = rvBaseProdRI.CreateInstanceHiBase(DbDoc, famSym, steelColm, level, dAncLength);
+						nRet = rvBaseProdRI.CreateInstanceHiBase(DbDoc, famSym, steelColm, level, dAncLength, 0.0);
 						if (nRet == 0)
 						{
 							if (!rvBaseProdRI.IsInstanceNull())

@@ -40,7 +40,7 @@ namespace CreateSteelDetail
             int nBPLExists = 0;
             // A BPL position property only sets a flag that later lets the brace stand in as the
             // host when the connected member is missing.
-            CCalStbExtPropertyCLI stbExtProp = GetExtPropPoint(stbBrace, SteelCommonConst.ExtPropertyKey.BPL_POS);
+            XYZ stbExtProp = GetExtPropPoint(stbBrace, SteelCommonConst.ExtPropertyKey.BPL_POS);
             if (stbExtProp != null)
             {
                 // BPLチェックのみの場合
@@ -755,7 +755,7 @@ namespace CreateSteelDetail
 
                     // With the bolt option set to None, no bolts are read: fs, dst and prmHTB stay
                     // null and nBoltMode stays 0.
-                    if (SteelDetailOption.Instance.JointBolt != SteelDetailOption.enJointBolt.None)
+                    if (SteelDetailOption.Instance.JointBolt != SteelDetailOption.enJointBolt.BoltNone)
                     {
                         // 腹板側のボルトを取得する
                         if (strKindGusset.CompareTo(CCalStbConstCLI.STB_JOINT_KIND_CROSS_CLI) == 0

@@ -4,14 +4,11 @@ using System.Linq;
 using System.IO;
 using Autodesk.Revit.UI;
 using Autodesk.Revit.DB;
-using ASCIVILCAL;
-using ReadStbCommon;
 using RvCommon;
-using RvCommon.Com;
 using Autodesk.Revit.DB.Structure;
-using RvDeclareClass;
 using RvGeom;
-using static SteelCommonConst;
+using static CreateSteelDetail.SteelCommonConst;
+using static SteelSystemCommon;
 
 namespace CreateSteelDetail
 {
@@ -354,7 +351,7 @@ namespace CreateSteelDetail
                     {
                         EditCreateFlagMgr.Set((int)EditCreateFlag.BRACE_CHECK, false);
                     }
-                    if (SteelDetailOption.Instance.JointBolt == SteelDetailOption.JointBoltMode.None)
+                    if (SteelDetailOption.Instance.JointBolt == SteelDetailOption.enJointBolt.BoltNone)
                     {
                         // ボルト無し
                         EditCreateFlagMgr.Set((int)EditCreateFlag.JOINT_BOLT, false);

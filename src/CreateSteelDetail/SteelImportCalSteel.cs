@@ -11,11 +11,7 @@ namespace CreateSteelDetail
     using Autodesk.Revit.UI;
     using RvCommon;
     using RvGeom;
-    using RvShape;
     using RvSteel;
-    using static RvShape.RvJoint2DGeomHelper;
-    using static RvShape.RvJoint2D;
-    using SteelCommon;
     using static CreateSteelDetail.SteelCommonConst;
     using static CreateSteelDetail.SteelCommonConst.ExtPropertyKey;
     using static System.Net.Mime.MediaTypeNames;

@@ -22,5 +22,37 @@ namespace CreateSteelDetail
         public static readonly string HeaderSplice = "[継手]";
         /// <summary>柱脚作成の見出し</summary>
         public static readonly string HeaderCreateBase = "[柱脚]";
+        /// <summary>柱作成の見出し</summary>
+        public static readonly string HeaderCreateColumn = "[柱作成]";
+        /// <summary>梁作成の見出し</summary>
+        public static readonly string HeaderCreateBeam = "[梁作成]";
+        /// <summary>ブレース作成の見出し</summary>
+        public static readonly string HeaderCreateBrace = "[ブレース作成]";
+        /// <summary>柱編集の見出し</summary>
+        public static readonly string HeaderEditColumn = "[柱編集]";
+        /// <summary>梁編集の見出し</summary>
+        public static readonly string HeaderEditBeam = "[梁編集]";
+        /// <summary>ブレース編集の見出し</summary>
+        public static readonly string HeaderEditBrace = "[ブレース編集]";
+        /// <summary>柱脚編集の見出し</summary>
+        public static readonly string HeaderEditBase = "[柱脚編集]";
+        /// <summary>ガセット作成の見出し</summary>
+        public static readonly string HeaderGus = "[ガセット]";
+        /// <summary>詳細部材作成の見出し</summary>
+        public static readonly string HeaderDetail = "[詳細部材]";
+        /// <summary>アセンブリ化の見出し</summary>
+        public static readonly string HeaderAssembly = "[アセンブリ]";
+        /// <summary>連携データ読み込みの見出し</summary>
+        public static readonly string HeaderStbImp = "[STB読込]";
+        /// <summary>連携データ出力・処理設定の見出し</summary>
+        public static readonly string HeaderStbExp = "[STB出力]";
+        /// <summary>共通情報の見出し</summary>
+        public static readonly string HeaderExportCommon = "[共通]";
+        /// <summary>通り芯の見出し</summary>
+        public static readonly string HeaderExportGrid = "[通り芯]";
+        /// <summary>梁の見出し</summary>
+        public static readonly string HeaderExportBeam = "[梁]";
+        /// <summary>その他の見出し</summary>
+        public static readonly string HeaderEtc = "[その他]";
     }
 }

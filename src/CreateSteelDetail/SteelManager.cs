@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 
-using RvA = ASRevitLib;
 using RvC = RvCommon;
 using RvS = RvSteel;
 

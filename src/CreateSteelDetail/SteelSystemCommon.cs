@@ -37,6 +37,31 @@ public class SteelSystemCommon
     }
 
     /// <summary>
+    /// 連携処理の実行モード
+    /// </summary>
+    public enum ExecuteMode
+    {
+        None,           //!< 指定なし(コマンドからの単独実行)
+        Detail,         //!< 詳細生成
+        Create,         //!< 新規作成
+        ReadStb,        //!< 連携データ読み込み
+        Skeleton,       //!< すけるTONからの起動(連携データとCBR)
+        SkeletonCst,    //!< すけるTONからの起動(連携データのみ)
+        SkeletonCbr,    //!< すけるTONからの起動(CBRのみ)
+    }
+
+    /// <summary>
+    /// ログを出力するコマンド(ログファイル名に付ける)
+    /// </summary>
+    public enum CommandCode
+    {
+        Import,         //!< インポート
+        Export,         //!< エクスポート
+        SkeletonCst,    //!< すけるTONからのインポート
+        MasterSet,      //!< マスター設定
+    }
+
+    /// <summary>
     /// 設定のキー(セクションと初期値を持つ)
     /// </summary>
     public sealed class ParamKey
@@ -123,6 +148,19 @@ public class SteelSystemCommon
 
         // 柱脚
         public static readonly ParamKey MORTAR_THICK = new ParamKey("MORTAR_THICK", SectionName.DetailSpec, "30");    //!< ベースモルタルの厚さ(mm)
+
+        // 取り込み
+        public static readonly ParamKey PLATE_CHECK_ALW = new ParamKey("PLATE_CHECK_ALW", SectionName.DetailSpec, "2000");       //!< プレートの頂点間の距離の上限(mm)
+        public static readonly ParamKey HTB_PREFIX = new ParamKey("HTB_PREFIX", SectionName.DetailSpec, "M");                    //!< 高力ボルトの記号の接頭辞
+        public static readonly ParamKey ANC_PREFIX = new ParamKey("ANC_PREFIX", SectionName.DetailSpec, "AB");                   //!< アンカーボルトの記号の接頭辞
+        public static readonly ParamKey EDIT_OFFSET_ALW = new ParamKey("EDIT_OFFSET_ALW", SectionName.DetailSpec, "1000");       //!< 編集で有効な柱端部のオフセットの上限(mm)
+        public static readonly ParamKey EDIT_CUTBACK_ALW = new ParamKey("EDIT_CUTBACK_ALW", SectionName.DetailSpec, "50");       //!< 編集で有効なカットバックの上限(mm)
+        public static readonly ParamKey BPL_CONFVIEW_NAME = new ParamKey("BPL_CONFVIEW_NAME", SectionName.DetailSpec, "BPL確認用");             //!< BPL確認用ビューの名称
+        public static readonly ParamKey BPL_CONFVIEW_NAME_SEL = new ParamKey("BPL_CONFVIEW_NAME_SEL", SectionName.DetailSpec, "BPL確認用(選択)"); //!< BPL確認用ビューの名称(選択部材)
+        public static readonly ParamKey BPL_CONFLEADER_ELBX = new ParamKey("BPL_CONFLEADER_ELBX", SectionName.DetailSpec, "300");    //!< BPL確認用タグの引出線の折点X(mm)
+        public static readonly ParamKey BPL_CONFLEADER_ELBY = new ParamKey("BPL_CONFLEADER_ELBY", SectionName.DetailSpec, "300");    //!< BPL確認用タグの引出線の折点Y(mm)
+        public static readonly ParamKey BPL_CONFLEADER_TEXTX = new ParamKey("BPL_CONFLEADER_TEXTX", SectionName.DetailSpec, "100");  //!< BPL確認用タグの文字位置X(mm)
+        public static readonly ParamKey BPL_CONFLEADER_TEXTY = new ParamKey("BPL_CONFLEADER_TEXTY", SectionName.DetailSpec, "0");    //!< BPL確認用タグの文字位置Y(mm)
     }
 
     private static readonly SteelSystemCommon m_instance = new SteelSystemCommon();
@@ -187,6 +225,37 @@ public class SteelSystemCommon
         m_sProjectFile = string.Empty;
         UseFamilyType = GetFamilyTypeMode(GetParamValue(ParamKey.STEEL_DEFINE_XML));
         return bRead;
+    }
+
+    /// <summary>
+    /// 編集の許容値(mm)を取得する
+    /// </summary>
+    /// <param name="nIndex">0:柱端部のオフセットの上限 1:カットバックの上限</param>
+    public double GetParamEditAlw(int nIndex)
+    {
+        ParamKey key = (nIndex == 0) ? ParamKey.EDIT_OFFSET_ALW : ParamKey.EDIT_CUTBACK_ALW;
+        double dValue;
+        if (!double.TryParse(GetParamValue(key), System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out dValue))
+        {
+            dValue = double.Parse(key.Default, System.Globalization.CultureInfo.InvariantCulture);
+        }
+        return dValue;
+    }
+
+    /// <summary>
+    /// ログファイルのフルパス(基準のファイルと同じフォルダの「ファイル名_コマンド[_実行モード].log」)
+    /// </summary>
+    /// <param name="sBasePath">基準のファイル(プロジェクト・連携データ)</param>
+    /// <param name="code">コマンド</param>
+    /// <param name="mode">実行モード(None以外はファイル名に付ける)</param>
+    public string GetLogFile(string sBasePath, CommandCode code, ExecuteMode mode)
+    {
+        string sName = Path.GetFileNameWithoutExtension(sBasePath) + "_" + code.ToString();
+        if (mode != ExecuteMode.None)
+        {
+            sName += "_" + mode.ToString();
+        }
+        return Path.Combine(Path.GetDirectoryName(sBasePath), sName + ".log");
     }
 
     /// <summary>

@@ -19,6 +19,9 @@ namespace CalStbCLI
 
         public CCalStbSectionsCLI GetSections() => new CCalStbSectionsCLI(Ensure(Element, "StbSections"), this);
 
+        /// <summary>Empties the model, as after closing the file.</summary>
+        public void Close() => Element.RemoveNodes();
+
         /// <summary>The objects of one kind under a list element, made by the given view.</summary>
         internal List<T> ListOf<T>(XElement list, string name, System.Func<XElement, T> make) =>
             Children(list, name).Select(make).ToList();

@@ -36,6 +36,10 @@ namespace CalStbCLI
             return e == null ? null : new CCalStbSecBeamSCLI(e, m_model);
         }
 
+        /// <summary>All steel brace sections.</summary>
+        public IList<CCalStbSecBraceSCLI> GetSecBraceS() =>
+            Children(Element, "StbSecBrace_S").Select(e => new CCalStbSecBraceSCLI(e, m_model)).ToList();
+
         public CCalStbSecBraceSCLI GetSecBraceS(int id)
         {
             XElement e = Find("StbSecBrace_S", id);

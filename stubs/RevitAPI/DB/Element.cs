@@ -161,6 +161,12 @@ namespace Autodesk.Revit.DB
         /// <summary>The element's type (ElementType), or InvalidElementId.</summary>
         public ElementId GetTypeId() { return m_typeId; }
 
+        /// <summary>The piece of the element's geometry a reference points at (a face), or null.</summary>
+        public GeometryObject GetGeometryObjectFromReference(Reference reference)
+        {
+            return reference != null && reference.ElementId == Id ? reference.Target : null;
+        }
+
         /// <summary>The element's geometry, or null when it has none.</summary>
         public GeometryElement get_Geometry(Options options)
         {

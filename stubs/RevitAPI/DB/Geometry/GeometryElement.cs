@@ -38,7 +38,7 @@ namespace Autodesk.Revit.DB
             foreach (GeometryObject o in objects)
             {
                 Solid solid = o as Solid;
-                if (solid != null) foreach (Face f in solid.FaceList) f.Reference = new Reference(element, null);
+                if (solid != null) foreach (Face f in solid.FaceList) f.Reference = new Reference(element, null) { Target = f };
                 GeometryInstance gi = o as GeometryInstance;
                 if (gi != null) SetReferences(gi.GetSymbolGeometry(), element);
             }

@@ -14,6 +14,9 @@ namespace Autodesk.Revit.DB
 
         public ElementId ElementId { get; private set; }
 
+        /// <summary>Stand-in: the piece of geometry (a face) the reference points at, or null for the element itself.</summary>
+        internal GeometryObject Target { get; set; }
+
         /// <summary>The picked point, in model coordinates (null when not picked).</summary>
         public XYZ GlobalPoint { get; private set; }
     }
