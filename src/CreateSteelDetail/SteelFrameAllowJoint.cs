@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using Autodesk.Revit.DB;
 using Autodesk.Revit.DB.Structure;
@@ -5,17 +6,17 @@ using Autodesk.Revit.DB.Structure;
 namespace CreateSteelDetail
 {
     /// <summary>
-    /// 構造フレーム(ブレース・梁)の端部の結合の許可・不許可
+    /// 構造フレーム(梁・ブレース)の端部の結合を許可／禁止する
     /// </summary>
     public class SteelFrameAllowJoint
     {
         /// <summary>
-        /// 結合の設定
+        /// 端部の結合
         /// </summary>
         public enum JointMode
         {
-            Allow,          //!< 結合を許可する
-            Disallow,       //!< 結合を許可しない
+            Allow,      //!< 結合を許可
+            Disallow,   //!< 結合を禁止
         }
 
         /// <summary>
@@ -23,12 +24,12 @@ namespace CreateSteelDetail
         /// </summary>
         public enum AllowResult
         {
-            Success,        //!< 正常
-            NoTarget,       //!< 対象の部材がない
-            Failed,         //!< 失敗
+            Succeeded,  //!< 変更した
+            NoChange,   //!< 変更なし(すべて指定の状態)
+            Failed,     //!< 失敗(変更は元に戻した)
         }
 
-        private Document m_doc;
+        private readonly Document m_doc;
 
         /// <summary>
         /// コンストラクタ
@@ -40,42 +41,43 @@ namespace CreateSteelDetail
         }
 
         /// <summary>
-        /// 部材の両端の結合を許可・不許可にする(トランザクションを開いていない場合は自身のトランザクションで行う)
+        /// 部材の両端の結合を許可／禁止する。トランザクションが開いていない場合は自身のトランザクションで行う
         /// </summary>
-        /// <param name="elems">対象の部材(線分で配置された構造フレーム)</param>
-        /// <param name="mode">結合の設定</param>
+        /// <param name="frames">部材(曲線で配置された構造フレーム以外は対象外)</param>
+        /// <param name="mode">許可／禁止</param>
         /// <returns>処理結果</returns>
-        public AllowResult AllowJoint(List<FamilyInstance> elems, JointMode mode)
+        public AllowResult AllowJoint(List<FamilyInstance> frames, JointMode mode)
         {
-            if (elems == null || elems.Count <= 0)
-            {
-                return AllowResult.NoTarget;
-            }
-
             Transaction trans = null;
             if (!m_doc.IsModifiable)
             {
-                trans = new Transaction(m_doc, "AllowJoint");
+                trans = new Transaction(m_doc, mode == JointMode.Allow ? "ブレース結合許可" : "ブレース結合禁止");
                 trans.Start();
             }
+            int nChange = 0;
             try
             {
-                foreach (FamilyInstance inst in elems)
+                foreach (FamilyInstance fi in frames)
                 {
-                    if (!(inst.Location is LocationCurve))
+                    if (fi == null || !(fi.Location is LocationCurve))
                     {
                         continue;
                     }
-                    for (int end = 0; end < 2; end++)
+                    for (int nEnd = 0; nEnd < 2; nEnd++)
                     {
+                        if (StructuralFramingUtils.IsJoinAllowedAtEnd(fi, nEnd) == (mode == JointMode.Allow))
+                        {
+                            continue;
+                        }
                         if (mode == JointMode.Allow)
                         {
-                            StructuralFramingUtils.AllowJoinAtEnd(inst, end);
+                            StructuralFramingUtils.AllowJoinAtEnd(fi, nEnd);
                         }
                         else
                         {
-                            StructuralFramingUtils.DisallowJoinAtEnd(inst, end);
+                            StructuralFramingUtils.DisallowJoinAtEnd(fi, nEnd);
                         }
+                        nChange++;
                     }
                 }
                 if (trans != null)
@@ -83,22 +85,15 @@ namespace CreateSteelDetail
                     trans.Commit();
                 }
             }
-            catch (System.Exception)
+            catch (Exception)
             {
-                if (trans != null)
+                if (trans != null && trans.GetStatus() == TransactionStatus.Started)
                 {
                     trans.RollBack();
                 }
                 return AllowResult.Failed;
             }
-            finally
-            {
-                if (trans != null)
-                {
-                    trans.Dispose();
-                }
-            }
-            return AllowResult.Success;
+            return nChange > 0 ? AllowResult.Succeeded : AllowResult.NoChange;
         }
     }
 }

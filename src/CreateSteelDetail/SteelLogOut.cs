@@ -30,8 +30,6 @@ namespace CreateSteelDetail
         public static readonly string HeaderCreateBrace = "[ブレース作成]";
         /// <summary>柱編集の見出し</summary>
         public static readonly string HeaderEditColumn = "[柱編集]";
-        /// <summary>梁編集の見出し</summary>
-        public static readonly string HeaderEditBeam = "[梁編集]";
         /// <summary>ブレース編集の見出し</summary>
         public static readonly string HeaderEditBrace = "[ブレース編集]";
         /// <summary>柱脚編集の見出し</summary>
@@ -52,7 +50,28 @@ namespace CreateSteelDetail
         public static readonly string HeaderExportGrid = "[通り芯]";
         /// <summary>梁の見出し</summary>
         public static readonly string HeaderExportBeam = "[梁]";
-        /// <summary>その他の見出し</summary>
+        /// <summary>梁の編集(ウェブ出幅・端部の後退)の見出し</summary>
+        public static readonly string HeaderEditBeam = "[梁編集]";
+        /// <summary>その他の処理の見出し</summary>
         public static readonly string HeaderEtc = "[その他]";
+
+        /// <summary>
+        /// ログの出力レベルを取得する
+        /// </summary>
+        /// <param name="bDebug">デバッグ情報(経過時間・呼び出し元)も出力する場合true</param>
+        /// <returns>出力レベル</returns>
+        public static RvLogOut.logOutLevel GetOutLevelFlg(bool bDebug)
+        {
+            return bDebug ? RvLogOut.logOutLevel.Debug : RvLogOut.logOutLevel.Log;
+        }
+    }
+
+    /// <summary>
+    /// ログの呼び出し元の階層(RvLogOut.TraceのnCallerIndex)
+    /// </summary>
+    public static class LogHeadLevel
+    {
+        /// <summary>Traceを呼び出したメソッド</summary>
+        public const int Zero = 0;
     }
 }

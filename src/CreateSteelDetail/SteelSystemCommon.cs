@@ -22,6 +22,28 @@ public class SteelSystemCommon
         ExportSpec,     //!< 出力仕様
         DetailSpec,     //!< 詳細部材仕様(アセンブリ・部材種別のプレフィックス)
         DetailView,     //!< 詳細部材の表示／非表示
+        EditSetInfo,    //!< 属性確認の表示色
+        JudgeResultColor, //!< 判定結果の表示色
+        ToolSpec,       //!< ツール(解析モデル)の設定
+        DetailTag,      //!< 詳細部材タグ
+    }
+
+    /// <summary>
+    /// 設定の入出力(Param～IOの引数)
+    /// </summary>
+    public enum eIOAct
+    {
+        READ = 0,       //!< 読み込み
+        WRITE = 1,      //!< 書き込み
+    }
+
+    /// <summary>
+    /// 詳細部材タグのファミリの種類
+    /// </summary>
+    public enum FamilyCategory
+    {
+        SPL_PROJECT,    //!< スプライス継手用(アセンブリタグ)
+        PL_PROJECT,     //!< PL用(構造接合プレートタグ)
     }
 
     /// <summary>
@@ -85,6 +107,14 @@ public class SteelSystemCommon
         public static readonly ParamKey UPDATE_POPUP = new ParamKey("UPDATE_POPUP", SectionName.Common, "1");
         public static readonly ParamKey FAMILY_PATH = new ParamKey("FAMILY_PATH", SectionName.FamilySpec, "");
         public static readonly ParamKey STEEL_DEFINE_XML = new ParamKey("STEEL_DEFINE_XML", SectionName.FamilySpec, "");
+        public static readonly ParamKey TAG_DEF_FAMILY_DIR = new ParamKey("TAG_DEF_FAMILY_DIR", SectionName.FamilySpec, "");   //!< 標準タグのフォルダ
+        public static readonly ParamKey TOOLTIP_SCALE = new ParamKey("TOOLTIP_SCALE", SectionName.Common, "1");              //!< ツールチップの画像の拡大率
+
+        // 属性設定(柱)の前回値
+        public static readonly ParamKey POST_PARAM = new ParamKey("POST_PARAM", SectionName.FamilySpec, "1");                        //!< 間柱の部材用途を設定する
+        public static readonly ParamKey SETATR_COLM_GRP = new ParamKey("SETATR_COLM_GRP", SectionName.FamilySpec, "0");              //!< 柱をグループ化(自動レベル)する
+        public static readonly ParamKey SETATR_POST_GRP = new ParamKey("SETATR_POST_GRP", SectionName.FamilySpec, "1");              //!< 間柱を設定する
+        public static readonly ParamKey SETATR_COLM_AUTOLEVEL = new ParamKey("SETATR_COLM_AUTOLEVEL", SectionName.FamilySpec, "0");  //!< 自動レベル
 
         // アセンブリロール名称のプレフィックス
         public static readonly ParamKey ASSEMBLY_PREFIX_GJ = new ParamKey("ASSEMBLY_PREFIX_GJ", SectionName.DetailSpec, "GJ");          //!< 大梁継手
@@ -161,6 +191,14 @@ public class SteelSystemCommon
         public static readonly ParamKey BPL_CONFLEADER_ELBY = new ParamKey("BPL_CONFLEADER_ELBY", SectionName.DetailSpec, "300");    //!< BPL確認用タグの引出線の折点Y(mm)
         public static readonly ParamKey BPL_CONFLEADER_TEXTX = new ParamKey("BPL_CONFLEADER_TEXTX", SectionName.DetailSpec, "100");  //!< BPL確認用タグの文字位置X(mm)
         public static readonly ParamKey BPL_CONFLEADER_TEXTY = new ParamKey("BPL_CONFLEADER_TEXTY", SectionName.DetailSpec, "0");    //!< BPL確認用タグの文字位置Y(mm)
+        // 解析モデルのツール(ParamToolAutoConnectIO・ParamToolConnectChkIO・解析 端部設定)。値はカンマ区切り
+        public static readonly ParamKey TOOL_AUTOCONNECT_TARGET = new ParamKey("TOOL_AUTOCONNECT_TARGET", SectionName.ToolSpec, "1,1,1,1,1,0");   //!< 自動接続の対象(本柱,間柱,大梁,小梁,ブレース,大梁⇒小梁)
+        public static readonly ParamKey TOOL_AUTOCONNECT_ALW = new ParamKey("TOOL_AUTOCONNECT_ALW", SectionName.ToolSpec,
+            "500,500,500,500,500,500,1,300,5,500,500,500,500,300");                                                                              //!< 自動接続の許容値(mm、角度は度。ParamToolAutoConnectIOの順)
+        public static readonly ParamKey TOOL_AUTOCONNECT_RESET = new ParamKey("TOOL_AUTOCONNECT_RESET", SectionName.ToolSpec, "0");               //!< 接続前に解析モデルを再作成する
+        public static readonly ParamKey TOOL_CONNECTCHK = new ParamKey("TOOL_CONNECTCHK", SectionName.ToolSpec, "");                              //!< 接続チェック(許容値mm,両端部未接続,片端部未接続)
+        public static readonly ParamKey TOOL_RELEASE_CHECK = new ParamKey("TOOL_RELEASE_CHECK", SectionName.ToolSpec, "1,1,1,1");                 //!< 端部設定の対象(大梁,小梁,間柱,片持ち梁)
+        public static readonly ParamKey TOOL_RELEASE_TYPE = new ParamKey("TOOL_RELEASE_TYPE", SectionName.ToolSpec, "0,0,1,1,1,0,0");             //!< 端部設定(0:剛 1:ピン 2:溶接。大梁始端,終端,小梁,間柱始端,終端,片持ち梁始端,終端)
     }
 
     private static readonly SteelSystemCommon m_instance = new SteelSystemCommon();
@@ -188,6 +226,15 @@ public class SteelSystemCommon
         "PANELZONE", "PANELZONE_PL", "PANELZONE_DIA",
         "BASE", "BASE_PL", "BASE_RIB", "BASE_ANC",
         "ETC", "ETC_PL",
+    };
+
+    /// <summary>
+    /// 詳細部材タグの設定キー(ParamDetailTagIOで「TAG(ビュー)_(部位)_(区分)_」の後に付ける)
+    /// </summary>
+    private static readonly string[] m_detailTagKeys = new string[]
+    {
+        "CREATE", "SYMBOL", "TYPE", "BASE_POS", "BASE_OFS_X", "BASE_OFS_Y", "LEADER",
+        "ELBOW_TYPE", "ELBOW_OFS_X", "ELBOW_OFS_Y", "LABEL_OFS_X", "LABEL_OFS_Y", "TEXT_DIR",
     };
 
     /// <summary>
@@ -332,6 +379,19 @@ public class SteelSystemCommon
     }
 
     /// <summary>
+    /// 設定値を取得する。設定がない場合は初期値
+    /// </summary>
+    /// <param name="key">キー</param>
+    /// <param name="bOn">[out]値が0以外の数値の場合true</param>
+    public string GetParamValue(ParamKey key, out bool bOn)
+    {
+        string sValue = GetParamValue(key);
+        int nVal;
+        bOn = int.TryParse(sValue, out nVal) && nVal != 0;
+        return sValue;
+    }
+
+    /// <summary>
     /// 設定値を取得する。プロジェクトの設定、フォルダの設定、初期値の順に探す
     /// </summary>
     private string GetValue(string sSection, string sName, string sDefault)
@@ -384,7 +444,7 @@ public class SteelSystemCommon
     /// <param name="sValue">値</param>
     /// <param name="bProject">プロジェクトの設定XMLにも保存する場合true</param>
     /// <param name="sSection">セクション名(nullの場合はキーのセクション)</param>
-    public void SaveParam(string sPath, ParamKey key, string sValue, bool bProject, string sSection)
+    public void SaveParam(string sPath, ParamKey key, string sValue, bool bProject = true, string sSection = null)
     {
         string sec = string.IsNullOrEmpty(sSection) ? key.Section.ToString() : sSection;
         SetValue(m_xml, sec, key.Name, sValue);
@@ -454,5 +514,243 @@ public class SteelSystemCommon
         panelZone = flags[n++]; panelZonePl = flags[n++]; panelZoneDia = flags[n++];
         baseParts = flags[n++]; basePl = flags[n++]; baseRib = flags[n++]; baseAnc = flags[n++];
         etc = flags[n++]; etcPl = flags[n++];
+    }
+
+    /// <summary>
+    /// 設定のグループを読み書きする。読み込みで設定がない項目は初期値
+    /// </summary>
+    /// <param name="nIO">0:読み込み 1:書き込み</param>
+    /// <param name="sPath">設定XMLのあるフォルダ</param>
+    /// <param name="section">セクション</param>
+    /// <param name="keys">キー</param>
+    /// <param name="defaults">初期値</param>
+    /// <param name="values">[in/out]値</param>
+    private void ParamGroupIO(int nIO, string sPath, SectionName section, string[] keys, string[] defaults, string[] values)
+    {
+        string sSection = section.ToString();
+        if (nIO == 1)
+        {
+            for (int i = 0; i < keys.Length; i++)
+            {
+                SetValue(m_xml, sSection, keys[i], values[i]);
+            }
+            m_xml.Save(Path.Combine(sPath, XmlFileName));
+            return;
+        }
+        for (int i = 0; i < keys.Length; i++)
+        {
+            values[i] = GetValue(sSection, keys[i], defaults[i]);
+        }
+    }
+
+    /// <summary>
+    /// 属性確認の表示色(適用の有無と色"R,G,B")を読み書きする
+    /// </summary>
+    /// <param name="nIO">0:読み込み 1:書き込み</param>
+    /// <param name="sPath">設定XMLのあるフォルダ</param>
+    public void ParamEditSetInfoIO(int nIO, string sPath,
+        ref bool bAppPost, ref bool bAppMiddleBeam,
+        ref string sPostColor, ref string sMiddleColor,
+        ref bool bAppAutoLevel, ref string sAutoLevelColor,
+        ref string sReserve,
+        ref bool bAppMiddleBeam2, ref string sMiddleColor2,
+        ref bool bKaigaiApp, ref string sKaigaiColor,
+        ref bool bKaigaiApp2, ref string sKaigaiColor2,
+        ref bool bAppWeld, ref string sWeldColor)
+    {
+        string[] keys = { "APP_POST", "APP_MIDDLE", "POST_COLOR", "MIDDLE_COLOR", "APP_AUTOLEVEL", "AUTOLEVEL_COLOR", "RESERVE",
+            "APP_MIDDLE2", "MIDDLE_COLOR2", "APP_EXCLUSION", "EXCLUSION_COLOR", "APP_EXCLUSION2", "EXCLUSION_COLOR2", "APP_WELD", "WELD_COLOR" };
+        string[] defaults = { "1", "1", "255,0,0", "0,160,0", "0", "0,0,255", "", "1", "0,160,160", "1", "128,128,128", "1", "80,80,80", "0", "255,0,255" };
+        string[] values = { B(bAppPost), B(bAppMiddleBeam), sPostColor, sMiddleColor, B(bAppAutoLevel), sAutoLevelColor, sReserve,
+            B(bAppMiddleBeam2), sMiddleColor2, B(bKaigaiApp), sKaigaiColor, B(bKaigaiApp2), sKaigaiColor2, B(bAppWeld), sWeldColor };
+        ParamGroupIO(nIO, sPath, SectionName.EditSetInfo, keys, defaults, values);
+        int n = 0;
+        bAppPost = values[n++] == "1"; bAppMiddleBeam = values[n++] == "1"; sPostColor = values[n++]; sMiddleColor = values[n++];
+        bAppAutoLevel = values[n++] == "1"; sAutoLevelColor = values[n++]; sReserve = values[n++];
+        bAppMiddleBeam2 = values[n++] == "1"; sMiddleColor2 = values[n++];
+        bKaigaiApp = values[n++] == "1"; sKaigaiColor = values[n++]; bKaigaiApp2 = values[n++] == "1"; sKaigaiColor2 = values[n++];
+        bAppWeld = values[n++] == "1"; sWeldColor = values[n++];
+    }
+
+    /// <summary>
+    /// 判定結果の表示色(△・×・連携NGの適用の有無と色"R,G,B")を読み書きする
+    /// </summary>
+    /// <param name="nIO">0:読み込み 1:書き込み</param>
+    /// <param name="sPath">設定XMLのあるフォルダ</param>
+    public void ParamJudgeResultColorIO(int nIO, string sPath, ref bool bChkWarning, ref bool bChkError, ref bool bChkUnlink,
+        ref string sColWarning, ref string sColError, ref string sColUnlink)
+    {
+        string[] keys = { "CHK_WARNING", "CHK_ERROR", "CHK_UNLINK", "COLOR_WARNING", "COLOR_ERROR", "COLOR_UNLINK" };
+        string[] defaults = { "1", "1", "1", "255,200,0", "255,0,0", "0,0,255" };
+        string[] values = { B(bChkWarning), B(bChkError), B(bChkUnlink), sColWarning, sColError, sColUnlink };
+        ParamGroupIO(nIO, sPath, SectionName.JudgeResultColor, keys, defaults, values);
+        bChkWarning = values[0] == "1";
+        bChkError = values[1] == "1";
+        bChkUnlink = values[2] == "1";
+        sColWarning = values[3];
+        sColError = values[4];
+        sColUnlink = values[5];
+    }
+
+    /// <summary>
+    /// フラグを設定値("1"/"0")にする
+    /// </summary>
+    private static string B(bool bFlag)
+    {
+        return bFlag ? "1" : "0";
+    }
+
+    /// <summary>
+    /// 詳細部材タグの設定(タグファミリと配置)を読み書きする。ビューの種類・部位・区分ごとに保存する
+    /// </summary>
+    /// <param name="nIO">eIOAct(READ:設定がない項目は初期値 WRITE:書き込み)</param>
+    /// <param name="nFJMode">ビューの種類(0:伏図 1:軸組図など)</param>
+    /// <param name="nPart">部位(0:柱, 1:梁, 2:ブレース)</param>
+    /// <param name="nIndx">区分(0:スプライス, 1:ガセット, 2:ダイアフラム, 3:その他PL)</param>
+    /// <param name="sPath">設定XMLのあるフォルダ</param>
+    /// <param name="info">タグ設定情報(READの場合は読み込んだ情報を返す)</param>
+    /// <param name="doc">ドキュメント(bProjectの場合、保存済みであること)</param>
+    /// <param name="bProject">プロジェクトの設定XMLにも保存する場合true</param>
+    public void ParamDetailTagIO(int nIO, int nFJMode, int nPart, int nIndx, string sPath,
+        ref CreateSteelDetail.SteelCommonFuncs.DetailTagSettingInfo info, Autodesk.Revit.DB.Document doc, bool bProject)
+    {
+        string sSection = SectionName.DetailTag.ToString();
+        string sKey = string.Format("TAG{0}_{1}_{2}_", nFJMode, nPart, nIndx);
+        System.Globalization.CultureInfo inv = System.Globalization.CultureInfo.InvariantCulture;
+        if (nIO == (int)eIOAct.WRITE)
+        {
+            string[] values = new string[]
+            {
+                info.bCreate ? "1" : "0", info.sTagSymbolName, info.sTagTypeName, info.nLeaderBasePos.ToString(),
+                info.dLeaderBaseOfsX.ToString(inv), info.dLeaderBaseOfsY.ToString(inv), info.bLeaderDisp ? "1" : "0",
+                info.nLeaderElbowType.ToString(), info.dLeaderElbowOfsX.ToString(inv), info.dLeaderElbowOfsY.ToString(inv),
+                info.dLeaderLavelOfsX.ToString(inv), info.dLeaderLavelOfsY.ToString(inv), info.nLeaderTextDir.ToString(),
+            };
+            bool bSaveProject = bProject && doc != null && !string.IsNullOrEmpty(doc.PathName) && !string.IsNullOrEmpty(m_sProjectFile);
+            if (bSaveProject && m_xmlProject == null)
+            {
+                m_xmlProject = new XDocument(new XElement("SteelSystemCommon"));
+            }
+            for (int i = 0; i < values.Length; i++)
+            {
+                SetValue(m_xml, sSection, sKey + m_detailTagKeys[i], values[i]);
+                if (bSaveProject)
+                {
+                    SetValue(m_xmlProject, sSection, sKey + m_detailTagKeys[i], values[i]);
+                }
+            }
+            m_xml.Save(Path.Combine(sPath, XmlFileName));
+            if (bSaveProject)
+            {
+                m_xmlProject.Save(m_sProjectFile);
+            }
+            return;
+        }
+
+        // 読み込み(設定がない・数値でない項目は初期値のまま)
+        info = new CreateSteelDetail.SteelCommonFuncs.DetailTagSettingInfo();
+        string[] read = new string[m_detailTagKeys.Length];
+        for (int i = 0; i < read.Length; i++)
+        {
+            read[i] = GetValue(sSection, sKey + m_detailTagKeys[i], null);
+        }
+        int nVal;
+        double dVal;
+        System.Globalization.NumberStyles num = System.Globalization.NumberStyles.Float;
+        if (read[0] != null) info.bCreate = read[0] == "1";
+        if (read[1] != null) info.sTagSymbolName = read[1];
+        if (read[2] != null) info.sTagTypeName = read[2];
+        if (int.TryParse(read[3], out nVal)) info.nLeaderBasePos = nVal;
+        if (double.TryParse(read[4], num, inv, out dVal)) info.dLeaderBaseOfsX = dVal;
+        if (double.TryParse(read[5], num, inv, out dVal)) info.dLeaderBaseOfsY = dVal;
+        if (read[6] != null) info.bLeaderDisp = read[6] == "1";
+        if (int.TryParse(read[7], out nVal)) info.nLeaderElbowType = nVal;
+        if (double.TryParse(read[8], num, inv, out dVal)) info.dLeaderElbowOfsX = dVal;
+        if (double.TryParse(read[9], num, inv, out dVal)) info.dLeaderElbowOfsY = dVal;
+        if (double.TryParse(read[10], num, inv, out dVal)) info.dLeaderLavelOfsX = dVal;
+        if (double.TryParse(read[11], num, inv, out dVal)) info.dLeaderLavelOfsY = dVal;
+        if (int.TryParse(read[12], out nVal)) info.nLeaderTextDir = nVal;
+    }
+
+    /// <summary>
+    /// 解析モデル自動接続の設定を読み書きする
+    /// </summary>
+    /// <param name="nIO">0:読み込み 1:書き込み</param>
+    /// <param name="sPath">設定XMLのあるフォルダ</param>
+    /// <param name="bConnect">[in/out]接続対象(本柱,間柱,大梁,小梁,ブレース,大梁⇒小梁)</param>
+    /// <param name="dAlw">[in/out]許容値(mm)。水平 本柱,小梁,ブレース／垂直 本柱,小梁,ブレース／未接続判定／ブレーススナップ／
+    /// 梁同方向角度(度)／水平 間柱,大梁／垂直 間柱,大梁／梁柱頭スナップ の順</param>
+    /// <param name="bAutoDetect">[in/out]接続前に解析モデルを再作成する場合true</param>
+    /// <param name="doc">ドキュメント(保存済みの場合はプロジェクト毎の設定を使う)</param>
+    /// <param name="bProject">プロジェクト毎の設定を使う場合true</param>
+    /// <param name="logOut">設定値を出力するログ(null可)</param>
+    public void ParamToolAutoConnectIO(int nIO, string sPath, ref bool[] bConnect, ref double[] dAlw, ref bool bAutoDetect,
+        Autodesk.Revit.DB.Document doc, bool bProject = true, RvCommon.RvLogOut logOut = null)
+    {
+        bool bUseProject = bProject && doc != null && !string.IsNullOrEmpty(doc.PathName);
+        if (bUseProject)
+        {
+            LoadProjectXml(doc.PathName);
+        }
+        if (nIO == 1)
+        {
+            SaveParam(sPath, ParamKey.TOOL_AUTOCONNECT_TARGET, string.Join(",", Array.ConvertAll(bConnect, b => b ? "1" : "0")), bUseProject, null);
+            SaveParam(sPath, ParamKey.TOOL_AUTOCONNECT_ALW, string.Join(",", Array.ConvertAll(dAlw, d => d.ToString(System.Globalization.CultureInfo.InvariantCulture))), bUseProject, null);
+            SaveParam(sPath, ParamKey.TOOL_AUTOCONNECT_RESET, bAutoDetect ? "1" : "0", bUseProject, null);
+        }
+        else
+        {
+            // 初期値の後に設定値を読む(数値でない項目は初期値のまま)
+            string[] sDefFlags = ParamKey.TOOL_AUTOCONNECT_TARGET.Default.Split(',');
+            string[] sDefAlw = ParamKey.TOOL_AUTOCONNECT_ALW.Default.Split(',');
+            string[] sFlags = GetParamValue(ParamKey.TOOL_AUTOCONNECT_TARGET).Split(',');
+            string[] sAlw = GetParamValue(ParamKey.TOOL_AUTOCONNECT_ALW).Split(',');
+            bConnect = new bool[sDefFlags.Length];
+            dAlw = new double[sDefAlw.Length];
+            for (int i = 0; i < bConnect.Length; i++)
+            {
+                bConnect[i] = (i < sFlags.Length ? sFlags[i] : sDefFlags[i]).Trim() == "1";
+            }
+            for (int i = 0; i < dAlw.Length; i++)
+            {
+                if (i >= sAlw.Length || !double.TryParse(sAlw[i], System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out dAlw[i]))
+                {
+                    dAlw[i] = double.Parse(sDefAlw[i], System.Globalization.CultureInfo.InvariantCulture);
+                }
+            }
+            bAutoDetect = GetParamValue(ParamKey.TOOL_AUTOCONNECT_RESET).Trim() == "1";
+        }
+        if (logOut != null)
+        {
+            logOut.Trace(logOut.OutLevel, 0, "{0},{1}", ParamKey.TOOL_AUTOCONNECT_TARGET, string.Join(",", Array.ConvertAll(bConnect, b => b ? "1" : "0")));
+            logOut.Trace(logOut.OutLevel, 0, "{0},{1}", ParamKey.TOOL_AUTOCONNECT_ALW, string.Join(",", Array.ConvertAll(dAlw, d => d.ToString(System.Globalization.CultureInfo.InvariantCulture))));
+            logOut.Trace(logOut.OutLevel, 0, "{0},{1}", ParamKey.TOOL_AUTOCONNECT_RESET, bAutoDetect ? "1" : "0");
+        }
+    }
+
+    /// <summary>
+    /// 解析線チェックの設定を読み書きする
+    /// </summary>
+    /// <param name="nIO">0:読み込み(設定がない場合は引数の値のまま) 1:書き込み</param>
+    /// <param name="sPath">設定XMLのあるフォルダ</param>
+    /// <param name="dAlw">[in/out]接続判定許容値(mm)</param>
+    /// <param name="bCheckBoth">[in/out]両端部未接続の部材を表示する場合true</param>
+    /// <param name="bCheckSide">[in/out]片端部未接続の部材を表示する場合true</param>
+    public void ParamToolConnectChkIO(int nIO, string sPath, ref double dAlw, ref bool bCheckBoth, ref bool bCheckSide)
+    {
+        if (nIO == 1)
+        {
+            SaveParam(sPath, ParamKey.TOOL_CONNECTCHK, string.Format(System.Globalization.CultureInfo.InvariantCulture, "{0},{1},{2}",
+                dAlw, bCheckBoth ? 1 : 0, bCheckSide ? 1 : 0), false, null);
+            return;
+        }
+        string[] read = GetParamValue(ParamKey.TOOL_CONNECTCHK).Split(',');
+        double dVal;
+        if (read.Length == 3 && double.TryParse(read[0], System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out dVal))
+        {
+            dAlw = dVal;
+            bCheckBoth = read[1].Trim() == "1";
+            bCheckSide = read[2].Trim() == "1";
+        }
     }
 }

@@ -2,7 +2,9 @@
 // ファミリタイプとトランザクション用の RvCommonFuncs ヘルパー。ファミリ名・タイプ名によるファミリタイプ検索、
 // トランザクションが警告を報告する失敗ハンドラ、ファミリ編集に渡すパラメータ記述
 // (ParamInfo, ParamValue)。
+using System.IO;
 using System.Linq;
+using System.Text.RegularExpressions;
 using Autodesk.Revit.DB;
 
 namespace RvCommon
@@ -49,6 +51,36 @@ namespace RvCommon
         }
 
         /// <summary>
+        /// ファミリファイルをまとめてロードする(ロード済みのファミリはそのまま)
+        /// </summary>
+        /// <param name="doc">ドキュメント</param>
+        /// <param name="familysPath">ファミリファイル(*.rfa)のパス</param>
+        /// <param name="owner">メッセージの親ウィンドウ</param>
+        /// <returns>true:成功, false:ロードできないファイルがあった(何もロードしない)</returns>
+        public static bool LoadFamily(Document doc, string[] familysPath, System.Windows.Forms.IWin32Window owner)
+        {
+            using (Transaction trans = new Transaction(doc, "ファミリロード"))
+            {
+                trans.Start();
+                foreach (string sPath in familysPath)
+                {
+                    try
+                    {
+                        doc.LoadFamily(sPath);
+                    }
+                    catch (System.Exception ex)
+                    {
+                        trans.RollBack();
+                        RvMessageBox.Error("ファミリをロードできませんでした。\n" + sPath + "\n" + ex.Message, owner);
+                        return false;
+                    }
+                }
+                trans.Commit();
+            }
+            return true;
+        }
+
+        /// <summary>
         /// トランザクションの失敗を、<paramref name="logOut"/> に <paramref name="sLogPrefix"/> 付きで
         /// ログ出力する RvFailureHandler 経由で報告させ、そのハンドラを返す
         /// </summary>
@@ -67,6 +99,27 @@ namespace RvCommon
             RvFailureHandler handler = trans.GetFailureHandlingOptions().GetFailuresPreprocessor() as RvFailureHandler;
             sLogPrefix = handler == null ? null : handler.LogOutPrefix;
             return handler == null ? null : handler.LogOutClass;
+        }
+
+        /// <summary>
+        /// ファイルを保存した際にできるバックアップファイル(名前.0001.rfa など)を削除する
+        /// </summary>
+        /// <param name="sFile">保存したファイル</param>
+        public static void RemoveOldFiles(string sFile)
+        {
+            string sDir = Path.GetDirectoryName(sFile);
+            string sName = Path.GetFileNameWithoutExtension(sFile);
+            string sExt = Path.GetExtension(sFile);
+            Regex backup = new Regex(
+                "^" + Regex.Escape(sName) + @"\.\d{4}" + Regex.Escape(sExt) + "$",
+                RegexOptions.IgnoreCase);
+            foreach (string sOld in Directory.GetFiles(sDir))
+            {
+                if (backup.IsMatch(Path.GetFileName(sOld)))
+                {
+                    File.Delete(sOld);
+                }
+            }
         }
     }
 }

@@ -295,6 +295,9 @@ namespace Autodesk.Revit.DB
 
         internal Solid(List<Face> faces) { m_faces = faces; }
 
+        /// <summary>Stand-in: the material the solid was made with (SolidOptions), or InvalidElementId.</summary>
+        internal ElementId MaterialId { get; set; } = ElementId.InvalidElementId;
+
         internal List<Face> FaceList { get { return m_faces; } }
 
         public FaceArray Faces { get { return new FaceArray(new List<Face>(m_faces)); } }
@@ -357,7 +360,7 @@ namespace Autodesk.Revit.DB
 
         internal override GeometryObject TransformedBy(Transform transform)
         {
-            return new Solid(m_faces.ConvertAll(f => f.TransformedFace(transform)));
+            return new Solid(m_faces.ConvertAll(f => f.TransformedFace(transform))) { MaterialId = MaterialId };
         }
     }
 
