@@ -3,8 +3,8 @@
 // OK, Yes or the dialog's Cancel; --check TEXT ticks the check box of that name or text in the
 // dialogs. Prints each Result and message.
 //
-// Picks come from --pick ID[,ID...] (one pick each, in order); the document's elements are printed
-// when it opens.
+// Picks come from --pick ID[,ID...] (one pick each, in order), or --pick ID@X,Y,Z for an element
+// picked at a point (mm); the document's elements are printed when it opens.
 //
 //   RevitHost.exe [--addin PATH] [--sfx-home DIR] [--answer ok|yes|no|cancel]... [--check TEXT]... [--pick IDS]... [BUTTON]...
 using System;
@@ -29,14 +29,14 @@ namespace RevitHost
             Queue<DialogResult> answers = new Queue<DialogResult>();
             List<string> buttons = new List<string>();
             List<string> checks = new List<string>();
-            List<ElementId[]> picks = new List<ElementId[]>();
+            List<string> picks = new List<string>();
             for (int i = 0; i < args.Length; i++)
             {
                 switch (args[i])
                 {
                     case "--addin": addIn = Path.GetFullPath(args[++i]); break;
                     case "--sfx-home": sfxHome = Path.GetFullPath(args[++i]); break;
-                    case "--pick": picks.Add(args[++i].Split(',').Select(id => new ElementId(long.Parse(id))).ToArray()); break;
+                    case "--pick": picks.Add(args[++i]); break;
                     case "--answer": answers.Enqueue((DialogResult)Enum.Parse(typeof(DialogResult), args[++i], true)); break;
                     case "--check": checks.Add(args[++i]); break;
                     default: buttons.Add(args[i]); break;
@@ -57,9 +57,18 @@ namespace RevitHost
             {
                 Console.WriteLine("Element " + element.Id + " " + element.GetType().Name + " \"" + element.Name + "\"");
             }
-            foreach (ElementId[] pick in picks)
+            foreach (string pick in picks)
             {
-                session.UIApplication.ActiveUIDocument.Selection.QueuePick(pick);
+                string[] at = pick.Split('@');
+                if (at.Length == 2)
+                {
+                    double[] mm = at[1].Split(',').Select(double.Parse).ToArray();
+                    session.UIApplication.ActiveUIDocument.Selection.QueuePick(new ElementId(long.Parse(at[0])), new XYZ(mm[0], mm[1], mm[2]) / 304.8);
+                }
+                else
+                {
+                    session.UIApplication.ActiveUIDocument.Selection.QueuePick(pick.Split(',').Select(id => new ElementId(long.Parse(id))).ToArray());
+                }
             }
             foreach (string name in buttons)
             {

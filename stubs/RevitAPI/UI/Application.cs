@@ -309,6 +309,12 @@ namespace Autodesk.Revit.UI.Selection
             m_picks.Enqueue(elementIds.Select(id => new Reference(m_document.GetElement(id) ?? throw new ArgumentException("No element " + id + " in the document.", "elementIds"))).ToList());
         }
 
+        /// <summary>host: the person picks the element at the point (model coordinates, feet).</summary>
+        public void QueuePick(ElementId elementId, XYZ point)
+        {
+            m_picks.Enqueue(new List<Reference> { new Reference(m_document.GetElement(elementId) ?? throw new ArgumentException("No element " + elementId + " in the document.", "elementId")) { GlobalPoint = point } });
+        }
+
         /// <summary>host: the picks not yet taken.</summary>
         public int QueuedPickCount { get { return m_picks.Count; } }
 

@@ -15,6 +15,6 @@ namespace Autodesk.Revit.DB
         public ElementId ElementId { get; private set; }
 
         /// <summary>The picked point, in model coordinates (null when not picked).</summary>
-        public XYZ GlobalPoint { get; private set; }
+        public XYZ GlobalPoint { get; internal set; }
     }
 }

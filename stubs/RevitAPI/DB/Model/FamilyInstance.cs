@@ -129,7 +129,8 @@ namespace Autodesk.Revit.DB
         {
             FamilySymbol symbol = Symbol;
             GeometryElement symbolGeometry = symbol == null ? null : symbol.get_Geometry(options);
-            if (symbolGeometry == null) return null;
+            // A type given no geometry gives its instances none (an instance always has geometry).
+            if (symbolGeometry == null) return new GeometryObject[0];
             return new GeometryObject[] { new GeometryInstance(symbolGeometry, GetTransform()) };
         }
 
