@@ -18,6 +18,6 @@ namespace Autodesk.Revit.DB
         internal GeometryObject Target { get; set; }
 
         /// <summary>The picked point, in model coordinates (null when not picked).</summary>
-        public XYZ GlobalPoint { get; private set; }
+        public XYZ GlobalPoint { get; internal set; }
     }
 }
