@@ -90,6 +90,22 @@ namespace CreateSteelDetail
         }
 
         /// <summary>
+        /// 継手数(ファミリパラメータ)を取得する
+        /// </summary>
+        /// <param name="nCount">[out]継手数</param>
+        /// <returns>0:失敗(継手数のパラメータがない) 1:成功</returns>
+        public int GetParamJointCount(out int nCount)
+        {
+            nCount = SteelCommonFuncs.GetParamJointCount(this);
+            if (nCount < 0)
+            {
+                nCount = 0;
+                return 0;
+            }
+            return 1;
+        }
+
+        /// <summary>
         /// 継手の有無と継手位置(継手数・始端/終端の継手距離のパラメータから)を取得する
         /// </summary>
         /// <param name="nJntNum">[out]継手数</param>

@@ -394,11 +394,11 @@ namespace CreateSteelDetail
         }
 
         /// <summary>
-        /// 梁の継手数(ファミリパラメータ)を取得する
+        /// 梁・ブレースの継手数(ファミリパラメータ)を取得する
         /// </summary>
-        /// <param name="girder">梁</param>
+        /// <param name="girder">梁・ブレース</param>
         /// <returns>継手数(取得できない場合-1)</returns>
-        public static int GetParamJointCount(SteelGirder girder)
+        public static int GetParamJointCount(RvSteel.RvSteel girder)
         {
             Parameter param = SteelDefine.Instance.GetParameter(girder, SteelDefine.ParamKey.JOINT_COUNT, 0);
             if (param == null)

@@ -346,6 +346,24 @@ public class SteelDefine
             return ModelType == ModelType.Brace;
         }
 
+        /// <summary>角形鋼管の場合true</summary>
+        public bool IsSecBOX()
+        {
+            return FamilyKind.ToString().EndsWith("Box");
+        }
+
+        /// <summary>鋼管の場合true</summary>
+        public bool IsSecPipe()
+        {
+            return FamilyKind.ToString().EndsWith("Pipe");
+        }
+
+        /// <summary>山形鋼の場合true</summary>
+        public bool IsSecL()
+        {
+            return FamilyKind.ToString().Contains("Angle");
+        }
+
         /// <summary>断面が左右非対称(ミラーすると始終端が逆になる)の場合true</summary>
         public bool IsSideDepend()
         {

@@ -8,6 +8,7 @@ using Autodesk.Revit.DB.Structure;
 using Autodesk.Revit.Attributes;
 using Autodesk.Revit.DB.ExtensibleStorage;
 using RvA = Autodesk.Revit.UI;
+using static CreateSteelDetail.SteelCommonConst;
 
 
 namespace CreateSteelDetail

@@ -555,7 +555,7 @@ namespace CreateSteelDetail
                             //梁Vector Cross 実線の梁Vector 方向のLineでIntersect
                             XYZ planeVector = ProjectingLine.Direction.CrossProduct(Z);
                             XYZ planeOrigin = ProjectingLine.Origin;
-                            XYZ lineVector = RvGeomFuncs.AlwVec;
+                            double lineVector = RvGeomFuncs.AlwVec;
 
                             XYZ IsectPos = RvGeomFuncs.GetPlaneLineIntersect(planeVector, planeOrigin, MaruemGirderLine, lineVector);
                             if (IsectPos != null)
@@ -589,7 +589,7 @@ namespace CreateSteelDetail
                     //独立したコントロール梁同士の場合はIntersect
                     XYZ planeVector = ProjectingLine.Direction;
                     XYZ planeOrigin = nodeXYZ;
-                    XYZ lineVector = RvGeomFuncs.AlwVec;
+                    double lineVector = RvGeomFuncs.AlwVec;
 
                     XYZ IsectPos = RvGeomFuncs.GetPlaneLineIntersect(planeVector, planeOrigin, ProjectingLine, lineVector);
                     if (IsectPos != null)

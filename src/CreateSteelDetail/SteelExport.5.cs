@@ -149,7 +149,7 @@ namespace CreateSteelDetail
             // 始端条件・終端条件
             string joinJoinI = KIND_CONDITION_CLI.PIN_2.ToString();
             string joinJoinJ = KIND_CONDITION_CLI.PIN_2.ToString();
-            var resultZ = stBrace.GetAnalyticalRelease(out var reI, out var reJ);
+            var resultZ = stBrace.GetAnalyticalRelease(out ARDB2.ReleaseType reI, out ARDB2.ReleaseType reJ);
 
             if (!resultZ)
             {

@@ -82,7 +82,7 @@ namespace CreateSteelDetail
                 SecGirderKey outKey;
                 // The beam log header is passed so that a failed lookup is reported against beam
                 // export.
-                m_nResult = GetSecInfoBase(girder.FamilyInstance, SteelExport.SteelLogOut.HeaderExportBeam, out outKey, out fugo);
+                m_nResult = GetSecInfoBase(girder.FamilyInstance, SteelLogOut.HeaderExportBeam, out outKey, out fugo);
                 if (m_nResult < 0) return m_nResult;
 
                 floor = outKey.floor;
@@ -150,7 +150,7 @@ namespace CreateSteelDetail
 
                 // The brace log header is passed so that a failed lookup is reported against brace
                 // export.
-                m_nResult  = GetSecInfoBase(brace.FamilyInstance, SteelExport.SteelLogOut.HeaderExportBrace, out outKey, out fugo);
+                m_nResult  = GetSecInfoBase(brace.FamilyInstance, SteelLogOut.HeaderExportBrace, out outKey, out fugo);
                 if (m_nResult < 0) return m_nResult;
 
                 floor = outKey.floor;

@@ -149,5 +149,109 @@ namespace CreateSteelDetail
                 return found;
             }
         }
+
+        /// <summary>
+        /// 出力済みの節点のうち、点と同じ位置(解析の許容値内)の節点を探す
+        /// </summary>
+        /// <param name="point">点(mm)</param>
+        /// <param name="level">レベル(指定した場合はこのレベルの節点に限る)</param>
+        /// <returns>節点(ない場合null)</returns>
+        private NodeInfo GetMatchNodeInfo(XYZ point, Level level)
+        {
+            foreach (NodeInfo node in m_NodeInfos.Values)
+            {
+                if (RvGeomFuncs.IsEqualXYZ(node.m_Point, point, RvGeomFuncs.AlwAnalysis) &&
+                    (level == null || (node.m_Level != null && node.m_Level.Id == level.Id)))
+                {
+                    return node;
+                }
+            }
+            return null;
+        }
+
+        /// <summary>
+        /// 通り芯とレベルの交点に丸めた節点を探し、なければ作成する
+        /// </summary>
+        /// <param name="point">部材端部の点(mm)</param>
+        /// <param name="bGrid">通り芯の丸めの許容値で交点を探す場合true</param>
+        /// <param name="bScan">交点がない場合に、丸めの許容値内の出力済みの節点を探す場合true(柱に取り付く端部)</param>
+        /// <param name="bCreate">交点に節点がない場合に作成する場合true</param>
+        /// <param name="bNear">丸めの許容値外でも最も近い交点を使う場合true</param>
+        /// <param name="scanXYZ">探す位置(mm。階優先の場合はレベルの高さ)</param>
+        /// <param name="level">レベル(指定した場合はこのレベルの交点に限る)</param>
+        /// <returns>節点(見つからない場合は節点番号が負)</returns>
+        private NodeInfo FindGridNodeEx(XYZ point, bool bGrid, bool bScan, bool bCreate, bool bNear, XYZ scanXYZ, Level level)
+        {
+            CoordId coord;
+            CrossNode cross = m_CrossNodeMgr.FindNode(scanXYZ, out coord, bGrid, m_dKaiMarumeAlw, true, bNear, null, level);
+            if (cross != null)
+            {
+                if (cross.NodeId >= 0 && m_NodeInfos.ContainsKey(cross.NodeId))
+                {
+                    return m_NodeInfos[cross.NodeId];
+                }
+                if (coord.m_Id >= 0 && m_NodeInfos.ContainsKey(coord.m_Id))
+                {
+                    return m_NodeInfos[coord.m_Id];
+                }
+                if (bCreate)
+                {
+                    NodeInfo node = AddStbNode(cross.XYZ, KIND_NODE_CLI.NORMAL, cross.XGrid, cross.YGrid, cross.Level, cross.NGrids);
+                    cross.NodeId = node.m_NodeId;
+                    cross.AddRoundPoint(scanXYZ, node.m_NodeId, RvGeomFuncs.AlwPnt);
+                    return node;
+                }
+            }
+            if (bScan)
+            {
+                foreach (NodeInfo node in m_NodeInfos.Values)
+                {
+                    if (Math.Abs(node.m_Point.X - point.X) <= m_dTouriMarumeAlw && Math.Abs(node.m_Point.Y - point.Y) <= m_dTouriMarumeAlw &&
+                        Math.Abs(node.m_Point.Z - scanXYZ.Z) <= m_dKaiMarumeAlw)
+                    {
+                        return node;
+                    }
+                }
+            }
+            return new NodeInfo();
+        }
+
+        /// <summary>
+        /// ブレース端部の節点を探し、なければ作成する。出力済みの節点、梁・柱の上の節点、通り芯交点の節点の順に探す
+        /// </summary>
+        /// <param name="brace">ブレース</param>
+        /// <param name="kbc">ブレースの種類</param>
+        /// <param name="point">端部の点(mm)</param>
+        /// <param name="level">ブレースのレベル</param>
+        /// <returns>節点番号(負の場合は失敗)</returns>
+        private int FindBraceNode(SteelBrace brace, KIND_BRACE_CLI kbc, XYZ point, Level level)
+        {
+            NodeInfo node = GetMatchNodeInfo(point, null);
+            if (node != null)
+            {
+                return node.m_NodeId;
+            }
+            RvGrid xGrid = null;
+            RvGrid yGrid = null;
+            HashSet<RvGrid> nGrids = new HashSet<RvGrid>();
+            ElementId onId = FindGirderLine(point, true);
+            if (onId != null)
+            {
+                GetNearGrids(point, ref xGrid, ref yGrid, ref nGrids, true, m_girderDic[onId].m_SE[0].m_NodeInfo, m_girderDic[onId].m_SE[1].m_NodeInfo);
+                return AddStbNode(point, KIND_NODE_CLI.ON_BEAM, xGrid, yGrid, level, nGrids, m_girderDic[onId].m_StbId).m_NodeId;
+            }
+            onId = FindColumnLine(point, true);
+            if (onId != null)
+            {
+                GetNearGrids(point, ref xGrid, ref yGrid, ref nGrids, true, m_columnDic[onId].m_SE[0].m_NodeInfo, m_columnDic[onId].m_SE[1].m_NodeInfo);
+                return AddStbNode(point, KIND_NODE_CLI.ON_COLUMN, xGrid, yGrid, kbc == KIND_BRACE_CLI.HORIZONTAL_2 ? level : null, nGrids, m_columnDic[onId].m_StbId).m_NodeId;
+            }
+            node = FindGridNodeEx(point, true, false, true, false, point, null);
+            if (node.m_NodeId >= 0)
+            {
+                return node.m_NodeId;
+            }
+            return AddStbNodeKindOther(point, kbc == KIND_BRACE_CLI.HORIZONTAL_2 ? level : null).m_NodeId;
+        }
     }
 }

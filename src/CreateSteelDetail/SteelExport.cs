@@ -160,7 +160,7 @@ namespace CreateSteelDetail
                 "すけるTON連携ファイル(*.csd)|*.csd",
                 sWritePath, true);
 
-            if (saveDialog.ShowDialog() != System.Windows.Forms.DialogResult.OK)
+            if (saveDialog.ShowDialog() != (int)System.Windows.Forms.DialogResult.OK)
             {
                 RvMessageBox.Error("処理を中止します。");
                 return Autodesk.Revit.UI.Result.Cancelled;
@@ -835,8 +835,8 @@ namespace CreateSteelDetail
                 // has a joint.
                 if (ImportProcessMode == SteelImport.enProcessMode.SingleCreatePanelZone)
                 {
-                    PositionInfo posinfo0 = girderInfo.m_SE[0];
-                    PositionInfo posinfo1 = girderInfo.m_SE[1];
+                    GirderInfo.SEPoint posinfo0 = girderInfo.m_SE[0];
+                    GirderInfo.SEPoint posinfo1 = girderInfo.m_SE[1];
                     Level level0 = null, level1 = null;
 
                     if (posinfo0.m_JointForPanelZone != null)
@@ -929,7 +929,7 @@ namespace CreateSteelDetail
                             bExit = true;
                             nNum++;
                             sName = "**" + nNum.ToString();
-                            FilteredElementCollector collector = wkLevelMgr.GetName(sName);
+                            Level collector = wkLevelMgr.GetName(sName);
                             if (collector == null)
                             {
                                 bExit = false;

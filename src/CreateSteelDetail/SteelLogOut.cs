@@ -52,6 +52,12 @@ namespace CreateSteelDetail
         public static readonly string HeaderExportBeam = "[梁]";
         /// <summary>梁の編集(ウェブ出幅・端部の後退)の見出し</summary>
         public static readonly string HeaderEditBeam = "[梁編集]";
+        /// <summary>柱の出力の見出し</summary>
+        public static readonly string HeaderExportColm = "[柱]";
+        /// <summary>ブレースの出力の見出し</summary>
+        public static readonly string HeaderExportBrace = "[ブレース]";
+        /// <summary>ブレース補正の見出し</summary>
+        public static readonly string HeaderAdjustBrace = "[ブレース補正]";
         /// <summary>その他の処理の見出し</summary>
         public static readonly string HeaderEtc = "[その他]";
 

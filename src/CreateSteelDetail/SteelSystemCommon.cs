@@ -191,6 +191,13 @@ public class SteelSystemCommon
         public static readonly ParamKey BPL_CONFLEADER_ELBY = new ParamKey("BPL_CONFLEADER_ELBY", SectionName.DetailSpec, "300");    //!< BPL確認用タグの引出線の折点Y(mm)
         public static readonly ParamKey BPL_CONFLEADER_TEXTX = new ParamKey("BPL_CONFLEADER_TEXTX", SectionName.DetailSpec, "100");  //!< BPL確認用タグの文字位置X(mm)
         public static readonly ParamKey BPL_CONFLEADER_TEXTY = new ParamKey("BPL_CONFLEADER_TEXTY", SectionName.DetailSpec, "0");    //!< BPL確認用タグの文字位置Y(mm)
+        // 連携データの出力
+        public static readonly ParamKey TOURI_MARUME_ALW = new ParamKey("TOURI_MARUME_ALW", SectionName.ExportSpec, "100");   //!< 通り芯の丸めの許容値(mm)
+        public static readonly ParamKey KAI_MARUME_ALW = new ParamKey("KAI_MARUME_ALW", SectionName.ExportSpec, "100");       //!< レベルの丸めの許容値(mm)
+        public static readonly ParamKey POST_ONBEAM_ALW = new ParamKey("POST_ONBEAM_ALW", SectionName.ExportSpec, "1");       //!< 間柱が梁上にあるとみなす距離(mm)
+        public static readonly ParamKey CSD_EXT_DESCRIPTION = new ParamKey("CSD_EXT_DESCRIPTION", SectionName.ExportSpec, ""); //!< 連携データの拡張の説明
+        public static readonly ParamKey STB_EXT_DESCRIPTION = new ParamKey("STB_EXT_DESCRIPTION", SectionName.ExportSpec, ""); //!< ST-Bridgeの拡張の説明(連携データの説明がない場合)
+
         // 解析モデルのツール(ParamToolAutoConnectIO・ParamToolConnectChkIO・解析 端部設定)。値はカンマ区切り
         public static readonly ParamKey TOOL_AUTOCONNECT_TARGET = new ParamKey("TOOL_AUTOCONNECT_TARGET", SectionName.ToolSpec, "1,1,1,1,1,0");   //!< 自動接続の対象(本柱,間柱,大梁,小梁,ブレース,大梁⇒小梁)
         public static readonly ParamKey TOOL_AUTOCONNECT_ALW = new ParamKey("TOOL_AUTOCONNECT_ALW", SectionName.ToolSpec,

@@ -2,7 +2,8 @@
 // uses to build an ST-Bridge model (common information, nodes, members, stories, axes). Each adds
 // the ST-Bridge element of the same name with its attributes and returns the new id (-1 when the
 // arguments cannot make one). A length of double.MinValue and a null text mean "not given" and
-// leave the attribute out.
+// leave the attribute out. Kinds given as names of this library's enums are written as ST-Bridge's values
+// (see StbValue).
 using System.Collections.Generic;
 using System.Linq;
 using System.Xml.Linq;
@@ -115,7 +116,7 @@ namespace CalStbCLI
             if (!NodesExist(idNodeBottom, idNodeTop)) return -1;
             return AddWithId(ListElement(ListElement(Model, "StbMembers"), listName), element,
                 ("name", memberName), ("id_node_bottom", idNodeBottom), ("id_node_top", idNodeTop), ("rotate", rotate),
-                ("id_section", idSection), ("kind_structure", kindStructure), ("offset_X", offsetX), ("offset_Y", offsetY),
+                ("id_section", idSection), ("kind_structure", StbValue(kindStructure)), ("offset_X", offsetX), ("offset_Y", offsetY),
                 ("offset_bottom_X", offsetBottomX), ("offset_bottom_Y", offsetBottomY), ("offset_bottom_Z", offsetBottomZ),
                 ("offset_top_X", offsetTopX), ("offset_top_Y", offsetTopY), ("offset_top_Z", offsetTopZ),
                 ("scale_top_Y", scaleTopY), ("scale_top_Z", scaleTopZ), ("scale_bottom_Y", scaleBottomY), ("scale_bottom_Z", scaleBottomZ),
@@ -170,7 +171,7 @@ namespace CalStbCLI
             if (!NodesExist(idNodeStart, idNodeEnd)) return -1;
             return AddWithId(ListElement(ListElement(Model, "StbMembers"), listName), element,
                 ("name", memberName), ("id_node_start", idNodeStart), ("id_node_end", idNodeEnd), ("rotate", rotate),
-                ("id_section", idSection), ("kind_structure", kindStructure), ("isFoundation", isFoundation),
+                ("id_section", idSection), ("kind_structure", StbValue(kindStructure)), ("isFoundation", isFoundation),
                 ("offset", offset), ("level", level),
                 ("offset_start_X", offsetStartX), ("offset_start_Y", offsetStartY), ("offset_start_Z", offsetStartZ),
                 ("offset_end_X", offsetEndX), ("offset_end_Y", offsetEndY), ("offset_end_Z", offsetEndZ),
@@ -194,7 +195,7 @@ namespace CalStbCLI
             if (!NodesExist(idNodeStart, idNodeEnd)) return -1;
             return AddWithId(ListElement(ListElement(Model, "StbMembers"), "StbBraces"), "StbBrace",
                 ("name", name), ("id_node_start", idNodeStart), ("id_node_end", idNodeEnd), ("rotate", rotate),
-                ("id_section", idSection), ("kind_structure", kindStructure),
+                ("id_section", idSection), ("kind_structure", StbValue(kindStructure)),
                 ("condition_start", conditionStart), ("condition_end", conditionEnd), ("kind_brace", kindBrace),
                 ("joint_start", jointStart), ("joint_end", jointEnd), ("joint_id_start", jointIdStart), ("joint_id_end", jointIdEnd),
                 ("offset_start_X", offsetStartX), ("offset_start_Y", offsetStartY), ("offset_start_Z", offsetStartZ),

@@ -32,7 +32,7 @@ namespace Autodesk.Revit.DB
             }
         }
 
-        internal double GetLength() { return Math.Sqrt(X * X + Y * Y + Z * Z); }
+        public double GetLength() { return Math.Sqrt(X * X + Y * Y + Z * Z); }
         public double DotProduct(XYZ source) { return X * source.X + Y * source.Y + Z * source.Z; }
         public XYZ CrossProduct(XYZ source)
         {
