@@ -83,6 +83,7 @@ namespace CreateSteelDetail
             pdAnalysis.AddPushButton(NewCmdButton("SetAnalysisReleaseType", RvCommonFuncs.MenuCmdSetAnalysisReleaseType, Help.TOOL_SETRELEASETYPE, Res.forRevt_Analysis_EdgeRelease_32));
             pdAnalysis.AddPushButton(NewCmdButton("SetAnalysisOption", RvCommonFuncs.MenuCmdSetAnalysisOption, Help.TOOL_SETANALYSISOPTION, Res.forRevt_Analysis_Option_32));
             PulldownButton pdAdjust = stackAnalysis[1] as PulldownButton;
+            pdAdjust.AddPushButton(NewCmdButton("ZOffsetConvertLevelOffset", RvCommonFuncs.MenuCmdZOffsetConvertLevelOffset, Help.TOOL_ZOFFSET_LEVEL, Res.forRevit_Adjust_ZtoLevel_32));
             pdAdjust.AddPushButton(NewCmdButton("YOffsetConvertElementMove", RvCommonFuncs.MenuCmdYOffsetConvertMove, Help.TOOL_YOFFSET_MOVE, Res.forRevit_Adjust_YtoMove_32));
             pdAdjust.AddPushButton(NewCmdButton("ChangeElementReferenceLevel", RvCommonFuncs.MenuCmdChangeElementReferenceLevel, Help.TOOL_AUTOLEVELCORRECT, Res.forRevit_Adjust_RefLevel_32));
             pdAdjust.AddPushButton(NewCmdButton("ColumnDiarhragmFlagOff", RvCommonFuncs.MenuCmdColumnDiarhragmFlagOff, Help.TOOL_COLMDIAOFF, Res.forRevit_Adjust_DiaDispOff_32));

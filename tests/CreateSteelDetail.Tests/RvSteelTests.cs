@@ -33,7 +33,8 @@ namespace CreateSteelDetail.Tests
             using (Transaction tr = new Transaction(doc, "girder"))
             {
                 tr.Start();
-                Level level = Level.Create(doc, 0.0);
+                // The girder's level is the floor it stands on: its end offsets are reset to 0.
+                Level level = Level.Create(doc, RvGeomFuncs.MmToFeet(3500.0));
                 Assert.True(doc.LoadFamilySymbol(m_family, "H-600x200", out FamilySymbol symbol));
 
                 var girder = new RvSteelGirder();

@@ -194,6 +194,9 @@ namespace Autodesk.Revit.DB
 
         // ---- parameters
 
+        /// <summary>Stand-in: what Revit updates when a parameter of the element has changed (nothing, unless the kind says).</summary>
+        internal virtual void OnParameterChanged(Parameter parameter) { }
+
         /// <summary>Stand-in: gives the element a built-in parameter.</summary>
         internal Parameter AddParameter(BuiltInParameter builtIn, string name, StorageType storageType, object value, ForgeTypeId spec = null, bool isReadOnly = false)
         {

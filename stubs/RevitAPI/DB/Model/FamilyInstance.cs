@@ -119,6 +119,14 @@ namespace Autodesk.Revit.DB
             }
             XYZ z = x.CrossProduct(y).Normalize();
             y = z.CrossProduct(x).Normalize();
+            // A framing member's cross-section turns about its axis by its rotation parameter.
+            Parameter bend = curve != null ? get_Parameter(BuiltInParameter.STRUCTURAL_BEND_DIR_ANGLE) : null;
+            if (bend != null && bend.AsDouble() != 0.0)
+            {
+                XYZ turned = y * Math.Cos(bend.AsDouble()) + z * Math.Sin(bend.AsDouble());
+                z = z * Math.Cos(bend.AsDouble()) - y * Math.Sin(bend.AsDouble());
+                y = turned;
+            }
             transform.BasisX = x;
             transform.BasisY = y;
             transform.BasisZ = z;
@@ -184,7 +192,7 @@ namespace Autodesk.Revit.DB
             }
             else
             {
-                instance.AddParameter(BuiltInParameter.INSTANCE_REFERENCE_LEVEL_PARAM, "参照レベル", StorageType.ElementId, level == null ? ElementId.InvalidElementId : level.Id, null, true);
+                instance.AddParameter(BuiltInParameter.INSTANCE_REFERENCE_LEVEL_PARAM, "参照レベル", StorageType.ElementId, level == null ? ElementId.InvalidElementId : level.Id);
                 instance.AddParameter(BuiltInParameter.STRUCTURAL_BEAM_END0_ELEVATION, "始端レベル オフセット", StorageType.Double, curve.GetEndPoint(0).Z - levelZ, SpecTypeId.Length);
                 instance.AddParameter(BuiltInParameter.STRUCTURAL_BEAM_END1_ELEVATION, "終端レベル オフセット", StorageType.Double, curve.GetEndPoint(1).Z - levelZ, SpecTypeId.Length);
                 instance.AddParameter(BuiltInParameter.STRUCTURAL_USAGE_PARAM, "構造用途", StorageType.Integer, (int)(structuralType == StructuralType.Brace ? StructuralInstanceUsage.Brace : StructuralInstanceUsage.Girder));
@@ -193,6 +201,14 @@ namespace Autodesk.Revit.DB
                 instance.AddParameter(BuiltInParameter.Z_JUSTIFICATION, "z 位置合わせ", StorageType.Integer, 0);
                 instance.AddParameter(BuiltInParameter.Y_OFFSET_VALUE, "y オフセット値", StorageType.Double, 0.0, SpecTypeId.Length);
                 instance.AddParameter(BuiltInParameter.Z_OFFSET_VALUE, "z オフセット値", StorageType.Double, 0.0, SpecTypeId.Length);
+                instance.AddParameter(BuiltInParameter.START_Y_JUSTIFICATION, "始端 y 位置合わせ", StorageType.Integer, 2);
+                instance.AddParameter(BuiltInParameter.START_Z_JUSTIFICATION, "始端 z 位置合わせ", StorageType.Integer, 0);
+                instance.AddParameter(BuiltInParameter.START_Y_OFFSET_VALUE, "始端 y オフセット値", StorageType.Double, 0.0, SpecTypeId.Length);
+                instance.AddParameter(BuiltInParameter.START_Z_OFFSET_VALUE, "始端 z オフセット値", StorageType.Double, 0.0, SpecTypeId.Length);
+                instance.AddParameter(BuiltInParameter.END_Y_JUSTIFICATION, "終端 y 位置合わせ", StorageType.Integer, 2);
+                instance.AddParameter(BuiltInParameter.END_Z_JUSTIFICATION, "終端 z 位置合わせ", StorageType.Integer, 0);
+                instance.AddParameter(BuiltInParameter.END_Y_OFFSET_VALUE, "終端 y オフセット値", StorageType.Double, 0.0, SpecTypeId.Length);
+                instance.AddParameter(BuiltInParameter.END_Z_OFFSET_VALUE, "終端 z オフセット値", StorageType.Double, 0.0, SpecTypeId.Length);
                 instance.AddParameter(BuiltInParameter.START_JOIN_CUTBACK, "始端結合カットバック", StorageType.Double, 0.0, SpecTypeId.Length);
                 instance.AddParameter(BuiltInParameter.END_JOIN_CUTBACK, "終端結合カットバック", StorageType.Double, 0.0, SpecTypeId.Length);
                 instance.AddParameter(BuiltInParameter.START_EXTENSION, "始端延長", StorageType.Double, 0.0, SpecTypeId.Length);

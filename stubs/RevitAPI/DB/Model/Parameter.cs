@@ -236,6 +236,7 @@ namespace Autodesk.Revit.DB
             }
             m_value = Normalise(value);
             HasValue = true;
+            if (Element != null && Element.IsValidObject) Element.OnParameterChanged(this);
             return true;
         }
 

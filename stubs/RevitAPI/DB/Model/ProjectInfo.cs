@@ -84,13 +84,33 @@ namespace Autodesk.Revit.DB
         internal void AddProjectInformation() { m_projectInfo = AddElement(new ProjectInfo(this)); }
 
         /// <summary>Writes the document to its file. The stand-in does not write Revit's format: the file is
-        /// kept as it is (made empty when missing) and stamped with the time of the save.</summary>
+        /// kept as it is (made empty when missing) and stamped with the time of the save. As Revit does, the
+        /// file as it was is kept as a backup (name.0001.rfa ...), up to MaximumBackups.</summary>
         public void Save(SaveOptions options)
         {
             if (string.IsNullOrEmpty(PathName)) throw new Autodesk.Revit.Exceptions.InvalidOperationException("The document has never been saved: use SaveAs.");
             if (IsModifiable) throw new Autodesk.Revit.Exceptions.InvalidOperationException("The document has an open transaction.");
-            if (!File.Exists(PathName)) File.WriteAllBytes(PathName, new byte[0]);
+            if (File.Exists(PathName)) KeepBackup(options.MaximumBackups);
+            else File.WriteAllBytes(PathName, new byte[0]);
             File.SetLastWriteTime(PathName, DateTime.Now);
+        }
+
+        private void KeepBackup(int maximumBackups)
+        {
+            string dir = Path.GetDirectoryName(PathName), name = Path.GetFileNameWithoutExtension(PathName), ext = Path.GetExtension(PathName);
+            List<int> numbers = new List<int>();
+            foreach (string file in Directory.GetFiles(dir, name + ".????" + ext))
+            {
+                int n;
+                if (int.TryParse(Path.GetFileNameWithoutExtension(file).Substring(name.Length + 1), out n)) numbers.Add(n);
+            }
+            numbers.Sort();
+            numbers.Add(numbers.Count == 0 ? 1 : numbers[numbers.Count - 1] + 1);
+            File.Copy(PathName, Path.Combine(dir, string.Format("{0}.{1:0000}{2}", name, numbers[numbers.Count - 1], ext)));
+            for (int i = 0; i < numbers.Count - Math.Max(1, maximumBackups); i++)
+            {
+                File.Delete(Path.Combine(dir, string.Format("{0}.{1:0000}{2}", name, numbers[i], ext)));
+            }
         }
 
         public void Save() { Save(new SaveOptions()); }
