@@ -33,7 +33,7 @@ namespace CreateSteelDetail
             string diaFlg = SteelDefine.Instance.Common.GetDiaphragmFlagParamName();
             if(RvMessageBox.YesNo(string.Format("柱ファミリに以下のダイアフラム表示を行うパラメータが\r\n" +
                                                                "存在する場合は無効にします。よろしいですか？\r\n\r\nパラメータ名：{0}", diaFlg), false)
-                                                                != 1)
+                                                                != RvMessageBoxResults.Yes)
             {
                 return Result.Cancelled;
             }

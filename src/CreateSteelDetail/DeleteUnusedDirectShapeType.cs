@@ -26,7 +26,7 @@ namespace CreateSteelDetail
         {
             #region 未使用 DirectShapeType 削除
             //削除しますか？
-            if (RvMessageBox.YesNo("未使用の DirectShapeType を削除しますか？", true) != 1)
+            if (RvMessageBox.YesNo("未使用の DirectShapeType を削除しますか？", true) != RvMessageBoxResults.Yes)
             {
                 return Result.Cancelled;
             }

@@ -37,7 +37,7 @@ namespace CreateSteelDetail
             }
 
             //解除しますか？
-            if (RvMessageBox.YesNo("要素のチェック／確認色の解除をしますか？", true) != 1)
+            if (RvMessageBox.YesNo("要素のチェック／確認色の解除をしますか？", true) != RvMessageBoxResults.Yes)
             {
                 return Result.Cancelled;
             }

@@ -132,7 +132,7 @@ namespace CreateSteelDetail.Tests
         }
 
         [Fact]
-        public void ZOffset_BecomesLevelOffset_AndYOffset_AMove_WithTheGirderWhereItWas()
+        public void ZOffset_BecomesLevelOffset_YOffset_AMove_WithTheGirderWhereItWas_AndTheirColourIsReset()
         {
             Document doc = TestHost.Session.OpenDocument("Offsets");
             FamilyInstance girder = Beam(doc, "S梁_H形鋼", Mm(0, 0, 4000), Mm(6000, 0, 4000));
@@ -156,6 +156,11 @@ namespace CreateSteelDetail.Tests
             Assert.True(EndMm(girder, 0).IsAlmostEqualTo(new XYZ(0, 50, 4100)));
             Assert.Equal(0.0, girder.get_Parameter(BuiltInParameter.Y_OFFSET_VALUE).AsDouble());
             Assert.EndsWith("変更部材数：1", m_messages.Last());
+
+            // the converted girders are marked with a temporary colour, which ResetElementColor clears
+            Assert.True(doc.ActiveView.GetElementOverrides(sideways.Id).ProjectionLineColor.IsValid);
+            Assert.Equal(Result.Succeeded, Run(Behind("ResetElementColor", doc)));
+            Assert.False(doc.ActiveView.GetElementOverrides(sideways.Id).ProjectionLineColor.IsValid);
         }
 
         [Fact]
