@@ -216,6 +216,17 @@ namespace CreateSteelDetail
         }
 
         /// <summary>
+        /// 要素の詳細部材の情報とホスト要素IDを取得する
+        /// </summary>
+        /// <param name="hostId">[out]ホスト要素ID(ない場合null)</param>
+        /// <returns>詳細部材の情報がある場合true</returns>
+        public static bool GetDetailStorage(Document doc, ElementId elemId, out ElementId hostId, out string sGroupType, out string sPartsType, out int nCreatePosition, out int nCreateFlag)
+        {
+            hostId = GetDetailStorageHostId(doc, elemId);
+            return GetDetailStorage(doc, elemId, out sGroupType, out sPartsType, out nCreatePosition, out nCreateFlag);
+        }
+
+        /// <summary>
         /// 詳細部材(アセンブリ・要素)のホストフレームのIdを取得する
         /// </summary>
         /// <param name="doc">ドキュメント</param>
