@@ -776,7 +776,7 @@ namespace CreateSteelDetail
         }
 
         /// <summary>
-        /// 柱の下端・上端に柱脚があるか判定する。柱脚の範囲(BoundingBox)に柱端のベース配置位置が含まれる場合、柱脚ありとする
+        /// 柱の下端・上端に柱脚があるか判定する。柱脚の範囲(BoundingBox、形状がない場合は配置点)に柱端のベース配置位置が含まれる場合、柱脚ありとする
         /// </summary>
         /// <param name="baseList">柱脚の要素(GetBaseElementで取得)</param>
         /// <param name="steelColm">柱</param>
@@ -794,16 +794,20 @@ namespace CreateSteelDetail
                 {
                     continue;
                 }
+                double dAlw = RvGeom.RvGeomFuncs.MmToFeet(1.0);
                 foreach (Element elem in baseList.Keys)
                 {
+                    // 形状がない柱脚は配置点で判定する
                     BoundingBoxXYZ box = elem.get_BoundingBox(null);
-                    if (box == null)
+                    LocationPoint loc = elem.Location as LocationPoint;
+                    XYZ min = box != null ? box.Min : (loc != null ? loc.Point : null);
+                    XYZ max = box != null ? box.Max : min;
+                    if (min == null)
                     {
                         continue;
                     }
-                    double dAlw = RvGeom.RvGeomFuncs.MmToFeet(1.0);
-                    if (pos.X >= box.Min.X - dAlw && pos.X <= box.Max.X + dAlw && pos.Y >= box.Min.Y - dAlw && pos.Y <= box.Max.Y + dAlw
-                        && pos.Z >= box.Min.Z - dAlw && pos.Z <= box.Max.Z + dAlw)
+                    if (pos.X >= min.X - dAlw && pos.X <= max.X + dAlw && pos.Y >= min.Y - dAlw && pos.Y <= max.Y + dAlw
+                        && pos.Z >= min.Z - dAlw && pos.Z <= max.Z + dAlw)
                     {
                         bases[i] = elem;
                         break;

@@ -92,7 +92,7 @@ namespace CreateSteelDetail
         /// </summary>
         /// <param name="data">共通データ01</param>
         /// <param name="doc">ドキュメント</param>
-        /// <param name="tr">開始済みのトランザクション(nullの場合はここで開始・コミットする)</param>
+        /// <param name="tr">開始済みのトランザクション(保存後にコミットする。nullの場合はここで開始・コミットする)</param>
         /// <param name="sTransactionName">トランザクション名</param>
         /// <returns>保存できた場合true</returns>
         public bool SetCommonData01(CommonData01 data, Document doc, Transaction tr, string sTransactionName)
@@ -113,11 +113,7 @@ namespace CreateSteelDetail
                 entity.Set("isRcSFlg", data.isRcSFlg);
                 entity.Set<IList<ElementId>>("vLinkPriorityGridIds", data.vLinkPriorityGridIds.ToList());
                 storage.SetEntity(entity);
-                if (ownTr != null)
-                {
-                    ownTr.Commit();
-                }
-                return true;
+                return (ownTr ?? tr).Commit() == TransactionStatus.Committed;
             }
             catch (Exception)
             {

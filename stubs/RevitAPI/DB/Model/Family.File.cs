@@ -1,10 +1,12 @@
 // Plain stand-in for Autodesk Revit's API (RevitAPI): what a family file gives the family it loads.
 // A real .rfa is not read. A stand-in family file may hold plain XML naming the family's category
-// and types, as the detail-tag families do:
+// and types, as the detail-tag families do, and its type parameters (lengths), as the base plate does:
 //   <Family Category="OST_AssemblyTags"><Type Name="標準" /></Family>
+//   <Family Category="OST_StructConnectionPlates"><Param Name="t" /></Family>  (one type named after the family)
 // An empty (placeholder) file gives nothing, and the family gets one type named after it.
 using System;
 using System.IO;
+using System.Linq;
 using System.Xml.Linq;
 
 namespace Autodesk.Revit.DB
@@ -32,6 +34,18 @@ namespace Autodesk.Revit.DB
             {
                 AddSymbol((string)type.Attribute("Name"));
                 any = true;
+            }
+            if (!any && root.Elements("Param").Any())
+            {
+                AddSymbol(Name);
+                any = true;
+            }
+            foreach (XElement param in root.Elements("Param"))
+            {
+                foreach (FamilySymbol symbol in GetFamilySymbolIds().Select(id => Document.GetElement(id)).OfType<FamilySymbol>())
+                {
+                    symbol.AddParameter(BuiltInParameter.INVALID, (string)param.Attribute("Name"), StorageType.Double, 0.0, SpecTypeId.Length);
+                }
             }
             return any;
         }

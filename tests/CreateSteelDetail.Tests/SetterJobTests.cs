@@ -1,0 +1,319 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Windows.Forms;
+using Autodesk.Revit.DB;
+using Autodesk.Revit.DB.Structure;
+using Autodesk.Revit.UI;
+using RevitHost;
+using RvCommon;
+using Xunit;
+
+namespace CreateSteelDetail.Tests
+{
+    /// <summary>
+    /// The attribute, base-placement, judgement-colour and brace-join jobs, each through its command
+    /// class behind the licence gate, on a model of a column, a post, a girder, a beam and a brace.
+    /// </summary>
+    public class SetterJobTests : IDisposable
+    {
+        private readonly string m_dir = Path.Combine(Path.GetTempPath(), "setter-" + Guid.NewGuid().ToString("N"));
+        private readonly string m_settings;
+        private readonly List<string> m_messages = new List<string>();
+        private Document m_doc;
+        private FamilyInstance m_column, m_post, m_girder, m_beam, m_brace;
+
+        public SetterJobTests()
+        {
+            Directory.CreateDirectory(m_dir);
+            SteelDefine.Instance.LoadXml(TestHost.AddInFolder, "SteelDefine_RUG.xml");
+            m_doc = TestHost.Session.OpenDocument("Setter");
+            m_settings = File.ReadAllText(Path.Combine(TestHost.AddInFolder, SteelSystemCommon.XmlFileName));
+            string sharedFile = Path.Combine(m_dir, "shared.txt");
+            File.WriteAllText(sharedFile, string.Empty);
+            TestHost.Session.Application.SharedParametersFilename = sharedFile;
+            CategorySet cats = new CategorySet();
+            cats.Insert(Category.GetCategory(m_doc, BuiltInCategory.OST_StructuralColumns));
+            cats.Insert(Category.GetCategory(m_doc, BuiltInCategory.OST_StructuralFraming));
+            using (Transaction tr = new Transaction(m_doc, "model"))
+            {
+                tr.Start();
+                DefinitionGroup group = TestHost.Session.Application.OpenSharedParameterFile().Groups.Create("S");
+                m_doc.ParameterBindings.Insert(group.Definitions.Create(new ExternalDefinitionCreationOptions("部材用途", SpecTypeId.String.Text)), new InstanceBinding(cats));
+                Level level1 = Level.Create(m_doc, 0.0);
+                Level.Create(m_doc, 12.0);
+                m_column = m_doc.Create.NewFamilyInstance(XYZ.Zero, Column("S柱_H形鋼"), level1, StructuralType.Column);
+                m_post = m_doc.Create.NewFamilyInstance(new XYZ(10, 0, 0), Column("S柱_角形鋼管"), level1, StructuralType.Column);
+                m_girder = Frame("S梁_H形鋼", new XYZ(0, 0, 12), new XYZ(20, 0, 12), level1, StructuralType.Beam);
+                m_beam = Frame("S小梁_H形鋼", new XYZ(0, 10, 12), new XYZ(20, 10, 12), level1, StructuralType.Beam);
+                m_brace = Frame("Sブレース_山形鋼", new XYZ(0, 0, 0), new XYZ(20, 0, 12), level1, StructuralType.Brace);
+                m_post.LookupParameter("部材用途").Set(SteelCommonConst.SharedParamValue.BUZAI_USE_POST);
+                tr.Commit();
+            }
+            DialogDriver.Start();
+        }
+
+        public void Dispose()
+        {
+            DialogDriver.Handler = null;
+            TestHost.Session.Application.SharedParametersFilename = string.Empty;
+            File.WriteAllText(Path.Combine(TestHost.AddInFolder, SteelSystemCommon.XmlFileName), m_settings);
+            SteelSystemCommon.Instance.LoadXml(TestHost.AddInFolder);
+            Directory.Delete(m_dir, true);
+        }
+
+        private FamilySymbol Symbol(string family, BuiltInCategory category)
+        {
+            string file = Path.Combine(m_dir, family + ".rfa");
+            File.WriteAllBytes(file, new byte[0]);
+            FamilySymbol symbol;
+            Assert.True(m_doc.LoadFamilySymbol(file, "T1", out symbol));
+            symbol.Family.FamilyCategory = Category.GetCategory(m_doc, category);
+            symbol.Activate();
+            return symbol;
+        }
+
+        /// <summary>A column type whose geometry is a 1 ft square shaft 12 ft tall, standing on its origin.</summary>
+        private FamilySymbol Column(string family)
+        {
+            FamilySymbol symbol = Symbol(family, BuiltInCategory.OST_StructuralColumns);
+            XYZ[] corners = { new XYZ(-0.5, -0.5, 0), new XYZ(0.5, -0.5, 0), new XYZ(0.5, 0.5, 0), new XYZ(-0.5, 0.5, 0) };
+            CurveLoop loop = CurveLoop.Create(Enumerable.Range(0, 4).Select(i => (Curve)Line.CreateBound(corners[i], corners[(i + 1) % 4])).ToList());
+            symbol.SetGeometry(new List<GeometryObject> { GeometryCreationUtilities.CreateExtrusionGeometry(new List<CurveLoop> { loop }, XYZ.BasisZ, 12.0, new SolidOptions(ElementId.InvalidElementId, ElementId.InvalidElementId)) });
+            return symbol;
+        }
+
+        private FamilyInstance Frame(string family, XYZ start, XYZ end, Level level, StructuralType type)
+        {
+            return m_doc.Create.NewFamilyInstance(Line.CreateBound(start, end), Symbol(family, BuiltInCategory.OST_StructuralFraming), level, type);
+        }
+
+        /// <summary>The dialog of type TForm is filled and its button pressed; message boxes are noted and answered with the first of answers.</summary>
+        private void Answer<TForm>(Action<TForm> fill, string button, params DialogResult[] answers) where TForm : Form
+        {
+            DialogDriver.Handler = form =>
+            {
+                if (DialogDriver.IsMessageBox(form))
+                {
+                    m_messages.Add(DialogDriver.MessageBoxText(form));
+                    DialogDriver.Press(form, answers.Length > 0 ? answers : new[] { DialogResult.OK });
+                    return;
+                }
+                if (form is TForm)
+                {
+                    fill((TForm)form);
+                    DialogDriver.Controls(form).OfType<Button>().First(c => c.Name == button).PerformClick();
+                }
+            };
+        }
+
+        private static T Control<T>(Form form, string name) where T : System.Windows.Forms.Control
+        {
+            return DialogDriver.Controls(form).OfType<T>().First(c => c.Name == name);
+        }
+
+        private Result Run<T>(params Element[] picks) where T : SteelCommandBase, new()
+        {
+            T command = new T();
+            command.DbDoc = m_doc;
+            command.UiDoc = TestHost.Session.UIApplication.ActiveUIDocument;
+            command.AssemblyPath = TestHost.AddInFolder;
+            if (picks.Length > 0)
+            {
+                command.UiDoc.Selection.QueuePick(picks.Select(e => e.Id).ToArray());
+            }
+            string msg = string.Empty;
+            return command.ExecuteMain(new ExternalCommandData(TestHost.Session.UIApplication), ref msg, new ElementSet());
+        }
+
+        private static string Use(FamilyInstance fi)
+        {
+            return fi.LookupParameter("部材用途").AsString() ?? string.Empty;
+        }
+
+        [Fact]
+        public void ExclusionThenClear_WritesAndRemovesTheMemberUse_AndNothingPickedStops()
+        {
+            Answer<Form>(f => { }, "btnOK");
+            Assert.Equal(Result.Succeeded, Run<SteelInputExclusionSetting>(m_girder, m_brace, m_column));
+            Assert.All(new[] { m_girder, m_brace, m_column }, fi => Assert.Equal("Exclusion", Use(fi)));
+            Assert.Equal(string.Empty, Use(m_beam));
+
+            Answer<SteelInitBuzaiUseParamDlg>(f => Control<CheckBox>(f, "chkExclusion").Checked = true, "btnOK");
+            Assert.Equal(Result.Succeeded, Run<SteelInputInitBuzaiUseParameter>(m_girder, m_brace));
+            Assert.Equal(string.Empty, Use(m_girder));
+            Assert.Equal(string.Empty, Use(m_brace));
+            Assert.Equal("Exclusion", Use(m_column));
+
+            m_messages.Clear();
+            Assert.Equal(Result.Cancelled, Run<SteelInputExclusionSetting>());
+            Assert.Contains("選択されていません", Assert.Single(m_messages));
+        }
+
+        private Result RunInternal(string className)
+        {
+            SteelCommandBase command = (SteelCommandBase)Activator.CreateInstance(typeof(App).Assembly.GetType("CreateSteelDetail." + className), true);
+            command.DbDoc = m_doc;
+            command.UiDoc = TestHost.Session.UIApplication.ActiveUIDocument;
+            command.AssemblyPath = TestHost.AddInFolder;
+            string msg = string.Empty;
+            return command.ExecuteMain(new ExternalCommandData(TestHost.Session.UIApplication), ref msg, new ElementSet());
+        }
+
+        private Color Shown(Element elem)
+        {
+            return m_doc.ActiveView.GetElementOverrides(elem.Id).ProjectionLineColor;
+        }
+
+        [Fact]
+        public void PostColumnSetting_MakesAPostWithAutoLevel_AndTheColourCheckShowsAttributes()
+        {
+            Answer<SteelColumnSetDlg>(f =>
+            {
+                foreach (CheckBox check in DialogDriver.Controls(f).OfType<CheckBox>())
+                {
+                    check.Checked = true;
+                }
+            }, "btnOK");
+            Assert.Equal(Result.Succeeded, Run<SteelInputPostColumnSetting>(m_column));
+            Assert.Equal("Post", Use(m_column));
+            int nAutoLevel = 0;
+            Assert.True(SteelExtensionStorage.Instance.GetElementMainExtStorage01(ref nAutoLevel, m_doc, m_column.Id));
+            Assert.Equal(1, nAutoLevel);
+            SteelSystemCommon.Instance.LoadXml(TestHost.AddInFolder);
+            Assert.Equal("1", SteelSystemCommon.Instance.GetParamValue(SteelSystemCommon.ParamKey.SETATR_COLM_AUTOLEVEL));
+
+            // auto level comes before the post colour; a member with no attribute keeps no colour
+            Answer<SteelFamilyColorSetDlg>(f => Control<CheckBox>(f, "chkAutoLevel").Checked = true, "btnOK");
+            Assert.Equal(Result.Succeeded, Run<SteelInputFamilyColorSetting>());
+            Assert.Equal(new Color(0, 0, 255), Shown(m_column));
+            Assert.Equal(new Color(255, 0, 0), Shown(m_post));
+            Assert.False(Shown(m_girder).IsValid);
+
+            Answer<SteelFamilyColorSetDlg>(f => { }, "btnDel");
+            Assert.Equal(Result.Succeeded, Run<SteelInputFamilyColorSetting>());
+            Assert.False(Shown(m_post).IsValid);
+        }
+
+        [Fact]
+        public void SetGirderLevelOffset_SetsBothEndsOfABeamWithAnAnalyticalMember()
+        {
+            using (Transaction tr = new Transaction(m_doc, "analytical"))
+            {
+                tr.Start();
+                AnalyticalMember member = AnalyticalMember.Create(m_doc, ((LocationCurve)m_girder.Location).Curve);
+                AnalyticalToPhysicalAssociationManager.GetAnalyticalToPhysicalAssociationManager(m_doc).AddAssociation(member.Id, m_girder.Id);
+                tr.Commit();
+            }
+            string shown = null;
+            Answer<SetGirderLevelOffsetDlg>(f =>
+            {
+                shown = Control<TextBox>(f, "txtStart").Text;
+                Control<TextBox>(f, "txtStart").Text = "100";
+                Control<TextBox>(f, "txtEnd").Text = "-50";
+            }, "btnOK");
+            Assert.Equal(Result.Succeeded, Run<SetGirderLevelOffset>(m_girder));
+            Assert.Equal("3657.6", shown);
+            Assert.Equal(100.0, RvGeom.RvGeomFuncs.FeetToMm(m_girder.get_Parameter(BuiltInParameter.STRUCTURAL_BEAM_END0_ELEVATION).AsDouble()), 6);
+            Assert.Equal(-50.0, RvGeom.RvGeomFuncs.FeetToMm(m_girder.get_Parameter(BuiltInParameter.STRUCTURAL_BEAM_END1_ELEVATION).AsDouble()), 6);
+        }
+
+        [Fact]
+        public void PriorityGrid_StoresTheCheckedGridsInTheDocument()
+        {
+            Grid gridA;
+            Grid gridB;
+            using (Transaction tr = new Transaction(m_doc, "grids"))
+            {
+                tr.Start();
+                gridA = Grid.Create(m_doc, Line.CreateBound(new XYZ(0, -5, 0), new XYZ(0, 20, 0)));
+                gridB = Grid.Create(m_doc, Line.CreateBound(new XYZ(20, -5, 0), new XYZ(20, 20, 0)));
+                tr.Commit();
+            }
+            Answer<SteelPriorityGridDlg>(f => Control<CheckedListBox>(f, "lstGrid").SetItemChecked(1, true), "btnOK");
+            Assert.Equal(Result.Succeeded, Run<SteelInputPriorityGrid>());
+            var data = new SteelCreateDataStorage.CommonData01();
+            Assert.True(SteelCreateDataStorage.Instance.GetCommonData01(ref data, m_doc));
+            Assert.Equal(new[] { gridB.Id }, data.vLinkPriorityGridIds);
+        }
+
+        private List<FamilyInstance> TempBases()
+        {
+            return new FilteredElementCollector(m_doc).OfClass(typeof(FamilyInstance)).Cast<FamilyInstance>()
+                .Where(fi => fi.Symbol.FamilyName == "Sベースプレート").ToList();
+        }
+
+        [Fact]
+        public void CreatePriBase_PlacesA610PlateAtEachFreeColumnEnd_AndNoneTwice()
+        {
+            // a column gets its lower end; the post the ends chosen in the dialog
+            Answer<SteelCreatePriBaseDlg>(f => { Control<CheckBox>(f, "chkTop").Checked = true; Control<CheckBox>(f, "chkBase").Checked = false; }, "btnOK");
+            Assert.Equal(Result.Succeeded, Run<SteelCreatePriBase>(m_column, m_post));
+            List<FamilyInstance> bases = TempBases();
+            Assert.Equal(2, bases.Count);
+            Assert.Equal(0.0, ((LocationPoint)bases.Single(b => b.Host.Id == m_column.Id).Location).Point.Z, 6);
+            Assert.Equal(12.0, ((LocationPoint)bases.Single(b => b.Host.Id == m_post.Id).Location).Point.Z, 6);
+            Assert.Equal(610.0, RvGeom.RvGeomFuncs.FeetToMm(bases[0].Symbol.LookupParameter("B").AsDouble()), 6);
+            string sGroup, sParts;
+            int nPos, nFlag;
+            Assert.True(SteelCommonFuncs.GetDetailStorage(m_doc, bases[0].Id, out sGroup, out sParts, out nPos, out nFlag));
+            Assert.Equal("TempBase", sGroup);
+
+            Assert.Equal(Result.Succeeded, Run<SteelCreatePriBase>(m_column, m_post));
+            Assert.Equal(2, TempBases().Count);
+        }
+
+        [Fact]
+        public void JudgeResultColor_ColoursTheMarkedElements_AfterTheProjectIsSaved()
+        {
+            Answer<SteelCreateJudgeResultColorDlg>(f => { }, "btnOK");
+            Assert.Equal(Result.Failed, Run<SteelCreateJudgeResultColor>());
+            Assert.Contains("保存されていません", Assert.Single(m_messages));
+
+            m_doc.PathName = Path.Combine(m_dir, "Setter.rvt");
+            string csv = Path.Combine(m_dir, "Setter_連携判定結果.csv");
+            File.WriteAllText(csv, string.Format("判定,要素ID\r\n△,{0}\r\n×,{1},{2}\r\n連携NG,{3}\r\n", m_girder.Id, m_beam.Id, m_brace.Id, m_column.Id),
+                System.Text.Encoding.GetEncoding("Shift_JIS"));
+            m_messages.Clear();
+            Assert.Equal(Result.Succeeded, Run<SteelCreateJudgeResultColor>());
+            Assert.Equal(new Color(255, 200, 0), Shown(m_girder));
+            Assert.Equal(new Color(255, 0, 0), Shown(m_brace));
+            Assert.Equal(new Color(0, 0, 255), Shown(m_column));
+            Assert.False(Shown(m_post).IsValid);
+            string message = Assert.Single(m_messages);
+            Assert.Contains("△: 1個", message);
+            Assert.Contains("×: 2個", message);
+            Assert.Contains("連携NG: 1個", message);
+
+            File.Delete(csv);
+            Assert.Equal(Result.Failed, Run<SteelCreateJudgeResultColor>());
+        }
+
+        [Fact]
+        public void BraceJoins_AreDisallowedAndAllowedOnEveryBrace()
+        {
+            Assert.Equal(Result.Succeeded, RunInternal("BraceDisallowJoint"));
+            Assert.False(StructuralFramingUtils.IsJoinAllowedAtEnd(m_brace, 0));
+            Assert.False(StructuralFramingUtils.IsJoinAllowedAtEnd(m_brace, 1));
+            Assert.True(StructuralFramingUtils.IsJoinAllowedAtEnd(m_girder, 0));
+
+            Assert.Equal(Result.Succeeded, RunInternal("BraceAllowJoint"));
+            Assert.True(StructuralFramingUtils.IsJoinAllowedAtEnd(m_brace, 0));
+            Assert.True(StructuralFramingUtils.IsJoinAllowedAtEnd(m_brace, 1));
+        }
+
+        [Fact]
+        public void ImportDefineFamilyLoad_AsksThenReportsFromTheMappingsFamilyList()
+        {
+            Answer<Form>(f => { }, "btnOK", DialogResult.No);
+            Assert.Equal(Result.Cancelled, RunInternal("ImportDefineFamilyLoad"));
+            Assert.Contains("SteelDefine_RUG.xml", Assert.Single(m_messages));
+
+            m_messages.Clear();
+            Answer<Form>(f => { }, "btnOK", DialogResult.Yes, DialogResult.OK);
+            Assert.Equal(Result.Succeeded, RunInternal("ImportDefineFamilyLoad"));
+            Assert.Equal("インポート定義より必要なファミリをロードしました。", m_messages.Last());
+        }
+    }
+}
