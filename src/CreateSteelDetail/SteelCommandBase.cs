@@ -14,7 +14,7 @@ namespace CreateSteelDetail
     /// 鉄骨詳細コマンドの基底クラス。
     /// ドキュメント・パスの取得、ライセンス(HASP)の確認、設定の読み込みの後にExecuteMainを呼び出す
     /// </summary>
-    public class SteelCommandBase : RvCommandBase
+    public partial class SteelCommandBase : RvCommandBase
     {
         /// <summary>
         /// 詳細プログラム連携の設定ファイル(SfxEnviroment.ini)のSettingセクション
@@ -562,6 +562,7 @@ namespace CreateSteelDetail
                     bTarget = pSelectResetColm;
                     break;
                 case SteelDefine.ModelType.Girder:
+                case SteelDefine.ModelType.RCGirder:
                     bTarget = pSelectBeam;
                     break;
                 case SteelDefine.ModelType.Beam:
@@ -642,6 +643,7 @@ namespace CreateSteelDetail
                     break;
                 case SteelDefine.ModelType.Girder:
                 case SteelDefine.ModelType.Beam:
+                case SteelDefine.ModelType.RCGirder:
                     bTarget = pCheckBeam;
                     break;
                 case SteelDefine.ModelType.Brace:
