@@ -53,6 +53,73 @@ namespace CreateSteelDetail
         public SteelSystemCommon SystemCommon { get { return SteelSystemCommon.Instance; } }
 
         /// <summary>
+        /// 連携データの拡張プロパティの識別子
+        /// </summary>
+        public static string m_sStbExtIdentifier = RvSteel.RvSTBridge.ExtIdentifier;
+
+        /// <summary>
+        /// 共有のログを開く(基準のファイルと同じフォルダ)
+        /// </summary>
+        /// <param name="sBasePath">基準のファイル(連携データ等)</param>
+        /// <param name="code">コマンド</param>
+        /// <param name="mode">実行モード</param>
+        /// <returns>開けた場合true</returns>
+        public bool LogOpen(string sBasePath, SteelSystemCommon.CommandCode code, SteelSystemCommon.ExecuteMode mode)
+        {
+            string sLogFile = SystemCommon.GetLogFile(sBasePath, code, mode);
+            return SteelLogOut.Instance.LogOpen(sLogFile, RvLogOut.logOutLevel.Log, true);
+        }
+
+        /// <summary>
+        /// 共有のログをプロジェクトと同じフォルダに開く
+        /// </summary>
+        public bool LogOpen(SteelSystemCommon.CommandCode code, SteelSystemCommon.ExecuteMode mode)
+        {
+            return LogOpen(DbDoc.PathName, code, mode);
+        }
+
+        /// <summary>
+        /// 共有のログに出力する(見出しなし)
+        /// </summary>
+        public static void LogTrace(bool bError, string sMsg)
+        {
+            LogOutput(RvLogOut.logOutLevel.Log, bError, string.Empty, sMsg);
+        }
+
+        /// <summary>
+        /// 共有のログに日時と使用メモリを付けて出力する
+        /// </summary>
+        /// <returns>出力した場合true(ログが開いていない場合false)</returns>
+        public bool LogTraceDateAndMemory(bool bError, string sMsg)
+        {
+            return LogTraceDateAndMemory(bError, string.Empty, sMsg);
+        }
+
+        /// <summary>
+        /// 共有のログに日時と使用メモリを付けて出力する
+        /// </summary>
+        /// <returns>出力した場合true(ログが開いていない場合false)</returns>
+        public bool LogTraceDateAndMemory(bool bError, string sHeader, string sFormat, params object[] args)
+        {
+            string sMsg = (args != null && args.Length > 0) ? string.Format(sFormat, args) : sFormat;
+            return LogOutput(RvLogOut.logOutLevel.Log, bError, sHeader, "{0} [{1:yyyy/MM/dd HH:mm:ss} {2:N0}KB]",
+                sMsg, DateTime.Now, GC.GetTotalMemory(false) / 1024);
+        }
+
+        private static bool LogOutput(RvLogOut.logOutLevel level, bool bError, string sHeader, string sFormat, params object[] args)
+        {
+            RvLogOut log = SteelLogOut.Instance;
+            if (!log.IsOpen())
+            {
+                return false;
+            }
+            string sMsg = (args != null && args.Length > 0) ? string.Format(sFormat, args) : sFormat;
+            string sPre = log.GetPreStr(bError ? RvLogOut.logInfoLevel.Error : RvLogOut.logInfoLevel.Info, sHeader ?? string.Empty);
+            log.Trace(level, 0, sPre + sMsg);
+            return true;
+        }
+
+        /// <summary>
         /// ドキュメントの解析モデルと構造部材の関連付けの管理
         /// </summary>
         public Autodesk.Revit.DB.Structure.AnalyticalToPhysicalAssociationManager AnalyticalMgr
