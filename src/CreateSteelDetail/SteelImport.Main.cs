@@ -21,7 +21,7 @@ namespace CreateSteelDetail
             None,                   //!< 指定なし
             Normal,                 //!< 通常(全部材の詳細生成)
             Model,                  //!< モデルのみ
-            AutoCreate,             //!< 自動作成(新規・すけるTONからの起動)
+            AutoCreate,             //!< 自動作成(新規・詳細プログラムからの起動)
             ImportStd,              //!< 標準の取り込み(BPL確認用ビューを作成する)
             SingleCreateBase,       //!< 単一部材(柱脚)の作成
             SingleCreatePanelZone,  //!< 単一部材(仕口)の作成

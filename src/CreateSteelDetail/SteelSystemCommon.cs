@@ -67,9 +67,9 @@ public class SteelSystemCommon
         Detail,         //!< 詳細生成
         Create,         //!< 新規作成
         ReadStb,        //!< 連携データ読み込み
-        Skeleton,       //!< すけるTONからの起動(連携データとCBR)
-        SkeletonCst,    //!< すけるTONからの起動(連携データのみ)
-        SkeletonCbr,    //!< すけるTONからの起動(CBRのみ)
+        Skeleton,       //!< 詳細プログラムからの起動(連携データとCBR)
+        SkeletonCst,    //!< 詳細プログラムからの起動(連携データのみ)
+        SkeletonCbr,    //!< 詳細プログラムからの起動(CBRのみ)
     }
 
     /// <summary>
@@ -79,7 +79,7 @@ public class SteelSystemCommon
     {
         Import,         //!< インポート
         Export,         //!< エクスポート
-        SkeletonCst,    //!< すけるTONからのインポート
+        SkeletonCst,    //!< 詳細プログラムからのインポート
         MasterSet,      //!< マスター設定
     }
 
