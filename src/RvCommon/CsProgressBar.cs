@@ -494,6 +494,8 @@ namespace RvCommon
     {
       if (disposing)
       {
+        // A shown dialog is closed too, so that callers leaving it through using close it.
+        if (m_prgForm != null && !m_bClosing) { Close(); }
         if (m_timer != null) { m_timer.Dispose(); m_timer = null; }
         if (m_startEvent != null) { m_startEvent.Close(); m_startEvent = null; }
       }

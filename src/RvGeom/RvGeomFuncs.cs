@@ -1556,7 +1556,9 @@ namespace RvGeom
         /// <returns></returns>
         public static Boolean GetAnalyticalPoint(Document doc, FamilyInstance inst, out XYZ start, out XYZ end, Boolean bFeetToMm = true)
         {
-            start = end = null;
+            // On failure, start and end remain at the origin, as with the analytical element.
+            start = new XYZ();
+            end = new XYZ();
             if (doc == null)
                 return false;
 

@@ -54,7 +54,14 @@ namespace Autodesk.Revit.DB.Structure
     {
         private Curve m_curve;
 
-        private AnalyticalMember(Document document, Curve curve) : base(document) { m_curve = curve; Name = "解析部材"; }
+        private AnalyticalMember(Document document, Curve curve) : base(document)
+        {
+            m_curve = curve;
+            Name = "解析部材";
+            // the releases of its ends, fixed as Revit makes them
+            AddParameter(BuiltInParameter.STRUCTURAL_START_RELEASE_TYPE, "始端の解放", StorageType.Integer, (int)ReleaseType.Fixed);
+            AddParameter(BuiltInParameter.STRUCTURAL_END_RELEASE_TYPE, "終端の解放", StorageType.Integer, (int)ReleaseType.Fixed);
+        }
 
         public static AnalyticalMember Create(Document document, Curve curve)
         {
