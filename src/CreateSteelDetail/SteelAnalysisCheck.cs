@@ -199,6 +199,45 @@ namespace CreateSteelDetail
             /// </summary>
             public void CheckDistance()
             {
+                // 構造部材に関連付けられた解析線
+                List<KeyValuePair<Element, Curve>> curves = new List<KeyValuePair<Element, Curve>>();
+                foreach (Element elem in m_Elements)
+                {
+                    Autodesk.Revit.DB.Structure.AnalyticalToPhysicalAssociationManager mgr
+                        = Autodesk.Revit.DB.Structure.AnalyticalToPhysicalAssociationManager.GetAnalyticalToPhysicalAssociationManager(elem.Document);
+                    Autodesk.Revit.DB.Structure.AnalyticalElement analytical
+                        = elem.Document.GetElement(mgr.GetAssociatedElementId(elem.Id)) as Autodesk.Revit.DB.Structure.AnalyticalElement;
+                    if (analytical != null)
+                    {
+                        curves.Add(new KeyValuePair<Element, Curve>(elem, analytical.GetCurve()));
+                    }
+                }
+
+                // 他のどの解析線とも範囲内の距離にない解析線を、最も近い解析線までの距離と共に出力する
+                foreach (KeyValuePair<Element, Curve> target in curves)
+                {
+                    double dNearest = Double.MaxValue;
+                    bool bInRange = false;
+                    foreach (KeyValuePair<Element, Curve> other in curves)
+                    {
+                        if (other.Key.Id == target.Key.Id)
+                        {
+                            continue;
+                        }
+                        double dDistance;
+                        if (CheckDistanceTwoCurves(target.Value, other.Value, out dDistance))
+                        {
+                            bInRange = true;
+                            break;
+                        }
+                        dNearest = Math.Min(dNearest, dDistance);
+                    }
+                    if (!bInRange)
+                    {
+                        LogTrace(true, "CheckDistance", "要素ID[{0}] 最も近い解析線までの距離 {1} [mm]", target.Key.Id,
+                            dNearest == Double.MaxValue ? "-" : RvGeomFuncs.FeetToMm(dNearest).ToString("f3"));
+                    }
+                }
             }
 
             /// <summary>

@@ -1,7 +1,7 @@
 // Plain stand-in for Autodesk Revit's API (RevitAPI): the analytical model. Analytical members are
 // lines in the document; hubs (analytical nodes) stand where member ends meet and connect them;
-// the association manager pairs analytical and physical elements. Changes are undone with their
-// transaction.
+// the association manager pairs analytical and physical elements; a member's ends carry its release
+// parameters. Changes are undone with their transaction.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -54,7 +54,14 @@ namespace Autodesk.Revit.DB.Structure
     {
         private Curve m_curve;
 
-        private AnalyticalMember(Document document, Curve curve) : base(document) { m_curve = curve; Name = "解析部材"; }
+        private AnalyticalMember(Document document, Curve curve) : base(document)
+        {
+            m_curve = curve;
+            Name = "解析部材";
+            // the end releases (ReleaseType), fixed when created
+            AddParameter(BuiltInParameter.STRUCTURAL_START_RELEASE_TYPE, "始端の解放", StorageType.Integer, (int)ReleaseType.Fixed);
+            AddParameter(BuiltInParameter.STRUCTURAL_END_RELEASE_TYPE, "終端の解放", StorageType.Integer, (int)ReleaseType.Fixed);
+        }
 
         public static AnalyticalMember Create(Document document, Curve curve)
         {
