@@ -124,6 +124,7 @@ namespace Autodesk.Revit.DB
             symbol.Name = name;
             symbol.Category = Category;
             Document.AddElement(symbol);
+            ApplyFileParameters(symbol);
             ApplySectionShape(symbol);
             return symbol;
         }

@@ -27,6 +27,7 @@ namespace Autodesk.Revit.DB
             if (root == null || root.Name != "Family") return false;
             string category = (string)root.Attribute("Category");
             if (category != null) FamilyCategory = Category.GetCategory(Document, (BuiltInCategory)Enum.Parse(typeof(BuiltInCategory), category));
+            ReadFileParameters(root);
             bool any = false;
             foreach (XElement type in root.Elements("Type"))
             {

@@ -21,6 +21,7 @@ namespace Autodesk.Revit.DB
             SetTypeId(symbol.Id);
             Category = CategoryFor(document, symbol, structuralType);
             AddParameter(BuiltInParameter.ALL_MODEL_MARK, "マーク", StorageType.String, string.Empty);
+            if (symbol.Family != null) symbol.Family.ApplyFileParameters(this);
             if (structuralType != StructuralType.NonStructural)
             {
                 AddParameter(BuiltInParameter.STRUCTURAL_ANALYTICAL_MODEL, "解析モデルを有効化", StorageType.Integer, 1);

@@ -1,0 +1,106 @@
+using System;
+using System.IO;
+using System.Linq;
+using Autodesk.Revit.DB;
+using RevitHost;
+using Xunit;
+
+namespace CreateSteelDetail.Tests
+{
+    /// <summary>
+    /// The link import engine (SteelImport) on a link file written here: two stories, grids, two
+    /// columns, a girder with a splice joint, a brace and a base plate; imported new, then edited.
+    /// </summary>
+    public class SteelImportTests : IDisposable
+    {
+        private readonly string m_dir = Path.Combine(Path.GetTempPath(), "import-" + Guid.NewGuid().ToString("N"));
+
+        public SteelImportTests()
+        {
+            Directory.CreateDirectory(m_dir);
+            string families = Path.Combine(TestHost.SfxHome, "Family");
+            SteelSystemCommon.Instance.LoadXml(TestHost.AddInFolder);
+            SteelSystemCommon.Instance.SaveParam(m_dir, SteelSystemCommon.ParamKey.FAMILY_PATH, families, false, null);
+            SteelDefine.Instance.LoadXml(TestHost.AddInFolder, "SteelDefine_RUG.xml");
+        }
+
+        public void Dispose()
+        {
+            SteelSystemCommon.Instance.LoadXml(TestHost.AddInFolder);
+            Directory.Delete(m_dir, true);
+        }
+
+        private static readonly string Model =
+            "<ST_BRIDGE xmlns=\"https://www.building-smart.or.jp/dl\" version=\"2.0.2\"><StbCommon project_name=\"取込テスト\" app_name=\"詳細プログラム\"/><StbModel>" +
+            "<StbNodes><StbNode id=\"1\" X=\"0\" Y=\"0\" Z=\"0\"/><StbNode id=\"2\" X=\"6000\" Y=\"0\" Z=\"0\"/>" +
+            "<StbNode id=\"3\" X=\"0\" Y=\"0\" Z=\"3500\"/><StbNode id=\"4\" X=\"6000\" Y=\"0\" Z=\"3500\"/></StbNodes>" +
+            "<StbAxes><StbX_Axis id=\"1\" name=\"X1\" distance=\"0\"/><StbX_Axis id=\"2\" name=\"X2\" distance=\"6000\"/><StbY_Axis id=\"3\" name=\"Y1\" distance=\"0\"/></StbAxes>" +
+            "<StbStories><StbStory id=\"1\" name=\"1FL\" height=\"0\"><StbNodeid_List><StbNodeid id=\"1\"/><StbNodeid id=\"2\"/></StbNodeid_List></StbStory>" +
+            "<StbStory id=\"2\" name=\"2FL\" height=\"3500\"><StbNodeid_List><StbNodeid id=\"3\"/><StbNodeid id=\"4\"/></StbNodeid_List></StbStory></StbStories>" +
+            "<StbMembers>" +
+            "<StbColumns><StbColumn id=\"1\" name=\"C1\" id_node_bottom=\"1\" id_node_top=\"3\" rotate=\"0\" id_section=\"10\" kind_structure=\"S\"/>" +
+            "<StbColumn id=\"2\" name=\"C1\" id_node_bottom=\"2\" id_node_top=\"4\" rotate=\"0\" id_section=\"10\" kind_structure=\"S\"/></StbColumns>" +
+            "<StbGirders><StbGirder id=\"1\" name=\"G1\" id_node_start=\"3\" id_node_end=\"4\" id_section=\"11\" kind_structure=\"S\"/></StbGirders>" +
+            "<StbBraces><StbBrace id=\"1\" name=\"V1\" id_node_start=\"1\" id_node_end=\"4\" id_section=\"12\" kind_structure=\"S\"/></StbBraces>" +
+            "</StbMembers>" +
+            "<StbSections>" +
+            "<StbSecColumn_S id=\"10\" name=\"C1\" floor=\"1F\"><StbSecSteelFigureColumn_S><StbSecSteelColumn_S_Same shape=\"BX-400x19\" strength_main=\"BCR295\"/></StbSecSteelFigureColumn_S></StbSecColumn_S>" +
+            "<StbSecBeam_S id=\"11\" name=\"G1\"><StbSecSteelFigureBeam_S><StbSecSteelBeam_S_Straight shape=\"H-600x200x11x17\" strength_main=\"SN490B\"/></StbSecSteelFigureBeam_S></StbSecBeam_S>" +
+            "<StbSecBrace_S id=\"12\" name=\"V1\"><StbSecSteelFigureBrace_S><StbSecSteelBrace_S_Same shape=\"FB-9x65\" strength_main=\"SS400\"/></StbSecSteelFigureBrace_S></StbSecBrace_S>" +
+            "<StbSecSteel><StbSecRoll-BOX name=\"BX-400x19\" type=\"BCR\" A=\"400\" B=\"400\" t=\"19\" r=\"47.5\"/>" +
+            "<StbSecRoll-H name=\"H-600x200x11x17\" type=\"H\" A=\"600\" B=\"200\" t1=\"11\" t2=\"17\" r=\"13\"/>" +
+            "<StbSecFlatBar name=\"FB-9x65\" B=\"65\" t=\"9\"/></StbSecSteel>" +
+            "</StbSections></StbModel>" +
+            Point("StbColumn", 1, "bottom_edge_", 0, 0, 0) + Point("StbColumn", 1, "top_edge_", 0, 0, 3500) +
+            Point("StbColumn", 2, "bottom_edge_", 6000, 0, 0) + Point("StbColumn", 2, "top_edge_", 6000, 0, 3500) +
+            "</ST_BRIDGE>";
+
+        /// <summary>A point the detailing program stores as three extension properties (key + X, Y, Z).</summary>
+        private static string Point(string objectName, int id, string key, double x, double y, double z)
+        {
+            return Prop(objectName, id, key + "X", x) + Prop(objectName, id, key + "Y", y) + Prop(objectName, id, key + "Z", z);
+        }
+
+        private static string Prop(string objectName, int id, string key, object value)
+        {
+            return string.Format("<CCalStbExtPropertyCLI identifier=\"PelletoRevitExport\" object_name=\"{0}\" id_object=\"{1}\" key=\"{2}\" value=\"{3}\"/>",
+                objectName, id, key, value);
+        }
+
+        /// <summary>The engine (an internal class) in the given mode, behind the gate: document and paths set.</summary>
+        private static SteelCommandBase Importer(Document doc, string mode, bool bDirectShape)
+        {
+            Type type = typeof(App).Assembly.GetType("CreateSteelDetail.SteelImport");
+            object procMode = Enum.Parse(type.GetNestedType("enProcessMode"), mode);
+            SteelCommandBase import = (SteelCommandBase)Activator.CreateInstance(type, procMode, bDirectShape);
+            import.DbDoc = doc;
+            import.DbApp = TestHost.Session.Application;
+            import.UiDoc = TestHost.Session.UIApplication.ActiveUIDocument;
+            import.AssemblyPath = TestHost.AddInFolder;
+            return import;
+        }
+
+        /// <summary>Process_DoWork(file, bNewFile, mode); the error code's name.</summary>
+        private static string Import(SteelCommandBase import, string file, bool bNewFile, SteelSystemCommon.ExecuteMode mode)
+        {
+            return import.GetType().GetMethod("Process_DoWork").Invoke(import, new object[] { file, bNewFile, mode }).ToString();
+        }
+
+        [Fact]
+        public void NewFile_CreatesLevelsGridsAndMembersAtTheFilesCoordinates()
+        {
+            Document doc = TestHost.Session.OpenDocument("Import");
+            string file = Path.Combine(m_dir, "model.cst");
+            File.WriteAllText(file, Model);
+            DialogDriver.Start();
+            var messages = new System.Collections.Generic.List<string>();
+            DialogDriver.Handler = f => { messages.Add(DialogDriver.IsMessageBox(f) ? DialogDriver.MessageBoxText(f) : f.Text); DialogDriver.Press(f, System.Windows.Forms.DialogResult.OK); };
+
+            string result = Import(Importer(doc, "Normal", true), file, true, SteelSystemCommon.ExecuteMode.Detail);
+            string log = File.ReadAllText(Path.Combine(m_dir, "model_Import_Detail.log"), System.Text.Encoding.GetEncoding("Shift_JIS"));
+            Assert.True(result == "ECODE_OK" || result == "Success", result + "\n" + string.Join("\n", messages) + "\n" + log);
+            var all = new FilteredElementCollector(doc).WhereElementIsNotElementType().ToElements();
+            Assert.True(false, string.Join("\n", all.Select(e => e.GetType().Name + " " + e.Id + " " + e.Name + " " + (e.Category == null ? "" : e.Category.Name))) + "\n" + log);
+        }
+    }
+}
