@@ -2,7 +2,7 @@
 // A family file may list its parameters beside its category and types, as the families of the
 // link import do:
 //   <Family Category="OST_StructuralColumns"><Param Name="H" Spec="Length" Value="400" /><Param Name="符号" Spec="Text" Instance="true" /></Family>
-// Spec is Length (mm in the file), Angle (degrees), Number, Integer or Text. Type parameters go
+// Spec is Length (the default; mm in the file), Angle (degrees), Number, Integer or Text. Type parameters go
 // to each type of the family, instance parameters to each instance placed.
 using System.Collections.Generic;
 using System.Globalization;
@@ -42,7 +42,8 @@ namespace Autodesk.Revit.DB
                     case "Angle": spec = SpecTypeId.Angle; value = d * System.Math.PI / 180.0; break;
                     case "Number": spec = SpecTypeId.Number; value = d; break;
                     case "Integer": spec = SpecTypeId.Int.Integer; value = (int)d; break;
-                    default: spec = SpecTypeId.String.Text; value = text; break;
+                    case "Text": spec = SpecTypeId.String.Text; value = text; break;
+                    default: spec = SpecTypeId.Length; value = d / 304.8; break;
                 }
                 element.AddParameter(BuiltInParameter.INVALID, name, SpecTypeId.StorageOf(spec), value, spec);
             }
