@@ -982,7 +982,7 @@ namespace CreateSteelDetail
 
 
             // スケルトン作成時と詳細インポート時では、それぞれのリストから参照する※Noステ処理対応
-            if (this.ExecuteMode == ExecuteMode.Skeleton || this.ExecuteMode == ExecuteMode.None)
+            if (this.ExecuteMode == ExecuteMode.Detail || this.ExecuteMode == ExecuteMode.None)
             {
                 var stbExtPropElemAry = colm.GetExtProperty(ExtPropertyKey.ELEMENT_ID, SteelCommandBase.m_sStbExtIdentifier);
                 if (stbExtPropElemAry == null)
@@ -1016,7 +1016,7 @@ namespace CreateSteelDetail
             SteelGirder? ret = null;
 
             // スケルトン作成時と詳細インポート時では、それぞれのリストから参照する※Noステ処理対応
-            if (this.ExecuteMode == ExecuteMode.Skeleton || this.ExecuteMode == ExecuteMode.None)
+            if (this.ExecuteMode == ExecuteMode.Detail || this.ExecuteMode == ExecuteMode.None)
             {
                 var stbExtPropElemAry = girder.GetExtProperty(ExtPropertyKey.ELEMENT_ID, SteelCommandBase.m_sStbExtIdentifier);
                 if (stbExtPropElemAry == null)

@@ -494,6 +494,8 @@ namespace RvCommon
     {
       if (disposing)
       {
+        // A shown bar that was not closed is closed with its disposal.
+        if (m_bShowed && !m_bClosing) { Close(); }
         if (m_timer != null) { m_timer.Dispose(); m_timer = null; }
         if (m_startEvent != null) { m_startEvent.Close(); m_startEvent = null; }
       }

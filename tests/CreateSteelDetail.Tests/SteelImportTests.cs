@@ -40,8 +40,16 @@ namespace CreateSteelDetail.Tests
             "<StbMembers>" +
             "<StbColumns><StbColumn id=\"1\" name=\"C1\" id_node_bottom=\"1\" id_node_top=\"3\" rotate=\"0\" id_section=\"10\" kind_structure=\"S\"/>" +
             "<StbColumn id=\"2\" name=\"C1\" id_node_bottom=\"2\" id_node_top=\"4\" rotate=\"0\" id_section=\"10\" kind_structure=\"S\"/></StbColumns>" +
-            "<StbGirders><StbGirder id=\"1\" name=\"G1\" id_node_start=\"3\" id_node_end=\"4\" id_section=\"11\" kind_structure=\"S\"/></StbGirders>" +
+            "<StbGirders><StbGirder id=\"1\" name=\"G1\" id_node_start=\"3\" id_node_end=\"4\" id_section=\"11\" kind_structure=\"S\" joint_start=\"1000\" joint_end=\"0\"/></StbGirders>" +
             "<StbBraces><StbBrace id=\"1\" name=\"V1\" id_node_start=\"1\" id_node_end=\"4\" id_section=\"12\" kind_structure=\"S\"/></StbBraces>" +
+            // the girder's splice joint: flange and web plates, two web bolts and one bolt on each flange
+            "<CCalStbJointsCLI><CCalStbJointSpliceCLI Id=\"1\" Name=\"GJ1\" Kind=\"SPL\" FlangePlKind=\"BOTH\" FlangePlL=\"410\" FlangePlT1=\"12\" FlangePlT2=\"12\"" +
+            " FlangePlW1=\"200\" FlangePlW2=\"80\" WebPlL=\"290\" WebPlT=\"9\" WebPlW=\"440\" StrengthFlangePl=\"SN490B\" StrengthWebPl=\"SN490B\"" +
+            " IdTopFlangeBolt=\"1\" IdTopFlangeBoltNum=\"1\" IdBottomFlangeBolt=\"2\" IdBottomFlangeBoltNum=\"1\" IdWebBolt=\"3\" IdWebBoltNum=\"2\"/></CCalStbJointsCLI>" +
+            "<CCalStbBoltsCLI><CCalStbBoltCLI Id=\"1\" Kind=\"1\" Kei=\"20\" Length=\"65\" Strength=\"S10T\" PosX=\"-40\" PosY=\"0\"/>" +
+            "<CCalStbBoltCLI Id=\"2\" Kind=\"1\" Kei=\"20\" Length=\"65\" Strength=\"S10T\" PosX=\"-40\" PosY=\"0\"/>" +
+            "<CCalStbBoltCLI Id=\"3\" Kind=\"1\" Kei=\"20\" Length=\"55\" Strength=\"S10T\" PosX=\"-40\" PosY=\"-60\"/>" +
+            "<CCalStbBoltCLI Id=\"4\" Kind=\"1\" Kei=\"20\" Length=\"55\" Strength=\"S10T\" PosX=\"-40\" PosY=\"60\"/></CCalStbBoltsCLI>" +
             "</StbMembers>" +
             "<StbSections>" +
             "<StbSecColumn_S id=\"10\" name=\"C1\" floor=\"1F\"><StbSecSteelFigureColumn_S><StbSecSteelColumn_S_Same shape=\"BX-400x19\" strength_main=\"BCR295\"/></StbSecSteelFigureColumn_S></StbSecColumn_S>" +
@@ -53,7 +61,13 @@ namespace CreateSteelDetail.Tests
             "</StbSections></StbModel>" +
             Point("StbColumn", 1, "bottom_edge_", 0, 0, 0) + Point("StbColumn", 1, "top_edge_", 0, 0, 3500) +
             Point("StbColumn", 2, "bottom_edge_", 6000, 0, 0) + Point("StbColumn", 2, "top_edge_", 6000, 0, 3500) +
+            Prop("StbGirder", 1, "id_spljoint_start", 1) +
             "</ST_BRIDGE>";
+
+        private static FamilyInstance[] Instances(Document doc, string family)
+        {
+            return new FilteredElementCollector(doc).OfClass(typeof(FamilyInstance)).Cast<FamilyInstance>().Where(f => f.Symbol.FamilyName == family).ToArray();
+        }
 
         /// <summary>A point the detailing program stores as three extension properties (key + X, Y, Z).</summary>
         private static string Point(string objectName, int id, string key, double x, double y, double z)
@@ -96,11 +110,29 @@ namespace CreateSteelDetail.Tests
             var messages = new System.Collections.Generic.List<string>();
             DialogDriver.Handler = f => { messages.Add(DialogDriver.IsMessageBox(f) ? DialogDriver.MessageBoxText(f) : f.Text); DialogDriver.Press(f, System.Windows.Forms.DialogResult.OK); };
 
-            string result = Import(Importer(doc, "Normal", true), file, true, SteelSystemCommon.ExecuteMode.Detail);
-            string log = File.ReadAllText(Path.Combine(m_dir, "model_Import_Detail.log"), System.Text.Encoding.GetEncoding("Shift_JIS"));
+            string result = Import(Importer(doc, "AutoCreate", true), file, true, SteelSystemCommon.ExecuteMode.SkeletonCst);
+            string log = File.ReadAllText(Path.Combine(m_dir, "model_SkeletonCst_SkeletonCst.log"), System.Text.Encoding.GetEncoding("Shift_JIS"));
             Assert.True(result == "ECODE_OK" || result == "Success", result + "\n" + string.Join("\n", messages) + "\n" + log);
-            var all = new FilteredElementCollector(doc).WhereElementIsNotElementType().ToElements();
-            Assert.True(false, string.Join("\n", all.Select(e => e.GetType().Name + " " + e.Id + " " + e.Name + " " + (e.Category == null ? "" : e.Category.Name))) + "\n" + log);
+
+            // levels and grids from the stories and axes, in feet
+            Assert.Equal(new[] { "1FL:0", "2FL:3500" }, new FilteredElementCollector(doc).OfClass(typeof(Level)).Cast<Level>()
+                .OrderBy(l => l.Elevation).Select(l => l.Name + ":" + Math.Round(l.Elevation * 304.8)));
+            Assert.Equal(new[] { "X1", "X2", "Y1" }, new FilteredElementCollector(doc).OfClass(typeof(Grid)).Select(g => g.Name).OrderBy(n => n));
+            Assert.Equal("取込テスト", doc.ProjectInformation.Name);
+
+            // members: instances of the mapped families at the nodes
+            FamilyInstance[] columns = Instances(doc, "S柱_角形鋼管");
+            Assert.Equal(new[] { 0.0, 6000.0 }, columns.Select(c => Math.Round(((LocationPoint)c.Location).Point.X * 304.8)).OrderBy(x => x));
+            FamilyInstance girder = Assert.Single(Instances(doc, "S梁_H形鋼"));
+            Curve girderLine = ((LocationCurve)girder.Location).Curve;
+            Assert.True(girderLine.GetEndPoint(0).IsAlmostEqualTo(new XYZ(0, 0, 3500 / 304.8)) && girderLine.GetEndPoint(1).IsAlmostEqualTo(new XYZ(6000 / 304.8, 0, 3500 / 304.8)));
+            FamilyInstance brace = Assert.Single(Instances(doc, "Sブレース_フラットバー"));
+            Assert.True(((LocationCurve)brace.Location).Curve.GetEndPoint(1).IsAlmostEqualTo(new XYZ(6000 / 304.8, 0, 3500 / 304.8)));
+
+            // the girder's splice joint: plates as DirectShapes in one assembly named after the joint
+            Assert.Equal(8, new FilteredElementCollector(doc).OfClass(typeof(DirectShape)).GetElementCount());
+            AssemblyInstance joint = new FilteredElementCollector(doc).OfClass(typeof(AssemblyInstance)).Cast<AssemblyInstance>().Single();
+            Assert.Equal(8, joint.GetMemberIds().Count);
         }
     }
 }

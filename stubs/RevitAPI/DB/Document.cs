@@ -338,6 +338,7 @@ namespace Autodesk.Revit.DB
         {
             if (m_status != TransactionStatus.Started) throw new Autodesk.Revit.Exceptions.InvalidOperationException("The transaction has not been started.");
             if (m_document.InnermostScope != Document.ScopeKind.Transaction) throw new Autodesk.Revit.Exceptions.InvalidOperationException("A sub-transaction is still open.");
+            m_document.CreateAutomaticAnalyticalModel();
             if (!ProcessFailures())
             {
                 m_document.EndUndoScope(false);

@@ -1,0 +1,64 @@
+// Plain stand-in for Autodesk Revit's API (RevitAPI): the analytical model Revit makes for physical
+// structural members. When a transaction commits, each structural column, beam or brace whose
+// analytical model is enabled (STRUCTURAL_ANALYTICAL_MODEL = 1) and that has no analytical element
+// yet gets an analytical member along its axis, associated with it.
+using System.Linq;
+using Autodesk.Revit.DB.Structure;
+
+namespace Autodesk.Revit.DB
+{
+    public partial class Document
+    {
+        internal void CreateAutomaticAnalyticalModel()
+        {
+            AnalyticalToPhysicalAssociationManager manager = AnalyticalToPhysicalAssociationManager.GetAnalyticalToPhysicalAssociationManager(this);
+            foreach (FamilyInstance instance in Elements.OfType<FamilyInstance>().ToList())
+            {
+                if (instance.StructuralType != StructuralType.Column && instance.StructuralType != StructuralType.Beam && instance.StructuralType != StructuralType.Brace)
+                {
+                    continue;
+                }
+                Parameter enabled = instance.get_Parameter(BuiltInParameter.STRUCTURAL_ANALYTICAL_MODEL);
+                if (enabled == null || enabled.AsInteger() != 1 || manager.HasAssociation(instance.Id))
+                {
+                    continue;
+                }
+                Curve axis = AxisOf(instance);
+                if (axis != null)
+                {
+                    manager.AddAssociation(AnalyticalMember.Create(this, axis).Id, instance.Id);
+                }
+            }
+        }
+
+        /// <summary>The member's axis: its location curve, or a column's line from base to top.</summary>
+        private Curve AxisOf(FamilyInstance instance)
+        {
+            LocationCurve curve = instance.Location as LocationCurve;
+            if (curve != null)
+            {
+                return curve.Curve;
+            }
+            LocationPoint point = instance.Location as LocationPoint;
+            if (point == null)
+            {
+                return null;
+            }
+            double baseZ = LevelZ(instance, BuiltInParameter.FAMILY_BASE_LEVEL_PARAM, BuiltInParameter.FAMILY_BASE_LEVEL_OFFSET_PARAM);
+            double topZ = LevelZ(instance, BuiltInParameter.FAMILY_TOP_LEVEL_PARAM, BuiltInParameter.FAMILY_TOP_LEVEL_OFFSET_PARAM);
+            if (topZ - baseZ < 1.0e-6)
+            {
+                return null;
+            }
+            return Line.CreateBound(new XYZ(point.Point.X, point.Point.Y, baseZ), new XYZ(point.Point.X, point.Point.Y, topZ));
+        }
+
+        private double LevelZ(FamilyInstance instance, BuiltInParameter levelParam, BuiltInParameter offsetParam)
+        {
+            Parameter level = instance.get_Parameter(levelParam);
+            Parameter offset = instance.get_Parameter(offsetParam);
+            Level lv = level == null ? null : GetElement(level.AsElementId()) as Level;
+            return (lv == null ? 0.0 : lv.Elevation) + (offset == null ? 0.0 : offset.AsDouble());
+        }
+    }
+}
