@@ -55,8 +55,8 @@ namespace RvSteel
             // given base level.
             FamilyInstance = rvtDoc.Create.NewFamilyInstance(line, fmSymbol, baseLevel, structuralType);
 
-            // Both end reference elevations are reset to zero so the placed line, not a level
-            // offset, fixes the brace height.
+            // Both end reference elevations are set from the placed line, so the line, not a
+            // level offset, fixes the brace height.
             InitBuiltInParam( baseLevel );
             // Regenerate so parameter changes are reflected in the model before callers read
             // geometry.
@@ -73,14 +73,16 @@ namespace RvSteel
         {
             if ( FamilyInstance == null)
                 return;
+            Curve line = ((LocationCurve)FamilyInstance.Location).Curve;
+            double levelZ = baseLevel == null ? 0.0 : baseLevel.Elevation;
             //参照レベル 位置（始）
             Parameter param = FamilyInstance.get_Parameter(BuiltInParameter.STRUCTURAL_BEAM_END0_ELEVATION );
             if (param != null)
-                param.Set(0.0);
+                param.Set(line.GetEndPoint(0).Z - levelZ);
             //参照レベル 位置（終）
             param = FamilyInstance.get_Parameter(BuiltInParameter.STRUCTURAL_BEAM_END1_ELEVATION );
             if (param != null)
-                param.Set(0.0);
+                param.Set(line.GetEndPoint(1).Z - levelZ);
         }
 
         /// <summary>

@@ -125,9 +125,9 @@ namespace CreateSteelDetail.Tests
             Assert.Equal(new[] { 0.0, 6000.0 }, columns.Select(c => Math.Round(((LocationPoint)c.Location).Point.X * 304.8)).OrderBy(x => x));
             FamilyInstance girder = Assert.Single(Instances(doc, "S梁_H形鋼"));
             Curve girderLine = ((LocationCurve)girder.Location).Curve;
-            Assert.True(girderLine.GetEndPoint(0).IsAlmostEqualTo(new XYZ(0, 0, 3500 / 304.8)) && girderLine.GetEndPoint(1).IsAlmostEqualTo(new XYZ(6000 / 304.8, 0, 3500 / 304.8)));
+            Assert.True(girderLine.GetEndPoint(0).IsAlmostEqualTo(new XYZ(0, 0, 3500 / 304.8)) && girderLine.GetEndPoint(1).IsAlmostEqualTo(new XYZ(6000 / 304.8, 0, 3500 / 304.8)), girderLine.GetEndPoint(0) + " " + girderLine.GetEndPoint(1));
             FamilyInstance brace = Assert.Single(Instances(doc, "Sブレース_フラットバー"));
-            Assert.True(((LocationCurve)brace.Location).Curve.GetEndPoint(1).IsAlmostEqualTo(new XYZ(6000 / 304.8, 0, 3500 / 304.8)));
+            Assert.True(((LocationCurve)brace.Location).Curve.GetEndPoint(1).IsAlmostEqualTo(new XYZ(6000 / 304.8, 0, 3500 / 304.8)), ((LocationCurve)brace.Location).Curve.GetEndPoint(0) + " " + ((LocationCurve)brace.Location).Curve.GetEndPoint(1));
 
             // the girder's splice joint: plates as DirectShapes in one assembly named after the joint
             Assert.Equal(8, new FilteredElementCollector(doc).OfClass(typeof(DirectShape)).GetElementCount());
