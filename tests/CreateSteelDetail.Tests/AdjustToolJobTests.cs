@@ -321,5 +321,35 @@ namespace CreateSteelDetail.Tests
             Assert.Equal(Result.Failed, Run(Behind("LinkDwgToDraftingView", doc)));
             Assert.Contains("DWGファイルがありません", m_messages.Last());
         }
+        [Fact]
+        public void FamilyUpgrade_SavesEveryFamilyUnderTheFolder_AndLeavesNoBackup()
+        {
+            DialogDriver.Start();
+            Directory.CreateDirectory(Path.Combine(m_dir, "sub"));
+            string[] families = { Path.Combine(m_dir, "a.rfa"), Path.Combine(m_dir, "sub", "b.rfa") };
+            foreach (string family in families)
+            {
+                File.WriteAllBytes(family, new byte[0]);
+                File.SetLastWriteTime(family, new DateTime(2020, 1, 1));
+            }
+            DialogDriver.Handler = form =>
+            {
+                if (DialogDriver.IsMessageBox(form))
+                {
+                    m_messages.Add(DialogDriver.MessageBoxText(form));
+                    DialogDriver.Press(form, DialogResult.OK);
+                    return;
+                }
+                // the folder browser: the folder chosen, then OK
+                object browser = form.GetType().GetField("owner", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(form);
+                typeof(FolderBrowserDialog).GetField("selectedPath", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(browser, m_dir);
+                form.DialogResult = DialogResult.OK;
+            };
+
+            Assert.Equal(Result.Succeeded, Run(new FamilyUpgrade()));
+            Assert.All(families, f => Assert.True(File.GetLastWriteTime(f).Year > 2020));
+            Assert.Equal(2, Directory.GetFiles(m_dir, "*", SearchOption.AllDirectories).Length);
+            Assert.Equal("【ファミリ アップグレート】処理が完了しました。", m_messages.Last());
+        }
     }
 }
