@@ -199,6 +199,10 @@ public class SteelSystemCommon
         public static readonly ParamKey TOOL_CONNECTCHK = new ParamKey("TOOL_CONNECTCHK", SectionName.ToolSpec, "");                              //!< 接続チェック(許容値mm,両端部未接続,片端部未接続)
         public static readonly ParamKey TOOL_RELEASE_CHECK = new ParamKey("TOOL_RELEASE_CHECK", SectionName.ToolSpec, "1,1,1,1");                 //!< 端部設定の対象(大梁,小梁,間柱,片持ち梁)
         public static readonly ParamKey TOOL_RELEASE_TYPE = new ParamKey("TOOL_RELEASE_TYPE", SectionName.ToolSpec, "0,0,1,1,1,0,0");             //!< 端部設定(0:剛 1:ピン 2:溶接。大梁始端,終端,小梁,間柱始端,終端,片持ち梁始端,終端)
+
+        // 入力画面設定値の出力(ParamSettingOutIO・ParamStbCheckIO)。値はカンマ区切り
+        public static readonly ParamKey SETTING_OUT = new ParamKey("SETTING_OUT", SectionName.ToolSpec, "1,1,1,1,1,1");    //!< 出力する画面(自動生成 オプション,マスタ・変換仕様,連携チェック,通芯丸め優先設定,全部材自動接続,端部設定)
+        public static readonly ParamKey STB_CHECK = new ParamKey("STB_CHECK", SectionName.ExportSpec, "");                //!< 連携チェック(許容値…;既定寸法…;エラー出力,連携許容,挿入位置同一,傾斜部材)
     }
 
     private static readonly SteelSystemCommon m_instance = new SteelSystemCommon();
@@ -751,6 +755,114 @@ public class SteelSystemCommon
             dAlw = dVal;
             bCheckBoth = read[1].Trim() == "1";
             bCheckSide = read[2].Trim() == "1";
+        }
+    }
+    /// <summary>
+    /// 入力画面設定値の出力対象の画面を読み書きする
+    /// </summary>
+    /// <param name="nIO">0:読み込み 1:書き込み</param>
+    /// <param name="sPath">設定XMLのあるフォルダ</param>
+    /// <param name="items">[in/out]出力する画面(ParamKey.SETTING_OUTの順)</param>
+    public void ParamSettingOutIO(int nIO, string sPath, ref bool[] items)
+    {
+        if (nIO == 1)
+        {
+            SaveParam(sPath, ParamKey.SETTING_OUT, string.Join(",", Array.ConvertAll(items, b => b ? "1" : "0")), false, null);
+            return;
+        }
+        string[] sDef = ParamKey.SETTING_OUT.Default.Split(',');
+        string[] sRead = GetParamValue(ParamKey.SETTING_OUT).Split(',');
+        items = new bool[sDef.Length];
+        for (int i = 0; i < items.Length; i++)
+        {
+            items[i] = (i < sRead.Length ? sRead[i] : sDef[i]).Trim() == "1";
+        }
+    }
+
+    /// <summary>
+    /// 鉄骨詳細自動生成の連携チェックの設定を読み書きする
+    /// </summary>
+    /// <param name="nIO">0:読み込み(設定がない場合は引数の値のまま) 1:書き込み</param>
+    /// <param name="sPath">設定XMLのあるフォルダ</param>
+    /// <param name="dAlw">[in/out]許容値(mm)</param>
+    /// <param name="dDefaultSize">[in/out]既定寸法(mm)</param>
+    /// <param name="bWriteError">[in/out]エラーを出力する場合true</param>
+    /// <param name="bLinkAllowance">[in/out]許容値内を連携とする場合true</param>
+    /// <param name="bInsertEqual">[in/out]挿入位置が同じ場合に同一とする場合true</param>
+    /// <param name="bLeaningPart">[in/out]傾斜部材を対象とする場合true</param>
+    /// <param name="logOut">設定値を出力するログ(null可)</param>
+    public void ParamStbCheckIO(int nIO, string sPath, ref double[] dAlw, ref double[] dDefaultSize, ref bool bWriteError,
+        ref bool bLinkAllowance, ref bool bInsertEqual, ref bool bLeaningPart, RvCommon.RvLogOut logOut = null)
+    {
+        System.Globalization.CultureInfo inv = System.Globalization.CultureInfo.InvariantCulture;
+        if (nIO == 1)
+        {
+            SaveParam(sPath, ParamKey.STB_CHECK, string.Format("{0};{1};{2},{3},{4},{5}",
+                string.Join(",", Array.ConvertAll(dAlw, d => d.ToString(inv))), string.Join(",", Array.ConvertAll(dDefaultSize, d => d.ToString(inv))),
+                bWriteError ? 1 : 0, bLinkAllowance ? 1 : 0, bInsertEqual ? 1 : 0, bLeaningPart ? 1 : 0), false, null);
+        }
+        else
+        {
+            string[] read = GetParamValue(ParamKey.STB_CHECK).Split(';');
+            string[] flags = read[read.Length - 1].Split(',');
+            if (read.Length == 3 && flags.Length == 4)
+            {
+                dAlw = Array.ConvertAll(read[0].Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries), v => double.Parse(v, inv));
+                dDefaultSize = Array.ConvertAll(read[1].Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries), v => double.Parse(v, inv));
+                bWriteError = flags[0].Trim() == "1";
+                bLinkAllowance = flags[1].Trim() == "1";
+                bInsertEqual = flags[2].Trim() == "1";
+                bLeaningPart = flags[3].Trim() == "1";
+            }
+        }
+        if (logOut != null)
+        {
+            logOut.Trace(logOut.OutLevel, 0, "■■■■鉄骨詳細自動生成 - 連携チェック,");
+            logOut.Trace(logOut.OutLevel, 0, "{0},{1}", ParamKey.STB_CHECK, GetParamValue(ParamKey.STB_CHECK).Replace(';', ','));
+        }
+    }
+
+    /// <summary>
+    /// 解析 端部設定を読み書きする(ParamKey.TOOL_RELEASE_CHECK・TOOL_RELEASE_TYPE)
+    /// </summary>
+    /// <param name="nIO">0:読み込み 1:書き込み</param>
+    /// <param name="sPath">設定XMLのあるフォルダ</param>
+    /// <param name="bSet">[out]設定する部材の種類がある場合true</param>
+    /// <param name="nGirderStart">[in/out]大梁始端(0:剛 1:ピン 2:溶接)</param>
+    /// <param name="nGirderEnd">[in/out]大梁終端</param>
+    /// <param name="bGirder">[in/out]大梁を設定する場合true</param>
+    /// <param name="bBeam">[in/out]小梁を設定する場合true</param>
+    /// <param name="bCanti">[in/out]片持ち梁を設定する場合true</param>
+    /// <param name="nPostStart">[in/out]間柱始端(下端)</param>
+    /// <param name="nPostEnd">[in/out]間柱終端(上端)</param>
+    /// <param name="bPost">[in/out]間柱を設定する場合true</param>
+    /// <param name="bBeamPin">[in/out]小梁の両端がピンの場合true</param>
+    /// <param name="bCantiPin">[in/out]片持ち梁の両端がピンの場合true</param>
+    /// <param name="logOut">設定値を出力するログ(null可)</param>
+    public void ParamToolReleaseIO(int nIO, string sPath, ref bool bSet, ref int nGirderStart, ref int nGirderEnd,
+        ref bool bGirder, ref bool bBeam, ref bool bCanti, ref int nPostStart, ref int nPostEnd,
+        ref bool bPost, ref bool bBeamPin, ref bool bCantiPin, RvCommon.RvLogOut logOut = null)
+    {
+        if (nIO == 1)
+        {
+            SaveParam(sPath, ParamKey.TOOL_RELEASE_CHECK, string.Format("{0},{1},{2},{3}", bGirder ? 1 : 0, bBeam ? 1 : 0, bPost ? 1 : 0, bCanti ? 1 : 0), false, null);
+            SaveParam(sPath, ParamKey.TOOL_RELEASE_TYPE, string.Format("{0},{1},{2},{3},{4},{5},{5}",
+                nGirderStart, nGirderEnd, bBeamPin ? 1 : 0, nPostStart, nPostEnd, bCantiPin ? 1 : 0), false, null);
+        }
+        else
+        {
+            bool[] checks = Array.ConvertAll(GetParamValue(ParamKey.TOOL_RELEASE_CHECK).Split(','), v => v.Trim() == "1");
+            int[] types = Array.ConvertAll(GetParamValue(ParamKey.TOOL_RELEASE_TYPE).Split(','), v => int.Parse(v));
+            bGirder = checks[0]; bBeam = checks[1]; bPost = checks[2]; bCanti = checks[3];
+            nGirderStart = types[0]; nGirderEnd = types[1]; bBeamPin = types[2] == 1;
+            nPostStart = types[3]; nPostEnd = types[4]; bCantiPin = types[5] == 1 && types[6] == 1;
+        }
+        bSet = bGirder || bBeam || bPost || bCanti;
+        if (logOut != null)
+        {
+            logOut.Trace(logOut.OutLevel, 0, "■■■■解析 端部設定,");
+            logOut.Trace(logOut.OutLevel, 0, "{0},{1}", ParamKey.TOOL_RELEASE_CHECK, GetParamValue(ParamKey.TOOL_RELEASE_CHECK));
+            logOut.Trace(logOut.OutLevel, 0, "{0},{1}", ParamKey.TOOL_RELEASE_TYPE, GetParamValue(ParamKey.TOOL_RELEASE_TYPE));
         }
     }
 }

@@ -65,11 +65,12 @@ namespace RvCommon
         }
 
         /// <summary>
-        /// Revitのメインウィンドウのハンドルを取得する
+        /// Revitのメインウィンドウのハンドルを取得する(メインウィンドウがない場合null)
         /// </summary>
         public static RvWindowHandle GetRevitWindowHandle()
         {
-            return new RvWindowHandle(Process.GetCurrentProcess().MainWindowHandle);
+            IntPtr hwnd = Process.GetCurrentProcess().MainWindowHandle;
+            return hwnd == IntPtr.Zero ? null : new RvWindowHandle(hwnd);
         }
 
         /// <summary>

@@ -351,5 +351,32 @@ namespace CreateSteelDetail.Tests
             Assert.Equal(2, Directory.GetFiles(m_dir, "*", SearchOption.AllDirectories).Length);
             Assert.Equal("【ファミリ アップグレート】処理が完了しました。", m_messages.Last());
         }
+        [Fact]
+        public void OutputSetting_NeedsASavedProject_ThenWritesTheInputScreenSettings()
+        {
+            Document doc = TestHost.Session.OpenDocument("Tower");
+            string settings = Path.Combine(TestHost.AddInFolder, SteelSystemCommon.XmlFileName);
+            string saved = File.ReadAllText(settings);
+            Answer<OutputSettingDlg>(f => { }, "btnOK");
+            try
+            {
+                Assert.Equal(Result.Failed, Run(Behind("OutputSetting", doc)));
+                Assert.Contains("保存されていません", m_messages.Last());
+
+                doc.PathName = Path.Combine(m_dir, "Tower.rvt");
+                Assert.Equal(Result.Succeeded, Run(Behind("OutputSetting", doc)));
+            }
+            finally
+            {
+                File.WriteAllText(settings, saved);
+                SteelSystemCommon.Instance.LoadXml(TestHost.AddInFolder);
+            }
+            string csv = File.ReadAllText(Path.Combine(m_dir, "Tower_入力画面設定値.csv"), System.Text.Encoding.GetEncoding("Shift_JIS"));
+            Assert.Contains("■■■■鉄骨詳細自動生成 - マスタ・変換仕様", csv);
+            Assert.Contains("■■■■通芯丸め優先,", csv);
+            Assert.Contains("TOOL_AUTOCONNECT_TARGET,1,1,1,1,1,0", csv);
+            Assert.Contains("TOOL_RELEASE_TYPE,0,0,1,1,1,0,0", csv);
+            Assert.Contains("Tower_入力画面設定値.csv", m_messages.Last());
+        }
     }
 }
