@@ -96,5 +96,36 @@ namespace CreateSteelDetail
         public bool BraceCheck { get; set; }                //!< ブレースの交点をチェックする場合true
         public double BraceAlw { get; set; }                //!< ブレースの位置の許容値(mm)
         public double LevelAlw { get; set; }                //!< レベルの許容値(mm)
+
+        /// <summary>
+        /// システム共通の設定で使用するマッピングファイルを確認する
+        /// </summary>
+        /// <param name="sysCommon">システム共通の設定</param>
+        /// <param name="doc">ドキュメント</param>
+        /// <param name="sMsgSteelFile">[out]使用するマッピングファイルのメッセージ</param>
+        /// <returns>マッピングファイルの定義が読み込まれている場合true</returns>
+        public bool SetSystemCommonInit(SteelSystemCommon sysCommon, Autodesk.Revit.DB.Document doc, out string sMsgSteelFile)
+        {
+            sMsgSteelFile = string.Format("プロジェクト：{0}　マッピングファイル：{1}（{2}）", doc.Title,
+                sysCommon.GetParamValue(SteelSystemCommon.ParamKey.STEEL_DEFINE_XML), SteelSystemCommon.GetFamilyTypeName(sysCommon.UseFamilyType));
+            return SteelDefine.Instance.GetFamilyList().Count > 0;
+        }
+
+        /// <summary>
+        /// オプションの設定値をログに出力する
+        /// </summary>
+        /// <param name="sMsg">マッピングファイルのメッセージ(SetSystemCommonInit)</param>
+        /// <param name="logOut">ログ</param>
+        /// <param name="bInit">マッピングファイルの定義が読み込まれている場合true</param>
+        /// <param name="sHeader">見出しの後に付ける文字列</param>
+        public void LogOut(string sMsg, RvCommon.RvLogOut logOut, bool bInit, string sHeader)
+        {
+            logOut.Trace(logOut.OutLevel, 0, "■■■■鉄骨詳細自動生成 - オプション,{0}", sHeader);
+            logOut.Trace(logOut.OutLevel, 0, "{0},{1}", sMsg, bInit ? string.Empty : "マッピングファイルの定義がありません");
+            foreach (System.Reflection.PropertyInfo option in GetType().GetProperties(System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.Instance))
+            {
+                logOut.Trace(logOut.OutLevel, 0, "{0},{1}", option.Name, option.GetValue(this));
+            }
+        }
     }
 }
