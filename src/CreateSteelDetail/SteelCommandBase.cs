@@ -53,6 +53,73 @@ namespace CreateSteelDetail
         public SteelSystemCommon SystemCommon { get { return SteelSystemCommon.Instance; } }
 
         /// <summary>
+        /// 連携データの拡張プロパティの識別子
+        /// </summary>
+        public static string m_sStbExtIdentifier = RvSteel.RvSTBridge.ExtIdentifier;
+
+        /// <summary>
+        /// 共有のログを開く(基準のファイルと同じフォルダ)
+        /// </summary>
+        /// <param name="sBasePath">基準のファイル(連携データ等)</param>
+        /// <param name="code">コマンド</param>
+        /// <param name="mode">実行モード</param>
+        /// <returns>開けた場合true</returns>
+        public bool LogOpen(string sBasePath, SteelSystemCommon.CommandCode code, SteelSystemCommon.ExecuteMode mode)
+        {
+            string sLogFile = SystemCommon.GetLogFile(sBasePath, code, mode);
+            return SteelLogOut.Instance.LogOpen(sLogFile, RvLogOut.logOutLevel.Log, true);
+        }
+
+        /// <summary>
+        /// 共有のログをプロジェクトと同じフォルダに開く
+        /// </summary>
+        public bool LogOpen(SteelSystemCommon.CommandCode code, SteelSystemCommon.ExecuteMode mode)
+        {
+            return LogOpen(DbDoc.PathName, code, mode);
+        }
+
+        /// <summary>
+        /// 共有のログに出力する(見出しなし)
+        /// </summary>
+        public static void LogTrace(bool bError, string sMsg)
+        {
+            LogOutput(RvLogOut.logOutLevel.Log, bError, string.Empty, sMsg);
+        }
+
+        /// <summary>
+        /// 共有のログに日時と使用メモリを付けて出力する
+        /// </summary>
+        /// <returns>出力した場合true(ログが開いていない場合false)</returns>
+        public bool LogTraceDateAndMemory(bool bError, string sMsg)
+        {
+            return LogTraceDateAndMemory(bError, string.Empty, sMsg);
+        }
+
+        /// <summary>
+        /// 共有のログに日時と使用メモリを付けて出力する
+        /// </summary>
+        /// <returns>出力した場合true(ログが開いていない場合false)</returns>
+        public bool LogTraceDateAndMemory(bool bError, string sHeader, string sFormat, params object[] args)
+        {
+            string sMsg = (args != null && args.Length > 0) ? string.Format(sFormat, args) : sFormat;
+            return LogOutput(RvLogOut.logOutLevel.Log, bError, sHeader, "{0} [{1:yyyy/MM/dd HH:mm:ss} {2:N0}KB]",
+                sMsg, DateTime.Now, GC.GetTotalMemory(false) / 1024);
+        }
+
+        private static bool LogOutput(RvLogOut.logOutLevel level, bool bError, string sHeader, string sFormat, params object[] args)
+        {
+            RvLogOut log = SteelLogOut.Instance;
+            if (!log.IsOpen())
+            {
+                return false;
+            }
+            string sMsg = (args != null && args.Length > 0) ? string.Format(sFormat, args) : sFormat;
+            string sPre = log.GetPreStr(bError ? RvLogOut.logInfoLevel.Error : RvLogOut.logInfoLevel.Info, sHeader ?? string.Empty);
+            log.Trace(level, 0, sPre + sMsg);
+            return true;
+        }
+
+        /// <summary>
         /// ドキュメントの解析モデルと構造部材の関連付けの管理
         /// </summary>
         public Autodesk.Revit.DB.Structure.AnalyticalToPhysicalAssociationManager AnalyticalMgr
@@ -778,7 +845,7 @@ namespace CreateSteelDetail
         }
 
         /// <summary>
-        /// 柱の下端・上端に柱脚があるか判定する。柱脚の範囲(BoundingBox)に柱端のベース配置位置が含まれる場合、柱脚ありとする
+        /// 柱の下端・上端に柱脚があるか判定する。柱脚の範囲(BoundingBox、形状がない場合は配置点)に柱端のベース配置位置が含まれる場合、柱脚ありとする
         /// </summary>
         /// <param name="baseList">柱脚の要素(GetBaseElementで取得)</param>
         /// <param name="steelColm">柱</param>
@@ -796,16 +863,20 @@ namespace CreateSteelDetail
                 {
                     continue;
                 }
+                double dAlw = RvGeom.RvGeomFuncs.MmToFeet(1.0);
                 foreach (Element elem in baseList.Keys)
                 {
+                    // 形状がない柱脚は配置点で判定する
                     BoundingBoxXYZ box = elem.get_BoundingBox(null);
-                    if (box == null)
+                    LocationPoint loc = elem.Location as LocationPoint;
+                    XYZ min = box != null ? box.Min : (loc != null ? loc.Point : null);
+                    XYZ max = box != null ? box.Max : min;
+                    if (min == null)
                     {
                         continue;
                     }
-                    double dAlw = RvGeom.RvGeomFuncs.MmToFeet(1.0);
-                    if (pos.X >= box.Min.X - dAlw && pos.X <= box.Max.X + dAlw && pos.Y >= box.Min.Y - dAlw && pos.Y <= box.Max.Y + dAlw
-                        && pos.Z >= box.Min.Z - dAlw && pos.Z <= box.Max.Z + dAlw)
+                    if (pos.X >= min.X - dAlw && pos.X <= max.X + dAlw && pos.Y >= min.Y - dAlw && pos.Y <= max.Y + dAlw
+                        && pos.Z >= min.Z - dAlw && pos.Z <= max.Z + dAlw)
                     {
                         bases[i] = elem;
                         break;

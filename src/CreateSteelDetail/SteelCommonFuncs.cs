@@ -216,6 +216,17 @@ namespace CreateSteelDetail
         }
 
         /// <summary>
+        /// 要素の詳細部材の情報とホスト要素IDを取得する
+        /// </summary>
+        /// <param name="hostId">[out]ホスト要素ID(ない場合null)</param>
+        /// <returns>詳細部材の情報がある場合true</returns>
+        public static bool GetDetailStorage(Document doc, ElementId elemId, out ElementId hostId, out string sGroupType, out string sPartsType, out int nCreatePosition, out int nCreateFlag)
+        {
+            hostId = GetDetailStorageHostId(doc, elemId);
+            return GetDetailStorage(doc, elemId, out sGroupType, out sPartsType, out nCreatePosition, out nCreateFlag);
+        }
+
+        /// <summary>
         /// 詳細部材(アセンブリ・要素)のホストフレームのIdを取得する
         /// </summary>
         /// <param name="doc">ドキュメント</param>
@@ -383,11 +394,11 @@ namespace CreateSteelDetail
         }
 
         /// <summary>
-        /// 梁の継手数(ファミリパラメータ)を取得する
+        /// 梁・ブレースの継手数(ファミリパラメータ)を取得する
         /// </summary>
-        /// <param name="girder">梁</param>
+        /// <param name="girder">梁・ブレース</param>
         /// <returns>継手数(取得できない場合-1)</returns>
-        public static int GetParamJointCount(SteelGirder girder)
+        public static int GetParamJointCount(RvSteel.RvSteel girder)
         {
             Parameter param = SteelDefine.Instance.GetParameter(girder, SteelDefine.ParamKey.JOINT_COUNT, 0);
             if (param == null)

@@ -26,6 +26,43 @@ namespace CreateSteelDetail
             NoRegen = 2,            //!< 解析モデルを再作成しない
         }
 
+        /// <summary>
+        /// 大梁の節点にレベルを使うか
+        /// </summary>
+        public enum enGirderUseLevelAlw
+        {
+            Use = 0,                //!< 許容値内のレベルを使う
+            NoUse = 1,              //!< レベルを使わない
+        }
+
+        /// <summary>
+        /// ダミーレベル(柱の端部の高さにレベルがない場合に一時的に作成するレベル)の作成
+        /// </summary>
+        public enum enDumLevel
+        {
+            All = 0,                //!< 全ての本柱の端部で作成する
+            Option = 1,             //!< 作成を指定した本柱の端部のみ作成する
+            None = 2,               //!< 作成しない
+        }
+
+        /// <summary>
+        /// 中間梁の判定
+        /// </summary>
+        public enum enBeamMiddle
+        {
+            All = 0,                //!< 全ての梁を判定する
+            Middle = 1,             //!< 中間梁の属性の梁のみ
+        }
+
+        /// <summary>
+        /// 連携対象外の部材の除外(GetExportTargetFamilyのpCheckFamily)
+        /// </summary>
+        public enum enExclusion
+        {
+            All = 1,                //!< 連携対象外の部材を全て除く
+            Analytical = 2,         //!< 連携対象外の部材を除く(解析モデルの連携)
+        }
+
         private static readonly SteelDetailOption m_instance = new SteelDetailOption();
 
         /// <summary>
@@ -38,10 +75,57 @@ namespace CreateSteelDetail
             AutoAnalysis = true;
             JointBolt = enJointBolt.BoltFamily;
             AnalysisMode = (int)enAnalysis.Original;
+            GridAlw = 100.0;
+            EditColm = true;
+            EditGirder = true;
+            EditBrace = true;
+            CreateAssembly = true;
+            BraceCheck = true;
+            BraceAlw = 50.0;
+            LevelAlw = 100.0;
         }
 
         public bool AutoAnalysis { get; set; }              //!< 解析モデルを自動作成する場合true
         public enJointBolt JointBolt { get; set; }          //!< 継手ボルトの作成方法
         public int AnalysisMode { get; set; }               //!< 解析モデルの作成方法(enAnalysis)
+        public double GridAlw { get; set; }                 //!< 通り芯の丸めの許容値(mm)
+        public bool EditColm { get; set; }                  //!< 取り込みで柱を編集する場合true
+        public bool EditGirder { get; set; }                //!< 取り込みで梁を編集する場合true
+        public bool EditBrace { get; set; }                 //!< 取り込みでブレースを編集する場合true
+        public bool CreateAssembly { get; set; }            //!< 詳細部材をアセンブリ化する場合true
+        public bool BraceCheck { get; set; }                //!< ブレースの交点をチェックする場合true
+        public double BraceAlw { get; set; }                //!< ブレースの位置の許容値(mm)
+        public double LevelAlw { get; set; }                //!< レベルの許容値(mm)
+
+        /// <summary>
+        /// システム共通の設定で使用するマッピングファイルを確認する
+        /// </summary>
+        /// <param name="sysCommon">システム共通の設定</param>
+        /// <param name="doc">ドキュメント</param>
+        /// <param name="sMsgSteelFile">[out]使用するマッピングファイルのメッセージ</param>
+        /// <returns>マッピングファイルの定義が読み込まれている場合true</returns>
+        public bool SetSystemCommonInit(SteelSystemCommon sysCommon, Autodesk.Revit.DB.Document doc, out string sMsgSteelFile)
+        {
+            sMsgSteelFile = string.Format("プロジェクト：{0}　マッピングファイル：{1}（{2}）", doc.Title,
+                sysCommon.GetParamValue(SteelSystemCommon.ParamKey.STEEL_DEFINE_XML), SteelSystemCommon.GetFamilyTypeName(sysCommon.UseFamilyType));
+            return SteelDefine.Instance.GetFamilyList().Count > 0;
+        }
+
+        /// <summary>
+        /// オプションの設定値をログに出力する
+        /// </summary>
+        /// <param name="sMsg">マッピングファイルのメッセージ(SetSystemCommonInit)</param>
+        /// <param name="logOut">ログ</param>
+        /// <param name="bInit">マッピングファイルの定義が読み込まれている場合true</param>
+        /// <param name="sHeader">見出しの後に付ける文字列</param>
+        public void LogOut(string sMsg, RvCommon.RvLogOut logOut, bool bInit, string sHeader)
+        {
+            logOut.Trace(logOut.OutLevel, 0, "■■■■鉄骨詳細自動生成 - オプション,{0}", sHeader);
+            logOut.Trace(logOut.OutLevel, 0, "{0},{1}", sMsg, bInit ? string.Empty : "マッピングファイルの定義がありません");
+            foreach (System.Reflection.PropertyInfo option in GetType().GetProperties(System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.Instance))
+            {
+                logOut.Trace(logOut.OutLevel, 0, "{0},{1}", option.Name, option.GetValue(this));
+            }
+        }
     }
 }

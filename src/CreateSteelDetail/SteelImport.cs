@@ -4,14 +4,11 @@ using System.Linq;
 using System.IO;
 using Autodesk.Revit.UI;
 using Autodesk.Revit.DB;
-using ASCIVILCAL;
-using ReadStbCommon;
 using RvCommon;
-using RvCommon.Com;
 using Autodesk.Revit.DB.Structure;
-using RvDeclareClass;
 using RvGeom;
-using static SteelCommonConst;
+using static CreateSteelDetail.SteelCommonConst;
+using static SteelSystemCommon;
 
 namespace CreateSteelDetail
 {
@@ -354,7 +351,7 @@ namespace CreateSteelDetail
                     {
                         EditCreateFlagMgr.Set((int)EditCreateFlag.BRACE_CHECK, false);
                     }
-                    if (SteelDetailOption.Instance.JointBolt == SteelDetailOption.JointBoltMode.None)
+                    if (SteelDetailOption.Instance.JointBolt == SteelDetailOption.enJointBolt.BoltNone)
                     {
                         // ボルト無し
                         EditCreateFlagMgr.Set((int)EditCreateFlag.JOINT_BOLT, false);
@@ -985,7 +982,7 @@ namespace CreateSteelDetail
 
 
             // スケルトン作成時と詳細インポート時では、それぞれのリストから参照する※Noステ処理対応
-            if (this.ExecuteMode == ExecuteMode.Skeleton || this.ExecuteMode == ExecuteMode.None)
+            if (this.ExecuteMode == ExecuteMode.Detail || this.ExecuteMode == ExecuteMode.None)
             {
                 var stbExtPropElemAry = colm.GetExtProperty(ExtPropertyKey.ELEMENT_ID, SteelCommandBase.m_sStbExtIdentifier);
                 if (stbExtPropElemAry == null)
@@ -1019,7 +1016,7 @@ namespace CreateSteelDetail
             SteelGirder? ret = null;
 
             // スケルトン作成時と詳細インポート時では、それぞれのリストから参照する※Noステ処理対応
-            if (this.ExecuteMode == ExecuteMode.Skeleton || this.ExecuteMode == ExecuteMode.None)
+            if (this.ExecuteMode == ExecuteMode.Detail || this.ExecuteMode == ExecuteMode.None)
             {
                 var stbExtPropElemAry = girder.GetExtProperty(ExtPropertyKey.ELEMENT_ID, SteelCommandBase.m_sStbExtIdentifier);
                 if (stbExtPropElemAry == null)

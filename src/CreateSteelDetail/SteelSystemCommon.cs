@@ -59,6 +59,31 @@ public class SteelSystemCommon
     }
 
     /// <summary>
+    /// 連携処理の実行モード
+    /// </summary>
+    public enum ExecuteMode
+    {
+        None,           //!< 指定なし(コマンドからの単独実行)
+        Detail,         //!< 詳細生成
+        Create,         //!< 新規作成
+        ReadStb,        //!< 連携データ読み込み
+        Skeleton,       //!< 詳細プログラムからの起動(連携データとCBR)
+        SkeletonCst,    //!< 詳細プログラムからの起動(連携データのみ)
+        SkeletonCbr,    //!< 詳細プログラムからの起動(CBRのみ)
+    }
+
+    /// <summary>
+    /// ログを出力するコマンド(ログファイル名に付ける)
+    /// </summary>
+    public enum CommandCode
+    {
+        Import,         //!< インポート
+        Export,         //!< エクスポート
+        SkeletonCst,    //!< 詳細プログラムからのインポート
+        MasterSet,      //!< マスター設定
+    }
+
+    /// <summary>
     /// 設定のキー(セクションと初期値を持つ)
     /// </summary>
     public sealed class ParamKey
@@ -154,6 +179,25 @@ public class SteelSystemCommon
         // 柱脚
         public static readonly ParamKey MORTAR_THICK = new ParamKey("MORTAR_THICK", SectionName.DetailSpec, "30");    //!< ベースモルタルの厚さ(mm)
 
+        // 取り込み
+        public static readonly ParamKey PLATE_CHECK_ALW = new ParamKey("PLATE_CHECK_ALW", SectionName.DetailSpec, "2000");       //!< プレートの頂点間の距離の上限(mm)
+        public static readonly ParamKey HTB_PREFIX = new ParamKey("HTB_PREFIX", SectionName.DetailSpec, "M");                    //!< 高力ボルトの記号の接頭辞
+        public static readonly ParamKey ANC_PREFIX = new ParamKey("ANC_PREFIX", SectionName.DetailSpec, "AB");                   //!< アンカーボルトの記号の接頭辞
+        public static readonly ParamKey EDIT_OFFSET_ALW = new ParamKey("EDIT_OFFSET_ALW", SectionName.DetailSpec, "1000");       //!< 編集で有効な柱端部のオフセットの上限(mm)
+        public static readonly ParamKey EDIT_CUTBACK_ALW = new ParamKey("EDIT_CUTBACK_ALW", SectionName.DetailSpec, "50");       //!< 編集で有効なカットバックの上限(mm)
+        public static readonly ParamKey BPL_CONFVIEW_NAME = new ParamKey("BPL_CONFVIEW_NAME", SectionName.DetailSpec, "BPL確認用");             //!< BPL確認用ビューの名称
+        public static readonly ParamKey BPL_CONFVIEW_NAME_SEL = new ParamKey("BPL_CONFVIEW_NAME_SEL", SectionName.DetailSpec, "BPL確認用(選択)"); //!< BPL確認用ビューの名称(選択部材)
+        public static readonly ParamKey BPL_CONFLEADER_ELBX = new ParamKey("BPL_CONFLEADER_ELBX", SectionName.DetailSpec, "300");    //!< BPL確認用タグの引出線の折点X(mm)
+        public static readonly ParamKey BPL_CONFLEADER_ELBY = new ParamKey("BPL_CONFLEADER_ELBY", SectionName.DetailSpec, "300");    //!< BPL確認用タグの引出線の折点Y(mm)
+        public static readonly ParamKey BPL_CONFLEADER_TEXTX = new ParamKey("BPL_CONFLEADER_TEXTX", SectionName.DetailSpec, "100");  //!< BPL確認用タグの文字位置X(mm)
+        public static readonly ParamKey BPL_CONFLEADER_TEXTY = new ParamKey("BPL_CONFLEADER_TEXTY", SectionName.DetailSpec, "0");    //!< BPL確認用タグの文字位置Y(mm)
+        // 連携データの出力
+        public static readonly ParamKey TOURI_MARUME_ALW = new ParamKey("TOURI_MARUME_ALW", SectionName.ExportSpec, "100");   //!< 通り芯の丸めの許容値(mm)
+        public static readonly ParamKey KAI_MARUME_ALW = new ParamKey("KAI_MARUME_ALW", SectionName.ExportSpec, "100");       //!< レベルの丸めの許容値(mm)
+        public static readonly ParamKey POST_ONBEAM_ALW = new ParamKey("POST_ONBEAM_ALW", SectionName.ExportSpec, "1");       //!< 間柱が梁上にあるとみなす距離(mm)
+        public static readonly ParamKey CSD_EXT_DESCRIPTION = new ParamKey("CSD_EXT_DESCRIPTION", SectionName.ExportSpec, ""); //!< 連携データの拡張の説明
+        public static readonly ParamKey STB_EXT_DESCRIPTION = new ParamKey("STB_EXT_DESCRIPTION", SectionName.ExportSpec, ""); //!< ST-Bridgeの拡張の説明(連携データの説明がない場合)
+
         // 解析モデルのツール(ParamToolAutoConnectIO・ParamToolConnectChkIO・解析 端部設定)。値はカンマ区切り
         public static readonly ParamKey TOOL_AUTOCONNECT_TARGET = new ParamKey("TOOL_AUTOCONNECT_TARGET", SectionName.ToolSpec, "1,1,1,1,1,0");   //!< 自動接続の対象(本柱,間柱,大梁,小梁,ブレース,大梁⇒小梁)
         public static readonly ParamKey TOOL_AUTOCONNECT_ALW = new ParamKey("TOOL_AUTOCONNECT_ALW", SectionName.ToolSpec,
@@ -162,6 +206,10 @@ public class SteelSystemCommon
         public static readonly ParamKey TOOL_CONNECTCHK = new ParamKey("TOOL_CONNECTCHK", SectionName.ToolSpec, "");                              //!< 接続チェック(許容値mm,両端部未接続,片端部未接続)
         public static readonly ParamKey TOOL_RELEASE_CHECK = new ParamKey("TOOL_RELEASE_CHECK", SectionName.ToolSpec, "1,1,1,1");                 //!< 端部設定の対象(大梁,小梁,間柱,片持ち梁)
         public static readonly ParamKey TOOL_RELEASE_TYPE = new ParamKey("TOOL_RELEASE_TYPE", SectionName.ToolSpec, "0,0,1,1,1,0,0");             //!< 端部設定(0:剛 1:ピン 2:溶接。大梁始端,終端,小梁,間柱始端,終端,片持ち梁始端,終端)
+
+        // 入力画面設定値の出力(ParamSettingOutIO・ParamStbCheckIO)。値はカンマ区切り
+        public static readonly ParamKey SETTING_OUT = new ParamKey("SETTING_OUT", SectionName.ToolSpec, "1,1,1,1,1,1");    //!< 出力する画面(自動生成 オプション,マスタ・変換仕様,連携チェック,通芯丸め優先設定,全部材自動接続,端部設定)
+        public static readonly ParamKey STB_CHECK = new ParamKey("STB_CHECK", SectionName.ExportSpec, "");                //!< 連携チェック(許容値…;既定寸法…;エラー出力,連携許容,挿入位置同一,傾斜部材)
     }
 
     private static readonly SteelSystemCommon m_instance = new SteelSystemCommon();
@@ -235,6 +283,37 @@ public class SteelSystemCommon
         m_sProjectFile = string.Empty;
         UseFamilyType = GetFamilyTypeMode(GetParamValue(ParamKey.STEEL_DEFINE_XML));
         return bRead;
+    }
+
+    /// <summary>
+    /// 編集の許容値(mm)を取得する
+    /// </summary>
+    /// <param name="nIndex">0:柱端部のオフセットの上限 1:カットバックの上限</param>
+    public double GetParamEditAlw(int nIndex)
+    {
+        ParamKey key = (nIndex == 0) ? ParamKey.EDIT_OFFSET_ALW : ParamKey.EDIT_CUTBACK_ALW;
+        double dValue;
+        if (!double.TryParse(GetParamValue(key), System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out dValue))
+        {
+            dValue = double.Parse(key.Default, System.Globalization.CultureInfo.InvariantCulture);
+        }
+        return dValue;
+    }
+
+    /// <summary>
+    /// ログファイルのフルパス(基準のファイルと同じフォルダの「ファイル名_コマンド[_実行モード].log」)
+    /// </summary>
+    /// <param name="sBasePath">基準のファイル(プロジェクト・連携データ)</param>
+    /// <param name="code">コマンド</param>
+    /// <param name="mode">実行モード(None以外はファイル名に付ける)</param>
+    public string GetLogFile(string sBasePath, CommandCode code, ExecuteMode mode)
+    {
+        string sName = Path.GetFileNameWithoutExtension(sBasePath) + "_" + code.ToString();
+        if (mode != ExecuteMode.None)
+        {
+            sName += "_" + mode.ToString();
+        }
+        return Path.Combine(Path.GetDirectoryName(sBasePath), sName + ".log");
     }
 
     /// <summary>
@@ -683,6 +762,114 @@ public class SteelSystemCommon
             dAlw = dVal;
             bCheckBoth = read[1].Trim() == "1";
             bCheckSide = read[2].Trim() == "1";
+        }
+    }
+    /// <summary>
+    /// 入力画面設定値の出力対象の画面を読み書きする
+    /// </summary>
+    /// <param name="nIO">0:読み込み 1:書き込み</param>
+    /// <param name="sPath">設定XMLのあるフォルダ</param>
+    /// <param name="items">[in/out]出力する画面(ParamKey.SETTING_OUTの順)</param>
+    public void ParamSettingOutIO(int nIO, string sPath, ref bool[] items)
+    {
+        if (nIO == 1)
+        {
+            SaveParam(sPath, ParamKey.SETTING_OUT, string.Join(",", Array.ConvertAll(items, b => b ? "1" : "0")), false, null);
+            return;
+        }
+        string[] sDef = ParamKey.SETTING_OUT.Default.Split(',');
+        string[] sRead = GetParamValue(ParamKey.SETTING_OUT).Split(',');
+        items = new bool[sDef.Length];
+        for (int i = 0; i < items.Length; i++)
+        {
+            items[i] = (i < sRead.Length ? sRead[i] : sDef[i]).Trim() == "1";
+        }
+    }
+
+    /// <summary>
+    /// 鉄骨詳細自動生成の連携チェックの設定を読み書きする
+    /// </summary>
+    /// <param name="nIO">0:読み込み(設定がない場合は引数の値のまま) 1:書き込み</param>
+    /// <param name="sPath">設定XMLのあるフォルダ</param>
+    /// <param name="dAlw">[in/out]許容値(mm)</param>
+    /// <param name="dDefaultSize">[in/out]既定寸法(mm)</param>
+    /// <param name="bWriteError">[in/out]エラーを出力する場合true</param>
+    /// <param name="bLinkAllowance">[in/out]許容値内を連携とする場合true</param>
+    /// <param name="bInsertEqual">[in/out]挿入位置が同じ場合に同一とする場合true</param>
+    /// <param name="bLeaningPart">[in/out]傾斜部材を対象とする場合true</param>
+    /// <param name="logOut">設定値を出力するログ(null可)</param>
+    public void ParamStbCheckIO(int nIO, string sPath, ref double[] dAlw, ref double[] dDefaultSize, ref bool bWriteError,
+        ref bool bLinkAllowance, ref bool bInsertEqual, ref bool bLeaningPart, RvCommon.RvLogOut logOut = null)
+    {
+        System.Globalization.CultureInfo inv = System.Globalization.CultureInfo.InvariantCulture;
+        if (nIO == 1)
+        {
+            SaveParam(sPath, ParamKey.STB_CHECK, string.Format("{0};{1};{2},{3},{4},{5}",
+                string.Join(",", Array.ConvertAll(dAlw, d => d.ToString(inv))), string.Join(",", Array.ConvertAll(dDefaultSize, d => d.ToString(inv))),
+                bWriteError ? 1 : 0, bLinkAllowance ? 1 : 0, bInsertEqual ? 1 : 0, bLeaningPart ? 1 : 0), false, null);
+        }
+        else
+        {
+            string[] read = GetParamValue(ParamKey.STB_CHECK).Split(';');
+            string[] flags = read[read.Length - 1].Split(',');
+            if (read.Length == 3 && flags.Length == 4)
+            {
+                dAlw = Array.ConvertAll(read[0].Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries), v => double.Parse(v, inv));
+                dDefaultSize = Array.ConvertAll(read[1].Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries), v => double.Parse(v, inv));
+                bWriteError = flags[0].Trim() == "1";
+                bLinkAllowance = flags[1].Trim() == "1";
+                bInsertEqual = flags[2].Trim() == "1";
+                bLeaningPart = flags[3].Trim() == "1";
+            }
+        }
+        if (logOut != null)
+        {
+            logOut.Trace(logOut.OutLevel, 0, "■■■■鉄骨詳細自動生成 - 連携チェック,");
+            logOut.Trace(logOut.OutLevel, 0, "{0},{1}", ParamKey.STB_CHECK, GetParamValue(ParamKey.STB_CHECK).Replace(';', ','));
+        }
+    }
+
+    /// <summary>
+    /// 解析 端部設定を読み書きする(ParamKey.TOOL_RELEASE_CHECK・TOOL_RELEASE_TYPE)
+    /// </summary>
+    /// <param name="nIO">0:読み込み 1:書き込み</param>
+    /// <param name="sPath">設定XMLのあるフォルダ</param>
+    /// <param name="bSet">[out]設定する部材の種類がある場合true</param>
+    /// <param name="nGirderStart">[in/out]大梁始端(0:剛 1:ピン 2:溶接)</param>
+    /// <param name="nGirderEnd">[in/out]大梁終端</param>
+    /// <param name="bGirder">[in/out]大梁を設定する場合true</param>
+    /// <param name="bBeam">[in/out]小梁を設定する場合true</param>
+    /// <param name="bCanti">[in/out]片持ち梁を設定する場合true</param>
+    /// <param name="nPostStart">[in/out]間柱始端(下端)</param>
+    /// <param name="nPostEnd">[in/out]間柱終端(上端)</param>
+    /// <param name="bPost">[in/out]間柱を設定する場合true</param>
+    /// <param name="bBeamPin">[in/out]小梁の両端がピンの場合true</param>
+    /// <param name="bCantiPin">[in/out]片持ち梁の両端がピンの場合true</param>
+    /// <param name="logOut">設定値を出力するログ(null可)</param>
+    public void ParamToolReleaseIO(int nIO, string sPath, ref bool bSet, ref int nGirderStart, ref int nGirderEnd,
+        ref bool bGirder, ref bool bBeam, ref bool bCanti, ref int nPostStart, ref int nPostEnd,
+        ref bool bPost, ref bool bBeamPin, ref bool bCantiPin, RvCommon.RvLogOut logOut = null)
+    {
+        if (nIO == 1)
+        {
+            SaveParam(sPath, ParamKey.TOOL_RELEASE_CHECK, string.Format("{0},{1},{2},{3}", bGirder ? 1 : 0, bBeam ? 1 : 0, bPost ? 1 : 0, bCanti ? 1 : 0), false, null);
+            SaveParam(sPath, ParamKey.TOOL_RELEASE_TYPE, string.Format("{0},{1},{2},{3},{4},{5},{5}",
+                nGirderStart, nGirderEnd, bBeamPin ? 1 : 0, nPostStart, nPostEnd, bCantiPin ? 1 : 0), false, null);
+        }
+        else
+        {
+            bool[] checks = Array.ConvertAll(GetParamValue(ParamKey.TOOL_RELEASE_CHECK).Split(','), v => v.Trim() == "1");
+            int[] types = Array.ConvertAll(GetParamValue(ParamKey.TOOL_RELEASE_TYPE).Split(','), v => int.Parse(v));
+            bGirder = checks[0]; bBeam = checks[1]; bPost = checks[2]; bCanti = checks[3];
+            nGirderStart = types[0]; nGirderEnd = types[1]; bBeamPin = types[2] == 1;
+            nPostStart = types[3]; nPostEnd = types[4]; bCantiPin = types[5] == 1 && types[6] == 1;
+        }
+        bSet = bGirder || bBeam || bPost || bCanti;
+        if (logOut != null)
+        {
+            logOut.Trace(logOut.OutLevel, 0, "■■■■解析 端部設定,");
+            logOut.Trace(logOut.OutLevel, 0, "{0},{1}", ParamKey.TOOL_RELEASE_CHECK, GetParamValue(ParamKey.TOOL_RELEASE_CHECK));
+            logOut.Trace(logOut.OutLevel, 0, "{0},{1}", ParamKey.TOOL_RELEASE_TYPE, GetParamValue(ParamKey.TOOL_RELEASE_TYPE));
         }
     }
 }

@@ -162,6 +162,12 @@ namespace Autodesk.Revit.DB
         /// <summary>The element's type (ElementType), or InvalidElementId.</summary>
         public ElementId GetTypeId() { return m_typeId; }
 
+        /// <summary>The piece of the element's geometry a reference points at (a face), or null.</summary>
+        public GeometryObject GetGeometryObjectFromReference(Reference reference)
+        {
+            return reference != null && reference.ElementId == Id ? reference.Target : null;
+        }
+
         /// <summary>The element's geometry, or null when it has none.</summary>
         public GeometryElement get_Geometry(Options options)
         {
@@ -193,6 +199,9 @@ namespace Autodesk.Revit.DB
         }
 
         // ---- parameters
+
+        /// <summary>Stand-in: what Revit updates when a parameter of the element has changed (nothing, unless the kind says).</summary>
+        internal virtual void OnParameterChanged(Parameter parameter) { }
 
         /// <summary>Stand-in: gives the element a built-in parameter.</summary>
         internal Parameter AddParameter(BuiltInParameter builtIn, string name, StorageType storageType, object value, ForgeTypeId spec = null, bool isReadOnly = false)
