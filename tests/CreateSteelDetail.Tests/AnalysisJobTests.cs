@@ -37,7 +37,7 @@ namespace CreateSteelDetail.Tests
         }
 
         /// <summary>A saved project with columns at x=0 and 6000 mm from 0 to 3500 mm and a girder between them,
-        /// its ends dGap mm short of the column centres.</summary>
+        /// its ends dGap mm short of the column centres; no member has an analytical line.</summary>
         private Document Frame(double dGap)
         {
             m_doc = TestHost.Session.OpenDocument("Frame");
@@ -52,6 +52,13 @@ namespace CreateSteelDetail.Tests
                 FamilySymbol beam = Symbol("S梁_H形鋼", BuiltInCategory.OST_StructuralFraming, Box(new XYZ(0, -100, -400), new XYZ(6000 - 2 * dGap, 100, 0)));
                 m_columns = new[] { 0.0, 6000.0 }.Select(x => m_doc.Create.NewFamilyInstance(RvGeomFuncs.MmToFeet(new XYZ(x, 0, 0)), col, l0, StructuralType.Column)).ToArray();
                 m_girder = m_doc.Create.NewFamilyInstance(Line.CreateBound(RvGeomFuncs.MmToFeet(new XYZ(dGap, 0, 3500)), RvGeomFuncs.MmToFeet(new XYZ(6000 - dGap, 0, 3500))), beam, l1, StructuralType.Beam);
+                tr.Commit();
+            }
+            // the frame starts without analytical lines: those Revit made on placing are removed
+            using (Transaction tr = new Transaction(m_doc, "no analytical"))
+            {
+                tr.Start();
+                m_doc.Delete(new FilteredElementCollector(m_doc).OfClass(typeof(AnalyticalMember)).ToElementIds());
                 tr.Commit();
             }
             return m_doc;

@@ -90,6 +90,9 @@ namespace Autodesk.Revit.DB
             m_undo.Peek().Actions.Add(undo);
         }
 
+        /// <summary>Stand-in: the id the next element added gets (ids only grow).</summary>
+        internal long NextElementIdValue { get { return m_nextId; } }
+
         internal T AddElement<T>(T element) where T : Element
         {
             long id = m_nextId++;
@@ -328,9 +331,13 @@ namespace Autodesk.Revit.DB
             if (string.IsNullOrEmpty(m_name)) throw new Autodesk.Revit.Exceptions.InvalidOperationException("The transaction has no name.");
             if (m_document.IsModifiable) throw new Autodesk.Revit.Exceptions.InvalidOperationException("Starting a new transaction is not permitted. It could be because another transaction already started and has not been completed yet.");
             m_document.BeginUndoScope(Document.ScopeKind.Transaction);
+            m_firstNewId = m_document.NextElementIdValue;
             m_status = TransactionStatus.Started;
             return m_status;
         }
+
+        /// <summary>Stand-in: the first id the elements added in this transaction get.</summary>
+        private long m_firstNewId;
 
         public TransactionStatus Start(string name) { m_name = name; return Start(); }
 
@@ -338,7 +345,7 @@ namespace Autodesk.Revit.DB
         {
             if (m_status != TransactionStatus.Started) throw new Autodesk.Revit.Exceptions.InvalidOperationException("The transaction has not been started.");
             if (m_document.InnermostScope != Document.ScopeKind.Transaction) throw new Autodesk.Revit.Exceptions.InvalidOperationException("A sub-transaction is still open.");
-            m_document.CreateAutomaticAnalyticalModel();
+            m_document.CreateAutomaticAnalyticalModel(m_firstNewId);
             if (!ProcessFailures())
             {
                 m_document.EndUndoScope(false);

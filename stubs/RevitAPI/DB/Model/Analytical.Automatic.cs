@@ -1,7 +1,8 @@
 // Plain stand-in for Autodesk Revit's API (RevitAPI): the analytical model Revit makes for physical
-// structural members. When a transaction commits, each structural column, beam or brace whose
-// analytical model is enabled (STRUCTURAL_ANALYTICAL_MODEL = 1) and that has no analytical element
-// yet gets an analytical member along its axis, associated with it.
+// structural members. When a transaction commits, each structural column, beam or brace placed in
+// it whose analytical model is enabled (STRUCTURAL_ANALYTICAL_MODEL = 1) and that has no analytical
+// element yet gets an analytical member along its axis, associated with it. Members placed earlier
+// keep what the add-in made or removed of their analytical model.
 using System.Linq;
 using Autodesk.Revit.DB.Structure;
 
@@ -9,12 +10,13 @@ namespace Autodesk.Revit.DB
 {
     public partial class Document
     {
-        internal void CreateAutomaticAnalyticalModel()
+        internal void CreateAutomaticAnalyticalModel(long firstNewId)
         {
             AnalyticalToPhysicalAssociationManager manager = AnalyticalToPhysicalAssociationManager.GetAnalyticalToPhysicalAssociationManager(this);
             foreach (FamilyInstance instance in Elements.OfType<FamilyInstance>().ToList())
             {
-                if (instance.StructuralType != StructuralType.Column && instance.StructuralType != StructuralType.Beam && instance.StructuralType != StructuralType.Brace)
+                if (instance.Id.Value < firstNewId
+                    || (instance.StructuralType != StructuralType.Column && instance.StructuralType != StructuralType.Beam && instance.StructuralType != StructuralType.Brace))
                 {
                     continue;
                 }

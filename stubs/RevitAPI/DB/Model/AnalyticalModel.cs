@@ -1,9 +1,8 @@
 // Plain stand-in for Autodesk Revit's API (RevitAPI): the analytical model of a physical member as
 // Revit's earlier API hands it out (FamilyInstance.GetAnalyticalModel): the member's own line with
-// each end moved by its offset. The line of framing is its location curve at the elevations its
-// end-elevation parameters give; the line of a column runs from its base to its top. With no other
-// member to align to, every alignment method keeps the member's own end. Offsets and alignment
-// methods are undone with their transaction.
+// each end moved by its offset. The line of framing is its location curve; the line of a column runs
+// from its base to its top. With no other member to align to, every alignment method keeps the
+// member's own end. Offsets and alignment methods are undone with their transaction.
 using System;
 using System.Runtime.CompilerServices;
 
@@ -67,17 +66,7 @@ namespace Autodesk.Revit.DB.Structure
             LocationCurve locCurve = Instance.Location as LocationCurve;
             if (locCurve != null)
             {
-                XYZ p0 = locCurve.Curve.GetEndPoint(0);
-                XYZ p1 = locCurve.Curve.GetEndPoint(1);
-                Level level = Instance.Document.GetElement(Instance.LevelId) as Level;
-                Parameter z0 = Instance.get_Parameter(BuiltInParameter.STRUCTURAL_BEAM_END0_ELEVATION);
-                Parameter z1 = Instance.get_Parameter(BuiltInParameter.STRUCTURAL_BEAM_END1_ELEVATION);
-                if (level != null && z0 != null && z1 != null)
-                {
-                    p0 = new XYZ(p0.X, p0.Y, level.Elevation + z0.AsDouble());
-                    p1 = new XYZ(p1.X, p1.Y, level.Elevation + z1.AsDouble());
-                }
-                return Line.CreateBound(p0, p1);
+                return Line.CreateBound(locCurve.Curve.GetEndPoint(0), locCurve.Curve.GetEndPoint(1));
             }
             XYZ point = ((LocationPoint)Instance.Location).Point;
             return Line.CreateBound(new XYZ(point.X, point.Y, Elevation(BuiltInParameter.FAMILY_BASE_LEVEL_PARAM, BuiltInParameter.FAMILY_BASE_LEVEL_OFFSET_PARAM)),
