@@ -30,10 +30,13 @@ namespace CreateSteelDetail.Tests
             Directory.Delete(m_dir, true);
         }
 
-        private static readonly string Model =
+        /// <summary>The link file, its second-floor nodes at <paramref name="top"/> (mm); ids: the element ids the file gives the members.</summary>
+        private static string Model(int top, string ids = "")
+        {
+            return
             "<ST_BRIDGE xmlns=\"https://www.building-smart.or.jp/dl\" version=\"2.0.2\"><StbCommon project_name=\"取込テスト\" app_name=\"詳細プログラム\"/><StbModel>" +
             "<StbNodes><StbNode id=\"1\" X=\"0\" Y=\"0\" Z=\"0\"/><StbNode id=\"2\" X=\"6000\" Y=\"0\" Z=\"0\"/>" +
-            "<StbNode id=\"3\" X=\"0\" Y=\"0\" Z=\"3500\"/><StbNode id=\"4\" X=\"6000\" Y=\"0\" Z=\"3500\"/></StbNodes>" +
+            "<StbNode id=\"3\" X=\"0\" Y=\"0\" Z=\"" + top + "\"/><StbNode id=\"4\" X=\"6000\" Y=\"0\" Z=\"" + top + "\"/></StbNodes>" +
             "<StbAxes><StbX_Axis id=\"1\" name=\"X1\" distance=\"0\"/><StbX_Axis id=\"2\" name=\"X2\" distance=\"6000\"/><StbY_Axis id=\"3\" name=\"Y1\" distance=\"0\"/></StbAxes>" +
             "<StbStories><StbStory id=\"1\" name=\"1FL\" height=\"0\"><StbNodeid_List><StbNodeid id=\"1\"/><StbNodeid id=\"2\"/></StbNodeid_List></StbStory>" +
             "<StbStory id=\"2\" name=\"2FL\" height=\"3500\"><StbNodeid_List><StbNodeid id=\"3\"/><StbNodeid id=\"4\"/></StbNodeid_List></StbStory></StbStories>" +
@@ -52,17 +55,45 @@ namespace CreateSteelDetail.Tests
             "<CCalStbBoltCLI Id=\"4\" Kind=\"1\" Kei=\"20\" Length=\"55\" Strength=\"S10T\" PosX=\"-40\" PosY=\"60\"/></CCalStbBoltsCLI>" +
             "</StbMembers>" +
             "<StbSections>" +
-            "<StbSecColumn_S id=\"10\" name=\"C1\" floor=\"1F\"><StbSecSteelFigureColumn_S><StbSecSteelColumn_S_Same shape=\"BX-400x19\" strength_main=\"BCR295\"/></StbSecSteelFigureColumn_S></StbSecColumn_S>" +
+            "<StbSecColumn_S id=\"10\" name=\"C1\" floor=\"1F\"><StbSecSteelFigureColumn_S><StbSecSteelColumn_S_Same shape=\"BX-400x19\" strength_main=\"BCR295\"/></StbSecSteelFigureColumn_S>" +
+            "<StbSecBaseConventional_S><StbSecBaseConventional_S_Plate B_X=\"600\" B_Y=\"600\" t=\"40\" strength=\"SN490B\"/></StbSecBaseConventional_S></StbSecColumn_S>" +
             "<StbSecBeam_S id=\"11\" name=\"G1\"><StbSecSteelFigureBeam_S><StbSecSteelBeam_S_Straight shape=\"H-600x200x11x17\" strength_main=\"SN490B\"/></StbSecSteelFigureBeam_S></StbSecBeam_S>" +
             "<StbSecBrace_S id=\"12\" name=\"V1\"><StbSecSteelFigureBrace_S><StbSecSteelBrace_S_Same shape=\"FB-9x65\" strength_main=\"SS400\"/></StbSecSteelFigureBrace_S></StbSecBrace_S>" +
             "<StbSecSteel><StbSecRoll-BOX name=\"BX-400x19\" type=\"BCR\" A=\"400\" B=\"400\" t=\"19\" r=\"47.5\"/>" +
             "<StbSecRoll-H name=\"H-600x200x11x17\" type=\"H\" A=\"600\" B=\"200\" t1=\"11\" t2=\"17\" r=\"13\"/>" +
             "<StbSecFlatBar name=\"FB-9x65\" B=\"65\" t=\"9\"/></StbSecSteel>" +
             "</StbSections></StbModel>" +
-            Point("StbColumn", 1, "bottom_edge_", 0, 0, 0) + Point("StbColumn", 1, "top_edge_", 0, 0, 3500) +
-            Point("StbColumn", 2, "bottom_edge_", 6000, 0, 0) + Point("StbColumn", 2, "top_edge_", 6000, 0, 3500) +
-            Prop("StbGirder", 1, "id_spljoint_start", 1) +
+            Point("StbColumn", 1, "bottom_edge_", 0, 0, 0) + Point("StbColumn", 1, "top_edge_", 0, 0, top) +
+            Point("StbColumn", 2, "bottom_edge_", 6000, 0, 0) + Point("StbColumn", 2, "top_edge_", 6000, 0, top) +
+            Prop("StbGirder", 1, "id_spljoint_start", 1) + ids +
             "</ST_BRIDGE>";
+        }
+
+        [Fact]
+        public void AMissingLinkFile_OrAFamilyFolderThatCannotBeSearched_StopsTheImportUntouched()
+        {
+            Document doc = TestHost.Session.OpenDocument("ImportErrors");
+            var messages = new System.Collections.Generic.List<string>();
+            DialogDriver.Start();
+            DialogDriver.Handler = f =>
+            {
+                if (DialogDriver.IsMessageBox(f))
+                {
+                    messages.Add(DialogDriver.MessageBoxText(f));
+                    DialogDriver.Press(f, System.Windows.Forms.DialogResult.OK);
+                }
+            };
+            Assert.Equal("LoadStb", Import(Importer(doc, "AutoCreate", true), Path.Combine(m_dir, "none.cst"), true, SteelSystemCommon.ExecuteMode.SkeletonCst));
+
+            // a family folder setting that names no folder: the mapped families cannot be loaded
+            SteelSystemCommon.Instance.SaveParam(m_dir, SteelSystemCommon.ParamKey.FAMILY_PATH, Path.Combine(m_dir, "families"), false, null);
+            File.WriteAllText(Path.Combine(m_dir, "model.cst"), Model(3500));
+            Assert.Equal("LoadFamilySymbol", Import(Importer(doc, "AutoCreate", true), Path.Combine(m_dir, "model.cst"), true, SteelSystemCommon.ExecuteMode.SkeletonCst));
+            Assert.Empty(new FilteredElementCollector(doc).OfClass(typeof(FamilyInstance)));
+            Assert.Equal(3, messages.Count);
+            Assert.Contains("none.cst", messages[0]);
+            Assert.Contains("マッピングファイルに定義されたファミリの確認に失敗しました。(戻り値:-1)", messages[2]);
+        }
 
         private static FamilyInstance[] Instances(Document doc, string family)
         {
@@ -100,19 +131,21 @@ namespace CreateSteelDetail.Tests
             return import.GetType().GetMethod("Process_DoWork").Invoke(import, new object[] { file, bNewFile, mode }).ToString();
         }
 
+        /// <summary>Imports the link file as the detailing program's start does (a new model, DirectShape details); the error code's name.</summary>
+        private string ImportNew(Document doc, string content)
+        {
+            string file = Path.Combine(m_dir, "model.cst");
+            File.WriteAllText(file, content);
+            DialogDriver.Start();
+            DialogDriver.Handler = null;
+            return Import(Importer(doc, "AutoCreate", true), file, true, SteelSystemCommon.ExecuteMode.SkeletonCst);
+        }
+
         [Fact]
-        public void NewFile_CreatesLevelsGridsAndMembersAtTheFilesCoordinates()
+        public void NewFile_CreatesLevelsGridsMembersAndTheSplicesDetailParts()
         {
             Document doc = TestHost.Session.OpenDocument("Import");
-            string file = Path.Combine(m_dir, "model.cst");
-            File.WriteAllText(file, Model);
-            DialogDriver.Start();
-            var messages = new System.Collections.Generic.List<string>();
-            DialogDriver.Handler = f => { messages.Add(DialogDriver.IsMessageBox(f) ? DialogDriver.MessageBoxText(f) : f.Text); DialogDriver.Press(f, System.Windows.Forms.DialogResult.OK); };
-
-            string result = Import(Importer(doc, "AutoCreate", true), file, true, SteelSystemCommon.ExecuteMode.SkeletonCst);
-            string log = File.ReadAllText(Path.Combine(m_dir, "model_SkeletonCst_SkeletonCst.log"), System.Text.Encoding.GetEncoding("Shift_JIS"));
-            Assert.True(result == "ECODE_OK" || result == "Success", result + "\n" + string.Join("\n", messages) + "\n" + log);
+            Assert.Equal(0, (int)Enum.Parse(typeof(App).Assembly.GetType("CreateSteelDetail.SteelImport+ErrorCode"), ImportNew(doc, Model(3500))));
 
             // levels and grids from the stories and axes, in feet
             Assert.Equal(new[] { "1FL:0", "2FL:3500" }, new FilteredElementCollector(doc).OfClass(typeof(Level)).Cast<Level>()
@@ -125,14 +158,52 @@ namespace CreateSteelDetail.Tests
             Assert.Equal(new[] { 0.0, 6000.0 }, columns.Select(c => Math.Round(((LocationPoint)c.Location).Point.X * 304.8)).OrderBy(x => x));
             FamilyInstance girder = Assert.Single(Instances(doc, "S梁_H形鋼"));
             Curve girderLine = ((LocationCurve)girder.Location).Curve;
-            Assert.True(girderLine.GetEndPoint(0).IsAlmostEqualTo(new XYZ(0, 0, 3500 / 304.8)) && girderLine.GetEndPoint(1).IsAlmostEqualTo(new XYZ(6000 / 304.8, 0, 3500 / 304.8)), girderLine.GetEndPoint(0) + " " + girderLine.GetEndPoint(1));
+            Assert.True(girderLine.GetEndPoint(0).IsAlmostEqualTo(new XYZ(0, 0, 3500 / 304.8)) && girderLine.GetEndPoint(1).IsAlmostEqualTo(new XYZ(6000 / 304.8, 0, 3500 / 304.8)));
             FamilyInstance brace = Assert.Single(Instances(doc, "Sブレース_フラットバー"));
-            Assert.True(((LocationCurve)brace.Location).Curve.GetEndPoint(1).IsAlmostEqualTo(new XYZ(6000 / 304.8, 0, 3500 / 304.8)), ((LocationCurve)brace.Location).Curve.GetEndPoint(0) + " " + ((LocationCurve)brace.Location).Curve.GetEndPoint(1));
+            Assert.True(((LocationCurve)brace.Location).Curve.GetEndPoint(1).IsAlmostEqualTo(new XYZ(6000 / 304.8, 0, 3500 / 304.8)));
 
             // the girder's splice joint: plates as DirectShapes in one assembly named after the joint
             Assert.Equal(8, new FilteredElementCollector(doc).OfClass(typeof(DirectShape)).GetElementCount());
             AssemblyInstance joint = new FilteredElementCollector(doc).OfClass(typeof(AssemblyInstance)).Cast<AssemblyInstance>().Single();
             Assert.Equal(8, joint.GetMemberIds().Count);
+        }
+
+        [Fact]
+        public void EditMode_MovesTheMembersOfTheChangedFile_AndReplacesTheRegeneratedDetails()
+        {
+            Document doc = TestHost.Session.OpenDocument("ImportEdit");
+            Assert.Equal(0, (int)Enum.Parse(typeof(App).Assembly.GetType("CreateSteelDetail.SteelImport+ErrorCode"), ImportNew(doc, Model(3500))));
+            FamilyInstance[] columns = Instances(doc, "S柱_角形鋼管").OrderBy(c => ((LocationPoint)c.Location).Point.X).ToArray();
+            FamilyInstance girder = Instances(doc, "S梁_H形鋼").Single();
+            FamilyInstance brace = Instances(doc, "Sブレース_フラットバー").Single();
+            // Revit's part: the column type's solid, 400 square and as high as the story, in its own coordinates
+            CurveLoop square = CurveLoop.Create(new System.Collections.Generic.List<Curve>
+            {
+                Line.CreateBound(new XYZ(-0.656, -0.656, 0), new XYZ(0.656, -0.656, 0)), Line.CreateBound(new XYZ(0.656, -0.656, 0), new XYZ(0.656, 0.656, 0)),
+                Line.CreateBound(new XYZ(0.656, 0.656, 0), new XYZ(-0.656, 0.656, 0)), Line.CreateBound(new XYZ(-0.656, 0.656, 0), new XYZ(-0.656, -0.656, 0)),
+            });
+            columns[0].Symbol.SetGeometry(new System.Collections.Generic.List<GeometryObject> { GeometryCreationUtilities.CreateExtrusionGeometry(
+                new System.Collections.Generic.List<CurveLoop> { square }, XYZ.BasisZ, 3500 / 304.8, new SolidOptions(ElementId.InvalidElementId, ElementId.InvalidElementId)) });
+
+            // the file the detailing program returns: the members carry their element ids, the second floor is 100 higher
+            string ids = Prop("StbColumn", 1, "ElementId", columns[0].Id) + Prop("StbColumn", 2, "ElementId", columns[1].Id) +
+                Prop("StbGirder", 1, "ElementId", girder.Id) + Prop("StbBrace", 1, "ElementId", brace.Id);
+            string file = Path.Combine(m_dir, "edit.cst");
+            File.WriteAllText(file, Model(3600, ids));
+            Assert.Equal(0, (int)Enum.Parse(typeof(App).Assembly.GetType("CreateSteelDetail.SteelImport+ErrorCode"),
+                Import(Importer(doc, "Normal", true), file, false, SteelSystemCommon.ExecuteMode.Detail)));
+
+            foreach (FamilyInstance column in columns)
+            {
+                Assert.Equal(100.0, Math.Round(column.get_Parameter(BuiltInParameter.FAMILY_TOP_LEVEL_OFFSET_PARAM).AsDouble() * 304.8, 3));
+            }
+            // the splice's plates are made again, not added to the old ones; the columns, now with their solids, get their
+            // base plates; each joint and base is an assembly and each plate carries its weight
+            DirectShape[] plates = new FilteredElementCollector(doc).OfClass(typeof(DirectShape)).Cast<DirectShape>().ToArray();
+            Assert.Equal(8, plates.Count(p => p.Name.StartsWith("SP")));
+            Assert.Equal(2, plates.Count(p => p.Name.StartsWith("BP")));
+            Assert.Equal(new[] { "BPL1", "BPL2", "GJ2" }, new FilteredElementCollector(doc).OfClass(typeof(AssemblyInstance)).Select(a => a.Name).OrderBy(n => n));
+            Assert.All(plates, p => Assert.True(RvCommon.RvSharedParameter.Instance.GetParameter(p, RvCommon.RvSharedParameter.ParameterKey.Weight, out Parameter w) == 0 && w.AsDouble() > 0));
         }
     }
 }

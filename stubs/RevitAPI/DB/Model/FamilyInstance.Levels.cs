@@ -1,6 +1,7 @@
 // Plain stand-in for Autodesk Revit's API (RevitAPI): what Revit does when an instance's level
 // parameters change. A framing member's ends stand at its reference level plus the end offsets; a
-// column's base and top stand at their levels plus offsets, and the schedule parameters show the same.
+// column's base and top stand at their levels plus offsets, and the schedule parameters show the same
+// (setting a schedule offset sets the column's offset).
 using System;
 
 namespace Autodesk.Revit.DB
@@ -21,6 +22,12 @@ namespace Autodesk.Revit.DB
                     LevelId = reference.Id;
                     MoveEnds(reference.Elevation + get_Parameter(BuiltInParameter.STRUCTURAL_BEAM_END0_ELEVATION).AsDouble(),
                              reference.Elevation + get_Parameter(BuiltInParameter.STRUCTURAL_BEAM_END1_ELEVATION).AsDouble(), false);
+                    break;
+                case BuiltInParameter.SCHEDULE_BASE_LEVEL_OFFSET_PARAM:
+                    get_Parameter(BuiltInParameter.FAMILY_BASE_LEVEL_OFFSET_PARAM).Set(parameter.AsDouble());
+                    break;
+                case BuiltInParameter.SCHEDULE_TOP_LEVEL_OFFSET_PARAM:
+                    get_Parameter(BuiltInParameter.FAMILY_TOP_LEVEL_OFFSET_PARAM).Set(parameter.AsDouble());
                     break;
                 case BuiltInParameter.FAMILY_BASE_LEVEL_PARAM:
                 case BuiltInParameter.FAMILY_BASE_LEVEL_OFFSET_PARAM:

@@ -259,8 +259,8 @@ namespace Autodesk.Revit.DB
             AddParameter(BuiltInParameter.FAMILY_TOP_LEVEL_OFFSET_PARAM, "上部レベル オフセット", StorageType.Double, topOffset, SpecTypeId.Length);
             AddParameter(BuiltInParameter.SCHEDULE_BASE_LEVEL_PARAM, "基準レベル", StorageType.ElementId, baseLevel == null ? ElementId.InvalidElementId : baseLevel.Id, null, true);
             AddParameter(BuiltInParameter.SCHEDULE_TOP_LEVEL_PARAM, "上部レベル", StorageType.ElementId, topLevel == null ? ElementId.InvalidElementId : topLevel.Id, null, true);
-            AddParameter(BuiltInParameter.SCHEDULE_BASE_LEVEL_OFFSET_PARAM, "基準レベル オフセット", StorageType.Double, baseOffset, SpecTypeId.Length, true);
-            AddParameter(BuiltInParameter.SCHEDULE_TOP_LEVEL_OFFSET_PARAM, "上部レベル オフセット", StorageType.Double, topOffset, SpecTypeId.Length, true);
+            AddParameter(BuiltInParameter.SCHEDULE_BASE_LEVEL_OFFSET_PARAM, "基準レベル オフセット", StorageType.Double, baseOffset, SpecTypeId.Length);
+            AddParameter(BuiltInParameter.SCHEDULE_TOP_LEVEL_OFFSET_PARAM, "上部レベル オフセット", StorageType.Double, topOffset, SpecTypeId.Length);
             AddParameter(BuiltInParameter.COLUMN_BASE_ATTACHED_PARAM, "基部をアタッチ", StorageType.Integer, 0);
             AddParameter(BuiltInParameter.COLUMN_TOP_ATTACHED_PARAM, "上部をアタッチ", StorageType.Integer, 0);
             AddParameter(BuiltInParameter.COLUMN_BASE_ATTACHMENT_OFFSET_PARAM, "基部アタッチ オフセット", StorageType.Double, 0.0, SpecTypeId.Length);
