@@ -77,8 +77,8 @@ namespace CreateSteelDetail.Tests
 
         private static string Prop(string objectName, int id, string key, object value)
         {
-            return string.Format("<CCalStbExtPropertyCLI identifier=\"PelletoRevitExport\" object_name=\"{0}\" id_object=\"{1}\" key=\"{2}\" value=\"{3}\"/>",
-                objectName, id, key, value);
+            return string.Format("<CCalStbExtPropertyCLI identifier=\"{4}\" object_name=\"{0}\" id_object=\"{1}\" key=\"{2}\" value=\"{3}\"/>",
+                objectName, id, key, value, RvSteel.RvSTBridge.ExtIdentifier);
         }
 
         /// <summary>The engine (an internal class) in the given mode, behind the gate: document and paths set.</summary>
