@@ -41,7 +41,7 @@ namespace CreateSteelDetail.Tests
             "<StbStories><StbStory id=\"1\" name=\"1FL\" height=\"0\"><StbNodeid_List><StbNodeid id=\"1\"/><StbNodeid id=\"2\"/></StbNodeid_List></StbStory>" +
             "<StbStory id=\"2\" name=\"2FL\" height=\"3500\"><StbNodeid_List><StbNodeid id=\"3\"/><StbNodeid id=\"4\"/></StbNodeid_List></StbStory></StbStories>" +
             "<StbMembers>" +
-            "<StbColumns><StbColumn id=\"1\" name=\"C1\" id_node_bottom=\"1\" id_node_top=\"3\" rotate=\"0\" id_section=\"10\" kind_structure=\"S\"/>" +
+            "<StbColumns><StbColumn id=\"1\" name=\"C1\" id_node_bottom=\"1\" id_node_top=\"3\" rotate=\"0\" id_section=\"10\" kind_structure=\"S\" offset_bottom_X=\"50\" offset_top_X=\"50\"/>" +
             "<StbColumn id=\"2\" name=\"C1\" id_node_bottom=\"2\" id_node_top=\"4\" rotate=\"0\" id_section=\"10\" kind_structure=\"S\"/></StbColumns>" +
             "<StbGirders><StbGirder id=\"1\" name=\"G1\" id_node_start=\"3\" id_node_end=\"4\" id_section=\"11\" kind_structure=\"S\" joint_start=\"1000\" joint_end=\"0\"/></StbGirders>" +
             "<StbBraces><StbBrace id=\"1\" name=\"V1\" id_node_start=\"1\" id_node_end=\"4\" id_section=\"12\" kind_structure=\"S\"/></StbBraces>" +
@@ -63,7 +63,7 @@ namespace CreateSteelDetail.Tests
             "<StbSecRoll-H name=\"H-600x200x11x17\" type=\"H\" A=\"600\" B=\"200\" t1=\"11\" t2=\"17\" r=\"13\"/>" +
             "<StbSecFlatBar name=\"FB-9x65\" B=\"65\" t=\"9\"/></StbSecSteel>" +
             "</StbSections></StbModel>" +
-            Point("StbColumn", 1, "bottom_edge_", 0, 0, 0) + Point("StbColumn", 1, "top_edge_", 0, 0, top) +
+            Point("StbColumn", 1, "bottom_edge_", 50, 0, 0) + Point("StbColumn", 1, "top_edge_", 50, 0, top) +
             Point("StbColumn", 2, "bottom_edge_", 6000, 0, 0) + Point("StbColumn", 2, "top_edge_", 6000, 0, top) +
             Prop("StbGirder", 1, "id_spljoint_start", 1) + ids +
             "</ST_BRIDGE>";
@@ -153,9 +153,9 @@ namespace CreateSteelDetail.Tests
             Assert.Equal(new[] { "X1", "X2", "Y1" }, new FilteredElementCollector(doc).OfClass(typeof(Grid)).Select(g => g.Name).OrderBy(n => n));
             Assert.Equal("取込テスト", doc.ProjectInformation.Name);
 
-            // members: instances of the mapped families at the nodes
+            // members: instances of the mapped families at the nodes, plus the offsets the file gives
             FamilyInstance[] columns = Instances(doc, "S柱_角形鋼管");
-            Assert.Equal(new[] { 0.0, 6000.0 }, columns.Select(c => Math.Round(((LocationPoint)c.Location).Point.X * 304.8)).OrderBy(x => x));
+            Assert.Equal(new[] { 50.0, 6000.0 }, columns.Select(c => Math.Round(((LocationPoint)c.Location).Point.X * 304.8)).OrderBy(x => x));
             FamilyInstance girder = Assert.Single(Instances(doc, "S梁_H形鋼"));
             Curve girderLine = ((LocationCurve)girder.Location).Curve;
             Assert.True(girderLine.GetEndPoint(0).IsAlmostEqualTo(new XYZ(0, 0, 3500 / 304.8)) && girderLine.GetEndPoint(1).IsAlmostEqualTo(new XYZ(6000 / 304.8, 0, 3500 / 304.8)));
