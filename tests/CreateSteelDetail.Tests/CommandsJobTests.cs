@@ -14,7 +14,7 @@ namespace CreateSteelDetail.Tests
     /// The jobs of Commands.cs, each through its command class with its dialog driven from here.
     /// Gated commands are tried behind the licence gate (document and paths set, ExecuteMain called).
     /// </summary>
-    public class CommandsJobTests
+    public partial class CommandsJobTests
     {
         private static T Control<T>(Form form, string name) where T : System.Windows.Forms.Control
         {
