@@ -2,9 +2,7 @@ using Autodesk.Revit.Attributes;
 using Autodesk.Revit.DB;
 using Autodesk.Revit.UI;
 using Autodesk.Revit.UI.Selection;
-using CreateSteelDetail.Dialog;
 using RvCommon;
-using RvCommonConst;
 using RvSteel;
 using System.Collections.Generic;
 

@@ -8,11 +8,9 @@ using System.Diagnostics;
 using System.Windows;
 
 using RvCommon;
-using RvCommonConst;
 
 namespace CreateSteelDetail
 {
-    using CreateSteelDetail.Dialog;
     using CreateSteelDetail.Properties;
     using RvSteel;
     using System;

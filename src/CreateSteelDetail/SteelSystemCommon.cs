@@ -197,6 +197,13 @@ public class SteelSystemCommon
         public static readonly ParamKey POST_ONBEAM_ALW = new ParamKey("POST_ONBEAM_ALW", SectionName.ExportSpec, "1");       //!< 間柱が梁上にあるとみなす距離(mm)
         public static readonly ParamKey CSD_EXT_DESCRIPTION = new ParamKey("CSD_EXT_DESCRIPTION", SectionName.ExportSpec, ""); //!< 連携データの拡張の説明
         public static readonly ParamKey STB_EXT_DESCRIPTION = new ParamKey("STB_EXT_DESCRIPTION", SectionName.ExportSpec, ""); //!< ST-Bridgeの拡張の説明(連携データの説明がない場合)
+        public static readonly ParamKey PZ_UPPER_ALW = new ParamKey("PZ_UPPER_ALW", SectionName.ExportSpec, "500");           //!< 個別仕口配置:柱頭から上の許容値(mm)
+        public static readonly ParamKey PZ_LOWER_ALW = new ParamKey("PZ_LOWER_ALW", SectionName.ExportSpec, "500");           //!< 個別仕口配置:柱頭から下の許容値(mm)
+        public static readonly ParamKey PZ_HORIZONTAL_ALW = new ParamKey("PZ_HORIZONTAL_ALW", SectionName.ExportSpec, "500"); //!< 個別仕口配置:水平方向の許容値(mm)
+
+        // 詳細プログラムの実行
+        public static readonly ParamKey LOG_LEVEL = new ParamKey("LOG_LEVEL", SectionName.Common, "1");                       //!< 詳細プログラムのログレベル(1の位を渡す)
+        public static readonly ParamKey DETAIL_CMD_FILE = new ParamKey("DETAIL_CMD_FILE", SectionName.Common, "DetailCmd.txt"); //!< 共通仕様確認で詳細プログラムに渡すファイル(詳細プログラムのフォルダから)
 
         // 解析モデルのツール(ParamToolAutoConnectIO・ParamToolConnectChkIO・解析 端部設定)。値はカンマ区切り
         public static readonly ParamKey TOOL_AUTOCONNECT_TARGET = new ParamKey("TOOL_AUTOCONNECT_TARGET", SectionName.ToolSpec, "1,1,1,1,1,0");   //!< 自動接続の対象(本柱,間柱,大梁,小梁,ブレース,大梁⇒小梁)

@@ -6,7 +6,9 @@
 // Picks come from --pick ID[,ID...] (one pick each, in order), or --pick ID@X,Y,Z for an element
 // picked at a point (mm); the document's elements are printed when it opens.
 //
-//   RevitHost.exe [--addin PATH] [--sfx-home DIR] [--answer ok|yes|no|cancel]... [--check TEXT]... [--pick IDS]... [BUTTON]...
+//   RevitHost.exe [--addin PATH] [--sfx-home DIR] [--answer ok|yes|no|cancel]... [--check TEXT]... [--pick IDS]... [-auto] [BUTTON]...
+//
+// A command the add-in posts (UIApplication.PostCommand) runs after the event or button that posted it.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -39,7 +41,10 @@ namespace RevitHost
                     case "--pick": picks.Add(args[++i]); break;
                     case "--answer": answers.Enqueue((DialogResult)Enum.Parse(typeof(DialogResult), args[++i], true)); break;
                     case "--check": checks.Add(args[++i]); break;
-                    default: buttons.Add(args[i]); break;
+                    default:
+                        // Revit's own command-line options (-auto ...) are read by the add-in, not pressed.
+                        if (!args[i].StartsWith("-")) buttons.Add(args[i]);
+                        break;
                 }
             }
 
@@ -57,6 +62,7 @@ namespace RevitHost
             {
                 Console.WriteLine("Element " + element.Id + " " + element.GetType().Name + " \"" + element.Name + "\"");
             }
+            session.RunPostedCommands();
             foreach (string pick in picks)
             {
                 string[] at = pick.Split('@');
@@ -75,6 +81,7 @@ namespace RevitHost
                 string message;
                 Result result = session.Press(name, out message);
                 Console.WriteLine("Button " + name + ": " + result + (string.IsNullOrEmpty(message) ? "" : " (" + message + ")"));
+                session.RunPostedCommands();
             }
             session.Shutdown();
             return 0;

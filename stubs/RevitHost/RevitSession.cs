@@ -113,9 +113,32 @@ namespace RevitHost
                 document.ActiveView = document.AddView("{3D}");
                 tr.Commit();
             }
-            UIApplication.OpenAndActivateDocument(document);
+            // The view is activated before the document is reported opened, so that an add-in that
+            // keeps the UIApplication from ViewActivated (App does, to post its command under -auto)
+            // holds it when DocumentOpened comes.
+            UIApplication.ActiveUIDocument = new UIDocument(document);
             UIControlledApplication.RaiseViewActivated(null, document.ActiveView);
+            UIApplication.OpenAndActivateDocument(document);
             return document;
+        }
+
+        private int m_nPostedRun = 0;
+
+        /// <summary>
+        /// Runs the commands the add-in posted (UIApplication.PostCommand) since the last call, as
+        /// Revit does once the current command or event has returned: each presses the ribbon button
+        /// its command id names (the id's last part).
+        /// </summary>
+        public void RunPostedCommands()
+        {
+            while (m_nPostedRun < UIApplication.PostedCommands.Count)
+            {
+                RevitCommandId id = UIApplication.PostedCommands[m_nPostedRun++];
+                string buttonName = id.Name.Substring(id.Name.LastIndexOf('%') + 1);
+                string message;
+                Result result = Press(buttonName, out message);
+                Log.WriteLine("Posted " + buttonName + ": " + result + (string.IsNullOrEmpty(message) ? "" : " (" + message + ")"));
+            }
         }
 
         /// <summary>Finds a push button by its internal name anywhere on the ribbon.</summary>
