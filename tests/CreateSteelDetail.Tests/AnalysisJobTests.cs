@@ -38,7 +38,7 @@ namespace CreateSteelDetail.Tests
 
         /// <summary>A saved project with columns at x=0 and 6000 mm from 0 to 3500 mm and a girder between them,
         /// its ends dGap mm short of the column centres; no member has an analytical line.</summary>
-        private Document Frame(double dGap)
+        private void Frame(double dGap)
         {
             m_doc = TestHost.Session.OpenDocument("Frame");
             m_doc.PathName = Path.Combine(m_dir, "Frame.rvt");
@@ -61,7 +61,6 @@ namespace CreateSteelDetail.Tests
                 m_doc.Delete(new FilteredElementCollector(m_doc).OfClass(typeof(AnalyticalMember)).ToElementIds());
                 tr.Commit();
             }
-            return m_doc;
         }
 
         /// <summary>A box between two corners given in millimetres.</summary>
