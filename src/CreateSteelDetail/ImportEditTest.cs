@@ -99,7 +99,7 @@ namespace CreateSteelDetail
             string sImportFile = GetProjectPath(SteelCommonConst.System.IMPORT, SteelCommonConst.System.EXT);
 
             oImport.ExecuteInitial(cmdData, ref msg, elems);
-            if (oImport.Process_DoWork(sImportFile, false, SteelSystemCommon.ExecuteMode.None) != Result.Succeeded)
+            if (oImport.Process_DoWork(sImportFile, false, SteelSystemCommon.ExecuteMode.None) != SteelImport.ErrorCode.Success)
             {
                 RvCommon.RvMessageBox.Info("【鉄骨詳細自動生成】すけるTON ⇒ Revitインポートで処理を中止しました。");
                 return Result.Cancelled;

@@ -2,8 +2,6 @@ using Autodesk.Revit.Attributes;
 using Autodesk.Revit.DB;
 using Autodesk.Revit.UI;
 
-using RvA = ASRevitLib;
-using RvB = RvBIM;
 using RvC = RvCommon;
 using RvS = RvSteel;
 

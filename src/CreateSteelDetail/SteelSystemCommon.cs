@@ -116,6 +116,11 @@ public class SteelSystemCommon
         public static readonly ParamKey SETATR_POST_GRP = new ParamKey("SETATR_POST_GRP", SectionName.FamilySpec, "1");              //!< 間柱を設定する
         public static readonly ParamKey SETATR_COLM_AUTOLEVEL = new ParamKey("SETATR_COLM_AUTOLEVEL", SectionName.FamilySpec, "0");  //!< 自動レベル
 
+        // 属性設定(梁)の前回値
+        public static readonly ParamKey MIDDLE_PARAM = new ParamKey("MIDDLE_PARAM", SectionName.FamilySpec, "0");                    //!< 中間梁の部材用途を設定する
+        public static readonly ParamKey SETATR_MIDDLE_AUTO = new ParamKey("SETATR_MIDDLE_AUTO", SectionName.FamilySpec, "");        //!< 中間梁の自動設定(高さの許容値mm,大梁,小梁,断面を回転した梁のみ,部材用途)
+        public static readonly ParamKey SETATR_STUD = new ParamKey("SETATR_STUD", SectionName.FamilySpec, "");                      //!< スタッド(径,長さ,ピッチmm,列数)
+
         // アセンブリロール名称のプレフィックス
         public static readonly ParamKey ASSEMBLY_PREFIX_GJ = new ParamKey("ASSEMBLY_PREFIX_GJ", SectionName.DetailSpec, "GJ");          //!< 大梁継手
         public static readonly ParamKey ASSEMBLY_PREFIX_BJ = new ParamKey("ASSEMBLY_PREFIX_BJ", SectionName.DetailSpec, "BJ");          //!< 小梁継手
@@ -178,6 +183,7 @@ public class SteelSystemCommon
 
         // 柱脚
         public static readonly ParamKey MORTAR_THICK = new ParamKey("MORTAR_THICK", SectionName.DetailSpec, "30");    //!< ベースモルタルの厚さ(mm)
+        public static readonly ParamKey DETAIL_CREATE_TYPE = new ParamKey("DETAIL_CREATE_TYPE", SectionName.DetailSpec, "0"); //!< 詳細部材の作成方法(0:ファミリ 0以外:DirectShape)
 
         // 取り込み
         public static readonly ParamKey PLATE_CHECK_ALW = new ParamKey("PLATE_CHECK_ALW", SectionName.DetailSpec, "2000");       //!< プレートの頂点間の距離の上限(mm)
@@ -758,6 +764,67 @@ public class SteelSystemCommon
             dAlw = dVal;
             bCheckBoth = read[1].Trim() == "1";
             bCheckSide = read[2].Trim() == "1";
+        }
+    }
+
+    /// <summary>
+    /// 中間梁の自動設定の前回値を読み書きする
+    /// </summary>
+    /// <param name="nIO">0:読み込み(設定がない場合は引数の値のまま) 1:書き込み</param>
+    /// <param name="sPath">設定XMLのあるフォルダ</param>
+    /// <param name="dAlwH">[in/out]端部の高さの許容値(mm)</param>
+    /// <param name="bGirder">[in/out]大梁を対象とする場合true</param>
+    /// <param name="bBeam">[in/out]小梁を対象とする場合true</param>
+    /// <param name="bAngle90">[in/out]断面を回転した梁のみを対象とする場合true</param>
+    /// <param name="bBuzaiUse">[in/out]部材用途で設定する場合true</param>
+    public void ParamEditMiddleBeamIO(int nIO, string sPath, ref double dAlwH, ref bool bGirder, ref bool bBeam, ref bool bAngle90, ref bool bBuzaiUse)
+    {
+        if (nIO == 1)
+        {
+            SaveParam(sPath, ParamKey.SETATR_MIDDLE_AUTO, string.Format(System.Globalization.CultureInfo.InvariantCulture, "{0},{1},{2},{3},{4}",
+                dAlwH, B(bGirder), B(bBeam), B(bAngle90), B(bBuzaiUse)), true, null);
+            return;
+        }
+        string[] read = GetParamValue(ParamKey.SETATR_MIDDLE_AUTO).Split(',');
+        double dVal;
+        if (read.Length == 5 && double.TryParse(read[0], System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out dVal))
+        {
+            dAlwH = dVal;
+            bGirder = read[1].Trim() == "1";
+            bBeam = read[2].Trim() == "1";
+            bAngle90 = read[3].Trim() == "1";
+            bBuzaiUse = read[4].Trim() == "1";
+        }
+    }
+
+    /// <summary>
+    /// スタッド設定の前回値を読み書きする
+    /// </summary>
+    /// <param name="nIO">0:読み込み(設定がない場合は引数の値のまま) 1:書き込み</param>
+    /// <param name="sPath">設定XMLのあるフォルダ</param>
+    /// <param name="dD">[in/out]径(mm)</param>
+    /// <param name="dLen">[in/out]長さ(mm)</param>
+    /// <param name="dPit">[in/out]ピッチ(mm)</param>
+    /// <param name="nCol">[in/out]列数</param>
+    public void ParamInputStudIO(int nIO, string sPath, ref double dD, ref double dLen, ref double dPit, ref int nCol)
+    {
+        System.Globalization.CultureInfo inv = System.Globalization.CultureInfo.InvariantCulture;
+        if (nIO == 1)
+        {
+            SaveParam(sPath, ParamKey.SETATR_STUD, string.Format(inv, "{0},{1},{2},{3}", dD, dLen, dPit, nCol), true, null);
+            return;
+        }
+        string[] read = GetParamValue(ParamKey.SETATR_STUD).Split(',');
+        double[] vals = new double[3];
+        int nVal = 0;
+        if (read.Length == 4 && double.TryParse(read[0], System.Globalization.NumberStyles.Float, inv, out vals[0])
+            && double.TryParse(read[1], System.Globalization.NumberStyles.Float, inv, out vals[1])
+            && double.TryParse(read[2], System.Globalization.NumberStyles.Float, inv, out vals[2]) && int.TryParse(read[3], out nVal))
+        {
+            dD = vals[0];
+            dLen = vals[1];
+            dPit = vals[2];
+            nCol = nVal;
         }
     }
 }
