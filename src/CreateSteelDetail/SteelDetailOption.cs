@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using System.Globalization;
 
 namespace CreateSteelDetail
 {
@@ -93,8 +92,8 @@ namespace CreateSteelDetail
             PlanLinkList = new List<string>();
             ViewOrgName = string.Empty;
             ViewNewName = string.Empty;
-            BplViewName = SteelSystemCommon.ParamKey.BPL_CONFVIEW_NAME.Default;
-            BplSelViewName = SteelSystemCommon.ParamKey.BPL_CONFVIEW_NAME_SEL.Default;
+            BplViewName = string.Empty;
+            BplSelViewName = string.Empty;
         }
 
         public bool AutoAnalysis { get; set; }              //!< 解析モデルを自動作成する場合true
@@ -126,51 +125,6 @@ namespace CreateSteelDetail
         public string ViewNewName { get; set; }             //!< 図面をリンクする製図ビューの名称
         public string BplViewName { get; set; }             //!< BPL確認用ビューの名称
         public string BplSelViewName { get; set; }          //!< BPL確認用ビューの名称(選択部材)
-
-        /// <summary>
-        /// システム共通設定からオプションの初期値(通り芯・レベルの丸めの許容値、BPL確認用ビューの名称)を設定する
-        /// </summary>
-        /// <param name="sc">システム共通設定</param>
-        /// <param name="doc">ドキュメント(保存済みの場合はプロジェクト毎の設定を使う)</param>
-        /// <param name="sMsg">[out]使用するマッピングファイルとファミリの仕様</param>
-        /// <returns>アセンブリロール名称のプレフィックスが全て設定されていて、詳細部材をアセンブリ化できる場合true</returns>
-        public bool SetSystemCommonInit(SteelSystemCommon sc, Autodesk.Revit.DB.Document doc, out string sMsg)
-        {
-            if (doc != null && !string.IsNullOrEmpty(doc.PathName))
-            {
-                sc.LoadProjectXml(doc.PathName);
-            }
-            double dVal;
-            if (double.TryParse(sc.GetParamValue(SteelSystemCommon.ParamKey.TOURI_MARUME_ALW), NumberStyles.Float, CultureInfo.InvariantCulture, out dVal))
-            {
-                GridAlw = dVal;
-            }
-            if (double.TryParse(sc.GetParamValue(SteelSystemCommon.ParamKey.KAI_MARUME_ALW), NumberStyles.Float, CultureInfo.InvariantCulture, out dVal))
-            {
-                LevelAlw = dVal;
-            }
-            BplViewName = sc.GetParamValue(SteelSystemCommon.ParamKey.BPL_CONFVIEW_NAME);
-            BplSelViewName = sc.GetParamValue(SteelSystemCommon.ParamKey.BPL_CONFVIEW_NAME_SEL);
-            sMsg = string.Format("マッピングファイル：{0}（{1}）", sc.GetParamValue(SteelSystemCommon.ParamKey.STEEL_DEFINE_XML),
-                SteelSystemCommon.GetFamilyTypeName(sc.UseFamilyType));
-
-            SteelSystemCommon.ParamKey[] prefixes =
-            {
-                SteelSystemCommon.ParamKey.ASSEMBLY_PREFIX_GJ, SteelSystemCommon.ParamKey.ASSEMBLY_PREFIX_BJ, SteelSystemCommon.ParamKey.ASSEMBLY_PREFIX_CJ,
-                SteelSystemCommon.ParamKey.ASSEMBLY_PREFIX_PJ, SteelSystemCommon.ParamKey.ASSEMBLY_PREFIX_VJ, SteelSystemCommon.ParamKey.ASSEMBLY_PREFIX_GGJ,
-                SteelSystemCommon.ParamKey.ASSEMBLY_PREFIX_BGJ, SteelSystemCommon.ParamKey.ASSEMBLY_PREFIX_CGJ, SteelSystemCommon.ParamKey.ASSEMBLY_PREFIX_PGJ,
-                SteelSystemCommon.ParamKey.ASSEMBLY_PREFIX_VGJ, SteelSystemCommon.ParamKey.ASSEMBLY_PREFIX_PZ, SteelSystemCommon.ParamKey.ASSEMBLY_PREFIX_BPL,
-                SteelSystemCommon.ParamKey.ASSEMBLY_PREFIX_DUMBPL,
-            };
-            foreach (SteelSystemCommon.ParamKey key in prefixes)
-            {
-                if (string.IsNullOrWhiteSpace(sc.GetParamValue(key)))
-                {
-                    return false;
-                }
-            }
-            return true;
-        }
 
         /// <summary>
         /// オプションを設定する(鉄骨詳細作成・取り込みのオプション画面の結果)
@@ -210,6 +164,37 @@ namespace CreateSteelDetail
             ViewNewName = viewNewName;
             BplViewName = bplViewName;
             BplSelViewName = bplSelViewName;
+        }
+
+        /// <summary>
+        /// システム共通の設定で使用するマッピングファイルを確認する
+        /// </summary>
+        /// <param name="sysCommon">システム共通の設定</param>
+        /// <param name="doc">ドキュメント</param>
+        /// <param name="sMsgSteelFile">[out]使用するマッピングファイルのメッセージ</param>
+        /// <returns>マッピングファイルの定義が読み込まれている場合true</returns>
+        public bool SetSystemCommonInit(SteelSystemCommon sysCommon, Autodesk.Revit.DB.Document doc, out string sMsgSteelFile)
+        {
+            sMsgSteelFile = string.Format("プロジェクト：{0}　マッピングファイル：{1}（{2}）", doc.Title,
+                sysCommon.GetParamValue(SteelSystemCommon.ParamKey.STEEL_DEFINE_XML), SteelSystemCommon.GetFamilyTypeName(sysCommon.UseFamilyType));
+            return SteelDefine.Instance.GetFamilyList().Count > 0;
+        }
+
+        /// <summary>
+        /// オプションの設定値をログに出力する
+        /// </summary>
+        /// <param name="sMsg">マッピングファイルのメッセージ(SetSystemCommonInit)</param>
+        /// <param name="logOut">ログ</param>
+        /// <param name="bInit">マッピングファイルの定義が読み込まれている場合true</param>
+        /// <param name="sHeader">見出しの後に付ける文字列</param>
+        public void LogOut(string sMsg, RvCommon.RvLogOut logOut, bool bInit, string sHeader)
+        {
+            logOut.Trace(logOut.OutLevel, 0, "■■■■鉄骨詳細自動生成 - オプション,{0}", sHeader);
+            logOut.Trace(logOut.OutLevel, 0, "{0},{1}", sMsg, bInit ? string.Empty : "マッピングファイルの定義がありません");
+            foreach (System.Reflection.PropertyInfo option in GetType().GetProperties(System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.Instance))
+            {
+                logOut.Trace(logOut.OutLevel, 0, "{0},{1}", option.Name, option.GetValue(this));
+            }
         }
     }
 }

@@ -76,7 +76,7 @@ namespace CreateSteelDetail
         /// </summary>
         /// <param name="mode">起動の種類</param>
         /// <param name="sSteelFileMsg">使用するマッピングファイルの説明</param>
-        /// <param name="option">オプションの現在値</param>
+        /// <param name="option">オプションの現在値(BPL確認用ビューの名称は設定の値)</param>
         /// <param name="sAssemblyPath">設定XMLのあるフォルダ(BPL確認用ビューの名称を保存する)</param>
         /// <param name="doc">ドキュメント(製図ビューのビュータイプを取得する)</param>
         /// <param name="bSelect">選択部材の処理の場合true(BPL確認用ビューは選択部材の名称を編集する)</param>
@@ -106,8 +106,8 @@ namespace CreateSteelDetail
             this.cmbViewOrgName.Items.AddRange(new RvViewFamily(doc).GetViewFamilyNameList(ViewFamily.Drafting).ToArray());
             this.cmbViewOrgName.SelectedItem = option.ViewOrgName;
             this.txtViewNewName.Text = option.ViewNewName;
-            this.txtBplViewName.Text = option.BplViewName;
-            this.txtBplSelViewName.Text = option.BplSelViewName;
+            this.txtBplViewName.Text = SteelSystemCommon.Instance.GetParamValue(SteelSystemCommon.ParamKey.BPL_CONFVIEW_NAME);
+            this.txtBplSelViewName.Text = SteelSystemCommon.Instance.GetParamValue(SteelSystemCommon.ParamKey.BPL_CONFVIEW_NAME_SEL);
             this.txtBplViewName.Enabled = !bSelect;
             this.txtBplSelViewName.Enabled = bSelect;
         }

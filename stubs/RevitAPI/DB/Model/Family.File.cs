@@ -3,6 +3,7 @@
 // and types, as the detail-tag families do, and its type parameters (lengths), as the base plate does:
 //   <Family Category="OST_AssemblyTags"><Type Name="標準" /></Family>
 //   <Family Category="OST_StructConnectionPlates"><Param Name="t" /></Family>  (one type named after the family)
+// (the parameters: Family.Params.cs)
 // An empty (placeholder) file gives nothing, and the family gets one type named after it.
 using System;
 using System.IO;
@@ -29,6 +30,7 @@ namespace Autodesk.Revit.DB
             if (root == null || root.Name != "Family") return false;
             string category = (string)root.Attribute("Category");
             if (category != null) FamilyCategory = Category.GetCategory(Document, (BuiltInCategory)Enum.Parse(typeof(BuiltInCategory), category));
+            ReadFileParameters(root);
             bool any = false;
             foreach (XElement type in root.Elements("Type"))
             {
@@ -39,13 +41,6 @@ namespace Autodesk.Revit.DB
             {
                 AddSymbol(Name);
                 any = true;
-            }
-            foreach (XElement param in root.Elements("Param"))
-            {
-                foreach (FamilySymbol symbol in GetFamilySymbolIds().Select(id => Document.GetElement(id)).OfType<FamilySymbol>())
-                {
-                    symbol.AddParameter(BuiltInParameter.INVALID, (string)param.Attribute("Name"), StorageType.Double, 0.0, SpecTypeId.Length);
-                }
             }
             return any;
         }
