@@ -1,3 +1,5 @@
+using System.Collections.Generic;
+
 namespace CreateSteelDetail
 {
     /// <summary>
@@ -83,6 +85,15 @@ namespace CreateSteelDetail
             BraceCheck = true;
             BraceAlw = 50.0;
             LevelAlw = 100.0;
+            AutoBracePos = true;
+            JudgeBeamMiddle = enBeamMiddle.All;
+            ExclustionBuzai = enExclusion.All;
+            PlanLinkPath = string.Empty;
+            PlanLinkList = new List<string>();
+            ViewOrgName = string.Empty;
+            ViewNewName = string.Empty;
+            BplViewName = string.Empty;
+            BplSelViewName = string.Empty;
         }
 
         public bool AutoAnalysis { get; set; }              //!< 解析モデルを自動作成する場合true
@@ -96,6 +107,64 @@ namespace CreateSteelDetail
         public bool BraceCheck { get; set; }                //!< ブレースの交点をチェックする場合true
         public double BraceAlw { get; set; }                //!< ブレースの位置の許容値(mm)
         public double LevelAlw { get; set; }                //!< レベルの許容値(mm)
+        public bool AutoBracePos { get; set; }              //!< ブレースの位置を自動で補正する場合true
+        public bool AnalysisOffNoLink { get; set; }         //!< 解析モデルがオフの部材を連携対象外とする場合true
+        public bool LevelPriority { get; set; }             //!< 階(レベル)を優先する場合true
+        public enGirderUseLevelAlw GirderUseLevelAlw { get; set; } //!< 大梁の節点にレベルを使うか
+        public bool AutoMidBeam { get; set; }               //!< 中間梁を自動で判定する場合true
+        public bool CreateDumGrid { get; set; }             //!< ダミー通り芯を作成する場合true
+        public bool CreateBraceGrid { get; set; }           //!< ブレースの補助通り芯を作成する場合true
+        public enDumLevel CreateDumLevel { get; set; }      //!< ダミーレベルの作成
+        public enExclusion ExclustionBuzai { get; set; }    //!< 連携対象外の部材の除外
+        public enBeamMiddle JudgeBeamMiddle { get; set; }   //!< 中間梁の判定
+        public bool ModelOnly { get; set; }                 //!< 部材のみで詳細部材を作成しない場合true
+        public bool PlanLink { get; set; }                  //!< 図面(DWG)を製図ビューにリンクする場合true
+        public string PlanLinkPath { get; set; }            //!< リンクする図面のフォルダ
+        public List<string> PlanLinkList { get; set; }      //!< リンクする図面のファイル
+        public string ViewOrgName { get; set; }             //!< 図面をリンクする製図ビューのビュータイプ名
+        public string ViewNewName { get; set; }             //!< 図面をリンクする製図ビューの名称
+        public string BplViewName { get; set; }             //!< BPL確認用ビューの名称
+        public string BplSelViewName { get; set; }          //!< BPL確認用ビューの名称(選択部材)
+
+        /// <summary>
+        /// オプションを設定する(鉄骨詳細作成・取り込みのオプション画面の結果)
+        /// </summary>
+        public void Set(double gridAlw, double levelAlw, bool autoAnalysis, bool autoBracePos, bool analysisOffNoLink, bool levelPriority,
+            enGirderUseLevelAlw girderUseLevelAlw, bool autoMidBeam, bool createDumGrid, bool createBraceGrid, enDumLevel createDumLevel,
+            bool bExclusionAnalytical, enBeamMiddle judgeBeamMiddle, bool modelOnly,
+            bool editColm, bool editGirder, bool editBrace, enJointBolt jointBolt, bool braceCheck, double braceAlw, bool createAssembly,
+            bool planLink, string planLinkPath, List<string> planLinkList, string viewOrgName, string viewNewName,
+            string bplViewName, string bplSelViewName)
+        {
+            GridAlw = gridAlw;
+            LevelAlw = levelAlw;
+            AutoAnalysis = autoAnalysis;
+            AutoBracePos = autoBracePos;
+            AnalysisOffNoLink = analysisOffNoLink;
+            LevelPriority = levelPriority;
+            GirderUseLevelAlw = girderUseLevelAlw;
+            AutoMidBeam = autoMidBeam;
+            CreateDumGrid = createDumGrid;
+            CreateBraceGrid = createBraceGrid;
+            CreateDumLevel = createDumLevel;
+            ExclustionBuzai = bExclusionAnalytical ? enExclusion.Analytical : enExclusion.All;
+            JudgeBeamMiddle = judgeBeamMiddle;
+            ModelOnly = modelOnly;
+            EditColm = editColm;
+            EditGirder = editGirder;
+            EditBrace = editBrace;
+            JointBolt = jointBolt;
+            BraceCheck = braceCheck;
+            BraceAlw = braceAlw;
+            CreateAssembly = createAssembly;
+            PlanLink = planLink;
+            PlanLinkPath = planLinkPath;
+            PlanLinkList = planLinkList;
+            ViewOrgName = viewOrgName;
+            ViewNewName = viewNewName;
+            BplViewName = bplViewName;
+            BplSelViewName = bplSelViewName;
+        }
 
         /// <summary>
         /// システム共通の設定で使用するマッピングファイルを確認する
