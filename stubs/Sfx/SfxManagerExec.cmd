@@ -3,35 +3,96 @@
 # - At Revit start-up (App.InitSkeltonExec) it is started with "-N skton -NODLG -Revit",
 #   SFX_HOME set to this folder and <home>/tool as working directory: it does no work,
 #   names its arguments and succeeds.
-# - For the master step (SteelCommandBase.SkeltonMasterExec) it is started with
-#   "... -REVSET <ini>" (choose a master) or "... -REVCHK <ini>" (check the current one),
-#   <ini> being the link settings file whose [Setting] CmdArg9 holds the current master.
-#   The masters are the lines of master.lst in this folder. For -REVSET the person's choice
-#   is read from the environment variable SFX_MASTER (unset: keep the current master); the
-#   chosen master is written back to CmdArg9. An unknown master ends with exit code 2.
+# - Otherwise it is started with "... -NoBOOT <flag> <ini>", <ini> being the link settings file
+#   ([Setting] CmdArg1..9) that the add-in wrote; CmdArg9 holds the current master, which must
+#   be one of the lines of master.lst in this folder (else exit code 2).
+#   -REVSET / -REVCHK (master step, SteelCommandBase.SkeltonMasterExec): choose a master or
+#     check the current one. For -REVSET the person's choice is read from the environment
+#     variable SFX_MASTER (unset: keep the current master) and written back to CmdArg9.
+#   -AUTO / -NORMAL / -REVBASE / -REVPZ (detail step, SteelDetail): reads the link file the
+#     add-in exported (CmdArg1) and writes the link file the add-in imports (CmdArg2): the
+#     members it was handed, with the ends of each column (bottom_edge_/top_edge_ from its
+#     nodes); for -AUTO, -NORMAL and -REVBASE a conventional base plate under each column
+#     section, 200 mm wider than the column; for -REVPZ a panel zone at the head of each column.
+#   -REVCOMSPEC_2 (panel-zone common spec, InputShiguchiArrangement.ComChk): names the
+#     file it was handed (CmdArg1) and succeeds.
+#   Any other flag ends with exit code 3.
 echo "SfxManagerExec.cmd (stand-in): arguments: $*"
-mode=""
+flag=""
 for arg in "$@"; do
     case "$arg" in
-        -REVSET|-REVCHK) mode="$arg" ;;
+        -N|skton|-NODLG|-Revit|-NoBOOT) ;;
+        -*) flag="$arg" ;;
     esac
     ini="$arg"
 done
-[ -z "$mode" ] && exit 0
+[ -z "$flag" ] && exit 0
 
 home="${SFX_HOME:-$(dirname "$0")}"
 [ -f "$ini" ] || { echo "設定ファイルがありません: $ini" >&2; exit 2; }
-current=$(grep '^CmdArg9=' "$ini" | head -n 1 | cut -d= -f2- | tr -d '\r')
+setting() { grep "^$1=" "$ini" | head -n 1 | cut -d= -f2- | tr -d '\r'; }
+current=$(setting CmdArg9)
 master="$current"
-if [ "$mode" = "-REVSET" ] && [ -n "$SFX_MASTER" ]; then
+if [ "$flag" = "-REVSET" ] && [ -n "$SFX_MASTER" ]; then
     master="$SFX_MASTER"
 fi
 if ! tr -d '\r' < "$home/master.lst" | grep -qx -- "$master"; then
     echo "マスター[$master]がありません。" >&2
     exit 2
 fi
-if [ "$mode" = "-REVSET" ]; then
-    sed -i "s/^CmdArg9=.*/CmdArg9=$master\r/" "$ini"
-fi
 echo "master: $master"
+
+case "$flag" in
+    -REVSET)
+        sed -i "s/^CmdArg9=.*/CmdArg9=$master\r/" "$ini" ;;
+    -REVCHK) ;;
+    -REVCOMSPEC_2)
+        echo "common spec: $(setting CmdArg1)" ;;
+    -AUTO|-NORMAL|-REVBASE|-REVPZ)
+        src=$(setting CmdArg1)
+        dst=$(setting CmdArg2)
+        [ -f "$src" ] || { echo "連携ファイルがありません: $src" >&2; exit 2; }
+        awk -v flag="$flag" '
+            function attr(name,    s) {
+                if (!match($0, " " name "=\"[^\"]*\"")) return ""
+                s = substr($0, RSTART + length(name) + 3, RLENGTH - length(name) - 4)
+                return s
+            }
+            function prop(obj, id, key, value) {
+                printf "  <CCalStbExtPropertyCLI identifier=\"%s\" object_name=\"%s\" id_object=\"%s\" key=\"%s\" value=\"%s\" />\n", ident, obj, id, key, value
+            }
+            function point(id, key, node, ofs) {
+                prop("StbColumn", id, key "X", X[node] + attr("offset_" ofs "_X"))
+                prop("StbColumn", id, key "Y", Y[node] + attr("offset_" ofs "_Y"))
+                prop("StbColumn", id, key "Z", Z[node] + attr("offset_" ofs "_Z"))
+            }
+            /<StbNode / { X[attr("id")] = attr("X"); Y[attr("id")] = attr("Y"); Z[attr("id")] = attr("Z") }
+            /<StbColumn / { cols[++ncol] = $0 }
+            /<CCalStbExtPropertyCLI / && ident == "" { ident = attr("identifier") }
+            /<StbSecColumn_S[ >]/ { width = 0 }
+            /<StbSecSteelColumn_S_/ { shape = attr("shape"); sub(/^[^-]*-/, "", shape); split(shape, dims, "x"); width = dims[1] + 200 }
+            /<\/StbSecColumn_S>/ && flag != "-REVPZ" && width > 0 {
+                printf "        <StbSecBaseConventional_S><StbSecBaseConventional_S_Plate B_X=\"%d\" B_Y=\"%d\" t=\"40\" strength=\"SN490B\" /></StbSecBaseConventional_S>\n", width, width
+            }
+            /<\/StbMembers>/ && flag == "-REVPZ" {
+                print "      <CCalStbPanelzsCLI>"
+                for (i = 1; i <= ncol; i++) printf "        <CCalStbPanelzCLI Id=\"%d\" Kind=\"1\" Height=\"600\" Thick=\"25\" ThickFln=\"25\" Strength=\"SN490C\" />\n", i
+                print "      </CCalStbPanelzsCLI>"
+            }
+            /<\/ST_BRIDGE>/ {
+                for (i = 1; i <= ncol; i++) {
+                    $0 = cols[i]
+                    point(attr("id"), "bottom_edge_", attr("id_node_bottom"), "bottom")
+                    point(attr("id"), "top_edge_", attr("id_node_top"), "top")
+                    if (flag == "-REVPZ") prop("StbColumn", attr("id"), "id_pz", i)
+                }
+                $0 = "</ST_BRIDGE>"
+            }
+            { print }
+        ' "$src" > "$dst" || exit 2
+        echo "link file: $dst" ;;
+    *)
+        echo "処理フラグ[$flag]に対応していません。" >&2
+        exit 3 ;;
+esac
 exit 0
