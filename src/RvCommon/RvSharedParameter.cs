@@ -284,11 +284,17 @@ namespace RvCommon
         }
 
         /// <summary>
-        /// 複数のファミリインスタンスに共有パラメータの値を設定する(トランザクション内で呼ぶ)
+        /// 複数のファミリインスタンスに共有パラメータの値を設定する(トランザクション内で呼ぶ)。
+        /// パラメータのないインスタンスがある場合は、DLLと同じフォルダの定義を読み込んでドキュメントにバインドしてから設定する
         /// </summary>
         /// <returns>設定できなかった数</returns>
         public int AddParameterFamilyInstance(List<FamilyInstance> instList, Dictionary<string, string> dicParam)
         {
+            if (instList.Any(inst => dicParam.Keys.Any(key => !m_defines.ContainsKey(key) || inst.get_Parameter(m_defines[key].Guid) == null)))
+            {
+                Document doc = instList[0].Document;
+                LoadSharedParameter(doc, doc.Application, Path.Combine(Path.GetDirectoryName(typeof(RvSharedParameter).Assembly.Location), RvCommandBase.SharedXmlFileName), null);
+            }
             int nErr = 0;
             foreach (FamilyInstance inst in instList)
             {

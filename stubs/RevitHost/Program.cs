@@ -6,7 +6,7 @@
 // Picks come from --pick ID[,ID...] (one pick each, in order), or --pick ID@X,Y,Z for an element
 // picked at a point (mm); the document's elements are printed when it opens.
 //
-//   RevitHost.exe [--addin PATH] [--sfx-home DIR] [--answer ok|yes|no|cancel]... [--check TEXT]... [--pick IDS]... [-auto] [BUTTON]...
+//   RevitHost.exe [--addin PATH] [--sfx-home DIR] [--answer ok|yes|no|cancel]... [--check TEXT]... [--pick IDS]... [-auto] [-CSTpath] [-CBRpath] [BUTTON]...
 //
 // A command the add-in posts (UIApplication.PostCommand) runs after the event or button that posted it.
 using System;
@@ -42,7 +42,7 @@ namespace RevitHost
                     case "--answer": answers.Enqueue((DialogResult)Enum.Parse(typeof(DialogResult), args[++i], true)); break;
                     case "--check": checks.Add(args[++i]); break;
                     default:
-                        // Revit's own command-line options (-auto ...) are read by the add-in, not pressed.
+                        // Revit's own command-line options (-auto, -CSTpath, -CBRpath ...) are read by the add-in, not pressed.
                         if (!args[i].StartsWith("-")) buttons.Add(args[i]);
                         break;
                 }

@@ -315,5 +315,59 @@ namespace CreateSteelDetail.Tests
             Assert.Equal(Result.Succeeded, RunInternal("ImportDefineFamilyLoad"));
             Assert.Equal("インポート定義より必要なファミリをロードしました。", m_messages.Last());
         }
+    
+
+        [Fact]
+        public void MiddleBeamSetting_MarksThePickedBeam_AndNothingPickedStops()
+        {
+            Answer<SteelGirderSetDlg>(f => Control<CheckBox>(f, "chkBuzaiUse").Checked = true, "btnOK");
+            Assert.Equal(Result.Succeeded, Run<SteelInputMiddleBeamSetting>(m_beam));
+            Assert.Equal("Middle", Use(m_beam));
+            SteelSystemCommon.Instance.LoadXml(TestHost.AddInFolder);
+            Assert.Equal("1", SteelSystemCommon.Instance.GetParamValue(SteelSystemCommon.ParamKey.MIDDLE_PARAM));
+
+            m_messages.Clear();
+            Assert.Equal(Result.Cancelled, Run<SteelInputMiddleBeamSetting>());
+            Assert.Contains("選択されていません", Assert.Single(m_messages));
+        }
+
+        [Fact]
+        public void MiddleBeamAutoSetting_MarksTheCheckedKindWhoseEndsStandAboveTheTolerance()
+        {
+            // both beams' ends stand 3657.6 above their level: over 1000, under 4000
+            Answer<SteelMiddleBeamAutoDlg>(f =>
+            {
+                Control<TextBox>(f, "txtAlwH").Text = "1000";
+                Control<CheckBox>(f, "chkBeam").Checked = false;
+                Control<RadioButton>(f, "rdoBuzaiUse").Checked = true;
+            }, "btnOK");
+            Assert.Equal(Result.Succeeded, Run<SteelInputMiddleBeamAutoSetting>(m_girder, m_beam));
+            Assert.Equal("Middle", Use(m_girder));
+            Assert.Equal(string.Empty, Use(m_beam));
+            Assert.EndsWith("梁 (1本)を中間梁にしました。", m_messages.Last());
+
+            Answer<SteelMiddleBeamAutoDlg>(f => Control<TextBox>(f, "txtAlwH").Text = "4000", "btnOK");
+            Assert.Equal(Result.Cancelled, Run<SteelInputMiddleBeamAutoSetting>(m_beam));
+            Assert.Contains("条件を満たす梁がありませんでした", m_messages.Last());
+        }
+
+        [Fact]
+        public void BeamStudSetting_WritesTheStudsInFeet()
+        {
+            Answer<SteelGirderStudSetDlg>(f =>
+            {
+                Control<TextBox>(f, "txtD").Text = "19";
+                Control<TextBox>(f, "txtLen").Text = "100";
+                Control<TextBox>(f, "txtPit").Text = "200";
+                Control<TextBox>(f, "txtCol").Text = "2";
+            }, "btnOK");
+            Assert.Equal(Result.Succeeded, Run<SteelInputBeamStudSetting>(m_beam));
+            Parameter pitch;
+            Assert.Equal(0, RvSharedParameter.Instance.GetParameter(m_beam, RvSharedParameter.ParameterKey.StudPit, out pitch));
+            Assert.Equal(200.0, RvGeom.RvGeomFuncs.FeetToMm(pitch.AsDouble()), 6);
+            Parameter rows;
+            Assert.Equal(0, RvSharedParameter.Instance.GetParameter(m_beam, RvSharedParameter.ParameterKey.StudCol, out rows));
+            Assert.Equal(2, rows.AsInteger());
+        }
     }
 }

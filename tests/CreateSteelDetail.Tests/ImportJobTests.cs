@@ -1,0 +1,153 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Windows.Forms;
+using Autodesk.Revit.DB;
+using Autodesk.Revit.UI;
+using RevitHost;
+using RvCommon;
+using Xunit;
+
+namespace CreateSteelDetail.Tests
+{
+    /// <summary>
+    /// The import jobs: the detailing program's start (SteelImportSkeleton, ungated) on the example link file
+    /// and CBR file of tests/CreateSteelDetail.Tests/Skeleton, and the re-import of a saved project (ImportEditTest).
+    /// </summary>
+    public class ImportJobTests : IDisposable
+    {
+        private readonly string m_dir = Path.Combine(Path.GetTempPath(), "skeleton-" + Guid.NewGuid().ToString("N"));
+        private readonly List<string> m_messages = new List<string>();
+        private readonly string m_settings = File.ReadAllText(Path.Combine(TestHost.AddInFolder, SteelSystemCommon.XmlFileName));
+
+        public ImportJobTests()
+        {
+            Directory.CreateDirectory(m_dir);
+            DialogDriver.Start();
+        }
+
+        public void Dispose()
+        {
+            DialogDriver.Handler = null;
+            SteelDetailOption.Instance.CreateAssembly = true;
+            File.WriteAllText(Path.Combine(TestHost.AddInFolder, SteelSystemCommon.XmlFileName), m_settings);
+            SteelSystemCommon.Instance.LoadXml(TestHost.AddInFolder);
+            Directory.Delete(m_dir, true);
+        }
+
+        private static string Example(string name)
+        {
+            return Path.Combine(TestHost.SfxHome, "..", "..", "tests", "CreateSteelDetail.Tests", "Skeleton", name);
+        }
+
+        /// <summary>The example link file with the add-in's extension identifier; top: the height of the second floor's nodes (mm); ids: extension properties added.</summary>
+        private string LinkFile(string name, int top = 3500, string ids = "")
+        {
+            string text = File.ReadAllText(Example("Skeleton.cst")).Replace("{ExtIdentifier}", RvSteel.RvSTBridge.ExtIdentifier)
+                .Replace("Z=\"3500\"", "Z=\"" + top + "\"").Replace("value=\"3500\"", "value=\"" + top + "\"").Replace("</ST_BRIDGE>", ids + "</ST_BRIDGE>");
+            string file = Path.Combine(m_dir, name);
+            File.WriteAllText(file, text);
+            return file;
+        }
+
+        /// <summary>The dialog of type TForm is filled and its button pressed; message boxes are noted and answered OK.</summary>
+        private void Answer<TForm>(Action<TForm> fill, string button) where TForm : Form
+        {
+            DialogDriver.Handler = form =>
+            {
+                if (DialogDriver.IsMessageBox(form))
+                {
+                    m_messages.Add(DialogDriver.MessageBoxText(form));
+                    DialogDriver.Press(form, DialogResult.OK);
+                    return;
+                }
+                fill((TForm)form);
+                DialogDriver.Controls(form).OfType<Button>().First(c => c.Name == button).PerformClick();
+            };
+        }
+
+        /// <summary>The command as Revit starts it (SteelImportSkeleton checks no licence): Execute on the active document.</summary>
+        private static Result Start(string className)
+        {
+            IExternalCommand command = (IExternalCommand)Activator.CreateInstance(typeof(App).Assembly.GetType("CreateSteelDetail." + className), true);
+            string msg = string.Empty;
+            return command.Execute(new ExternalCommandData(TestHost.Session.UIApplication), ref msg, new ElementSet());
+        }
+
+        private Result Skeleton(string cst, string cbr)
+        {
+            Answer<SteelImportSkeletonDlg>(f => { f.CstPath = cst; f.CbrPath = cbr; }, "btnOK");
+            return Start("SteelImportSkeleton");
+        }
+
+        private static List<T> All<T>(Document doc) where T : Element
+        {
+            return new FilteredElementCollector(doc).OfClass(typeof(T)).Cast<T>().ToList();
+        }
+
+        [Fact]
+        public void ImportSkeleton_CreatesTheMembersAndTheCbrPartsNotInTheLinkFile()
+        {
+            Document doc = TestHost.Session.OpenDocument("Skeleton");
+            Assert.Equal(Result.Succeeded, Skeleton(LinkFile("Skeleton.cst"), Example("Skeleton.cbr")));
+            Assert.Equal("連携データ インポート処理が終了しました。", Assert.Single(m_messages));
+
+            Assert.Equal(new[] { "S柱_角形鋼管", "S柱_角形鋼管", "S梁_H形鋼" }, All<FamilyInstance>(doc).Select(f => f.Symbol.FamilyName).OrderBy(n => n));
+            // the girder's splice plates come from the link file; of the CBR's parts only the erection piece, as the
+            // column is the link file's, in its product's assembly
+            Assert.Equal(8, All<DirectShape>(doc).Count(d => d.Name.StartsWith("SP")));
+            DirectShape piece = All<DirectShape>(doc).Single(d => !d.Name.StartsWith("SP"));
+            AssemblyInstance product = All<AssemblyInstance>(doc).Single(a => a.Name != "GJ1");
+            Assert.Equal(new[] { piece.Id }, product.GetMemberIds());
+            Assert.Equal("1節C1", product.AssemblyTypeName);
+        }
+
+        [Fact]
+        public void AFailingCbrUndoesTheWholeImport_AndAMissingLinkFileImportsNothing()
+        {
+            Document doc = TestHost.Session.OpenDocument("SkeletonFails");
+            string bad = Path.Combine(m_dir, "bad.cbr");
+            File.WriteAllText(bad, "<none/>");
+            Assert.Equal(Result.Succeeded, Skeleton(LinkFile("Skeleton.cst"), bad));
+            Assert.Contains("bad.cbr", m_messages[0]);
+            Assert.Empty(All<FamilyInstance>(doc));
+            Assert.Empty(All<Grid>(doc));
+
+            m_messages.Clear();
+            Assert.Equal(Result.Succeeded, Skeleton(Path.Combine(m_dir, "none.cst"), string.Empty));
+            Assert.Equal("連携データ インポート処理が終了しました。", Assert.Single(m_messages));
+            Assert.DoesNotContain(All<Level>(doc), l => l.Name == "2FL");
+        }
+    
+
+        [Fact]
+        public void ImportEditTest_ReimportsTheProjectsImportFile_WithTheOptionsOfItsDialog()
+        {
+            Document doc = TestHost.Session.OpenDocument("Edit");
+            // behind the licence gate: document and paths set, ExecuteMain called
+            SteelCommandBase command = (SteelCommandBase)Activator.CreateInstance(typeof(App).Assembly.GetType("CreateSteelDetail.ImportEditTest"), true);
+            command.DbDoc = doc;
+            command.UiDoc = TestHost.Session.UIApplication.ActiveUIDocument;
+            command.AssemblyPath = TestHost.AddInFolder;
+            string msg = string.Empty;
+            Answer<SteelDetailOptionDlg>(f => { }, "btnOK");
+            Assert.Equal(Result.Failed, command.ExecuteMain(new ExternalCommandData(TestHost.Session.UIApplication), ref msg, new ElementSet()));
+            Assert.Contains("保存", Assert.Single(m_messages));
+
+            doc.PathName = Path.Combine(m_dir, "Edit.rvt");
+            Assert.Equal(Result.Succeeded, Skeleton(LinkFile("Skeleton.cst"), string.Empty));
+            string ids = string.Concat(All<FamilyInstance>(doc).OrderBy(f => f.Symbol.FamilyName).ThenBy(f => f.GetTransform().Origin.X).Select((f, i) =>
+                string.Format("<CCalStbExtPropertyCLI identifier=\"{0}\" object_name=\"{1}\" id_object=\"{2}\" key=\"ElementId\" value=\"{3}\"/>",
+                    RvSteel.RvSTBridge.ExtIdentifier, i < 2 ? "StbColumn" : "StbGirder", i < 2 ? i + 1 : 1, f.Id)));
+            LinkFile("Edit_Import.cst", 3500, ids);
+
+            // the splice is made again, without the assembly the dialog turns off
+            Answer<SteelDetailOptionDlg>(f => DialogDriver.Controls(f).OfType<CheckBox>().First(c => c.Name == "chkAssembly").Checked = false, "btnOK");
+            Assert.Equal(Result.Succeeded, command.ExecuteMain(new ExternalCommandData(TestHost.Session.UIApplication), ref msg, new ElementSet()));
+            Assert.False(SteelDetailOption.Instance.CreateAssembly);
+            Assert.Equal(8, All<DirectShape>(doc).Count(d => d.Name.StartsWith("SP")));
+            Assert.Empty(All<AssemblyInstance>(doc));
+        }
+    }
+}
