@@ -705,17 +705,13 @@ public class SteelSystemCommon
     /// <param name="dAlw">[in/out]許容値(mm)。水平 本柱,小梁,ブレース／垂直 本柱,小梁,ブレース／未接続判定／ブレーススナップ／
     /// 梁同方向角度(度)／水平 間柱,大梁／垂直 間柱,大梁／梁柱頭スナップ の順</param>
     /// <param name="bAutoDetect">[in/out]接続前に解析モデルを再作成する場合true</param>
-    /// <param name="doc">ドキュメント(保存済みの場合はプロジェクト毎の設定を使う)</param>
-    /// <param name="bProject">プロジェクト毎の設定を使う場合true</param>
+    /// <param name="doc">ドキュメント(保存済みの場合は読み込み済みのプロジェクト毎の設定にも書き込む)</param>
+    /// <param name="bProject">プロジェクト毎の設定にも書き込む場合true</param>
     /// <param name="logOut">設定値を出力するログ(null可)</param>
     public void ParamToolAutoConnectIO(int nIO, string sPath, ref bool[] bConnect, ref double[] dAlw, ref bool bAutoDetect,
         Autodesk.Revit.DB.Document doc, bool bProject = true, RvCommon.RvLogOut logOut = null)
     {
         bool bUseProject = bProject && doc != null && !string.IsNullOrEmpty(doc.PathName);
-        if (bUseProject)
-        {
-            LoadProjectXml(doc.PathName);
-        }
         if (nIO == 1)
         {
             SaveParam(sPath, ParamKey.TOOL_AUTOCONNECT_TARGET, string.Join(",", Array.ConvertAll(bConnect, b => b ? "1" : "0")), bUseProject, null);

@@ -33,6 +33,8 @@ namespace CreateSteelDetail.Tests
 
         public void Dispose()
         {
+            // the dialogs' settings were saved in this folder: the add-in folder's settings come back
+            SteelSystemCommon.Instance.LoadXml(TestHost.AddInFolder);
             Directory.Delete(m_dir, true);
         }
 
