@@ -33,12 +33,14 @@ namespace CreateSteelDetail.Tests
 
         public void Dispose()
         {
+            // the dialogs' settings were saved in this folder: the add-in folder's settings come back
+            SteelSystemCommon.Instance.LoadXml(TestHost.AddInFolder);
             Directory.Delete(m_dir, true);
         }
 
         /// <summary>A saved project with columns at x=0 and 6000 mm from 0 to 3500 mm and a girder between them,
         /// its ends dGap mm short of the column centres; no member has an analytical line.</summary>
-        private Document Frame(double dGap)
+        private void Frame(double dGap)
         {
             m_doc = TestHost.Session.OpenDocument("Frame");
             m_doc.PathName = Path.Combine(m_dir, "Frame.rvt");
@@ -61,7 +63,6 @@ namespace CreateSteelDetail.Tests
                 m_doc.Delete(new FilteredElementCollector(m_doc).OfClass(typeof(AnalyticalMember)).ToElementIds());
                 tr.Commit();
             }
-            return m_doc;
         }
 
         /// <summary>A box between two corners given in millimetres.</summary>
