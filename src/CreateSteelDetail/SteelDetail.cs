@@ -52,7 +52,7 @@ namespace CreateSteelDetail
             }
 
             SelectElemList.Clear();
-            ImportProcessMode = SteelImport.enProcessMode.Normal;
+            ImportProcessMode = SteelDetailOption.Instance.ModelOnly ? SteelImport.enProcessMode.Model : SteelImport.enProcessMode.Normal;
             return PreMain(commandData, ref message, elements);
         }
 
@@ -68,9 +68,28 @@ namespace CreateSteelDetail
             string sExportFile = GetProjectPath(SteelCommonConst.System.EXPORT, SteelCommonConst.System.EXT);
             string sImportFile = GetProjectPath(SteelCommonConst.System.IMPORT, SteelCommonConst.System.EXT);
 
-            // エクスポート
+            // エクスポート(通り芯・レベルの丸めは設定から、その他はオプションから)
+            double dAlw;
+            if (double.TryParse(SystemCommon.GetParamValue(SteelSystemCommon.ParamKey.TOURI_MARUME_ALW), out dAlw))
+            {
+                SteelDetailOption.Instance.GridAlw = dAlw;
+            }
+            if (double.TryParse(SystemCommon.GetParamValue(SteelSystemCommon.ParamKey.KAI_MARUME_ALW), out dAlw))
+            {
+                SteelDetailOption.Instance.LevelAlw = dAlw;
+            }
+            SteelDetailOption option = SteelDetailOption.Instance;
             SteelExport export = new SteelExport();
             export.ExecuteInitial(commandData, ref message, elements);
+            export.OptionAutoBracePos = option.AutoBracePos;
+            export.OptionLevelPriority = option.LevelPriority;
+            export.OptionGirderUseLevelAlw = option.GirderUseLevelAlw;
+            export.OptionAutoMidBeam = option.AutoMidBeam;
+            export.OptionCreateDumGrid = option.CreateDumGrid;
+            export.OptionCreateBraceGrid = option.CreateBraceGrid;
+            export.OptionCreateDumLevel = option.CreateDumLevel;
+            export.OptionJudgeBeamMiddle = option.JudgeBeamMiddle;
+            export.OptionExclusionBuzai = option.ExclustionBuzai;
             export.ImportProcessMode = ImportProcessMode;
             export.SelectElemList = new List<ElementId>(SelectElemList);
             export.m_pzAlw = m_pzAlw;
@@ -115,8 +134,16 @@ namespace CreateSteelDetail
                 return Result.Failed;
             }
 
-            // インポート
-            SteelImport import = new SteelImport(ImportProcessMode, false);
+            // インポート(詳細部材の作成方法 0:ファミリ 0以外:DirectShape)
+            SteelImport import;
+            if (int.Parse(SystemCommon.GetParamValue(SteelSystemCommon.ParamKey.DETAIL_CREATE_TYPE)) == 0)
+            {
+                import = new SteelImport(ImportProcessMode, false);
+            }
+            else
+            {
+                import = new SteelImportDS(ImportProcessMode, true);
+            }
             import.ExecuteInitial(commandData, ref message, elements);
             import.SelectElemList = new List<ElementId>(SelectElemList);
             import.TargetElemList = new List<ElementId>(export.TargetElemList ?? new List<ElementId>());

@@ -14,8 +14,8 @@
 #     members it was handed, with the ends of each column (bottom_edge_/top_edge_ from its
 #     nodes); for -AUTO, -NORMAL and -REVBASE a conventional base plate under each column
 #     section, 200 mm wider than the column; for -REVPZ a panel zone at the head of each column.
-#   -REVCOMSPEC_2 (panel-zone common spec, InputShiguchiArrangement.ComChk): names the
-#     file it was handed (CmdArg1) and succeeds.
+#   -REVCOMSPEC_2 (panel-zone common spec, InputShiguchiArrangement.ComChk): checks that the
+#     command file it was handed (CmdArg1) is there (else exit code 2) and succeeds.
 #   Any other flag ends with exit code 3.
 echo "SfxManagerExec.cmd (stand-in): arguments: $*"
 flag=""
@@ -47,7 +47,9 @@ case "$flag" in
         sed -i "s/^CmdArg9=.*/CmdArg9=$master\r/" "$ini" ;;
     -REVCHK) ;;
     -REVCOMSPEC_2)
-        echo "common spec: $(setting CmdArg1)" ;;
+        cmdfile=$(setting CmdArg1)
+        [ -f "$cmdfile" ] || { echo "コマンドファイルがありません: $cmdfile" >&2; exit 2; }
+        echo "common spec: $cmdfile" ;;
     -AUTO|-NORMAL|-REVBASE|-REVPZ)
         src=$(setting CmdArg1)
         dst=$(setting CmdArg2)
@@ -76,7 +78,7 @@ case "$flag" in
             }
             /<\/StbMembers>/ && flag == "-REVPZ" {
                 print "      <CCalStbPanelzsCLI>"
-                for (i = 1; i <= ncol; i++) printf "        <CCalStbPanelzCLI Id=\"%d\" Kind=\"1\" Height=\"600\" Thick=\"25\" ThickFln=\"25\" Strength=\"SN490C\" />\n", i
+                for (i = 1; i <= ncol; i++) printf "        <CCalStbPanelzCLI Id=\"%d\" Kind=\"0\" Width=\"400\" Height=\"600\" Thick=\"25\" R=\"75\" Strength=\"SN490C\" />\n", i
                 print "      </CCalStbPanelzsCLI>"
             }
             /<\/ST_BRIDGE>/ {
