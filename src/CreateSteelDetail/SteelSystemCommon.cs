@@ -116,6 +116,11 @@ public class SteelSystemCommon
         public static readonly ParamKey SETATR_POST_GRP = new ParamKey("SETATR_POST_GRP", SectionName.FamilySpec, "1");              //!< 間柱を設定する
         public static readonly ParamKey SETATR_COLM_AUTOLEVEL = new ParamKey("SETATR_COLM_AUTOLEVEL", SectionName.FamilySpec, "0");  //!< 自動レベル
 
+        // 属性設定(梁)の前回値
+        public static readonly ParamKey MIDDLE_PARAM = new ParamKey("MIDDLE_PARAM", SectionName.FamilySpec, "0");                    //!< 中間梁の部材用途を設定する
+        public static readonly ParamKey SETATR_MIDDLE_AUTO = new ParamKey("SETATR_MIDDLE_AUTO", SectionName.FamilySpec, "");        //!< 中間梁の自動設定(高さの許容値mm,大梁,小梁,断面を回転した梁のみ,部材用途)
+        public static readonly ParamKey SETATR_STUD = new ParamKey("SETATR_STUD", SectionName.FamilySpec, "");                      //!< スタッド(径,長さ,ピッチmm,列数)
+
         // アセンブリロール名称のプレフィックス
         public static readonly ParamKey ASSEMBLY_PREFIX_GJ = new ParamKey("ASSEMBLY_PREFIX_GJ", SectionName.DetailSpec, "GJ");          //!< 大梁継手
         public static readonly ParamKey ASSEMBLY_PREFIX_BJ = new ParamKey("ASSEMBLY_PREFIX_BJ", SectionName.DetailSpec, "BJ");          //!< 小梁継手
@@ -178,6 +183,7 @@ public class SteelSystemCommon
 
         // 柱脚
         public static readonly ParamKey MORTAR_THICK = new ParamKey("MORTAR_THICK", SectionName.DetailSpec, "30");    //!< ベースモルタルの厚さ(mm)
+        public static readonly ParamKey DETAIL_CREATE_TYPE = new ParamKey("DETAIL_CREATE_TYPE", SectionName.DetailSpec, "0"); //!< 詳細部材の作成方法(0:ファミリ 0以外:DirectShape)
 
         // 取り込み
         public static readonly ParamKey PLATE_CHECK_ALW = new ParamKey("PLATE_CHECK_ALW", SectionName.DetailSpec, "2000");       //!< プレートの頂点間の距離の上限(mm)
@@ -197,6 +203,13 @@ public class SteelSystemCommon
         public static readonly ParamKey POST_ONBEAM_ALW = new ParamKey("POST_ONBEAM_ALW", SectionName.ExportSpec, "1");       //!< 間柱が梁上にあるとみなす距離(mm)
         public static readonly ParamKey CSD_EXT_DESCRIPTION = new ParamKey("CSD_EXT_DESCRIPTION", SectionName.ExportSpec, ""); //!< 連携データの拡張の説明
         public static readonly ParamKey STB_EXT_DESCRIPTION = new ParamKey("STB_EXT_DESCRIPTION", SectionName.ExportSpec, ""); //!< ST-Bridgeの拡張の説明(連携データの説明がない場合)
+        public static readonly ParamKey PZ_UPPER_ALW = new ParamKey("PZ_UPPER_ALW", SectionName.ExportSpec, "500");           //!< 個別仕口配置:柱頭から上の許容値(mm)
+        public static readonly ParamKey PZ_LOWER_ALW = new ParamKey("PZ_LOWER_ALW", SectionName.ExportSpec, "500");           //!< 個別仕口配置:柱頭から下の許容値(mm)
+        public static readonly ParamKey PZ_HORIZONTAL_ALW = new ParamKey("PZ_HORIZONTAL_ALW", SectionName.ExportSpec, "500"); //!< 個別仕口配置:水平方向の許容値(mm)
+
+        // 詳細プログラムの実行
+        public static readonly ParamKey LOG_LEVEL = new ParamKey("LOG_LEVEL", SectionName.Common, "1");                       //!< 詳細プログラムのログレベル(1の位を渡す)
+        public static readonly ParamKey DETAIL_CMD_FILE = new ParamKey("DETAIL_CMD_FILE", SectionName.Common, "DetailCmd.txt"); //!< 共通仕様確認で詳細プログラムに渡すファイル(詳細プログラムのフォルダから)
 
         // 解析モデルのツール(ParamToolAutoConnectIO・ParamToolConnectChkIO・解析 端部設定)。値はカンマ区切り
         public static readonly ParamKey TOOL_AUTOCONNECT_TARGET = new ParamKey("TOOL_AUTOCONNECT_TARGET", SectionName.ToolSpec, "1,1,1,1,1,0");   //!< 自動接続の対象(本柱,間柱,大梁,小梁,ブレース,大梁⇒小梁)
@@ -206,6 +219,10 @@ public class SteelSystemCommon
         public static readonly ParamKey TOOL_CONNECTCHK = new ParamKey("TOOL_CONNECTCHK", SectionName.ToolSpec, "");                              //!< 接続チェック(許容値mm,両端部未接続,片端部未接続)
         public static readonly ParamKey TOOL_RELEASE_CHECK = new ParamKey("TOOL_RELEASE_CHECK", SectionName.ToolSpec, "1,1,1,1");                 //!< 端部設定の対象(大梁,小梁,間柱,片持ち梁)
         public static readonly ParamKey TOOL_RELEASE_TYPE = new ParamKey("TOOL_RELEASE_TYPE", SectionName.ToolSpec, "0,0,1,1,1,0,0");             //!< 端部設定(0:剛 1:ピン 2:溶接。大梁始端,終端,小梁,間柱始端,終端,片持ち梁始端,終端)
+
+        // 入力画面設定値の出力(ParamSettingOutIO・ParamStbCheckIO)。値はカンマ区切り
+        public static readonly ParamKey SETTING_OUT = new ParamKey("SETTING_OUT", SectionName.ToolSpec, "1,1,1,1,1,1");    //!< 出力する画面(自動生成 オプション,マスタ・変換仕様,連携チェック,通芯丸め優先設定,全部材自動接続,端部設定)
+        public static readonly ParamKey STB_CHECK = new ParamKey("STB_CHECK", SectionName.ExportSpec, "");                //!< 連携チェック(許容値…;既定寸法…;エラー出力,連携許容,挿入位置同一,傾斜部材)
     }
 
     private static readonly SteelSystemCommon m_instance = new SteelSystemCommon();
@@ -688,17 +705,13 @@ public class SteelSystemCommon
     /// <param name="dAlw">[in/out]許容値(mm)。水平 本柱,小梁,ブレース／垂直 本柱,小梁,ブレース／未接続判定／ブレーススナップ／
     /// 梁同方向角度(度)／水平 間柱,大梁／垂直 間柱,大梁／梁柱頭スナップ の順</param>
     /// <param name="bAutoDetect">[in/out]接続前に解析モデルを再作成する場合true</param>
-    /// <param name="doc">ドキュメント(保存済みの場合はプロジェクト毎の設定を使う)</param>
-    /// <param name="bProject">プロジェクト毎の設定を使う場合true</param>
+    /// <param name="doc">ドキュメント(保存済みの場合は読み込み済みのプロジェクト毎の設定にも書き込む)</param>
+    /// <param name="bProject">プロジェクト毎の設定にも書き込む場合true</param>
     /// <param name="logOut">設定値を出力するログ(null可)</param>
     public void ParamToolAutoConnectIO(int nIO, string sPath, ref bool[] bConnect, ref double[] dAlw, ref bool bAutoDetect,
         Autodesk.Revit.DB.Document doc, bool bProject = true, RvCommon.RvLogOut logOut = null)
     {
         bool bUseProject = bProject && doc != null && !string.IsNullOrEmpty(doc.PathName);
-        if (bUseProject)
-        {
-            LoadProjectXml(doc.PathName);
-        }
         if (nIO == 1)
         {
             SaveParam(sPath, ParamKey.TOOL_AUTOCONNECT_TARGET, string.Join(",", Array.ConvertAll(bConnect, b => b ? "1" : "0")), bUseProject, null);
@@ -758,6 +771,175 @@ public class SteelSystemCommon
             dAlw = dVal;
             bCheckBoth = read[1].Trim() == "1";
             bCheckSide = read[2].Trim() == "1";
+        }
+    }
+    /// <summary>
+    /// 入力画面設定値の出力対象の画面を読み書きする
+    /// </summary>
+    /// <param name="nIO">0:読み込み 1:書き込み</param>
+    /// <param name="sPath">設定XMLのあるフォルダ</param>
+    /// <param name="items">[in/out]出力する画面(ParamKey.SETTING_OUTの順)</param>
+    public void ParamSettingOutIO(int nIO, string sPath, ref bool[] items)
+    {
+        if (nIO == 1)
+        {
+            SaveParam(sPath, ParamKey.SETTING_OUT, string.Join(",", Array.ConvertAll(items, b => b ? "1" : "0")), false, null);
+            return;
+        }
+        string[] sDef = ParamKey.SETTING_OUT.Default.Split(',');
+        string[] sRead = GetParamValue(ParamKey.SETTING_OUT).Split(',');
+        items = new bool[sDef.Length];
+        for (int i = 0; i < items.Length; i++)
+        {
+            items[i] = (i < sRead.Length ? sRead[i] : sDef[i]).Trim() == "1";
+        }
+    }
+
+    /// <summary>
+    /// 鉄骨詳細自動生成の連携チェックの設定を読み書きする
+    /// </summary>
+    /// <param name="nIO">0:読み込み(設定がない場合は引数の値のまま) 1:書き込み</param>
+    /// <param name="sPath">設定XMLのあるフォルダ</param>
+    /// <param name="dAlw">[in/out]許容値(mm)</param>
+    /// <param name="dDefaultSize">[in/out]既定寸法(mm)</param>
+    /// <param name="bWriteError">[in/out]エラーを出力する場合true</param>
+    /// <param name="bLinkAllowance">[in/out]許容値内を連携とする場合true</param>
+    /// <param name="bInsertEqual">[in/out]挿入位置が同じ場合に同一とする場合true</param>
+    /// <param name="bLeaningPart">[in/out]傾斜部材を対象とする場合true</param>
+    /// <param name="logOut">設定値を出力するログ(null可)</param>
+    public void ParamStbCheckIO(int nIO, string sPath, ref double[] dAlw, ref double[] dDefaultSize, ref bool bWriteError,
+        ref bool bLinkAllowance, ref bool bInsertEqual, ref bool bLeaningPart, RvCommon.RvLogOut logOut = null)
+    {
+        System.Globalization.CultureInfo inv = System.Globalization.CultureInfo.InvariantCulture;
+        if (nIO == 1)
+        {
+            SaveParam(sPath, ParamKey.STB_CHECK, string.Format("{0};{1};{2},{3},{4},{5}",
+                string.Join(",", Array.ConvertAll(dAlw, d => d.ToString(inv))), string.Join(",", Array.ConvertAll(dDefaultSize, d => d.ToString(inv))),
+                bWriteError ? 1 : 0, bLinkAllowance ? 1 : 0, bInsertEqual ? 1 : 0, bLeaningPart ? 1 : 0), false, null);
+        }
+        else
+        {
+            string[] read = GetParamValue(ParamKey.STB_CHECK).Split(';');
+            string[] flags = read[read.Length - 1].Split(',');
+            if (read.Length == 3 && flags.Length == 4)
+            {
+                dAlw = Array.ConvertAll(read[0].Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries), v => double.Parse(v, inv));
+                dDefaultSize = Array.ConvertAll(read[1].Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries), v => double.Parse(v, inv));
+                bWriteError = flags[0].Trim() == "1";
+                bLinkAllowance = flags[1].Trim() == "1";
+                bInsertEqual = flags[2].Trim() == "1";
+                bLeaningPart = flags[3].Trim() == "1";
+            }
+        }
+        if (logOut != null)
+        {
+            logOut.Trace(logOut.OutLevel, 0, "■■■■鉄骨詳細自動生成 - 連携チェック,");
+            logOut.Trace(logOut.OutLevel, 0, "{0},{1}", ParamKey.STB_CHECK, GetParamValue(ParamKey.STB_CHECK).Replace(';', ','));
+        }
+    }
+
+    /// <summary>
+    /// 解析 端部設定を読み書きする(ParamKey.TOOL_RELEASE_CHECK・TOOL_RELEASE_TYPE)
+    /// </summary>
+    /// <param name="nIO">0:読み込み 1:書き込み</param>
+    /// <param name="sPath">設定XMLのあるフォルダ</param>
+    /// <param name="bSet">[out]設定する部材の種類がある場合true</param>
+    /// <param name="nGirderStart">[in/out]大梁始端(0:剛 1:ピン 2:溶接)</param>
+    /// <param name="nGirderEnd">[in/out]大梁終端</param>
+    /// <param name="bGirder">[in/out]大梁を設定する場合true</param>
+    /// <param name="bBeam">[in/out]小梁を設定する場合true</param>
+    /// <param name="bCanti">[in/out]片持ち梁を設定する場合true</param>
+    /// <param name="nPostStart">[in/out]間柱始端(下端)</param>
+    /// <param name="nPostEnd">[in/out]間柱終端(上端)</param>
+    /// <param name="bPost">[in/out]間柱を設定する場合true</param>
+    /// <param name="bBeamPin">[in/out]小梁の両端がピンの場合true</param>
+    /// <param name="bCantiPin">[in/out]片持ち梁の両端がピンの場合true</param>
+    /// <param name="logOut">設定値を出力するログ(null可)</param>
+    public void ParamToolReleaseIO(int nIO, string sPath, ref bool bSet, ref int nGirderStart, ref int nGirderEnd,
+        ref bool bGirder, ref bool bBeam, ref bool bCanti, ref int nPostStart, ref int nPostEnd,
+        ref bool bPost, ref bool bBeamPin, ref bool bCantiPin, RvCommon.RvLogOut logOut = null)
+    {
+        if (nIO == 1)
+        {
+            SaveParam(sPath, ParamKey.TOOL_RELEASE_CHECK, string.Format("{0},{1},{2},{3}", bGirder ? 1 : 0, bBeam ? 1 : 0, bPost ? 1 : 0, bCanti ? 1 : 0), false, null);
+            SaveParam(sPath, ParamKey.TOOL_RELEASE_TYPE, string.Format("{0},{1},{2},{3},{4},{5},{5}",
+                nGirderStart, nGirderEnd, bBeamPin ? 1 : 0, nPostStart, nPostEnd, bCantiPin ? 1 : 0), false, null);
+        }
+        else
+        {
+            bool[] checks = Array.ConvertAll(GetParamValue(ParamKey.TOOL_RELEASE_CHECK).Split(','), v => v.Trim() == "1");
+            int[] types = Array.ConvertAll(GetParamValue(ParamKey.TOOL_RELEASE_TYPE).Split(','), v => int.Parse(v));
+            bGirder = checks[0]; bBeam = checks[1]; bPost = checks[2]; bCanti = checks[3];
+            nGirderStart = types[0]; nGirderEnd = types[1]; bBeamPin = types[2] == 1;
+            nPostStart = types[3]; nPostEnd = types[4]; bCantiPin = types[5] == 1 && types[6] == 1;
+        }
+        bSet = bGirder || bBeam || bPost || bCanti;
+        if (logOut != null)
+        {
+            logOut.Trace(logOut.OutLevel, 0, "■■■■解析 端部設定,");
+            logOut.Trace(logOut.OutLevel, 0, "{0},{1}", ParamKey.TOOL_RELEASE_CHECK, GetParamValue(ParamKey.TOOL_RELEASE_CHECK));
+            logOut.Trace(logOut.OutLevel, 0, "{0},{1}", ParamKey.TOOL_RELEASE_TYPE, GetParamValue(ParamKey.TOOL_RELEASE_TYPE));
+        }
+    }
+
+    /// <summary>
+    /// 中間梁の自動設定の前回値を読み書きする
+    /// </summary>
+    /// <param name="nIO">0:読み込み(設定がない場合は引数の値のまま) 1:書き込み</param>
+    /// <param name="sPath">設定XMLのあるフォルダ</param>
+    /// <param name="dAlwH">[in/out]端部の高さの許容値(mm)</param>
+    /// <param name="bGirder">[in/out]大梁を対象とする場合true</param>
+    /// <param name="bBeam">[in/out]小梁を対象とする場合true</param>
+    /// <param name="bAngle90">[in/out]断面を回転した梁のみを対象とする場合true</param>
+    /// <param name="bBuzaiUse">[in/out]部材用途で設定する場合true</param>
+    public void ParamEditMiddleBeamIO(int nIO, string sPath, ref double dAlwH, ref bool bGirder, ref bool bBeam, ref bool bAngle90, ref bool bBuzaiUse)
+    {
+        if (nIO == 1)
+        {
+            SaveParam(sPath, ParamKey.SETATR_MIDDLE_AUTO, string.Format(System.Globalization.CultureInfo.InvariantCulture, "{0},{1},{2},{3},{4}",
+                dAlwH, B(bGirder), B(bBeam), B(bAngle90), B(bBuzaiUse)), true, null);
+            return;
+        }
+        string[] read = GetParamValue(ParamKey.SETATR_MIDDLE_AUTO).Split(',');
+        double dVal;
+        if (read.Length == 5 && double.TryParse(read[0], System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out dVal))
+        {
+            dAlwH = dVal;
+            bGirder = read[1].Trim() == "1";
+            bBeam = read[2].Trim() == "1";
+            bAngle90 = read[3].Trim() == "1";
+            bBuzaiUse = read[4].Trim() == "1";
+        }
+    }
+
+    /// <summary>
+    /// スタッド設定の前回値を読み書きする
+    /// </summary>
+    /// <param name="nIO">0:読み込み(設定がない場合は引数の値のまま) 1:書き込み</param>
+    /// <param name="sPath">設定XMLのあるフォルダ</param>
+    /// <param name="dD">[in/out]径(mm)</param>
+    /// <param name="dLen">[in/out]長さ(mm)</param>
+    /// <param name="dPit">[in/out]ピッチ(mm)</param>
+    /// <param name="nCol">[in/out]列数</param>
+    public void ParamInputStudIO(int nIO, string sPath, ref double dD, ref double dLen, ref double dPit, ref int nCol)
+    {
+        System.Globalization.CultureInfo inv = System.Globalization.CultureInfo.InvariantCulture;
+        if (nIO == 1)
+        {
+            SaveParam(sPath, ParamKey.SETATR_STUD, string.Format(inv, "{0},{1},{2},{3}", dD, dLen, dPit, nCol), true, null);
+            return;
+        }
+        string[] read = GetParamValue(ParamKey.SETATR_STUD).Split(',');
+        double[] vals = new double[3];
+        int nVal = 0;
+        if (read.Length == 4 && double.TryParse(read[0], System.Globalization.NumberStyles.Float, inv, out vals[0])
+            && double.TryParse(read[1], System.Globalization.NumberStyles.Float, inv, out vals[1])
+            && double.TryParse(read[2], System.Globalization.NumberStyles.Float, inv, out vals[2]) && int.TryParse(read[3], out nVal))
+        {
+            dD = vals[0];
+            dLen = vals[1];
+            dPit = vals[2];
+            nCol = nVal;
         }
     }
 }

@@ -321,5 +321,62 @@ namespace CreateSteelDetail.Tests
             Assert.Equal(Result.Failed, Run(Behind("LinkDwgToDraftingView", doc)));
             Assert.Contains("DWGファイルがありません", m_messages.Last());
         }
+        [Fact]
+        public void FamilyUpgrade_SavesEveryFamilyUnderTheFolder_AndLeavesNoBackup()
+        {
+            DialogDriver.Start();
+            Directory.CreateDirectory(Path.Combine(m_dir, "sub"));
+            string[] families = { Path.Combine(m_dir, "a.rfa"), Path.Combine(m_dir, "sub", "b.rfa") };
+            foreach (string family in families)
+            {
+                File.WriteAllBytes(family, new byte[0]);
+                File.SetLastWriteTime(family, new DateTime(2020, 1, 1));
+            }
+            DialogDriver.Handler = form =>
+            {
+                if (DialogDriver.IsMessageBox(form))
+                {
+                    m_messages.Add(DialogDriver.MessageBoxText(form));
+                    DialogDriver.Press(form, DialogResult.OK);
+                    return;
+                }
+                // the folder browser: the folder chosen, then OK
+                object browser = form.GetType().GetField("owner", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(form);
+                typeof(FolderBrowserDialog).GetField("selectedPath", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(browser, m_dir);
+                form.DialogResult = DialogResult.OK;
+            };
+
+            Assert.Equal(Result.Succeeded, Run(new FamilyUpgrade()));
+            Assert.All(families, f => Assert.True(File.GetLastWriteTime(f).Year > 2020));
+            Assert.Equal(2, Directory.GetFiles(m_dir, "*", SearchOption.AllDirectories).Length);
+            Assert.Equal("【ファミリ アップグレート】処理が完了しました。", m_messages.Last());
+        }
+        [Fact]
+        public void OutputSetting_NeedsASavedProject_ThenWritesTheInputScreenSettings()
+        {
+            Document doc = TestHost.Session.OpenDocument("Tower");
+            string settings = Path.Combine(TestHost.AddInFolder, SteelSystemCommon.XmlFileName);
+            string saved = File.ReadAllText(settings);
+            Answer<OutputSettingDlg>(f => { }, "btnOK");
+            try
+            {
+                Assert.Equal(Result.Failed, Run(Behind("OutputSetting", doc)));
+                Assert.Contains("保存されていません", m_messages.Last());
+
+                doc.PathName = Path.Combine(m_dir, "Tower.rvt");
+                Assert.Equal(Result.Succeeded, Run(Behind("OutputSetting", doc)));
+            }
+            finally
+            {
+                File.WriteAllText(settings, saved);
+                SteelSystemCommon.Instance.LoadXml(TestHost.AddInFolder);
+            }
+            string csv = File.ReadAllText(Path.Combine(m_dir, "Tower_入力画面設定値.csv"), System.Text.Encoding.GetEncoding("Shift_JIS"));
+            Assert.Contains("■■■■鉄骨詳細自動生成 - マスタ・変換仕様", csv);
+            Assert.Contains("■■■■通芯丸め優先,", csv);
+            Assert.Contains("TOOL_AUTOCONNECT_TARGET,1,1,1,1,1,0", csv);
+            Assert.Contains("TOOL_RELEASE_TYPE,0,0,1,1,1,0,0", csv);
+            Assert.Contains("Tower_入力画面設定値.csv", m_messages.Last());
+        }
     }
 }
