@@ -68,7 +68,8 @@ namespace RevitHost
             s_handled.RemoveWhere(f => f.IsDisposed || !open.Contains(f));
             foreach (Form form in open)
             {
-                if (!form.Visible || !form.Modal || s_handled.Contains(form)) continue;
+                // a form of another thread (a progress bar shown while the command works) is not answered
+                if (!form.Visible || !form.Modal || form.InvokeRequired || s_handled.Contains(form)) continue;
                 s_handled.Add(form);
                 Handler(form);
             }

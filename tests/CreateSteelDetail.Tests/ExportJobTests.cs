@@ -198,6 +198,8 @@ namespace CreateSteelDetail.Tests
                 tr.Start();
                 m_beam.LookupParameter("部材用途").Set(SteelCommonConst.SharedParamValue.BUZAI_USE_EXCLUSION);
                 FamilyInstance girder = Member("S梁_H形鋼", "G1", new XYZ(0, 2500, 4000), new XYZ(6000, 2500, 4000), StructuralType.Beam, m_levels[1], 400, 200, 8, 13);
+                tr.Commit();
+                tr.Start();
                 m_doc.Delete(AnalyticalToPhysicalAssociationManager.GetAnalyticalToPhysicalAssociationManager(m_doc).GetAssociatedElementId(girder.Id));
                 tr.Commit();
             }
