@@ -25,6 +25,9 @@ namespace CreateSteelDetail.Tests
         {
             Directory.CreateDirectory(m_dir);
             DialogDriver.Start();
+            // the detailing program's family folder, as the add-in's first start sets it
+            SteelSystemCommon.Instance.LoadXml(TestHost.AddInFolder);
+            SteelSystemCommon.Instance.SaveParam(TestHost.AddInFolder, SteelSystemCommon.ParamKey.FAMILY_PATH, Path.Combine(TestHost.SfxHome, "Family"), false, null);
         }
 
         public void Dispose()
@@ -62,8 +65,11 @@ namespace CreateSteelDetail.Tests
                     DialogDriver.Press(form, DialogResult.OK);
                     return;
                 }
-                fill((TForm)form);
-                DialogDriver.Controls(form).OfType<Button>().First(c => c.Name == button).PerformClick();
+                if (form is TForm)
+                {
+                    fill((TForm)form);
+                    DialogDriver.Controls(form).OfType<Button>().First(c => c.Name == button).PerformClick();
+                }
             };
         }
 
@@ -142,7 +148,8 @@ namespace CreateSteelDetail.Tests
                     RvSteel.RvSTBridge.ExtIdentifier, i < 2 ? "StbColumn" : "StbGirder", i < 2 ? i + 1 : 1, f.Id)));
             LinkFile("Edit_Import.cst", 3500, ids);
 
-            // the splice is made again, without the assembly the dialog turns off
+            // DirectShape details (SteelImportDS): the splice is made again, without the assembly the dialog turns off
+            SteelSystemCommon.Instance.SaveParam(TestHost.AddInFolder, SteelSystemCommon.ParamKey.DETAIL_CREATE_TYPE, "1", false, null);
             Answer<SteelDetailOptionDlg>(f => DialogDriver.Controls(f).OfType<CheckBox>().First(c => c.Name == "chkAssembly").Checked = false, "btnOK");
             Assert.Equal(Result.Succeeded, command.ExecuteMain(new ExternalCommandData(TestHost.Session.UIApplication), ref msg, new ElementSet()));
             Assert.False(SteelDetailOption.Instance.CreateAssembly);
