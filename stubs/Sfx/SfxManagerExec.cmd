@@ -13,7 +13,8 @@
 #     add-in exported (CmdArg1) and writes the link file the add-in imports (CmdArg2): the
 #     members it was handed, with the ends of each column (bottom_edge_/top_edge_ from its
 #     nodes); for -AUTO, -NORMAL and -REVBASE a conventional base plate under each column
-#     section, 200 mm wider than the column; for -REVPZ a panel zone at the head of each column.
+#     section, 200 mm wider than the column; for -REVPZ a panel zone at the head of each column
+#     (id_pz), 600 high, with a through diaphragm at its top and bottom (plate positions).
 #   -REVCOMSPEC_2 (panel-zone common spec, InputShiguchiArrangement.ComChk): checks that the
 #     command file it was handed (CmdArg1) is there (else exit code 2) and succeeds.
 #   Any other flag ends with exit code 3.
@@ -77,9 +78,19 @@ case "$flag" in
                 printf "        <StbSecBaseConventional_S><StbSecBaseConventional_S_Plate B_X=\"%d\" B_Y=\"%d\" t=\"40\" strength=\"SN490B\" /></StbSecBaseConventional_S>\n", width, width
             }
             /<\/StbMembers>/ && flag == "-REVPZ" {
+                # a panel zone 600 high under each column head, with a through diaphragm at its top and bottom
                 print "      <CCalStbPanelzsCLI>"
-                for (i = 1; i <= ncol; i++) printf "        <CCalStbPanelzCLI Id=\"%d\" Kind=\"0\" Width=\"400\" Height=\"600\" Thick=\"25\" R=\"75\" Strength=\"SN490C\" />\n", i
+                for (i = 1; i <= ncol; i++) printf "        <CCalStbPanelzCLI Id=\"%d\" Kind=\"0\" Width=\"400\" Height=\"600\" Thick=\"25\" R=\"75\" Strength=\"SN490C\" IdPlatePos=\"%d\" IdPlatePosNum=\"2\" />\n", i, 2 * i - 1
                 print "      </CCalStbPanelzsCLI>"
+                print "      <CCalStbPlatesCLI><CCalStbPlateCLI Id=\"1\" Kind=\"1\" Tick=\"25\" Width=\"450\" Height=\"450\" Strength=\"SN490C\" /></CCalStbPlatesCLI>"
+                print "      <CCalStbPlatePosesCLI>"
+                for (i = 1; i <= ncol; i++) {
+                    $0 = cols[i]
+                    top = attr("id_node_top")
+                    for (k = 0; k < 2; k++) printf "        <CCalStbPlatePosCLI Id=\"%d\" IdPl=\"1\" Kind=\"0\" PosX=\"%s\" PosY=\"%s\" PosZ=\"%s\" VecX=\"0\" VecY=\"0\" VecZ=\"1\" YVecX=\"0\" YVecY=\"1\" YVecZ=\"0\" />\n", 2 * i - 1 + k, X[top], Y[top], Z[top] - 600 * k
+                }
+                print "      </CCalStbPlatePosesCLI>"
+                $0 = "    </StbMembers>"
             }
             /<\/ST_BRIDGE>/ {
                 for (i = 1; i <= ncol; i++) {

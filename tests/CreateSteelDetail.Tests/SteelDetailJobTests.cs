@@ -175,7 +175,7 @@ namespace CreateSteelDetail.Tests
         }
 
         [Fact]
-        public void InputShiguchiArrangement_StoresTheTolerancesTheDialogTakes_AndReportsAFailingCommonSpecCheck()
+        public void InputShiguchiArrangement_StoresTheTolerancesTheDialogTakes_ReportsAFailingCommonSpecCheck_AndAddsPanelZones()
         {
             Document doc = Project("Pz");
             FamilyInstance[] columns = Columns(doc);
@@ -214,6 +214,9 @@ namespace CreateSteelDetail.Tests
                 File.WriteAllText(settings, saved);
             }
             Assert.Equal("詳細プログラムの処理中にエラーが発生しました。", m_messages[0]);
+            // the panel zones the detailing program gave the two picked columns: their diaphragms, each zone an assembly
+            Assert.Equal(4, new FilteredElementCollector(doc).OfClass(typeof(DirectShape)).Count(d => d.Name.StartsWith("DA")));
+            Assert.Equal(new[] { "PZ1", "PZ2" }, new FilteredElementCollector(doc).OfClass(typeof(AssemblyInstance)).Select(a => a.Name).OrderBy(n => n));
             Assert.Equal("仕口の配置が終了しました。", m_messages.Last());
         }
     }
