@@ -56,26 +56,7 @@ namespace CreateSteelDetail
             }
 
             FamilyInstance fi = elem as FamilyInstance;
-            bool bTarget = false;
-            switch (fi == null ? SteelDefine.ModelType.None : SteelDefine.Instance.GetModelType(fi))
-            {
-            case SteelDefine.ModelType.Column:
-                bTarget = new SteelColm(fi).IsPost() ? pSelectPost : pSelectColm;
-                break;
-            case SteelDefine.ModelType.RCColumn:
-                bTarget = pSelectResetColm;
-                break;
-            case SteelDefine.ModelType.Girder:
-            case SteelDefine.ModelType.RCGirder:
-                bTarget = pSelectBeam;
-                break;
-            case SteelDefine.ModelType.Beam:
-                bTarget = pSelectMiddleBeam;
-                break;
-            case SteelDefine.ModelType.Brace:
-                bTarget = pSelectBrace;
-                break;
-            }
+            bool bTarget = fi != null && IsSelectTarget(fi, pSelectColm, pSelectPost, pSelectBeam, pSelectMiddleBeam, pSelectBrace, pSelectResetColm);
             if (!bTarget)
             {
                 return (int)SelectPickBuzaiError.NotBuzai;

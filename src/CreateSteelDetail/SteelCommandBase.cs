@@ -619,26 +619,7 @@ namespace CreateSteelDetail
                 {
                     continue;
                 }
-                bool bTarget = false;
-                switch (SteelDefine.Instance.GetModelType(fi))
-                {
-                case SteelDefine.ModelType.Column:
-                    bTarget = new SteelColm(fi).IsPost() ? pSelectPost : pSelectColm;
-                    break;
-                case SteelDefine.ModelType.RCColumn:
-                    bTarget = pSelectResetColm;
-                    break;
-                case SteelDefine.ModelType.Girder:
-                case SteelDefine.ModelType.RCGirder:
-                    bTarget = pSelectBeam;
-                    break;
-                case SteelDefine.ModelType.Beam:
-                    bTarget = pSelectMiddleBeam;
-                    break;
-                case SteelDefine.ModelType.Brace:
-                    bTarget = pSelectBrace;
-                    break;
-                }
+                bool bTarget = IsSelectTarget(fi, pSelectColm, pSelectPost, pSelectBeam, pSelectMiddleBeam, pSelectBrace, pSelectResetColm);
                 if (bTarget && pCheckExclusion && RvCommonFuncs.IsParamInstanceBuzaiUse(fi, SteelCommonConst.SharedParamValue.BUZAI_USE_EXCLUSION))
                 {
                     bTarget = false;
@@ -649,6 +630,30 @@ namespace CreateSteelDetail
                 }
             }
             return selBuzai.Count;
+        }
+
+        /// <summary>
+        /// 部材が選択の対象の種類かどうか
+        /// </summary>
+        /// <returns>対象の場合true</returns>
+        private static bool IsSelectTarget(FamilyInstance fi,
+            bool pSelectColm, bool pSelectPost, bool pSelectBeam, bool pSelectMiddleBeam, bool pSelectBrace, bool pSelectResetColm)
+        {
+            switch (SteelDefine.Instance.GetModelType(fi))
+            {
+            case SteelDefine.ModelType.Column:
+                return new SteelColm(fi).IsPost() ? pSelectPost : pSelectColm;
+            case SteelDefine.ModelType.RCColumn:
+                return pSelectResetColm;
+            case SteelDefine.ModelType.Girder:
+            case SteelDefine.ModelType.RCGirder:
+                return pSelectBeam;
+            case SteelDefine.ModelType.Beam:
+                return pSelectMiddleBeam;
+            case SteelDefine.ModelType.Brace:
+                return pSelectBrace;
+            }
+            return false;
         }
 
         /// <summary>

@@ -78,6 +78,38 @@ namespace CreateSteelDetail
         }
 
         /// <summary>
+        /// データをデータストレージに保存する
+        /// </summary>
+        /// <param name="entity">データ</param>
+        /// <param name="doc">ドキュメント</param>
+        /// <param name="tr">開始済みのトランザクション(保存後にコミットする。nullの場合はここで開始・コミットする)</param>
+        /// <param name="sTransactionName">トランザクション名</param>
+        /// <returns>保存できた場合true</returns>
+        private static bool SetEntity(Entity entity, Document doc, Transaction tr, string sTransactionName)
+        {
+            Transaction ownTr = null;
+            try
+            {
+                if (tr == null)
+                {
+                    ownTr = new Transaction(doc, sTransactionName);
+                    ownTr.Start();
+                }
+                DataStorage storage = FindStorage(doc, entity.Schema) ?? DataStorage.Create(doc);
+                storage.SetEntity(entity);
+                return (ownTr ?? tr).Commit() == TransactionStatus.Committed;
+            }
+            catch (Exception)
+            {
+                if (ownTr != null && ownTr.HasStarted() && !ownTr.HasEnded())
+                {
+                    ownTr.RollBack();
+                }
+                return false;
+            }
+        }
+
+        /// <summary>
         /// 共通データ01を取得する。保存されていない場合は初期値のまま
         /// </summary>
         /// <param name="data">[out]共通データ01</param>
@@ -110,32 +142,12 @@ namespace CreateSteelDetail
         /// <returns>保存できた場合true</returns>
         public bool SetCommonData01(CommonData01 data, Document doc, Transaction tr, string sTransactionName)
         {
-            Schema schema = GetSchema01();
-            Transaction ownTr = null;
-            try
-            {
-                if (tr == null)
-                {
-                    ownTr = new Transaction(doc, sTransactionName);
-                    ownTr.Start();
-                }
-                DataStorage storage = FindStorage(doc, schema) ?? DataStorage.Create(doc);
-                Entity entity = new Entity(schema);
-                entity.Set("isSkeletonCreate", data.isSkeletonCreate);
-                entity.Set<IList<string>>("sSkeletonNameAry", data.sSkeletonNameAry.ToList());
-                entity.Set("isRcSFlg", data.isRcSFlg);
-                entity.Set<IList<ElementId>>("vLinkPriorityGridIds", data.vLinkPriorityGridIds.ToList());
-                storage.SetEntity(entity);
-                return (ownTr ?? tr).Commit() == TransactionStatus.Committed;
-            }
-            catch (Exception)
-            {
-                if (ownTr != null && ownTr.HasStarted() && !ownTr.HasEnded())
-                {
-                    ownTr.RollBack();
-                }
-                return false;
-            }
+            Entity entity = new Entity(GetSchema01());
+            entity.Set("isSkeletonCreate", data.isSkeletonCreate);
+            entity.Set<IList<string>>("sSkeletonNameAry", data.sSkeletonNameAry.ToList());
+            entity.Set("isRcSFlg", data.isRcSFlg);
+            entity.Set<IList<ElementId>>("vLinkPriorityGridIds", data.vLinkPriorityGridIds.ToList());
+            return SetEntity(entity, doc, tr, sTransactionName);
         }
 
         /// <summary>
@@ -182,40 +194,16 @@ namespace CreateSteelDetail
         /// </summary>
         /// <param name="data">共通データ03</param>
         /// <param name="doc">ドキュメント</param>
-        /// <param name="tr">開始済みのトランザクション(nullの場合はここで開始・コミットする)</param>
+        /// <param name="tr">開始済みのトランザクション(保存後にコミットする。nullの場合はここで開始・コミットする)</param>
         /// <param name="sTransactionName">トランザクション名</param>
         /// <returns>保存できた場合true</returns>
         public bool SetCommonData03(CommonData03 data, Document doc, Transaction tr, string sTransactionName)
         {
-            Schema schema = GetSchema03();
-            Transaction ownTr = null;
-            try
-            {
-                if (tr == null)
-                {
-                    ownTr = new Transaction(doc, sTransactionName);
-                    ownTr.Start();
-                }
-                DataStorage storage = FindStorage(doc, schema) ?? DataStorage.Create(doc);
-                Entity entity = new Entity(schema);
-                entity.Set("isRCOption", data.isRCOption);
-                entity.Set<IList<string>>("listRcColm", data.listRcColm.ToList());
-                entity.Set<IList<string>>("listRcBeam", data.listRcBeam.ToList());
-                storage.SetEntity(entity);
-                if (ownTr != null)
-                {
-                    ownTr.Commit();
-                }
-                return true;
-            }
-            catch (Exception)
-            {
-                if (ownTr != null && ownTr.HasStarted() && !ownTr.HasEnded())
-                {
-                    ownTr.RollBack();
-                }
-                return false;
-            }
+            Entity entity = new Entity(GetSchema03());
+            entity.Set("isRCOption", data.isRCOption);
+            entity.Set<IList<string>>("listRcColm", data.listRcColm.ToList());
+            entity.Set<IList<string>>("listRcBeam", data.listRcBeam.ToList());
+            return SetEntity(entity, doc, tr, sTransactionName);
         }
     }
 }

@@ -15,11 +15,10 @@ namespace CalStbCLI
         public CCalStbAxesCLI GetAxes() => new CCalStbAxesCLI(Ensure(Element, "StbAxes"), this);
     }
 
-    public class CCalStbStoriesCLI : StbObject
+    public class CCalStbStoriesCLI : StbModelObject
     {
-        private readonly CCalStbModelCLI m_model;
-        internal CCalStbStoriesCLI(XElement element, CCalStbModelCLI model) : base(element) { m_model = model; }
-        public List<CCalStbStoryCLI> GetStories() => m_model.ListOf(Element, "StbStory", e => new CCalStbStoryCLI(e, m_model));
+        internal CCalStbStoriesCLI(XElement element, CCalStbModelCLI model) : base(element, model) { }
+        public List<CCalStbStoryCLI> GetStories() => Model.ListOf(Element, "StbStory", e => new CCalStbStoryCLI(e, Model));
     }
 
     /// <summary>StbStory: a named floor height and the nodes on it.</summary>
@@ -47,14 +46,13 @@ namespace CalStbCLI
         public int GetId() => Int("id");
     }
 
-    public class CCalStbAxesCLI : StbObject
+    public class CCalStbAxesCLI : StbModelObject
     {
-        private readonly CCalStbModelCLI m_model;
-        internal CCalStbAxesCLI(XElement element, CCalStbModelCLI model) : base(element) { m_model = model; }
+        internal CCalStbAxesCLI(XElement element, CCalStbModelCLI model) : base(element, model) { }
 
-        public List<CCalStbXAxisCLI> GetXAxes() => m_model.ListOf(Element, "StbX_Axis", e => new CCalStbXAxisCLI(e, m_model));
+        public List<CCalStbXAxisCLI> GetXAxes() => Model.ListOf(Element, "StbX_Axis", e => new CCalStbXAxisCLI(e, Model));
 
-        public List<CCalStbYAxisCLI> GetYAxes() => m_model.ListOf(Element, "StbY_Axis", e => new CCalStbYAxisCLI(e, m_model));
+        public List<CCalStbYAxisCLI> GetYAxes() => Model.ListOf(Element, "StbY_Axis", e => new CCalStbYAxisCLI(e, Model));
 
         public List<CCalStbDrawingAxisCLI> GetDrawingAxis() =>
             Children(Element, nameof(CCalStbDrawingAxisCLI)).Select(e => new CCalStbDrawingAxisCLI(e)).ToList();

@@ -27,18 +27,16 @@ namespace CalStbCLI
             Children(list, name).Select(make).ToList();
     }
 
-    public class CCalStbNodesCLI : StbObject
+    public class CCalStbNodesCLI : StbModelObject
     {
-        private readonly CCalStbModelCLI m_model;
-
-        internal CCalStbNodesCLI(XElement element, CCalStbModelCLI model) : base(element) { m_model = model; }
+        internal CCalStbNodesCLI(XElement element, CCalStbModelCLI model) : base(element, model) { }
 
         /// <summary>The node with that id, or null.</summary>
         public CCalStbNodeCLI GetNode(int id)
         {
             string sId = Text(id);
             XElement e = Children(Element, "StbNode").FirstOrDefault(n => (string)n.Attribute("id") == sId);
-            return e == null ? null : new CCalStbNodeCLI(e, m_model);
+            return e == null ? null : new CCalStbNodeCLI(e, Model);
         }
 
         /// <summary>All nodes by id.</summary>
@@ -47,7 +45,7 @@ namespace CalStbCLI
             var nodes = new SortedDictionary<int, CCalStbNodeCLI>();
             foreach (XElement e in Children(Element, "StbNode"))
             {
-                var node = new CCalStbNodeCLI(e, m_model);
+                var node = new CCalStbNodeCLI(e, Model);
                 nodes[node.GetId()] = node;
             }
             return nodes;
@@ -64,52 +62,45 @@ namespace CalStbCLI
         public double GetZ() => Dbl("Z");
     }
 
-    public partial class CCalStbMembersCLI : StbObject
+    public partial class CCalStbMembersCLI : StbModelObject
     {
-        private readonly CCalStbModelCLI m_model;
+        internal CCalStbMembersCLI(XElement element, CCalStbModelCLI model) : base(element, model) { }
 
-        internal CCalStbMembersCLI(XElement element, CCalStbModelCLI model) : base(element) { m_model = model; }
-
-        public CCalStbColumnsCLI GetColumns() => new CCalStbColumnsCLI(Ensure(Element, "StbColumns"), m_model);
-        public CCalStbPostsCLI GetPosts() => new CCalStbPostsCLI(Ensure(Element, "StbPosts"), m_model);
-        public CCalStbGirdersCLI GetGirders() => new CCalStbGirdersCLI(Ensure(Element, "StbGirders"), m_model);
-        public CCalStbBeamsCLI GetBeams() => new CCalStbBeamsCLI(Ensure(Element, "StbBeams"), m_model);
-        public CCalStbBracesCLI GetBraces() => new CCalStbBracesCLI(Ensure(Element, "StbBraces"), m_model);
+        public CCalStbColumnsCLI GetColumns() => new CCalStbColumnsCLI(Ensure(Element, "StbColumns"), Model);
+        public CCalStbPostsCLI GetPosts() => new CCalStbPostsCLI(Ensure(Element, "StbPosts"), Model);
+        public CCalStbGirdersCLI GetGirders() => new CCalStbGirdersCLI(Ensure(Element, "StbGirders"), Model);
+        public CCalStbBeamsCLI GetBeams() => new CCalStbBeamsCLI(Ensure(Element, "StbBeams"), Model);
+        public CCalStbBracesCLI GetBraces() => new CCalStbBracesCLI(Ensure(Element, "StbBraces"), Model);
     }
 
-    public class CCalStbColumnsCLI : StbObject
+    public class CCalStbColumnsCLI : StbModelObject
     {
-        private readonly CCalStbModelCLI m_model;
-        internal CCalStbColumnsCLI(XElement element, CCalStbModelCLI model) : base(element) { m_model = model; }
-        public List<CCalStbColumnCLI> GetColumns() => m_model.ListOf(Element, "StbColumn", e => new CCalStbColumnCLI(e, m_model));
+        internal CCalStbColumnsCLI(XElement element, CCalStbModelCLI model) : base(element, model) { }
+        public List<CCalStbColumnCLI> GetColumns() => Model.ListOf(Element, "StbColumn", e => new CCalStbColumnCLI(e, Model));
     }
 
-    public class CCalStbPostsCLI : StbObject
+    public class CCalStbPostsCLI : StbModelObject
     {
-        private readonly CCalStbModelCLI m_model;
-        internal CCalStbPostsCLI(XElement element, CCalStbModelCLI model) : base(element) { m_model = model; }
-        public List<CCalStbPostCLI> GetPosts() => m_model.ListOf(Element, "StbPost", e => new CCalStbPostCLI(e, m_model));
+        internal CCalStbPostsCLI(XElement element, CCalStbModelCLI model) : base(element, model) { }
+        public List<CCalStbPostCLI> GetPosts() => Model.ListOf(Element, "StbPost", e => new CCalStbPostCLI(e, Model));
     }
 
-    public class CCalStbGirdersCLI : StbObject
+    public class CCalStbGirdersCLI : StbModelObject
     {
-        private readonly CCalStbModelCLI m_model;
-        internal CCalStbGirdersCLI(XElement element, CCalStbModelCLI model) : base(element) { m_model = model; }
-        public List<CCalStbGirderCLI> GetGirders() => m_model.ListOf(Element, "StbGirder", e => new CCalStbGirderCLI(e, m_model));
+        internal CCalStbGirdersCLI(XElement element, CCalStbModelCLI model) : base(element, model) { }
+        public List<CCalStbGirderCLI> GetGirders() => Model.ListOf(Element, "StbGirder", e => new CCalStbGirderCLI(e, Model));
     }
 
-    public class CCalStbBeamsCLI : StbObject
+    public class CCalStbBeamsCLI : StbModelObject
     {
-        private readonly CCalStbModelCLI m_model;
-        internal CCalStbBeamsCLI(XElement element, CCalStbModelCLI model) : base(element) { m_model = model; }
-        public List<CCalStbBeamCLI> GetBeams() => m_model.ListOf(Element, "StbBeam", e => new CCalStbBeamCLI(e, m_model));
+        internal CCalStbBeamsCLI(XElement element, CCalStbModelCLI model) : base(element, model) { }
+        public List<CCalStbBeamCLI> GetBeams() => Model.ListOf(Element, "StbBeam", e => new CCalStbBeamCLI(e, Model));
     }
 
-    public class CCalStbBracesCLI : StbObject
+    public class CCalStbBracesCLI : StbModelObject
     {
-        private readonly CCalStbModelCLI m_model;
-        internal CCalStbBracesCLI(XElement element, CCalStbModelCLI model) : base(element) { m_model = model; }
-        public List<CCalStbBraceCLI> GetBraces() => m_model.ListOf(Element, "StbBrace", e => new CCalStbBraceCLI(e, m_model));
+        internal CCalStbBracesCLI(XElement element, CCalStbModelCLI model) : base(element, model) { }
+        public List<CCalStbBraceCLI> GetBraces() => Model.ListOf(Element, "StbBrace", e => new CCalStbBraceCLI(e, Model));
     }
 
     /// <summary>StbColumn: a member from its bottom node to its top node.</summary>
@@ -146,16 +137,29 @@ namespace CalStbCLI
         internal CCalStbPostCLI(XElement element, CCalStbModelCLI model) : base(element, model) { }
     }
 
-    /// <summary>StbGirder: a member from its start node to its end node.</summary>
-    public class CCalStbGirderCLI : CCalStbElementCLI
+    /// <summary>A member from its start node to its end node (StbGirder, StbBeam, StbBrace).</summary>
+    public abstract class StbStartEndMember : CCalStbElementCLI
     {
-        internal CCalStbGirderCLI(XElement element, CCalStbModelCLI model) : base(element, model) { }
+        internal StbStartEndMember(XElement element, CCalStbModelCLI model) : base(element, model) { }
 
         public int GetIdSection() => Int("id_section");
         public int GetIdNodeStart() => Int("id_node_start");
         public int GetIdNodeEnd() => Int("id_node_end");
         /// <summary>Rotation of the section in degrees.</summary>
         public double GetRotate() => Dbl("rotate");
+        public double GetOffsetStartX() => Dbl("offset_start_X");
+        public double GetOffsetStartY() => Dbl("offset_start_Y");
+        public double GetOffsetStartZ() => Dbl("offset_start_Z");
+        public double GetOffsetEndX() => Dbl("offset_end_X");
+        public double GetOffsetEndY() => Dbl("offset_end_Y");
+        public double GetOffsetEndZ() => Dbl("offset_end_Z");
+    }
+
+    /// <summary>StbGirder.</summary>
+    public class CCalStbGirderCLI : StbStartEndMember
+    {
+        internal CCalStbGirderCLI(XElement element, CCalStbModelCLI model) : base(element, model) { }
+
         /// <summary>Horizontal offset of the whole member.</summary>
         public double GetOffset() => Dbl("offset");
         /// <summary>Vertical offset of the whole member.</summary>
@@ -165,12 +169,6 @@ namespace CalStbCLI
         /// <summary>How the start is joined (CCalStbConstCLI.STB_KIND_JOINT_*).</summary>
         public string GetKindJointStart() => Str("kind_joint_start");
         public string GetKindJointEnd() => Str("kind_joint_end");
-        public double GetOffsetStartX() => Dbl("offset_start_X");
-        public double GetOffsetStartY() => Dbl("offset_start_Y");
-        public double GetOffsetStartZ() => Dbl("offset_start_Z");
-        public double GetOffsetEndX() => Dbl("offset_end_X");
-        public double GetOffsetEndY() => Dbl("offset_end_Y");
-        public double GetOffsetEndZ() => Dbl("offset_end_Z");
     }
 
     /// <summary>StbBeam: a girder that is a small beam.</summary>
@@ -179,20 +177,9 @@ namespace CalStbCLI
         internal CCalStbBeamCLI(XElement element, CCalStbModelCLI model) : base(element, model) { }
     }
 
-    /// <summary>StbBrace: a member from its start node to its end node.</summary>
-    public class CCalStbBraceCLI : CCalStbElementCLI
+    /// <summary>StbBrace.</summary>
+    public class CCalStbBraceCLI : StbStartEndMember
     {
         internal CCalStbBraceCLI(XElement element, CCalStbModelCLI model) : base(element, model) { }
-
-        public int GetIdSection() => Int("id_section");
-        public int GetIdNodeStart() => Int("id_node_start");
-        public int GetIdNodeEnd() => Int("id_node_end");
-        public double GetRotate() => Dbl("rotate");
-        public double GetOffsetStartX() => Dbl("offset_start_X");
-        public double GetOffsetStartY() => Dbl("offset_start_Y");
-        public double GetOffsetStartZ() => Dbl("offset_start_Z");
-        public double GetOffsetEndX() => Dbl("offset_end_X");
-        public double GetOffsetEndY() => Dbl("offset_end_Y");
-        public double GetOffsetEndZ() => Dbl("offset_end_Z");
     }
 }

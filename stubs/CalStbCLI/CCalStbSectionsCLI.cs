@@ -7,11 +7,9 @@ using System.Xml.Linq;
 
 namespace CalStbCLI
 {
-    public class CCalStbSectionsCLI : StbObject
+    public class CCalStbSectionsCLI : StbModelObject
     {
-        private readonly CCalStbModelCLI m_model;
-
-        internal CCalStbSectionsCLI(XElement element, CCalStbModelCLI model) : base(element) { m_model = model; }
+        internal CCalStbSectionsCLI(XElement element, CCalStbModelCLI model) : base(element, model) { }
 
         private XElement Find(string name, int id)
         {
@@ -21,35 +19,35 @@ namespace CalStbCLI
 
         /// <summary>All steel column sections.</summary>
         public IList<CCalStbSecColumnSCLI> GetSecColumnS() =>
-            Children(Element, "StbSecColumn_S").Select(e => new CCalStbSecColumnSCLI(e, m_model)).ToList();
+            Children(Element, "StbSecColumn_S").Select(e => new CCalStbSecColumnSCLI(e, Model)).ToList();
 
         /// <summary>The steel column section with that id, or null.</summary>
         public CCalStbSecColumnSCLI GetSecColumnS(int id)
         {
             XElement e = Find("StbSecColumn_S", id);
-            return e == null ? null : new CCalStbSecColumnSCLI(e, m_model);
+            return e == null ? null : new CCalStbSecColumnSCLI(e, Model);
         }
 
         public CCalStbSecBeamSCLI GetSecBeamS(int id)
         {
             XElement e = Find("StbSecBeam_S", id);
-            return e == null ? null : new CCalStbSecBeamSCLI(e, m_model);
+            return e == null ? null : new CCalStbSecBeamSCLI(e, Model);
         }
 
         /// <summary>All steel brace sections.</summary>
         public IList<CCalStbSecBraceSCLI> GetSecBraceS() =>
-            Children(Element, "StbSecBrace_S").Select(e => new CCalStbSecBraceSCLI(e, m_model)).ToList();
+            Children(Element, "StbSecBrace_S").Select(e => new CCalStbSecBraceSCLI(e, Model)).ToList();
 
         public CCalStbSecBraceSCLI GetSecBraceS(int id)
         {
             XElement e = Find("StbSecBrace_S", id);
-            return e == null ? null : new CCalStbSecBraceSCLI(e, m_model);
+            return e == null ? null : new CCalStbSecBraceSCLI(e, Model);
         }
 
         public CCalStbSecColumnRCCLI GetSecColumnRC(int id)
         {
             XElement e = Find("StbSecColumn_RC", id);
-            return e == null ? null : new CCalStbSecColumnRCCLI(e, m_model);
+            return e == null ? null : new CCalStbSecColumnRCCLI(e, Model);
         }
 
         /// <summary>The table of steel shapes (StbSecSteel).</summary>

@@ -69,12 +69,18 @@ namespace CalStbCLI
         }
     }
 
-    /// <summary>An ST-Bridge object with an id (node, member, section, story ...).</summary>
-    public abstract class StbIdObject : StbObject
+    /// <summary>An object of a model (a list of its objects, or one of them).</summary>
+    public abstract class StbModelObject : StbObject
     {
-        internal StbIdObject(XElement element, CCalStbModelCLI model) : base(element) { Model = model; }
+        internal StbModelObject(XElement element, CCalStbModelCLI model) : base(element) { Model = model; }
 
         internal CCalStbModelCLI Model { get; }
+    }
+
+    /// <summary>An ST-Bridge object with an id (node, member, section, story ...).</summary>
+    public abstract class StbIdObject : StbModelObject
+    {
+        internal StbIdObject(XElement element, CCalStbModelCLI model) : base(element, model) { }
 
         public int GetId() => Int("id");
 
