@@ -178,10 +178,6 @@ namespace CreateSteelDetail
             public ElementId HostElementId { get; set; }
             public ElementId ToriElementId { get; set; }
 
-            public GussetRibInfo()
-            {
-            }
-
             /// <summary>
             /// リブプレートの生成情報
             /// </summary>

@@ -10,10 +10,5 @@ namespace RvCommon
         /// (RvLogOut.LogOut はスタック位置が負のとき呼び出し元を調べない)
         /// </summary>
         public const int None = -2;
-
-        /// <summary>
-        /// Trace を呼び出した関数の関数名・行番号を出力する
-        /// </summary>
-        public const int Caller = 0;
     }
 }

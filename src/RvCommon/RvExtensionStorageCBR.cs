@@ -72,29 +72,5 @@ namespace RvCommon
             elem.SetEntity(entity);
             return true;
         }
-
-        /// <summary>
-        /// 要素からSfx部材情報を取得する
-        /// </summary>
-        /// <returns>格納されていた場合true</returns>
-        public bool GetCbrExtStorage01(Document dbDoc, ElementId elemId, out int nBuino, out int nBuhinno, out int nSpeno, out int nElemKind)
-        {
-            nBuino = nBuhinno = nSpeno = nElemKind = 0;
-            Element elem = dbDoc.GetElement(elemId);
-            if (elem == null)
-            {
-                return false;
-            }
-            Entity entity = elem.GetEntity(GetSchema01());
-            if (!entity.IsValid())
-            {
-                return false;
-            }
-            nBuino = entity.Get<int>(FieldBuino);
-            nBuhinno = entity.Get<int>(FieldBuhinno);
-            nSpeno = entity.Get<int>(FieldSpeno);
-            nElemKind = entity.Get<int>(FieldElemKind);
-            return true;
-        }
     }
 }

@@ -19,8 +19,6 @@ namespace CalStbCLI
 
         public CCalBrepManagerCLI() : base(new XElement(nameof(CCalBrepManagerCLI))) { }
 
-        private CCalBrepManagerCLI(XElement element) : base(element) { }
-
         /// <summary>Reads a CBR file. False when it is missing or is not a CBR file.</summary>
         public bool Load(string path)
         {

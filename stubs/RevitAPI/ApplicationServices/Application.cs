@@ -14,11 +14,6 @@ namespace Autodesk.Revit.ApplicationServices
         public Application() { ControlledApplication = new ControlledApplication(this); }
 
         public ControlledApplication ControlledApplication { get; private set; }
-        public string VersionNumber { get { return "2024"; } }
-        public string VersionName { get { return "Autodesk Revit 2024"; } }
-        public string VersionBuild { get { return "stand-in"; } }
-        public string Username { get { return Environment.UserName; } }
-        public IList<Document> Documents { get { return m_documents.AsReadOnly(); } }
 
         /// <summary>host</summary>
         public void AddDocument(Document document)
@@ -52,13 +47,6 @@ namespace Autodesk.Revit.ApplicationServices
 
         /// <summary>Releases API objects the add-in no longer holds (the stand-in's are garbage collected).</summary>
         public void PurgeReleasedAPIObjects() { GC.Collect(); }
-
-        public Document NewProjectDocument(string templateFileName)
-        {
-            Document document = new Document(templateFileName == null ? "Project" : System.IO.Path.GetFileNameWithoutExtension(templateFileName));
-            AddDocument(document);
-            return document;
-        }
     }
 
     public class ControlledApplication
@@ -105,8 +93,6 @@ namespace Autodesk.Revit.DB.Events
             m_names = new List<string>(transactionNames ?? new string[0]);
         }
         private readonly Document m_document;
-        public Document GetDocument() { return m_document; }
         public UndoOperation Operation { get; private set; }
-        public IList<string> GetTransactionNames() { return m_names.AsReadOnly(); }
     }
 }

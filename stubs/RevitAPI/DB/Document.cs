@@ -50,14 +50,10 @@ namespace Autodesk.Revit.DB
         public string PathName { get; set; }
         public bool IsFamilyDocument { get; private set; }
         public bool IsModifiable { get { return m_undo.Any(s => s.Kind != ScopeKind.Group); } }
-        public bool IsReadOnly { get { return false; } }
-        public bool IsValidObject { get { return !m_closed; } }
         public View ActiveView { get; set; }
 
         /// <summary>The bindings of shared and project parameters to categories.</summary>
         public BindingMap ParameterBindings { get; private set; }
-
-        private bool m_closed;
 
         private readonly Units m_units = new Units();
 
@@ -253,13 +249,6 @@ namespace Autodesk.Revit.DB
             return true;
         }
 
-        /// <summary>Loads one type of a family file; the family is made when it is not loaded yet.</summary>
-        public bool LoadFamilySymbol(string fileName, string name)
-        {
-            FamilySymbol symbol;
-            return LoadFamilySymbol(fileName, name, out symbol);
-        }
-
         public bool LoadFamilySymbol(string fileName, string name, out FamilySymbol symbol)
         {
             symbol = null;
@@ -287,7 +276,6 @@ namespace Autodesk.Revit.DB
         public bool Close(bool saveModified)
         {
             if (IsModifiable) throw new Autodesk.Revit.Exceptions.InvalidOperationException("The document has an open transaction.");
-            m_closed = true;
             return true;
         }
 
@@ -302,7 +290,6 @@ namespace Autodesk.Revit.DB
         private TransactionStatus m_status = TransactionStatus.Uninitialized;
         private FailureHandlingOptions m_failureOptions = new FailureHandlingOptions();
 
-        public Transaction(Document document) : this(document, "") { }
         public Transaction(Document document, string name)
         {
             if (document == null) throw new ArgumentNullException("document");
@@ -311,12 +298,9 @@ namespace Autodesk.Revit.DB
         }
 
         private string m_name;
-        public string GetName() { return m_name; }
-        public void SetName(string name) { m_name = name; }
         public bool HasStarted() { return m_status != TransactionStatus.Uninitialized; }
         public bool HasEnded() { return m_status == TransactionStatus.Committed || m_status == TransactionStatus.RolledBack; }
         public TransactionStatus GetStatus() { return m_status; }
-        public bool IsValidObject { get { return true; } }
 
         public FailureHandlingOptions GetFailureHandlingOptions() { return m_failureOptions.Clone(); }
         public void SetFailureHandlingOptions(FailureHandlingOptions options)
@@ -338,8 +322,6 @@ namespace Autodesk.Revit.DB
 
         /// <summary>Stand-in: the first id the elements added in this transaction get.</summary>
         private long m_firstNewId;
-
-        public TransactionStatus Start(string name) { m_name = name; return Start(); }
 
         public TransactionStatus Commit()
         {
@@ -383,8 +365,6 @@ namespace Autodesk.Revit.DB
             return m_status;
         }
 
-        public TransactionStatus RollBack(FailureHandlingOptions options) { return RollBack(); }
-
         public void Dispose()
         {
             if (m_status == TransactionStatus.Started) RollBack();
@@ -402,11 +382,6 @@ namespace Autodesk.Revit.DB
             if (document == null) throw new ArgumentNullException("document");
             m_document = document;
         }
-
-        public TransactionStatus GetStatus() { return m_status; }
-        public bool HasStarted() { return m_status != TransactionStatus.Uninitialized; }
-        public bool HasEnded() { return m_status == TransactionStatus.Committed || m_status == TransactionStatus.RolledBack; }
-        public bool IsValidObject { get { return true; } }
 
         public TransactionStatus Start()
         {
@@ -446,20 +421,12 @@ namespace Autodesk.Revit.DB
         private TransactionStatus m_status = TransactionStatus.Uninitialized;
         private string m_name;
 
-        public TransactionGroup(Document document) : this(document, "") { }
         public TransactionGroup(Document document, string name)
         {
             if (document == null) throw new ArgumentNullException("document");
             m_document = document;
             m_name = name;
         }
-
-        public string GetName() { return m_name; }
-        public void SetName(string name) { m_name = name; }
-        public TransactionStatus GetStatus() { return m_status; }
-        public bool HasStarted() { return m_status != TransactionStatus.Uninitialized; }
-        public bool HasEnded() { return m_status == TransactionStatus.Committed || m_status == TransactionStatus.RolledBack; }
-        public bool IsValidObject { get { return true; } }
 
         public TransactionStatus Start()
         {
@@ -469,8 +436,6 @@ namespace Autodesk.Revit.DB
             m_status = TransactionStatus.Started;
             return m_status;
         }
-
-        public TransactionStatus Start(string name) { m_name = name; return Start(); }
 
         private void RequireOwnScope()
         {

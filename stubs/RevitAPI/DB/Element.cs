@@ -15,8 +15,6 @@ namespace Autodesk.Revit.DB
         public ElementId(int id) { Value = id; }
         public ElementId(BuiltInCategory category) { Value = (long)category; }
         public long Value { get; private set; }
-        [Obsolete("Use Value")]
-        public int IntegerValue { get { return (int)Value; } }
         public int CompareTo(ElementId other) { return Value.CompareTo(other.Value); }
         public bool Equals(ElementId other) { return !ReferenceEquals(other, null) && other.Value == Value; }
         public override bool Equals(object obj) { return Equals(obj as ElementId); }
@@ -78,8 +76,6 @@ namespace Autodesk.Revit.DB
     public class CategorySet : IEnumerable<Category>
     {
         private readonly List<Category> m_items = new List<Category>();
-        public int Size { get { return m_items.Count; } }
-        public bool IsEmpty { get { return m_items.Count == 0; } }
         public bool Insert(Category item) { if (m_items.Contains(item)) return false; m_items.Add(item); return true; }
         public bool Contains(Category item) { return m_items.Contains(item); }
         public IEnumerator<Category> GetEnumerator() { return m_items.GetEnumerator(); }
@@ -89,10 +85,6 @@ namespace Autodesk.Revit.DB
     public class ElementSet : IEnumerable<Element>
     {
         private readonly List<Element> m_items = new List<Element>();
-        public int Size { get { return m_items.Count; } }
-        public bool IsEmpty { get { return m_items.Count == 0; } }
-        public bool Insert(Element item) { if (m_items.Contains(item)) return false; m_items.Add(item); return true; }
-        public void Clear() { m_items.Clear(); }
         public IEnumerator<Element> GetEnumerator() { return m_items.GetEnumerator(); }
         IEnumerator IEnumerable.GetEnumerator() { return m_items.GetEnumerator(); }
     }
@@ -246,18 +238,8 @@ namespace Autodesk.Revit.DB
             return m_parameters.Find(p => p.Definition is ExternalDefinition d && d.GUID == guid);
         }
 
-        public Parameter get_Parameter(Definition definition)
-        {
-            ExternalDefinition external = definition as ExternalDefinition;
-            if (external != null) return get_Parameter(external.GUID);
-            SyncBoundParameters();
-            return m_parameters.Find(p => p.Definition == definition) ?? m_parameters.Find(p => p.Definition.Name == definition.Name);
-        }
-
         /// <summary>The first parameter with the name, or null.</summary>
         public Parameter LookupParameter(string name) { SyncBoundParameters(); return m_parameters.Find(p => p.Definition.Name == name); }
-
-        public IList<Parameter> GetParameters(string name) { SyncBoundParameters(); return m_parameters.FindAll(p => p.Definition.Name == name); }
 
         public ParameterSet Parameters { get { SyncBoundParameters(); return new ParameterSet(m_parameters); } }
 
@@ -279,14 +261,6 @@ namespace Autodesk.Revit.DB
             Document.RecordUndo(SnapshotEntities());
             m_entities[entity.Schema.GUID] = new Entity(entity);
         }
-
-        public bool DeleteEntity(Schema schema)
-        {
-            Document.RecordUndo(SnapshotEntities());
-            return m_entities.Remove(schema.GUID);
-        }
-
-        public IList<Guid> GetEntitySchemaGuids() { return new List<Guid>(m_entities.Keys); }
 
         private Action SnapshotEntities()
         {

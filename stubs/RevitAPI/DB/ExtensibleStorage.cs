@@ -35,10 +35,7 @@ namespace Autodesk.Revit.DB.ExtensibleStorage
             return s_schemas.TryGetValue(guid, out schema) ? schema : null;
         }
 
-        public static IList<Schema> ListSchemas() { return new List<Schema>(s_schemas.Values); }
-
         public Field GetField(string fieldName) { return m_fields.Find(f => f.FieldName == fieldName); }
-        public IList<Field> ListFields() { return m_fields.AsReadOnly(); }
 
         internal static Schema Register(SchemaBuilder builder)
         {
@@ -59,9 +56,6 @@ namespace Autodesk.Revit.DB.ExtensibleStorage
         internal string Name { get; private set; }
         internal Type ValueType { get; private set; }
         internal Type ContainerType { get; private set; }
-        public string Documentation { get; private set; }
-        public FieldBuilder SetDocumentation(string documentation) { Documentation = documentation; return this; }
-        public FieldBuilder SetSpec(ForgeTypeId spec) { return this; }
     }
 
     public class SchemaBuilder
@@ -74,8 +68,6 @@ namespace Autodesk.Revit.DB.ExtensibleStorage
         public SchemaBuilder SetSchemaName(string name) { Name = name; return this; }
         public SchemaBuilder SetReadAccessLevel(AccessLevel level) { return this; }
         public SchemaBuilder SetWriteAccessLevel(AccessLevel level) { return this; }
-        public SchemaBuilder SetVendorId(string vendorId) { return this; }
-        public SchemaBuilder SetDocumentation(string documentation) { return this; }
 
         private FieldBuilder Add(string name, Type valueType, Type containerType)
         {
@@ -87,7 +79,6 @@ namespace Autodesk.Revit.DB.ExtensibleStorage
 
         public FieldBuilder AddSimpleField(string fieldName, Type fieldType) { return Add(fieldName, fieldType, null); }
         public FieldBuilder AddArrayField(string fieldName, Type fieldType) { return Add(fieldName, fieldType, typeof(IList<>)); }
-        public FieldBuilder AddMapField(string fieldName, Type keyType, Type valueType) { return Add(fieldName, valueType, typeof(IDictionary<,>)); }
 
         public Schema Finish() { return Schema.Register(this); }
     }
@@ -98,7 +89,6 @@ namespace Autodesk.Revit.DB.ExtensibleStorage
 
         public Entity() { }
         public Entity(Schema schema) { Schema = schema; }
-        public Entity(Guid guid) { Schema = Schema.Lookup(guid); }
         internal Entity(Entity other)
         {
             Schema = other.Schema;
@@ -141,16 +131,10 @@ namespace Autodesk.Revit.DB.ExtensibleStorage
             return default(T);
         }
 
-        public T Get<T>(Field field) { return Get<T>(field.FieldName); }
-        public T Get<T>(string fieldName, ForgeTypeId unitTypeId) { return Get<T>(fieldName); }
-
         public void Set<T>(string fieldName, T value)
         {
             Check(fieldName);
             m_values[fieldName] = Copy(value);
         }
-
-        public void Set<T>(Field field, T value) { Set(field.FieldName, value); }
-        public void Set<T>(string fieldName, T value, ForgeTypeId unitTypeId) { Set(fieldName, value); }
     }
 }

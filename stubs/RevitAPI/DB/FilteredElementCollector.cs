@@ -28,19 +28,15 @@ namespace Autodesk.Revit.DB
 
         public FilteredElementCollector OfClass(Type type) { return Where(type.IsInstanceOfType); }
         public FilteredElementCollector OfCategory(BuiltInCategory category) { return Where(e => e.Category != null && e.Category.BuiltInCategory == category); }
-        public FilteredElementCollector OfCategoryId(ElementId categoryId) { return Where(e => e.Category != null && e.Category.Id == categoryId); }
         public FilteredElementCollector Excluding(ICollection<ElementId> ids) { return Where(e => !ids.Contains(e.Id)); }
 
         public IList<Element> ToElements() { return m_elements.ToList(); }
         public ICollection<ElementId> ToElementIds() { return m_elements.Select(e => e.Id).ToList(); }
         public Element FirstElement() { return m_elements.FirstOrDefault(); }
-        public ElementId FirstElementId() { Element e = FirstElement(); return e == null ? ElementId.InvalidElementId : e.Id; }
         public int GetElementCount() { return m_elements.Count(); }
 
         public FilteredElementCollector WherePasses(ElementFilter filter) { return Where(filter.PassesFilter); }
-        public FilteredElementCollector WhereElementIsElementType() { return Where(e => e is ElementType); }
         public FilteredElementCollector WhereElementIsNotElementType() { return Where(e => !(e is ElementType)); }
-        public FilteredElementCollector OwnedByView(ElementId viewId) { return Where(e => e.OwnerViewId == viewId); }
 
         /// <summary>An iterator over the elements that pass the filters.</summary>
         public FilteredElementIterator GetElementIterator() { return new FilteredElementIterator(m_elements.ToList()); }
@@ -68,7 +64,6 @@ namespace Autodesk.Revit.DB
         object IEnumerator.Current { get { return Current; } }
         public bool MoveNext() { if (m_index < m_elements.Count) m_index++; return m_index < m_elements.Count; }
         public void Reset() { m_index = -1; }
-        public bool IsDone() { return m_index >= m_elements.Count; }
         public void Dispose() { }
     }
 }

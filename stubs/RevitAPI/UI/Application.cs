@@ -32,14 +32,12 @@ namespace Autodesk.Revit.UI
     {
         public ExternalCommandData(UIApplication application) { Application = application; JournalData = new Dictionary<string, string>(); }
         public UIApplication Application { get; private set; }
-        public View View { get { return Application.ActiveUIDocument == null ? null : Application.ActiveUIDocument.ActiveView; } }
         public IDictionary<string, string> JournalData { get; set; }
     }
 
     public class UIControlledApplication
     {
         private readonly Dictionary<string, List<RibbonPanel>> m_tabs = new Dictionary<string, List<RibbonPanel>>();
-        private readonly List<RibbonPanel> m_addInsPanels = new List<RibbonPanel>();
 
         /// <summary>host: the stand-in's Revit session.</summary>
         public UIControlledApplication(UIApplication uiApplication)
@@ -51,7 +49,6 @@ namespace Autodesk.Revit.UI
         /// <summary>host: the UIApplication that event handlers receive as sender.</summary>
         public UIApplication UIApplication { get; private set; }
         public ControlledApplication ControlledApplication { get; private set; }
-        public ActiveAddInId ActiveAddInId { get { return new ActiveAddInId(); } }
 
         public event EventHandler<ViewActivatedEventArgs> ViewActivated;
         public event EventHandler<DialogBoxShowingEventArgs> DialogBoxShowing;
@@ -62,13 +59,6 @@ namespace Autodesk.Revit.UI
             if (m_tabs.ContainsKey(tabName)) throw new ArgumentException("A tab with this name already exists.", "tabName");
             m_tabs.Add(tabName, new List<RibbonPanel>());
             Autodesk.Windows.ComponentManager.Ribbon.Tabs.Add(new Autodesk.Windows.RibbonTab { Id = tabName, Name = tabName, Title = tabName });
-        }
-
-        public RibbonPanel CreateRibbonPanel(string panelName)
-        {
-            RibbonPanel panel = new RibbonPanel("Add-Ins", panelName);
-            m_addInsPanels.Add(panel);
-            return panel;
         }
 
         public RibbonPanel CreateRibbonPanel(string tabName, string panelName)
@@ -88,8 +78,6 @@ namespace Autodesk.Revit.UI
             return new List<RibbonPanel>(panels);
         }
 
-        public List<RibbonPanel> GetRibbonPanels() { return new List<RibbonPanel>(m_addInsPanels); }
-
         /// <summary>host: the tabs created, in order.</summary>
         public IEnumerable<string> GetRibbonTabNames() { return m_tabs.Keys; }
 
@@ -98,18 +86,6 @@ namespace Autodesk.Revit.UI
         {
             ViewActivated?.Invoke(UIApplication, new ViewActivatedEventArgs(previous, current));
         }
-
-        /// <summary>host: Revit is about to show a dialog; returns the result an add-in set, or 0.</summary>
-        public int RaiseDialogBoxShowing(DialogBoxShowingEventArgs args)
-        {
-            DialogBoxShowing?.Invoke(UIApplication, args);
-            return args.OverriddenResult;
-        }
-    }
-
-    public class ActiveAddInId
-    {
-        public Guid GetGUID() { return Guid.Empty; }
     }
 
     public class UIApplication
@@ -121,7 +97,6 @@ namespace Autodesk.Revit.UI
 
         public Application Application { get; private set; }
         public UIDocument ActiveUIDocument { get; set; }
-        public IntPtr MainWindowHandle { get { return IntPtr.Zero; } }
 
         public void PostCommand(RevitCommandId commandId)
         {
@@ -220,13 +195,6 @@ namespace Autodesk.Revit.UI
 
         public ElementId ViewId { get; private set; }
 
-        /// <summary>The window's corners in model coordinates (lower left, upper right); before any zoom, a
-        /// 100-foot square about the origin.</summary>
-        public IList<XYZ> GetZoomCorners()
-        {
-            return m_corners == null ? new List<XYZ> { new XYZ(-50, -50, 0), new XYZ(50, 50, 0) } : new List<XYZ>(m_corners);
-        }
-
         /// <summary>Zooms to the box around the model elements shown in the view.</summary>
         public void ZoomToFit()
         {
@@ -256,7 +224,6 @@ namespace Autodesk.Revit.UI.Events
 {
     public class RevitAPIEventArgs : EventArgs
     {
-        public bool Cancellable { get { return false; } }
     }
 
     public class ViewActivatedEventArgs : RevitAPIEventArgs
@@ -264,7 +231,6 @@ namespace Autodesk.Revit.UI.Events
         public ViewActivatedEventArgs(View previous, View current) { PreviousActiveView = previous; CurrentActiveView = current; }
         public View PreviousActiveView { get; private set; }
         public View CurrentActiveView { get; private set; }
-        public Document Document { get { return CurrentActiveView == null ? null : CurrentActiveView.Document; } }
     }
 
     public class DialogBoxShowingEventArgs : RevitAPIEventArgs
@@ -314,9 +280,6 @@ namespace Autodesk.Revit.UI.Selection
         {
             m_picks.Enqueue(new List<Reference> { new Reference(m_document.GetElement(elementId) ?? throw new ArgumentException("No element " + elementId + " in the document.", "elementId")) { GlobalPoint = point } });
         }
-
-        /// <summary>host: the picks not yet taken.</summary>
-        public int QueuedPickCount { get { return m_picks.Count; } }
 
         private IList<Reference> NextPick()
         {

@@ -52,12 +52,7 @@ namespace Autodesk.Revit.UI
         public PulldownButtonData(string name, string text) : base(name, text) { }
     }
 
-    public class SplitButtonData : PulldownButtonData
-    {
-        public SplitButtonData(string name, string text) : base(name, text) { }
-    }
-
-    public enum RibbonItemType { PushButton, PulldownButton, SplitButton, Separator }
+    public enum RibbonItemType { PushButton, PulldownButton, Separator }
 
     public class RibbonItem
     {
@@ -73,7 +68,6 @@ namespace Autodesk.Revit.UI
                 ToolTip = data.ToolTip;
                 LongDescription = data.LongDescription;
                 ToolTipImage = data.ToolTipImage;
-                Help = data.Help;
             }
         }
         public string Name { get; private set; }
@@ -84,9 +78,6 @@ namespace Autodesk.Revit.UI
         public Image ToolTipImage { get; set; }
         public bool Enabled { get; set; }
         public bool Visible { get; set; }
-        public ContextualHelp Help { get; private set; }
-        public void SetContextualHelp(ContextualHelp help) { Help = help; }
-        public ContextualHelp GetContextualHelp() { return Help; }
     }
 
     public class RibbonButton : RibbonItem
@@ -129,13 +120,6 @@ namespace Autodesk.Revit.UI
         public IList<RibbonItem> GetAllItems() { return m_items.AsReadOnly(); }
     }
 
-    public class SplitButton : PulldownButton
-    {
-        internal SplitButton(SplitButtonData data) : base(data, RibbonItemType.SplitButton) { }
-        public bool IsSynchronizedWithCurrentItem { get; set; }
-        public PushButton CurrentButton { get; set; }
-    }
-
     public class RibbonPanel
     {
         private readonly List<RibbonItem> m_items = new List<RibbonItem>();
@@ -149,7 +133,6 @@ namespace Autodesk.Revit.UI
         private static RibbonItem Create(RibbonItemData itemData)
         {
             if (itemData is PushButtonData push) return new PushButton(push);
-            if (itemData is SplitButtonData split) return new SplitButton(split);
             if (itemData is PulldownButtonData pull) return new PulldownButton(pull, RibbonItemType.PulldownButton);
             throw new ArgumentException("Unsupported ribbon item data.", "itemData");
         }
@@ -182,7 +165,6 @@ namespace Autodesk.Revit.UI
         }
 
         public void AddSeparator() { m_items.Add(new RibbonItem(null, RibbonItemType.Separator)); }
-        public void AddSlideOut() { m_items.Add(new RibbonItem(null, RibbonItemType.Separator)); }
         public IList<RibbonItem> GetItems() { return m_items.FindAll(i => i.ItemType != RibbonItemType.Separator); }
         /// <summary>Stand-in only: every entry, separators included, in order.</summary>
         public IList<RibbonItem> GetAllItems() { return m_items.AsReadOnly(); }

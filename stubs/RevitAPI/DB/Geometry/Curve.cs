@@ -365,7 +365,6 @@ namespace Autodesk.Revit.DB
             return new Arc(plane.Origin, plane.XVec, plane.YVec, radius, startAngle, Math.Min(endAngle, startAngle + 2 * Math.PI), true);
         }
 
-        internal XYZ Center { get { return m_center; } }
         internal double Radius { get { return m_radius; } }
         internal XYZ Normal { get { return m_x.CrossProduct(m_y); } }
 
@@ -501,8 +500,6 @@ namespace Autodesk.Revit.DB
         {
             for (int i = 0; i < m_curves.Count; i++) m_curves[i] = m_curves[i].CreateTransformedCurve(transform);
         }
-
-        internal int NumberOfCurves { get { return m_curves.Count; } }
 
         /// <summary>stand-in: the loop as a closed polygon (arcs tessellated), without repeating
         /// the first point.</summary>

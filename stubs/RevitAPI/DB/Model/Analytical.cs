@@ -107,13 +107,6 @@ namespace Autodesk.Revit.DB.Structure
             StartHubId = startHubId; EndHubId = endHubId; Name = "解析リンク";
         }
 
-        public static AnalyticalLink Create(Document document, ElementId typeId, ElementId startHubId, ElementId endHubId)
-        {
-            if (!(document.GetElement(startHubId) is Hub) || !(document.GetElement(endHubId) is Hub)) throw new ArgumentException("The ids are not the ids of hubs.");
-            AnalyticalLink link = document.AddElement(new AnalyticalLink(document, startHubId, endHubId));
-            return link;
-        }
-
         public ElementId StartHubId { get; private set; }
         public ElementId EndHubId { get; private set; }
     }
@@ -281,7 +274,6 @@ namespace Autodesk.Revit.DB
     public class ConnectorSet : IEnumerable
     {
         private readonly List<Connector> m_items = new List<Connector>();
-        public int Size { get { return m_items.Count; } }
         public bool IsEmpty { get { return m_items.Count == 0; } }
         public bool Insert(Connector item) { if (m_items.Contains(item)) return false; m_items.Add(item); return true; }
         public ConnectorSetIterator ForwardIterator() { return new ConnectorSetIterator(m_items); }

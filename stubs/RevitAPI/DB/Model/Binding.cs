@@ -27,7 +27,6 @@ namespace Autodesk.Revit.DB
 
     public class TypeBinding : ElementBinding
     {
-        public TypeBinding() : base(new CategorySet()) { }
         public TypeBinding(CategorySet categories) : base(categories) { }
     }
 
@@ -38,9 +37,6 @@ namespace Autodesk.Revit.DB
         private readonly List<KeyValuePair<Definition, Binding>> m_items = new List<KeyValuePair<Definition, Binding>>();
 
         internal BindingMap(Document document) { m_document = document; }
-
-        public int Size { get { return m_items.Count; } }
-        public bool IsEmpty { get { return m_items.Count == 0; } }
 
         private int IndexOf(Definition key)
         {
@@ -75,16 +71,6 @@ namespace Autodesk.Revit.DB
 
         public bool ReInsert(Definition key, Binding item, ForgeTypeId groupId) { return ReInsert(key, item); }
 
-        public bool Remove(Definition key)
-        {
-            int i = IndexOf(key);
-            if (i < 0) return false;
-            List<KeyValuePair<Definition, Binding>> saved = new List<KeyValuePair<Definition, Binding>>(m_items);
-            m_document.RecordUndo(() => { m_items.Clear(); m_items.AddRange(saved); });
-            m_items.RemoveAt(i);
-            return true;
-        }
-
         private void Set(Definition key, Binding item)
         {
             List<KeyValuePair<Definition, Binding>> saved = new List<KeyValuePair<Definition, Binding>>(m_items);
@@ -116,7 +102,6 @@ namespace Autodesk.Revit.DB
         private int m_index = -1;
         internal DefinitionBindingMapIterator(List<KeyValuePair<Definition, Binding>> items) { m_items = new List<KeyValuePair<Definition, Binding>>(items); }
         public bool MoveNext() { m_index++; return m_index < m_items.Count; }
-        public void Reset() { m_index = -1; }
         public Definition Key { get { return m_items[m_index].Key; } }
         public object Current { get { return m_items[m_index].Value; } }
     }

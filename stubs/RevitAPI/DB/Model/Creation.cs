@@ -23,10 +23,7 @@ namespace Autodesk.Revit.DB
     public class ReferenceArray : System.Collections.IEnumerable
     {
         private readonly List<Reference> m_items = new List<Reference>();
-        public int Size { get { return m_items.Count; } }
-        public bool IsEmpty { get { return m_items.Count == 0; } }
         public void Append(Reference reference) { m_items.Add(reference); }
-        public Reference get_Item(int index) { return m_items[index]; }
         public System.Collections.IEnumerator GetEnumerator() { return m_items.GetEnumerator(); }
     }
 
@@ -45,10 +42,8 @@ namespace Autodesk.Revit.DB
 
         public View View { get; private set; }
         public ReferenceArray References { get; private set; }
-        public int NumberOfSegments { get { return Math.Max(0, References.Size - 1); } }
         /// <summary>Stand-in: the dimension is an alignment (locked at zero).</summary>
         internal bool IsAlignment { get; private set; }
-        public bool IsLocked { get { return IsAlignment; } }
     }
 
     public class SketchPlane : Element
@@ -95,11 +90,6 @@ namespace Autodesk.Revit.Creation
         public FamilyInstance NewFamilyInstance(XYZ location, FamilySymbol symbol, Level level, StructuralType structuralType)
         {
             return FamilyInstance.PlaceAtPoint(m_document, location, symbol, level, structuralType);
-        }
-
-        public FamilyInstance NewFamilyInstance(XYZ location, FamilySymbol symbol, StructuralType structuralType)
-        {
-            return FamilyInstance.PlaceAtPoint(m_document, location, symbol, null, structuralType);
         }
 
         public FamilyInstance NewFamilyInstance(Curve curve, FamilySymbol symbol, Level level, StructuralType structuralType)
@@ -151,8 +141,5 @@ namespace Autodesk.Revit.Creation
         internal Application() { }
         public CategorySet NewCategorySet() { return new CategorySet(); }
         public InstanceBinding NewInstanceBinding(CategorySet categorySet) { return new InstanceBinding(categorySet); }
-        public InstanceBinding NewInstanceBinding() { return new InstanceBinding(); }
-        public TypeBinding NewTypeBinding(CategorySet categorySet) { return new TypeBinding(categorySet); }
-        public TypeBinding NewTypeBinding() { return new TypeBinding(); }
     }
 }

@@ -17,7 +17,6 @@ namespace Autodesk.Revit.DB
         private List<GeometryObject> m_shape = new List<GeometryObject>();
         private Transform m_placement;
         private string m_applicationId = string.Empty;
-        private string m_applicationDataId = string.Empty;
 
         private DirectShape(Document document, Category category) : base(document)
         {
@@ -101,13 +100,6 @@ namespace Autodesk.Revit.DB
             m_shape = DirectShapeType.CheckShape(Document, this, shape, m_shape);
         }
 
-        public void AppendShape(IList<GeometryObject> shape)
-        {
-            List<GeometryObject> all = new List<GeometryObject>(m_shape);
-            all.AddRange(shape);
-            SetShape(all);
-        }
-
         public new void SetTypeId(ElementId typeId)
         {
             if (!(Document.GetElement(typeId) is DirectShapeType)) throw new ArgumentException("The id is not the id of a DirectShapeType.", "typeId");
@@ -161,13 +153,6 @@ namespace Autodesk.Revit.DB
         public void SetShape(IList<GeometryObject> shape)
         {
             m_shape = CheckShape(Document, this, shape, m_shape);
-        }
-
-        public void AppendShape(IList<GeometryObject> shape)
-        {
-            List<GeometryObject> all = new List<GeometryObject>(m_shape);
-            all.AddRange(shape);
-            SetShape(all);
         }
 
         internal override ElementType MakeCopy()
@@ -228,8 +213,6 @@ namespace Autodesk.Revit.DB
             if (!(m_document.GetElement(typeId) is DirectShapeType)) throw new ArgumentException("The id is not the id of a DirectShapeType.", "typeId");
             m_types[id] = typeId;
         }
-
-        public bool Contains(string id) { return id != null && (m_definitions.ContainsKey(id) || m_types.ContainsKey(id)); }
 
         public IList<GeometryObject> FindDefinition(string id)
         {

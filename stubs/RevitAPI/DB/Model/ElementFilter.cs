@@ -33,8 +33,6 @@ namespace Autodesk.Revit.DB
     {
         private readonly ElementId m_categoryId;
         public ElementCategoryFilter(BuiltInCategory category) : this(new ElementId(category), false) { }
-        public ElementCategoryFilter(BuiltInCategory category, bool inverted) : this(new ElementId(category), inverted) { }
-        public ElementCategoryFilter(ElementId categoryId) : this(categoryId, false) { }
         public ElementCategoryFilter(ElementId categoryId, bool inverted) : base(inverted) { m_categoryId = categoryId; }
         internal override bool Matches(Element element) { return element.Category != null && element.Category.Id == m_categoryId; }
     }
@@ -47,17 +45,13 @@ namespace Autodesk.Revit.DB
             if (filters == null || filters.Count == 0) throw new ArgumentException("No filters.", "filters");
             m_filters = new List<ElementFilter>(filters);
         }
-        public LogicalOrFilter(ElementFilter filter1, ElementFilter filter2) : this(new List<ElementFilter> { filter1, filter2 }) { }
         internal override bool Matches(Element element) { return m_filters.Any(f => f.PassesFilter(element)); }
     }
 
     public class ElementArray : System.Collections.IEnumerable
     {
         private readonly List<Element> m_items = new List<Element>();
-        public int Size { get { return m_items.Count; } }
-        public bool IsEmpty { get { return m_items.Count == 0; } }
         public void Append(Element element) { m_items.Add(element); }
-        public Element get_Item(int index) { return m_items[index]; }
         public System.Collections.IEnumerator GetEnumerator() { return m_items.GetEnumerator(); }
     }
 

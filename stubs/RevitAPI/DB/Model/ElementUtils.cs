@@ -21,11 +21,6 @@ namespace Autodesk.Revit.DB
             }
         }
 
-        public static void MoveElement(Document document, ElementId elementToMove, XYZ translation)
-        {
-            MoveElements(document, new List<ElementId> { elementToMove }, translation);
-        }
-
         public static void MoveElements(Document document, ICollection<ElementId> elementsToMove, XYZ translation)
         {
             Apply(document, elementsToMove, Transform.CreateTranslation(translation));
@@ -66,11 +61,6 @@ namespace Autodesk.Revit.DB
             ICollection<ElementId> copies = CopyElements(document, elementsToMirror, XYZ.Zero);
             Apply(document, copies, reflection);
             return copies.ToList();
-        }
-
-        public static ICollection<ElementId> CopyElement(Document document, ElementId elementToCopy, XYZ translation)
-        {
-            return CopyElements(document, new List<ElementId> { elementToCopy }, translation);
         }
 
         public static ICollection<ElementId> CopyElements(Document document, ICollection<ElementId> elementsToCopy, XYZ translation)

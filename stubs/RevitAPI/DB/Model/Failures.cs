@@ -81,21 +81,9 @@ namespace Autodesk.Revit.DB
             m_document = document; m_failures = failures; m_options = options;
         }
 
-        public Document GetDocument() { return m_document; }
-        public FailureHandlingOptions GetFailureHandlingOptions() { return m_options.Clone(); }
-        public FailureSeverity GetSeverity()
-        {
-            return m_failures.Count == 0 ? FailureSeverity.None : m_failures.Max(f => f.Severity);
-        }
-
         public IList<FailureMessageAccessor> GetFailureMessages()
         {
             return m_failures.Select(f => new FailureMessageAccessor(f)).ToList();
-        }
-
-        public IList<FailureMessageAccessor> GetFailureMessages(FailureSeverity severity)
-        {
-            return m_failures.Where(f => f.Severity == severity).Select(f => new FailureMessageAccessor(f)).ToList();
         }
 
         public void DeleteWarning(FailureMessageAccessor failure)
@@ -116,7 +104,6 @@ namespace Autodesk.Revit.DB
         private IFailuresPreprocessor m_preprocessor;
         internal FailureHandlingOptions() { }
 
-        public bool GetClearAfterRollback() { return m_clearAfterRollback; }
         public FailureHandlingOptions SetClearAfterRollback(bool clearAfterRollback) { m_clearAfterRollback = clearAfterRollback; return this; }
         private bool m_clearAfterRollback;
 

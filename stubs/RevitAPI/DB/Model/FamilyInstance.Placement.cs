@@ -45,8 +45,6 @@ namespace Autodesk.Revit.DB
     /// <summary>A named placement point of a family instance.</summary>
     public class FamilyPointPlacementReference
     {
-        internal FamilyPointPlacementReference(string name, Transform location) { Name = name; Location = location; }
-        public string Name { get; private set; }
         public Transform Location { get; private set; }
     }
 }

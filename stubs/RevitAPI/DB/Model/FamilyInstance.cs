@@ -79,8 +79,6 @@ namespace Autodesk.Revit.DB
         public Reference HostFace { get; private set; }
         /// <summary>The instance has been mirrored (an odd number of times).</summary>
         public bool Mirrored { get { return m_mirrored; } }
-        public XYZ HandOrientation { get { return m_hand; } }
-        public XYZ FacingOrientation { get { return m_facing; } }
 
         /// <summary>A column that stands on a curve that is not vertical.</summary>
         public bool IsSlantedColumn

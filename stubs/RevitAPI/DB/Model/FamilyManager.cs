@@ -77,18 +77,12 @@ namespace Autodesk.Revit.DB
         internal FamilyType(string name) { Name = name; }
 
         public string Name { get; private set; }
-        public bool HasValue(FamilyParameter parameter) { return Values.ContainsKey(parameter); }
-        public double? AsDouble(FamilyParameter parameter) { object v; return Values.TryGetValue(parameter, out v) && v is double d ? d : (double?)null; }
-        public int? AsInteger(FamilyParameter parameter) { object v; return Values.TryGetValue(parameter, out v) && v is int i ? i : (int?)null; }
-        public string AsString(FamilyParameter parameter) { object v; return Values.TryGetValue(parameter, out v) ? v as string : null; }
     }
 
     public class FamilyTypeSet : IEnumerable<FamilyType>
     {
         private readonly List<FamilyType> m_types;
         internal FamilyTypeSet(List<FamilyType> types) { m_types = types; }
-        public int Size { get { return m_types.Count; } }
-        public bool IsEmpty { get { return m_types.Count == 0; } }
         public IEnumerator<FamilyType> GetEnumerator() { return m_types.GetEnumerator(); }
         IEnumerator IEnumerable.GetEnumerator() { return GetEnumerator(); }
     }
@@ -126,7 +120,6 @@ namespace Autodesk.Revit.DB
 
         public FamilyTypeSet Types { get { return new FamilyTypeSet(m_types); } }
         public FamilyType CurrentType { get; set; }
-        public IList<FamilyParameter> GetParameters() { return new List<FamilyParameter>(m_parameters); }
 
         /// <summary>The family parameter of that name, or null.</summary>
         public FamilyParameter get_Parameter(string name) { return m_parameters.FirstOrDefault(p => p.Definition.Name == name); }

@@ -24,12 +24,6 @@ namespace Autodesk.Revit.DB
             return Create(document, (Curve)line);
         }
 
-        /// <summary>A curved grid along the bound arc.</summary>
-        public static Grid Create(Document document, Arc arc)
-        {
-            return Create(document, (Curve)arc);
-        }
-
         private static Grid Create(Document document, Curve curve)
         {
             if (curve == null) throw new ArgumentNullException("curve");
@@ -103,9 +97,5 @@ namespace Autodesk.Revit.DB
             m_bottom = Math.Min(m_bottom, levels.Min(l => l.Elevation));
             m_top = Math.Max(m_top, levels.Max(l => l.Elevation));
         }
-
-        /// <summary>Stand-in: the elevations (feet) the grid reaches from and to.</summary>
-        internal double BottomElevation { get { return m_bottom; } }
-        internal double TopElevation { get { return m_top; } }
     }
 }

@@ -69,12 +69,6 @@ namespace Autodesk.Revit.DB
             set { XYZ old = m_head; Document.RecordUndo(() => m_head = old); m_head = value; }
         }
 
-        public bool HasLeader
-        {
-            get { return m_hasLeader; }
-            set { bool old = m_hasLeader; Document.RecordUndo(() => m_hasLeader = old); m_hasLeader = value; }
-        }
-
         public LeaderEndCondition LeaderEndCondition
         {
             get { return m_endCondition; }

@@ -9,7 +9,6 @@ namespace Autodesk.Revit.DB
         protected Location(Element owner) { Owner = owner; }
         internal Element Owner { get; private set; }
 
-        public abstract bool Move(XYZ translation);
         internal abstract Location CopyFor(Element owner);
         public abstract bool Rotate(Line axis, double angle);
     }
@@ -34,7 +33,6 @@ namespace Autodesk.Revit.DB
             internal set { double old = m_rotation; Owner.Document.RecordUndo(() => m_rotation = old); m_rotation = value; }
         }
 
-        public override bool Move(XYZ translation) { Point = m_point + translation; return true; }
         internal override Location CopyFor(Element owner) { return new LocationPoint(owner, m_point, m_rotation); }
 
         public override bool Rotate(Line axis, double angle)
@@ -81,7 +79,6 @@ namespace Autodesk.Revit.DB
             }
             return joined;
         }
-        public override bool Move(XYZ translation) { Curve = m_curve.CreateTransformedCurve(Transform.CreateTranslation(translation)); return true; }
 
         public override bool Rotate(Line axis, double angle)
         {

@@ -38,20 +38,6 @@ namespace Autodesk.Revit.DB
             }
         }
 
-        public Material Duplicate(string name)
-        {
-            Material copy = (Material)Document.GetElement(Create(Document, name));
-            copy.m_structuralAssetId = m_structuralAssetId;
-            return copy;
-        }
-    }
-
-    /// <summary>A structural asset, before it is stored in a PropertySetElement.</summary>
-    public class StructuralAsset
-    {
-        public StructuralAsset(string name, StructuralAssetClass assetClass) { Name = name; StructuralAssetClass = assetClass; }
-        public string Name { get; set; }
-        public StructuralAssetClass StructuralAssetClass { get; private set; }
     }
 
     /// <summary>The element that holds a material's structural asset (its class is PROPERTY_SET_ASSET_CLASS).</summary>
@@ -60,15 +46,6 @@ namespace Autodesk.Revit.DB
         private PropertySetElement(Document document) : base(document)
         {
             AddParameter(BuiltInParameter.PROPERTY_SET_ASSET_CLASS, "クラス", StorageType.Integer, (int)StructuralAssetClass.Undefined, null, true);
-        }
-
-        public static PropertySetElement Create(Document document, StructuralAsset structuralAsset)
-        {
-            PropertySetElement element = new PropertySetElement(document);
-            element.Name = structuralAsset.Name;
-            element.get_Parameter(BuiltInParameter.PROPERTY_SET_ASSET_CLASS).SetInternal((int)structuralAsset.StructuralAssetClass);
-            document.AddElement(element);
-            return element;
         }
 
     }

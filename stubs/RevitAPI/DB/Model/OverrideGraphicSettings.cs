@@ -61,12 +61,5 @@ namespace Autodesk.Revit.DB
         }
 
         public bool GetCategoryHidden(ElementId categoryId) { return m_hiddenCategories.Contains(categoryId); }
-
-        public void SetCategoryHidden(ElementId categoryId, bool hide)
-        {
-            bool was = m_hiddenCategories.Contains(categoryId);
-            Document.RecordUndo(() => { if (was) m_hiddenCategories.Add(categoryId); else m_hiddenCategories.Remove(categoryId); });
-            if (hide) m_hiddenCategories.Add(categoryId); else m_hiddenCategories.Remove(categoryId);
-        }
     }
 }

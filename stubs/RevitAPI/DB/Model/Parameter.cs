@@ -163,26 +163,6 @@ namespace Autodesk.Revit.DB
         /// <summary>Stand-in: the parameter comes from a binding of the document.</summary>
         internal bool IsBound { get; set; }
         public bool HasValue { get; private set; }
-        public bool IsShared { get { return Definition is ExternalDefinition; } }
-        public Guid GUID
-        {
-            get
-            {
-                ExternalDefinition external = Definition as ExternalDefinition;
-                if (external == null) throw new InvalidOperationException("The parameter is not a shared parameter.");
-                return external.GUID;
-            }
-        }
-        public ElementId Id
-        {
-            get
-            {
-                InternalDefinition internalDef = Definition as InternalDefinition;
-                return internalDef != null && internalDef.BuiltInParameter != BuiltInParameter.INVALID
-                    ? new ElementId((long)internalDef.BuiltInParameter)
-                    : new ElementId((long)(Definition.Name ?? "").GetHashCode());
-            }
-        }
 
         /// <summary>Stand-in: the value is a length (kept in feet, shown in millimetres).</summary>
         private bool IsLength { get { return Definition.DataType != null && Definition.DataType.Equals(SpecTypeId.Length); } }
@@ -203,26 +183,6 @@ namespace Autodesk.Revit.DB
         public int AsInteger() { return StorageType == StorageType.Integer ? (int)m_value : 0; }
         public ElementId AsElementId() { return StorageType == StorageType.ElementId ? (ElementId)m_value : ElementId.InvalidElementId; }
         public string AsString() { return StorageType == StorageType.String ? (string)m_value : null; }
-
-        public string AsValueString()
-        {
-            switch (StorageType)
-            {
-                case StorageType.Double:
-                    double d = AsDouble();
-                    if (IsLength) d = d * 304.8;
-                    return Math.Round(d, 6).ToString(CultureInfo.InvariantCulture);
-                case StorageType.Integer:
-                    return AsInteger().ToString(CultureInfo.InvariantCulture);
-                case StorageType.ElementId:
-                    Element target = Element != null && Element.Document != null ? Element.Document.GetElement(AsElementId()) : null;
-                    return target != null ? target.Name : string.Empty;
-                case StorageType.String:
-                    return AsString();
-                default:
-                    return null;
-            }
-        }
 
         private bool Assign(StorageType expected, object value)
         {
@@ -284,8 +244,6 @@ namespace Autodesk.Revit.DB
     {
         private readonly List<Parameter> m_items;
         internal ParameterSet(IEnumerable<Parameter> items) { m_items = new List<Parameter>(items); }
-        public int Size { get { return m_items.Count; } }
-        public bool IsEmpty { get { return m_items.Count == 0; } }
         public IEnumerator<Parameter> GetEnumerator() { return m_items.GetEnumerator(); }
         IEnumerator IEnumerable.GetEnumerator() { return m_items.GetEnumerator(); }
     }
@@ -393,8 +351,6 @@ namespace Autodesk.Revit.DB
         private readonly List<DefinitionGroup> m_groups = new List<DefinitionGroup>();
         internal DefinitionGroups(DefinitionFile file) { m_file = file; }
 
-        public int Size { get { return m_groups.Count; } }
-        public bool IsEmpty { get { return m_groups.Count == 0; } }
         [System.Runtime.CompilerServices.IndexerName("Items")]
         public DefinitionGroup this[string name] { get { return m_groups.FirstOrDefault(g => g.Name == name); } }
         public DefinitionGroup get_Item(string name) { return this[name]; }
@@ -437,8 +393,6 @@ namespace Autodesk.Revit.DB
         private readonly List<Definition> m_items = new List<Definition>();
         internal Definitions(DefinitionGroup group) { m_group = group; }
 
-        public int Size { get { return m_items.Count; } }
-        public bool IsEmpty { get { return m_items.Count == 0; } }
         [System.Runtime.CompilerServices.IndexerName("Items")]
         public Definition this[string name] { get { return m_items.FirstOrDefault(d => d.Name == name); } }
         public Definition get_Item(string name) { return this[name]; }

@@ -17,10 +17,7 @@ namespace Autodesk.Revit.DB
             }
         }
 
-        public int Size { get { return m_byName.Count; } }
-        public bool IsEmpty { get { return m_byName.Count == 0; } }
         public bool Contains(string key) { return key != null && m_byName.ContainsKey(key); }
-        public Parameter get_Item(string key) { Parameter p; return key != null && m_byName.TryGetValue(key, out p) ? p : null; }
         public void Dispose() { }
     }
 }

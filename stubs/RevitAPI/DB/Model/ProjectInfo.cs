@@ -27,8 +27,6 @@ namespace Autodesk.Revit.DB
         private readonly Document m_document;
         internal Categories(Document document) { m_document = document; }
 
-        public int Size { get { return Enum.GetValues(typeof(BuiltInCategory)).Length - 1; } }
-
         public Category get_Item(BuiltInCategory categoryId)
         {
             return categoryId == BuiltInCategory.INVALID ? null : Category.GetCategory(m_document, categoryId);
@@ -36,11 +34,6 @@ namespace Autodesk.Revit.DB
 
         [System.Runtime.CompilerServices.IndexerName("Entry")]
         public Category this[BuiltInCategory categoryId] { get { return get_Item(categoryId); } }
-
-        public Category get_Item(string name)
-        {
-            return All().FirstOrDefault(c => c.Name == name);
-        }
 
         private IEnumerable<Category> All()
         {
@@ -115,7 +108,5 @@ namespace Autodesk.Revit.DB
                 File.Delete(Path.Combine(dir, string.Format("{0}.{1:0000}{2}", name, numbers[i], ext)));
             }
         }
-
-        public void Save() { Save(new SaveOptions()); }
     }
 }

@@ -22,7 +22,6 @@ namespace Autodesk.Revit.DB
     public class TextNoteOptions
     {
         public TextNoteOptions() { TypeId = ElementId.InvalidElementId; HorizontalAlignment = HorizontalTextAlignment.Left; VerticalAlignment = VerticalTextAlignment.Top; }
-        public TextNoteOptions(ElementId typeId) : this() { TypeId = typeId; }
         public ElementId TypeId { get; set; }
         public HorizontalTextAlignment HorizontalAlignment { get; set; }
         public VerticalTextAlignment VerticalAlignment { get; set; }
@@ -71,11 +70,6 @@ namespace Autodesk.Revit.DB
             AddParameter(BuiltInParameter.TEXT_ALIGN_VERT, "垂直方向の位置合わせ", StorageType.Integer, (int)TextAlignFlags.TEF_ALIGN_TOP);
         }
 
-        public static TextNote Create(Document document, ElementId viewId, XYZ position, string text, ElementId typeId)
-        {
-            return Create(document, viewId, position, text, new TextNoteOptions(typeId));
-        }
-
         public static TextNote Create(Document document, ElementId viewId, XYZ position, string text, TextNoteOptions options)
         {
             View view = document.GetElement(viewId) as View;
@@ -109,18 +103,6 @@ namespace Autodesk.Revit.DB
             return note;
         }
 
-        public string Text
-        {
-            get { return m_text; }
-            set { string old = m_text; Document.RecordUndo(() => m_text = old); m_text = value; }
-        }
-
-        public XYZ Coord
-        {
-            get { return m_coord; }
-            set { XYZ old = m_coord; Document.RecordUndo(() => m_coord = old); m_coord = value; }
-        }
-
         public XYZ BaseDirection { get; private set; }
         public XYZ UpDirection { get; private set; }
         public HorizontalTextAlignment HorizontalAlignment { get; private set; }
@@ -140,8 +122,6 @@ namespace Autodesk.Revit.DB
             m_leaders.Add(leader);
             return leader;
         }
-
-        public IList<Leader> GetLeaders() { return new List<Leader>(m_leaders); }
 
     }
 }

@@ -27,12 +27,8 @@ namespace Autodesk.Revit.DB
     public partial class View : Element
     {
         private int m_scale = 100;
-        private ViewDetailLevel m_detailLevel = ViewDetailLevel.Medium;
         private readonly HashSet<ElementId> m_hidden = new HashSet<ElementId>();
         private readonly HashSet<ElementId> m_temporaryHidden = new HashSet<ElementId>();
-
-        /// <summary>host: a view of the given kind (the creators below and Document.AddView use this).</summary>
-        public View(Document document, string name) : this(document, name, ViewType.ThreeD, ElementId.InvalidElementId) { }
 
         internal View(Document document, string name, ViewType viewType, ElementId typeId) : base(document)
         {
@@ -60,17 +56,6 @@ namespace Autodesk.Revit.DB
                 int old = m_scale;
                 Document.RecordUndo(() => m_scale = old);
                 m_scale = value;
-            }
-        }
-
-        public ViewDetailLevel DetailLevel
-        {
-            get { return m_detailLevel; }
-            set
-            {
-                ViewDetailLevel old = m_detailLevel;
-                Document.RecordUndo(() => m_detailLevel = old);
-                m_detailLevel = value;
             }
         }
 
@@ -188,11 +173,6 @@ namespace Autodesk.Revit.DB
         }
 
         internal override IEnumerable<ElementId> GetDependentIds() { return new ElementId[0]; }
-    }
-
-    public class ViewSection : View
-    {
-        internal ViewSection(Document document, string name, ElementId typeId) : base(document, name, ViewType.Section, typeId) { }
     }
 
     public class ViewDrafting : View
