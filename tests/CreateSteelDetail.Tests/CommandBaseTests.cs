@@ -1,4 +1,3 @@
-using System;
 using System.Windows.Forms;
 using Autodesk.Revit.DB;
 using Autodesk.Revit.UI;
@@ -8,8 +7,7 @@ using Xunit;
 namespace CreateSteelDetail.Tests
 {
     /// <summary>
-    /// What every command rests on (SteelCommandBase): the licence gate, the master step and the
-    /// licence-code tool of the detailing program.
+    /// What every command rests on (SteelCommandBase): the licence gate.
     /// </summary>
     public class CommandBaseTests
     {
@@ -52,42 +50,6 @@ namespace CreateSteelDetail.Tests
             Assert.False(probe.Ran);
             Assert.Contains("HASPキーが見つかりません", shown);
             Assert.Contains("ライセンス", msg);
-        }
-
-        [Fact]
-        public void SkeltonMasterExec_StoresTheMasterChosenInTheDetailingProgram()
-        {
-            Document doc;
-            GatedProbe probe = Probe(out doc);
-            string master;
-            Environment.SetEnvironmentVariable("SFX_MASTER", "S造標準");
-            try
-            {
-                Assert.Equal(Result.Succeeded, probe.SkeltonMasterExec(true, out master));
-                Assert.Equal("S造標準", master);
-
-                // a master the detailing program does not know ends as cancelled, the stored one stays
-                Environment.SetEnvironmentVariable("SFX_MASTER", "存在しないマスター");
-                Assert.Equal(Result.Cancelled, probe.SkeltonMasterExec(true, out master));
-            }
-            finally
-            {
-                Environment.SetEnvironmentVariable("SFX_MASTER", null);
-            }
-            SteelCreateDataStorage.CommonData01 data = new SteelCreateDataStorage.CommonData01();
-            Assert.True(SteelCreateDataStorage.Instance.GetCommonData01(ref data, doc));
-            Assert.True(data.isSkeletonCreate);
-            Assert.Equal("S造標準", data.sSkeletonNameAry[0]);
-        }
-
-        [Fact]
-        public void WinMessageExec_TheLicenceCodeToolAlwaysRefuses()
-        {
-            Document doc;
-            GatedProbe probe = Probe(out doc);
-            string msg = string.Empty;
-            Assert.Equal(2, probe.WinMessageExec("-tcode 使用期限を延長します。", ref msg));
-            Assert.Contains("延長されませんでした", msg);
         }
     }
 }

@@ -159,12 +159,19 @@ namespace CreateSteelDetail.Tests
             try
             {
                 Assert.Equal(Result.Succeeded, Run(Behind<SelectSkeletonMaster>(doc)));
+                // a master the detailing program does not know ends as cancelled, the stored one stays
+                Environment.SetEnvironmentVariable("SFX_MASTER", "存在しないマスター");
+                Assert.Equal(Result.Cancelled, Run(Behind<SelectSkeletonMaster>(doc)));
             }
             finally
             {
                 Environment.SetEnvironmentVariable("SFX_MASTER", null);
             }
             Assert.Equal(RvCommonFuncs.RbnBtnSkeMasterText + "\n[S造_RCS]", App.CmdButtonSelSkeletonMaster.ItemText);
+            var data = new SteelCreateDataStorage.CommonData01();
+            Assert.True(SteelCreateDataStorage.Instance.GetCommonData01(ref data, doc));
+            Assert.True(data.isSkeletonCreate);
+            Assert.Equal("S造_RCS", data.sSkeletonNameAry[0]);
             App.SetCmdButtonSelSkeletonMasterLabel(string.Empty);
         }
 

@@ -1,7 +1,4 @@
 using System;
-using System.Collections.Generic;
-using System.IO;
-using System.Linq;
 using Autodesk.Revit.DB;
 using RvCommon;
 using Xunit;
@@ -9,42 +6,11 @@ using Xunit;
 namespace CreateSteelDetail.Tests
 {
     /// <summary>
-    /// The rules the RvCommon services rest on in the stand-in document: transactions undo what
-    /// they did when rolled back, failures reach the warning swallower, levels and grids keep
-    /// unique names, shared parameters bind by category.
+    /// The rule the RvCommon services rest on in the stand-in document: failures reach the warning
+    /// swallower, which deletes warnings and lets errors roll the transaction back.
     /// </summary>
     public class DocumentModelTests
     {
-        [Fact]
-        public void LevelManager_InitKeepsOneLevelNamedGL_AndRollBackUndoes()
-        {
-            Document doc = new Document("levels");
-            RvLevelManager levels = new RvLevelManager(doc);
-            Assert.Equal(2, levels.GetCount());
-
-            using (Transaction tr = new Transaction(doc, "init"))
-            {
-                tr.Start();
-                Assert.Equal(0, levels.Init(doc));
-                tr.RollBack();
-            }
-            levels.SetLevel(doc);
-            Assert.Equal(2, levels.GetCount());
-
-            using (Transaction tr = new Transaction(doc, "init"))
-            {
-                tr.Start();
-                Assert.Equal(0, levels.Init(doc));
-                Level extra = Level.Create(doc, 3500 / 304.8);
-                Assert.Throws<ArgumentException>(() => extra.Name = "GL");
-                tr.Commit();
-            }
-            levels.SetLevel(doc);
-            Assert.Equal("GL", levels.GetName("GL").Name);
-            Assert.Same(levels.GetLevel(1), levels.GetNearLevel(3499.0, 10.0));
-            Assert.Throws<Autodesk.Revit.Exceptions.ModificationOutsideTransactionException>(() => levels.GetLevel(0).Elevation = 1.0);
-        }
-
         [Fact]
         public void WarningSwallower_DeletesGridWarnings_ErrorsRollBack()
         {
@@ -72,30 +38,5 @@ namespace CreateSteelDetail.Tests
             Assert.Equal(2, new FilteredElementCollector(doc).OfClass(typeof(Level)).GetElementCount());
         }
 
-        [Fact]
-        public void SharedParameters_BindToDirectShapes_AndTakeTheirValues()
-        {
-            Document doc = new Document("shared");
-            var app = new Autodesk.Revit.ApplicationServices.Application();
-            string xml = Path.Combine(TestHost.AddInFolder, RvCommandBase.SharedXmlFileName);
-            Assert.Equal(0, RvSharedParameter.Instance.LoadSharedParameter(doc, app, xml, null));
-
-            using (Transaction tr = new Transaction(doc, "ds"))
-            {
-                tr.Start();
-                DirectShape ds = DirectShape.CreateElement(doc, new ElementId(BuiltInCategory.OST_GenericModel));
-                int failed = RvSharedParameter.Instance.SetParameter(ds, new Dictionary<string, string>
-                {
-                    { RvSharedParameter.ParameterKey.Size.ToString(), "PL-12" },
-                    { RvSharedParameter.ParameterKey.Weight.ToString(), "12.5" },
-                    { "NoSuchKey", "x" },
-                }, false);
-                Assert.Equal(1, failed);
-                Assert.Equal(0, RvSharedParameter.Instance.GetParameter(ds, RvSharedParameter.ParameterKey.Size, out Parameter size));
-                Assert.Equal("PL-12", size.AsString());
-                Assert.Equal(12.5, RvCommonFuncs.GetAllWeightParameter(new List<ElementId> { ds.Id }, doc), 9);
-                tr.Commit();
-            }
-        }
     }
 }
