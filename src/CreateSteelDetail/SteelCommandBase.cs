@@ -696,42 +696,8 @@ namespace CreateSteelDetail
         /// <returns>部材のリスト</returns>
         public List<FamilyInstance> GetExportTargetFamily(List<Element> targetElms, bool pCheckColumn, bool pCheckBeam, bool pCheckRenkeiTaisyogai, bool pCheckAutoLevelFlag, int pCheckFamily)
         {
-            List<FamilyInstance> famList = new List<FamilyInstance>();
-            foreach (Element elem in targetElms)
-            {
-                FamilyInstance fi = elem as FamilyInstance;
-                if (fi == null || famList.Contains(fi))
-                {
-                    continue;
-                }
-                bool bTarget = false;
-                switch (SteelDefine.Instance.GetModelType(fi))
-                {
-                case SteelDefine.ModelType.Column:
-                    bTarget = pCheckColumn && (pCheckAutoLevelFlag || !new SteelColm(fi).IsPost());
-                    break;
-                case SteelDefine.ModelType.RCColumn:
-                    bTarget = pCheckColumn;
-                    break;
-                case SteelDefine.ModelType.Girder:
-                case SteelDefine.ModelType.Beam:
-                case SteelDefine.ModelType.RCGirder:
-                    bTarget = pCheckBeam;
-                    break;
-                case SteelDefine.ModelType.Brace:
-                    bTarget = pCheckRenkeiTaisyogai;
-                    break;
-                }
-                if (bTarget && pCheckFamily != 0 && RvCommonFuncs.IsParamInstanceBuzaiUse(fi, SteelCommonConst.SharedParamValue.BUZAI_USE_EXCLUSION))
-                {
-                    bTarget = false;
-                }
-                if (bTarget)
-                {
-                    famList.Add(fi);
-                }
-            }
-            return famList;
+            return GetExportTargetFamilyEx(targetElms.OfType<FamilyInstance>().ToList(), pCheckColumn, pCheckColumn && pCheckAutoLevelFlag,
+                pCheckBeam, pCheckBeam, pCheckRenkeiTaisyogai, pCheckFamily != 0);
         }
 
         /// <summary>

@@ -210,10 +210,10 @@ namespace CreateSteelDetail
 
             SteelCreateDataStorage.CommonData01 data = new SteelCreateDataStorage.CommonData01();
             SteelCreateDataStorage.Instance.GetCommonData01(ref data, DbDoc);
-            string sSkeltonName = data.sSkeletonNameAry[0];
-            if (string.IsNullOrEmpty(sSkeltonName))
+            string sMasterName = data.sSkeletonNameAry[0];
+            if (string.IsNullOrEmpty(sMasterName))
             {
-                sSkeltonName = SteelCommonConst.CadToKey.MASTER_DEFAULT;
+                sMasterName = SteelCommonConst.CadToKey.MASTER_DEFAULT;
             }
 
             SettingInfo settingInfo = new SettingInfo();
@@ -225,7 +225,7 @@ namespace CreateSteelDetail
             settingInfo.CmdArg6 = (int.Parse(SystemCommon.GetParamValue(SteelSystemCommon.ParamKey.LOG_LEVEL)) % 10).ToString();
             settingInfo.CmdArg7 = sIniFile;
             settingInfo.CmdArg8 = sFlag;
-            settingInfo.CmdArg9 = sSkeltonName;
+            settingInfo.CmdArg9 = sMasterName;
             RvIniFile.Write<SettingInfo>(Resources.INI_SFX_SEC_SETTING, settingInfo, sIniFile);
 
             string sCreateFile;

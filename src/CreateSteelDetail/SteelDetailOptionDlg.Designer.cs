@@ -299,7 +299,7 @@ namespace CreateSteelDetail
             this.MinimizeBox = false;
             this.Name = "SteelDetailOptionDlg";
             this.StartPosition = System.Windows.Forms.FormStartPosition.CenterParent;
-            this.Text = "鉄骨詳細オプション";
+            this.Text = "取り込みオプション";
             this.grpEdit.ResumeLayout(false);
             this.grpEdit.PerformLayout();
             this.grpBolt.ResumeLayout(false);

@@ -87,7 +87,6 @@ namespace CreateSteelDetail
             bool bSelect, bool bShowBolt, bool bShowPlanLink, bool bEnableAssembly)
         {
             m_sAssemblyPath = sAssemblyPath;
-            this.Text = (mode == StartUpMode.StartImport) ? "取り込みオプション" : "鉄骨詳細オプション";
             this.lblSteelFile.Text = sSteelFileMsg;
             this.chkEditColm.Checked = option.EditColm;
             this.chkEditGirder.Checked = option.EditGirder;

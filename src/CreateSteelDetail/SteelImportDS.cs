@@ -8,7 +8,6 @@ using Autodesk.Revit.UI.Selection;
 using Autodesk.Revit.UI;
 using RvCommon;
 using CreateSteelDetail;
-using static CreateSteelDetail.SteelColumnViewHDlg;
 
 namespace CreateSteelDetail
 {

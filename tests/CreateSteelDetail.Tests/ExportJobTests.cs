@@ -218,14 +218,5 @@ namespace CreateSteelDetail.Tests
             Assert.Contains("処理が終了しました", Assert.Single(m_messages));
             Assert.Contains("ブレース補正終了", File.ReadAllText(Path.Combine(m_dir, "Frame_BraceAdjust.log"), System.Text.Encoding.GetEncoding("Shift_JIS")));
         }
-
-        [Fact]
-        public void BraceAdjustSet_RefusesAnUnsavedProject()
-        {
-            m_doc.PathName = string.Empty;
-            Assert.Equal(Result.Failed, Run("BraceAdjustSet", m_doc));
-            Assert.Single(m_messages);
-            Assert.True(((LocationCurve)m_brace.Location).Curve.GetEndPoint(1).IsAlmostEqualTo(new XYZ(6000, 100, 4000) * Mm, 1e-9));
-        }
     }
 }

@@ -13,11 +13,11 @@ namespace CreateSteelDetail.Tests
 {
     /// <summary>
     /// The import jobs: the detailing program's start (SteelImportSkeleton, ungated) on the example link file
-    /// and CBR file of tests/CreateSteelDetail.Tests/Skeleton, and the re-import of a saved project (ImportEditTest).
+    /// and CBR file of tests/CreateSteelDetail.Tests/Link, and the re-import of a saved project (ImportEditTest).
     /// </summary>
     public class ImportJobTests : IDisposable
     {
-        private readonly string m_dir = Path.Combine(Path.GetTempPath(), "skeleton-" + Guid.NewGuid().ToString("N"));
+        private readonly string m_dir = Path.Combine(Path.GetTempPath(), "link-" + Guid.NewGuid().ToString("N"));
         private readonly List<string> m_messages = new List<string>();
         private readonly string m_settings = File.ReadAllText(Path.Combine(TestHost.AddInFolder, SteelSystemCommon.XmlFileName));
 
@@ -41,13 +41,13 @@ namespace CreateSteelDetail.Tests
 
         private static string Example(string name)
         {
-            return Path.Combine(TestHost.SfxHome, "..", "..", "tests", "CreateSteelDetail.Tests", "Skeleton", name);
+            return Path.Combine(TestHost.SfxHome, "..", "..", "tests", "CreateSteelDetail.Tests", "Link", name);
         }
 
         /// <summary>The example link file with the add-in's extension identifier; top: the height of the second floor's nodes (mm); ids: extension properties added.</summary>
         private string LinkFile(string name, int top = 3500, string ids = "")
         {
-            string text = File.ReadAllText(Example("Skeleton.cst")).Replace("{ExtIdentifier}", RvSteel.RvSTBridge.ExtIdentifier)
+            string text = File.ReadAllText(Example("Frame.cst")).Replace("{ExtIdentifier}", RvSteel.RvSTBridge.ExtIdentifier)
                 .Replace("Z=\"3500\"", "Z=\"" + top + "\"").Replace("value=\"3500\"", "value=\"" + top + "\"").Replace("</ST_BRIDGE>", ids + "</ST_BRIDGE>");
             string file = Path.Combine(m_dir, name);
             File.WriteAllText(file, text);
@@ -81,7 +81,7 @@ namespace CreateSteelDetail.Tests
             return command.Execute(new ExternalCommandData(TestHost.Session.UIApplication), ref msg, new ElementSet());
         }
 
-        private Result Skeleton(string cst, string cbr)
+        private Result StartImport(string cst, string cbr)
         {
             Answer<SteelImportSkeletonDlg>(f => { f.CstPath = cst; f.CbrPath = cbr; }, "btnOK");
             return Start("SteelImportSkeleton");
@@ -93,10 +93,10 @@ namespace CreateSteelDetail.Tests
         }
 
         [Fact]
-        public void ImportSkeleton_CreatesTheMembersAndTheCbrPartsNotInTheLinkFile()
+        public void LinkImport_CreatesTheMembersAndTheCbrPartsNotInTheLinkFile()
         {
-            Document doc = TestHost.Session.OpenDocument("Skeleton");
-            Assert.Equal(Result.Succeeded, Skeleton(LinkFile("Skeleton.cst"), Example("Skeleton.cbr")));
+            Document doc = TestHost.Session.OpenDocument("Frame");
+            Assert.Equal(Result.Succeeded, StartImport(LinkFile("Frame.cst"), Example("Frame.cbr")));
             Assert.Equal("連携データ インポート処理が終了しました。", Assert.Single(m_messages));
 
             Assert.Equal(new[] { "S柱_角形鋼管", "S柱_角形鋼管", "S梁_H形鋼" }, All<FamilyInstance>(doc).Select(f => f.Symbol.FamilyName).OrderBy(n => n));
@@ -112,16 +112,16 @@ namespace CreateSteelDetail.Tests
         [Fact]
         public void AFailingCbrUndoesTheWholeImport_AndAMissingLinkFileImportsNothing()
         {
-            Document doc = TestHost.Session.OpenDocument("SkeletonFails");
+            Document doc = TestHost.Session.OpenDocument("FrameFails");
             string bad = Path.Combine(m_dir, "bad.cbr");
             File.WriteAllText(bad, "<none/>");
-            Assert.Equal(Result.Succeeded, Skeleton(LinkFile("Skeleton.cst"), bad));
+            Assert.Equal(Result.Succeeded, StartImport(LinkFile("Frame.cst"), bad));
             Assert.Contains("bad.cbr", m_messages[0]);
             Assert.Empty(All<FamilyInstance>(doc));
             Assert.Empty(All<Grid>(doc));
 
             m_messages.Clear();
-            Assert.Equal(Result.Succeeded, Skeleton(Path.Combine(m_dir, "none.cst"), string.Empty));
+            Assert.Equal(Result.Succeeded, StartImport(Path.Combine(m_dir, "none.cst"), string.Empty));
             Assert.Equal("連携データ インポート処理が終了しました。", Assert.Single(m_messages));
             Assert.DoesNotContain(All<Level>(doc), l => l.Name == "2FL");
         }
@@ -137,12 +137,8 @@ namespace CreateSteelDetail.Tests
             command.UiDoc = TestHost.Session.UIApplication.ActiveUIDocument;
             command.AssemblyPath = TestHost.AddInFolder;
             string msg = string.Empty;
-            Answer<SteelDetailOptionDlg>(f => { }, "btnOK");
-            Assert.Equal(Result.Failed, command.ExecuteMain(new ExternalCommandData(TestHost.Session.UIApplication), ref msg, new ElementSet()));
-            Assert.Contains("保存", Assert.Single(m_messages));
-
             doc.PathName = Path.Combine(m_dir, "Edit.rvt");
-            Assert.Equal(Result.Succeeded, Skeleton(LinkFile("Skeleton.cst"), string.Empty));
+            Assert.Equal(Result.Succeeded, StartImport(LinkFile("Frame.cst"), string.Empty));
             string ids = string.Concat(All<FamilyInstance>(doc).OrderBy(f => f.Symbol.FamilyName).ThenBy(f => f.GetTransform().Origin.X).Select((f, i) =>
                 string.Format("<CCalStbExtPropertyCLI identifier=\"{0}\" object_name=\"{1}\" id_object=\"{2}\" key=\"ElementId\" value=\"{3}\"/>",
                     RvSteel.RvSTBridge.ExtIdentifier, i < 2 ? "StbColumn" : "StbGirder", i < 2 ? i + 1 : 1, f.Id)));

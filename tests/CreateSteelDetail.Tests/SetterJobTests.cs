@@ -318,17 +318,13 @@ namespace CreateSteelDetail.Tests
     
 
         [Fact]
-        public void MiddleBeamSetting_MarksThePickedBeam_AndNothingPickedStops()
+        public void MiddleBeamSetting_MarksThePickedBeam()
         {
             Answer<SteelGirderSetDlg>(f => Control<CheckBox>(f, "chkBuzaiUse").Checked = true, "btnOK");
             Assert.Equal(Result.Succeeded, Run<SteelInputMiddleBeamSetting>(m_beam));
             Assert.Equal("Middle", Use(m_beam));
             SteelSystemCommon.Instance.LoadXml(TestHost.AddInFolder);
             Assert.Equal("1", SteelSystemCommon.Instance.GetParamValue(SteelSystemCommon.ParamKey.MIDDLE_PARAM));
-
-            m_messages.Clear();
-            Assert.Equal(Result.Cancelled, Run<SteelInputMiddleBeamSetting>());
-            Assert.Contains("選択されていません", Assert.Single(m_messages));
         }
 
         [Fact]

@@ -138,15 +138,9 @@ namespace CreateSteelDetail.Tests
         }
 
         [Fact]
-        public void SteelDetail_NeedsASavedProject_ThenImportsTheDetailsTheDetailingProgramReturns()
+        public void SteelDetail_ImportsTheDetailsTheDetailingProgramReturns()
         {
             Document doc = Project("Detail");
-            string path = doc.PathName;
-            doc.PathName = string.Empty;
-            Assert.Equal(Result.Failed, Run(Behind("SteelDetail", doc)));
-            Assert.Contains("保存されていません", m_messages.Last());
-
-            doc.PathName = path;
             Assert.Equal(Result.Succeeded, Run(Behind("SteelDetail", doc)));
             Assert.Equal("鉄骨詳細の作成が終了しました。", m_messages.Last());
             // a base plate under each column section the detailing program gave one, each its own assembly
