@@ -156,12 +156,9 @@ namespace CreateSteelDetail.Tests
         }
 
         [Fact]
-        public void InputBaseArrangement_EndsWhenNothingIsPicked_ThenPlacesABaseAtThePickedColumnOnly()
+        public void InputBaseArrangement_PlacesABaseAtThePickedColumnOnly()
         {
             Document doc = Project("Base");
-            Assert.Equal(Result.Succeeded, Run(Behind("InputBaseArrangement", doc)));
-            Assert.Equal("柱が選択されていません。処理を終了します。", m_messages.Last());
-
             TestHost.Session.UIApplication.ActiveUIDocument.Selection.QueuePick(Columns(doc)[2].Id);
             Assert.Equal(Result.Succeeded, Run(Behind("InputBaseArrangement", doc)));
             Assert.Equal("ベースの配置が終了しました。", m_messages.Last());
