@@ -151,7 +151,7 @@ namespace CreateSteelDetail
             }
             double[] splHigh = new double[5];
             double dWebT = 0.0;
-            SteelCommonFuncs.GetSteelSpliceJointHeight(ref splHigh, ref dWebT, 1, nSeFlg, 0, size, size, size);
+            SteelCommonFuncs.GetSteelSpliceJointHeight(ref splHigh, ref dWebT, 0, nSeFlg, 0, size, size, size);
             dBoltLeng[0] = RvGeom.RvGeomFuncs.FeetToMm(System.Math.Abs(splHigh[1] - splHigh[0]));
             dBoltLeng[1] = RvGeom.RvGeomFuncs.FeetToMm(System.Math.Abs(splHigh[4] - splHigh[3]));
             dBoltLeng[2] = RvGeom.RvGeomFuncs.FeetToMm(dWebT);
@@ -328,7 +328,7 @@ namespace CreateSteelDetail
             // ブレースは全長で同一断面
             double[] splHigh = new double[5];
             double dWebT = 0.0;
-            SteelCommonFuncs.GetSteelSpliceJointHeight(ref splHigh, ref dWebT, 1, jntSe, 0, size, size, size);
+            SteelCommonFuncs.GetSteelSpliceJointHeight(ref splHigh, ref dWebT, 0, jntSe, 0, size, size, size);
             dBoltBaseT[0] = System.Math.Abs(splHigh[1] - splHigh[0]);
             dBoltBaseT[1] = System.Math.Abs(splHigh[4] - splHigh[3]);
             dBoltBaseT[2] = dWebT;

@@ -493,11 +493,11 @@ namespace CreateSteelDetail
         }
 
         /// <summary>
-        /// H形断面の継手位置のスプライスプレートの基準位置(断面中心からのせい方向の位置)を取得する
+        /// H形断面の継手位置のスプライスプレートの基準位置(継手位置からのせい方向の位置)を取得する
         /// </summary>
         /// <param name="dSplHigh">[out]基準位置(5個) [0]:上フランジ外面 [1]:上フランジ内面 [2]:中心 [3]:下フランジ内面 [4]:下フランジ外面</param>
         /// <param name="dWebT">[out]ウェブ厚</param>
-        /// <param name="nKind">部材(0:柱 1:梁)</param>
+        /// <param name="nKind">継手位置(0:断面中心 1:天端(梁))</param>
         /// <param name="nSeFlg">継手の始終端(0:始部 1:終部)</param>
         /// <param name="nHanch">ハンチフラグ(0:ハンチなし 1:始部 2:終部 3:両端)</param>
         /// <param name="dSizeStart">始部断面の寸法(H,W,tw,tf,φ)</param>
@@ -508,11 +508,12 @@ namespace CreateSteelDetail
         {
             // 継手側の断面(ハンチのある場合、呼び出し側が中央断面を渡す)
             double[] size = (nSeFlg == 0) ? dSizeStart : dSizeEnd;
-            dSplHigh[0] = size[0] / 2.0;
-            dSplHigh[1] = size[0] / 2.0 - size[3];
-            dSplHigh[2] = 0.0;
-            dSplHigh[3] = -size[0] / 2.0 + size[3];
-            dSplHigh[4] = -size[0] / 2.0;
+            double dCenter = (nKind == 1) ? -size[0] / 2.0 : 0.0;
+            dSplHigh[0] = dCenter + size[0] / 2.0;
+            dSplHigh[1] = dCenter + size[0] / 2.0 - size[3];
+            dSplHigh[2] = dCenter;
+            dSplHigh[3] = dCenter - size[0] / 2.0 + size[3];
+            dSplHigh[4] = dCenter - size[0] / 2.0;
             dWebT = size[2];
         }
 
@@ -522,19 +523,17 @@ namespace CreateSteelDetail
         /// <param name="splPosList">[out]配置点 [0]:上フランジ外側 [1][2]:上フランジ内側(左・右) [5][6]:下フランジ内側(左・右) [7]:下フランジ外側 [3][4]:ウェブ(表・裏)</param>
         /// <param name="nKind">部材(0:柱 せい方向がY軸・幅方向がX軸／1:梁 せい方向がZ軸・幅方向がY軸)</param>
         /// <param name="jntMat">継手位置を原点とする部材の座標系</param>
-        /// <param name="dInsidePos">継手位置から板までの材軸方向の距離</param>
+        /// <param name="dInsidePos">内側の板の幅(mm、板はフランジ端に揃える)</param>
         /// <param name="dSize">断面の寸法(H,W,tw,tf,φ)</param>
         /// <param name="dSplHigh">基準位置(GetSteelSpliceJointHeightの結果)</param>
         /// <param name="dWebT">ウェブ厚</param>
         public static void GetSteelSplicePlatePos(ref XYZ[] splPosList, int nKind, Transform jntMat, double dInsidePos,
             double[] dSize, double[] dSplHigh, double dWebT)
         {
-            XYZ vecAxis = (nKind == 0) ? jntMat.BasisZ : jntMat.BasisX;     // 材軸方向
             XYZ vecHigh = (nKind == 0) ? jntMat.BasisY : jntMat.BasisZ;     // せい方向
             XYZ vecWidth = (nKind == 0) ? jntMat.BasisX : jntMat.BasisY;    // 幅方向
-            XYZ basePos = jntMat.Origin + vecAxis * dInsidePos;
-            // 内側の板はフランジの張り出しの中央
-            double dInner = (dWebT / 2.0 + dSize[1] / 2.0) / 2.0;
+            XYZ basePos = jntMat.Origin;
+            double dInner = (dSize[1] - RvGeom.RvGeomFuncs.MmToFeet(dInsidePos)) / 2.0;
 
             splPosList[0] = basePos + vecHigh * dSplHigh[0];
             splPosList[1] = basePos + vecHigh * dSplHigh[1] + vecWidth * dInner;

@@ -181,7 +181,7 @@ public class SteelDefine
         T,      //!< 板厚
         T1,     //!< ウェブ厚
         T2,     //!< フランジ厚
-        H,                   //!< せい(共通断面)
+        H,                   //!< せい(リップ溝形鋼)
         C,                   //!< リップ長
         D,                   //!< 径
         R1,                  //!< フィレット(共通断面)
@@ -424,7 +424,7 @@ public class SteelDefine
         /// </summary>
         public bool IsSecSameH()
         {
-            return m_params.ContainsKey(ParamKey.H)
+            return m_params.ContainsKey(ParamKey.A)
                 && !m_params.ContainsKey(ParamKey.START_H)
                 && !m_params.ContainsKey(ParamKey.CENTER_H)
                 && !m_params.ContainsKey(ParamKey.END_H);

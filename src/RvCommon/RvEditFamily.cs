@@ -1,6 +1,6 @@
 // 初回コミットの欠落を補うために追加：RvSteel のシンボル管理（RvSteelSymbolManager）が呼ぶファミリ編集
 // クラス RvEditFamily。ロード済みファミリとそのタイプを検索し、ファミリドキュメント
-// (Document.EditFamily) 経由でファミリを編集する（指定パラメータ値での新規タイプ、パラメータの名前変更・追加、
+// (Document.EditFamily) 経由でファミリを編集する（指定パラメータ値での新規タイプ(プロジェクトのトランザクション中は既存タイプの複製)、パラメータの名前変更・追加、
 // 値の変更）。編集後のファミリはプロジェクトに再ロードする。
 using System;
 using System.Collections.Generic;
@@ -41,7 +41,7 @@ namespace RvCommon
         /// <summary>
         /// ロード済みファミリに指定パラメータ値（長さは mm）のタイプを追加し、ファミリを再ロードする。
         /// 0:成功、1:ファミリ無し、2:値を設定できない、-1:編集失敗
-        /// プロジェクトのトランザクション実行中は呼ばないこと
+        /// プロジェクトのトランザクション実行中はファミリを編集できないため、既存タイプを複製して値を設定する
         /// </summary>
         public int AddFamilyTypes(string famName, string famTypeName, Dictionary<string, string> dicFamParamValue)
         {
@@ -49,6 +49,12 @@ namespace RvCommon
             if (family == null)
             {
                 return 1;
+            }
+            if (DbDoc.IsModifiable)
+            {
+                FamilySymbol symbol = RvCommonFuncs.GetFamilySymbol(DbDoc, famName, famTypeName)
+                    ?? (FamilySymbol)((FamilySymbol)DbDoc.GetElement(family.GetFamilySymbolIds().First())).Duplicate(famTypeName);
+                return (dicFamParamValue ?? new Dictionary<string, string>()).All(pv => SetValue(symbol.LookupParameter(pv.Key), pv.Value)) ? 0 : 2;
             }
             Document docEdit = DbDoc.EditFamily(family);
             using (Transaction trans = new Transaction(docEdit, "AddFamilyTypes"))
@@ -156,6 +162,16 @@ namespace RvCommon
             {
                 fm.CurrentType = current;
             }
+        }
+
+        /// <summary>タイプのパラメータに文字列の値（長さは mm）を設定する。合わなければ false</summary>
+        private static bool SetValue(Parameter param, string value)
+        {
+            if (param != null && param.StorageType == StorageType.Double && param.Definition.GetDataType() == SpecTypeId.Length)
+            {
+                return double.TryParse(value, NumberStyles.Float, CultureInfo.InvariantCulture, out double d) && param.Set(RvGeomFuncs.MmToFeet(d));
+            }
+            return RvCommonFuncs.SetParameterValue(param, value);
         }
 
         /// <summary>現在のタイプのファミリパラメータに文字列の値（長さは mm）を設定する。合わなければ false</summary>

@@ -181,8 +181,8 @@ namespace RvSteel
             // A null path means the family is already in the document, so no load is attempted.
             if (!(path == null))
             {
-                //パスがnullでなければロードする。
-                if (!LoadFamily(path))
+                //パスがnullでなければロードする(トランザクション実行中はサブトランザクションで)。
+                if (!(m_Doc.IsModifiable ? LoadFamilySubTrans(path) : LoadFamily(path)))
                 {
                     return null;
                 }

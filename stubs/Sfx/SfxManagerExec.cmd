@@ -14,7 +14,9 @@
 #     members it was handed, with the ends of each column (bottom_edge_/top_edge_ from its
 #     nodes); for -AUTO, -NORMAL and -REVBASE a conventional base plate under each column
 #     section, 200 mm wider than the column; for -REVPZ a panel zone at the head of each column
-#     (id_pz), 600 high, with a through diaphragm at its top and bottom (plate positions).
+#     (id_pz; pz_pos: the height of its lowest diaphragm), 600 high, with a through diaphragm
+#     (a plate made as a family, kind 0) at its top and bottom (plate positions: each diaphragm's
+#     place and the zone's centre above the lowest one, lowest first) and a box drum between them.
 #   -REVCOMSPEC_2 (panel-zone common spec, InputShiguchiArrangement.ComChk): checks that the
 #     command file it was handed (CmdArg1) is there (else exit code 2) and succeeds.
 #   Any other flag ends with exit code 3.
@@ -80,14 +82,14 @@ case "$flag" in
             /<\/StbMembers>/ && flag == "-REVPZ" {
                 # a panel zone 600 high under each column head, with a through diaphragm at its top and bottom
                 print "      <CCalStbPanelzsCLI>"
-                for (i = 1; i <= ncol; i++) printf "        <CCalStbPanelzCLI Id=\"%d\" Kind=\"0\" Width=\"400\" Height=\"600\" Thick=\"25\" R=\"75\" Strength=\"SN490C\" IdPlatePos=\"%d\" IdPlatePosNum=\"2\" />\n", i, 2 * i - 1
+                for (i = 1; i <= ncol; i++) printf "        <CCalStbPanelzCLI Id=\"%d\" Kind=\"0\" Width=\"400\" Height=\"400\" Length=\"600\" Thick=\"25\" R=\"75\" Strength=\"SN490C\" IdPlatePos=\"%d\" IdPlatePosNum=\"2\" />\n", i, 2 * i - 1
                 print "      </CCalStbPanelzsCLI>"
-                print "      <CCalStbPlatesCLI><CCalStbPlateCLI Id=\"1\" Kind=\"1\" Tick=\"25\" Width=\"450\" Height=\"450\" Strength=\"SN490C\" /></CCalStbPlatesCLI>"
+                print "      <CCalStbPlatesCLI><CCalStbPlateCLI Id=\"1\" Kind=\"0\" Tick=\"25\" Width=\"450\" Height=\"450\" Strength=\"SN490C\" /></CCalStbPlatesCLI>"
                 print "      <CCalStbPlatePosesCLI>"
                 for (i = 1; i <= ncol; i++) {
                     $0 = cols[i]
                     top = attr("id_node_top")
-                    for (k = 0; k < 2; k++) printf "        <CCalStbPlatePosCLI Id=\"%d\" IdPl=\"1\" Kind=\"0\" PosX=\"%s\" PosY=\"%s\" PosZ=\"%s\" VecX=\"0\" VecY=\"0\" VecZ=\"1\" YVecX=\"0\" YVecY=\"1\" YVecZ=\"0\" />\n", 2 * i - 1 + k, X[top], Y[top], Z[top] - 600 * k
+                    for (k = 0; k < 2; k++) printf "        <CCalStbPlatePosCLI Id=\"%d\" IdPl=\"1\" Kind=\"0\" PosX=\"0\" PosY=\"0\" PosZ=\"%d\" VecX=\"0\" VecY=\"0\" VecZ=\"1\" YVecX=\"0\" YVecY=\"0\" YVecZ=\"%d\" />\n", 2 * i - 1 + k, 600 * k, 600 * k
                 }
                 print "      </CCalStbPlatePosesCLI>"
                 $0 = "    </StbMembers>"
@@ -97,7 +99,7 @@ case "$flag" in
                     $0 = cols[i]
                     point(attr("id"), "bottom_edge_", attr("id_node_bottom"), "bottom")
                     point(attr("id"), "top_edge_", attr("id_node_top"), "top")
-                    if (flag == "-REVPZ") prop("StbColumn", attr("id"), "id_pz", i)
+                    if (flag == "-REVPZ") { prop("StbColumn", attr("id"), "id_pz", i); prop("StbColumn", attr("id"), "pz_pos", Z[attr("id_node_top")] - 600) }
                 }
                 $0 = "</ST_BRIDGE>"
             }

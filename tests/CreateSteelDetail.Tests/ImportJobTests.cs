@@ -148,12 +148,13 @@ namespace CreateSteelDetail.Tests
                     RvSteel.RvSTBridge.ExtIdentifier, i < 2 ? "StbColumn" : "StbGirder", i < 2 ? i + 1 : 1, f.Id)));
             LinkFile("Edit_Import.cst", 3500, ids);
 
-            // DirectShape details (SteelImportDS): the splice is made again, without the assembly the dialog turns off
-            SteelSystemCommon.Instance.SaveParam(TestHost.AddInFolder, SteelSystemCommon.ParamKey.DETAIL_CREATE_TYPE, "1", false, null);
+            // details as families (the default): the splice's plates and bolts replace the link import's, without the assembly the dialog turns off
             Answer<SteelDetailOptionDlg>(f => DialogDriver.Controls(f).OfType<CheckBox>().First(c => c.Name == "chkAssembly").Checked = false, "btnOK");
             Assert.Equal(Result.Succeeded, command.ExecuteMain(new ExternalCommandData(TestHost.Session.UIApplication), ref msg, new ElementSet()));
             Assert.False(SteelDetailOption.Instance.CreateAssembly);
-            Assert.Equal(8, All<DirectShape>(doc).Count(d => d.Name.StartsWith("SP")));
+            Assert.Empty(All<DirectShape>(doc));
+            Assert.Equal(8, All<FamilyInstance>(doc).Count(f => f.Symbol.FamilyName == "S継手_スプライスPL"));
+            Assert.Equal(4, All<FamilyInstance>(doc).Count(f => f.Symbol.FamilyName == "S高力ボルト"));
             Assert.Empty(All<AssemblyInstance>(doc));
         }
     }

@@ -75,28 +75,8 @@ namespace CreateSteelDetail.Tests
             import.UiDoc = TestHost.Session.UIApplication.ActiveUIDocument;
             import.AssemblyPath = TestHost.AddInFolder;
             Assert.Equal(0, (int)type.GetMethod("Process_DoWork").Invoke(import, new object[] { file, true, SteelSystemCommon.ExecuteMode.SkeletonCst }));
-            // Revit's part: each member type's solid in its own coordinates (mm): columns up Z, framing along X
-            Solid(doc, "S柱_角形鋼管", new XYZ(-200, -200, 0), new XYZ(200, 200, 3500));
-            Solid(doc, "S梁_H形鋼", new XYZ(0, -100, -600), new XYZ(6000, 100, 0));
-            Solid(doc, "Sブレース_フラットバー", new XYZ(0, -32.5, -4.5), new XYZ(6946, 32.5, 4.5));
             doc.PathName = Path.Combine(m_dir, name + ".rvt");
-            SteelSystemCommon.Instance.SaveParam(m_dir, SteelSystemCommon.ParamKey.DETAIL_CREATE_TYPE, "1", false, null);
             return doc;
-        }
-
-        /// <summary>Gives the type of the family's instances a box from min to max (mm), extruded along Z.</summary>
-        private static void Solid(Document doc, string family, XYZ min, XYZ max)
-        {
-            min = min / 304.8;
-            max = max / 304.8;
-            CurveLoop loop = CurveLoop.Create(new List<Curve>
-            {
-                Line.CreateBound(new XYZ(min.X, min.Y, min.Z), new XYZ(max.X, min.Y, min.Z)), Line.CreateBound(new XYZ(max.X, min.Y, min.Z), new XYZ(max.X, max.Y, min.Z)),
-                Line.CreateBound(new XYZ(max.X, max.Y, min.Z), new XYZ(min.X, max.Y, min.Z)), Line.CreateBound(new XYZ(min.X, max.Y, min.Z), new XYZ(min.X, min.Y, min.Z)),
-            });
-            FamilySymbol symbol = new FilteredElementCollector(doc).OfClass(typeof(FamilyInstance)).Cast<FamilyInstance>().First(f => f.Symbol.FamilyName == family).Symbol;
-            symbol.SetGeometry(new List<GeometryObject> { GeometryCreationUtilities.CreateExtrusionGeometry(new List<CurveLoop> { loop }, XYZ.BasisZ, max.Z - min.Z,
-                new SolidOptions(ElementId.InvalidElementId, ElementId.InvalidElementId)) });
         }
 
         /// <summary>A column end as the detailing program gives it: three extension properties (key + X, Y, Z).</summary>
@@ -130,10 +110,10 @@ namespace CreateSteelDetail.Tests
                 .OrderBy(c => ((LocationPoint)c.Location).Point.X + ((LocationPoint)c.Location).Point.Z).ToArray();
         }
 
-        /// <summary>The X of the middle of each base plate the import made, to 100 mm, in order.</summary>
+        /// <summary>The X of the middle of each base plate (family) the import made, to 100 mm, in order.</summary>
         private static double[] BasePlates(Document doc)
         {
-            return new FilteredElementCollector(doc).OfClass(typeof(DirectShape)).Where(d => d.Name.StartsWith("BP")).Select(d => d.get_BoundingBox(null))
+            return new FilteredElementCollector(doc).OfClass(typeof(FamilyInstance)).Where(d => d.Name.StartsWith("BP")).Select(d => d.get_BoundingBox(null))
                 .Select(b => Math.Round((b.Min.X + b.Max.X) / 2 * 304.8 / 100) * 100).OrderBy(x => x).ToArray();
         }
 
@@ -214,8 +194,9 @@ namespace CreateSteelDetail.Tests
                 File.WriteAllText(settings, saved);
             }
             Assert.Equal("詳細プログラムの処理中にエラーが発生しました。", m_messages[0]);
-            // the panel zones the detailing program gave the two picked columns: their diaphragms, each zone an assembly
-            Assert.Equal(4, new FilteredElementCollector(doc).OfClass(typeof(DirectShape)).Count(d => d.Name.StartsWith("DA")));
+            // the panel zones the detailing program gave the two picked columns: their diaphragms and drums, each zone an assembly
+            Assert.Equal(4, new FilteredElementCollector(doc).OfClass(typeof(FamilyInstance)).Count(d => d.Name.StartsWith("DA")));
+            Assert.Equal(2, new FilteredElementCollector(doc).OfClass(typeof(FamilyInstance)).Count(d => d.Name.StartsWith("PZB")));
             Assert.Equal(new[] { "PZ1", "PZ2" }, new FilteredElementCollector(doc).OfClass(typeof(AssemblyInstance)).Select(a => a.Name).OrderBy(n => n));
             Assert.Equal("仕口の配置が終了しました。", m_messages.Last());
         }

@@ -162,9 +162,9 @@ namespace CreateSteelDetail.Tests
             FamilyInstance brace = Assert.Single(Instances(doc, "Sブレース_フラットバー"));
             Assert.True(((LocationCurve)brace.Location).Curve.GetEndPoint(1).IsAlmostEqualTo(new XYZ(6000 / 304.8, 0, 3500 / 304.8)));
 
-            // the girder's splice joint: plates as DirectShapes in one assembly named after the joint
-            Assert.Equal(8, new FilteredElementCollector(doc).OfClass(typeof(DirectShape)).GetElementCount());
-            AssemblyInstance joint = new FilteredElementCollector(doc).OfClass(typeof(AssemblyInstance)).Cast<AssemblyInstance>().Single();
+            // the girder's splice joint and the column bases: plates as DirectShapes, the joint's in one assembly named after it
+            Assert.Equal(10, new FilteredElementCollector(doc).OfClass(typeof(DirectShape)).GetElementCount());
+            AssemblyInstance joint = new FilteredElementCollector(doc).OfClass(typeof(AssemblyInstance)).Cast<AssemblyInstance>().Single(a => a.Name == "GJ1");
             Assert.Equal(8, joint.GetMemberIds().Count);
         }
 
@@ -176,15 +176,6 @@ namespace CreateSteelDetail.Tests
             FamilyInstance[] columns = Instances(doc, "S柱_角形鋼管").OrderBy(c => ((LocationPoint)c.Location).Point.X).ToArray();
             FamilyInstance girder = Instances(doc, "S梁_H形鋼").Single();
             FamilyInstance brace = Instances(doc, "Sブレース_フラットバー").Single();
-            // Revit's part: the column type's solid, 400 square and as high as the story, in its own coordinates
-            CurveLoop square = CurveLoop.Create(new System.Collections.Generic.List<Curve>
-            {
-                Line.CreateBound(new XYZ(-0.656, -0.656, 0), new XYZ(0.656, -0.656, 0)), Line.CreateBound(new XYZ(0.656, -0.656, 0), new XYZ(0.656, 0.656, 0)),
-                Line.CreateBound(new XYZ(0.656, 0.656, 0), new XYZ(-0.656, 0.656, 0)), Line.CreateBound(new XYZ(-0.656, 0.656, 0), new XYZ(-0.656, -0.656, 0)),
-            });
-            columns[0].Symbol.SetGeometry(new System.Collections.Generic.List<GeometryObject> { GeometryCreationUtilities.CreateExtrusionGeometry(
-                new System.Collections.Generic.List<CurveLoop> { square }, XYZ.BasisZ, 3500 / 304.8, new SolidOptions(ElementId.InvalidElementId, ElementId.InvalidElementId)) });
-
             // the file the detailing program returns: the members carry their element ids, the second floor is 100 higher
             string ids = Prop("StbColumn", 1, "ElementId", columns[0].Id) + Prop("StbColumn", 2, "ElementId", columns[1].Id) +
                 Prop("StbGirder", 1, "ElementId", girder.Id) + Prop("StbBrace", 1, "ElementId", brace.Id);
@@ -197,12 +188,12 @@ namespace CreateSteelDetail.Tests
             {
                 Assert.Equal(100.0, Math.Round(column.get_Parameter(BuiltInParameter.FAMILY_TOP_LEVEL_OFFSET_PARAM).AsDouble() * 304.8, 3));
             }
-            // the splice's plates are made again, not added to the old ones; the columns, now with their solids, get their
-            // base plates; each joint and base is an assembly and each plate carries its weight
+            // the splice's and bases' plates are made again, not added to the old ones; each joint and base is an assembly
+            // and each plate carries its weight
             DirectShape[] plates = new FilteredElementCollector(doc).OfClass(typeof(DirectShape)).Cast<DirectShape>().ToArray();
             Assert.Equal(8, plates.Count(p => p.Name.StartsWith("SP")));
             Assert.Equal(2, plates.Count(p => p.Name.StartsWith("BP")));
-            Assert.Equal(new[] { "BPL1", "BPL2", "GJ2" }, new FilteredElementCollector(doc).OfClass(typeof(AssemblyInstance)).Select(a => a.Name).OrderBy(n => n));
+            Assert.Equal(new[] { "BPL3", "BPL4", "GJ2" }, new FilteredElementCollector(doc).OfClass(typeof(AssemblyInstance)).Select(a => a.Name).OrderBy(n => n));
             Assert.All(plates, p => Assert.True(RvCommon.RvSharedParameter.Instance.GetParameter(p, RvCommon.RvSharedParameter.ParameterKey.Weight, out Parameter w) == 0 && w.AsDouble() > 0));
         }
     }

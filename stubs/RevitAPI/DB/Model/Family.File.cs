@@ -3,7 +3,7 @@
 // and types, as the detail-tag families do, and its type parameters (lengths), as the base plate does:
 //   <Family Category="OST_AssemblyTags"><Type Name="標準" /></Family>
 //   <Family Category="OST_StructConnectionPlates"><Param Name="t" /></Family>  (one type named after the family)
-// (the parameters: Family.Params.cs)
+// (the parameters: Family.Params.cs; the section that gives the solid: Family.Section.cs)
 // An empty (placeholder) file gives nothing, and the family gets one type named after it.
 using System;
 using System.IO;
@@ -31,6 +31,7 @@ namespace Autodesk.Revit.DB
             string category = (string)root.Attribute("Category");
             if (category != null) FamilyCategory = Category.GetCategory(Document, (BuiltInCategory)Enum.Parse(typeof(BuiltInCategory), category));
             ReadFileParameters(root);
+            m_section = root.Element("Section");
             bool any = false;
             foreach (XElement type in root.Elements("Type"))
             {

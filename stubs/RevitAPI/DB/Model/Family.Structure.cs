@@ -42,6 +42,6 @@ namespace Autodesk.Revit.DB
             m_geometry.AddRange(geometry);
         }
 
-        internal override IEnumerable<GeometryObject> GetGeometryObjects(Options options) { return m_geometry.Count == 0 ? null : m_geometry; }
+        internal override IEnumerable<GeometryObject> GetGeometryObjects(Options options) { return m_geometry.Count == 0 ? SectionGeometry() : m_geometry; }
     }
 }

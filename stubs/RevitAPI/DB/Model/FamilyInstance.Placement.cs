@@ -1,7 +1,7 @@
 // Plain stand-in for Autodesk Revit's API (RevitAPI): what a family instance tells of its family's
 // own geometry: the swept profile of a framing member, the geometry before placement and the named
-// placement points. The family file is not parsed, so a framing member's profile has no curves and
-// no instance has named placement points.
+// placement points. The family file is not parsed, so a framing member's profile has no curves, a
+// member's original geometry is its section's solid (Family.Section.cs), and no instance has named placement points.
 using System.Collections.Generic;
 using System.Linq;
 using Autodesk.Revit.DB.Structure;
@@ -32,7 +32,8 @@ namespace Autodesk.Revit.DB
         {
             FamilySymbol symbol = Symbol;
             GeometryElement geometry = symbol == null ? null : symbol.get_Geometry(options);
-            return geometry ?? new GeometryElement(Enumerable.Empty<GeometryObject>());
+            IEnumerable<GeometryObject> member = geometry == null ? MemberGeometry() : null;
+            return geometry ?? new GeometryElement(member == null ? Enumerable.Empty<GeometryObject>() : member.Select(g => g.TransformedBy(GetTransform().Inverse)));
         }
 
         /// <summary>The named placement points of an adaptive family: none here.</summary>

@@ -1,7 +1,7 @@
 // Plain stand-in for Autodesk Revit's API (RevitAPI): instances of family types. An instance stands
 // at a point (with a rotation) or along a curve, on a level or a host; structural instances carry
 // the level, offset, justification and release parameters Revit gives them. The family file is not
-// parsed, so an instance's geometry is its type's geometry, when the type has been given one.
+// parsed, so an instance's geometry is its type's geometry, or a member's solid from its section (Family.Section.cs).
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -105,7 +105,8 @@ namespace Autodesk.Revit.DB
             {
                 transform.Origin = point.Point;
                 double r = point.Rotation;
-                x = new XYZ(Math.Cos(r), Math.Sin(r), 0);
+                // A hosted instance keeps the hand it was placed with (on a face: across its normal).
+                if (Host == null) x = new XYZ(Math.Cos(r), Math.Sin(r), 0);
                 if (Host == null) y = new XYZ(-Math.Sin(r), Math.Cos(r), 0);
             }
             else if (curve != null)
@@ -136,9 +137,9 @@ namespace Autodesk.Revit.DB
         {
             FamilySymbol symbol = Symbol;
             GeometryElement symbolGeometry = symbol == null ? null : symbol.get_Geometry(options);
-            // A type given no geometry gives its instances none (an instance always has geometry).
-            if (symbolGeometry == null) return new GeometryObject[0];
-            return new GeometryObject[] { new GeometryInstance(symbolGeometry, GetTransform()) };
+            // A type given no geometry gives its instances none but a member's solid (an instance always has geometry).
+            if (symbolGeometry == null) return MemberGeometry() ?? new GeometryObject[0];
+            return new GeometryObject[] { new GeometryInstance(symbolGeometry, GetTransform().Multiply(SectionShift())) };
         }
 
         internal override Element CopyElement() { return CloneElement(); }
