@@ -9,6 +9,7 @@ using Autodesk.Revit.UI;
 using RevitHost;
 using RvGeom;
 using Xunit;
+using static CreateSteelDetail.Tests.TestHost;
 
 namespace CreateSteelDetail.Tests
 {
@@ -52,18 +53,6 @@ namespace CreateSteelDetail.Tests
                 fill((TForm)form);
                 Control<Button>(form, button).PerformClick();
             };
-        }
-
-        /// <summary>The command (most are internal classes: made by name, as RevitHost makes them) behind the gate.</summary>
-        private static SteelCommandBase Behind(string className, Document doc)
-        {
-            DialogDriver.Start();
-            SteelCommandBase command = (SteelCommandBase)Activator.CreateInstance(typeof(App).Assembly.GetType("CreateSteelDetail." + className), true);
-            command.DbDoc = doc;
-            command.UiApp = TestHost.Session.UIApplication;
-            command.UiDoc = TestHost.Session.UIApplication.ActiveUIDocument;
-            command.AssemblyPath = TestHost.AddInFolder;
-            return command;
         }
 
         private static Result Run(IExternalCommand command)

@@ -8,6 +8,7 @@ using Autodesk.Revit.DB;
 using Autodesk.Revit.UI;
 using RevitHost;
 using Xunit;
+using static CreateSteelDetail.Tests.TestHost;
 
 namespace CreateSteelDetail.Tests
 {

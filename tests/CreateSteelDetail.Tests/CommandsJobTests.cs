@@ -7,6 +7,7 @@ using Autodesk.Revit.UI;
 using RevitHost;
 using RvCommon;
 using Xunit;
+using static CreateSteelDetail.Tests.TestHost;
 
 namespace CreateSteelDetail.Tests
 {
@@ -37,20 +38,9 @@ namespace CreateSteelDetail.Tests
             };
         }
 
-        private static T Behind<T>(Document doc) where T : SteelCommandBase, new()
+        private static T Behind<T>(Document doc) where T : SteelCommandBase
         {
-            DialogDriver.Start();
-            T command = new T();
-            command.DbDoc = doc;
-            command.UiDoc = TestHost.Session.UIApplication.ActiveUIDocument;
-            command.AssemblyPath = TestHost.AddInFolder;
-            return command;
-        }
-
-        private static Result Run(SteelCommandBase command)
-        {
-            string msg = string.Empty;
-            return command.ExecuteMain(new ExternalCommandData(TestHost.Session.UIApplication), ref msg, new ElementSet());
+            return (T)TestHost.Behind(typeof(T).Name, doc);
         }
 
         [Fact]

@@ -10,6 +10,7 @@ using CalStbCLI;
 using RevitHost;
 using RvSteel;
 using Xunit;
+using static CreateSteelDetail.Tests.TestHost;
 
 namespace CreateSteelDetail.Tests
 {
@@ -130,23 +131,12 @@ namespace CreateSteelDetail.Tests
             return fi;
         }
 
-        /// <summary>The add-in's command of that class (internal to the add-in), created by name as Revit creates it.</summary>
-        private static Result Run(string className, Document doc)
-        {
-            SteelCommandBase command = (SteelCommandBase)Activator.CreateInstance(typeof(App).Assembly.GetType("CreateSteelDetail." + className));
-            command.DbDoc = doc;
-            command.UiDoc = TestHost.Session.UIApplication.ActiveUIDocument;
-            command.AssemblyPath = TestHost.AddInFolder;
-            string msg = string.Empty;
-            return command.ExecuteMain(new ExternalCommandData(TestHost.Session.UIApplication), ref msg, new ElementSet());
-        }
-
         /// <summary>Exports the frame and reads the link file back.</summary>
         private CCalStbModelCLI Export()
         {
             string file = Path.Combine(m_dir, "Frame_Export.cst");
             File.Delete(file);
-            Assert.Equal(Result.Succeeded, Run("SteelExport", m_doc));
+            Assert.Equal(Result.Succeeded, Run(Behind("SteelExport", m_doc)));
             CCalStbManagerCLI stb = new CCalStbManagerCLI();
             Assert.True(stb.Load(file));
             return stb.GetRoot().GetModel();
@@ -213,7 +203,7 @@ namespace CreateSteelDetail.Tests
         [Fact]
         public void BraceAdjustSet_BringsTheBraceIntoThePlaneOfItsBeam()
         {
-            Assert.Equal(Result.Succeeded, Run("BraceAdjustSet", m_doc));
+            Assert.Equal(Result.Succeeded, Run(Behind("BraceAdjustSet", m_doc)));
             Assert.True(((LocationCurve)m_brace.Location).Curve.GetEndPoint(1).IsAlmostEqualTo(new XYZ(6000, 0, 4000) * Mm, 1e-9));
             Assert.Contains("処理が終了しました", Assert.Single(m_messages));
             Assert.Contains("ブレース補正終了", File.ReadAllText(Path.Combine(m_dir, "Frame_BraceAdjust.log"), System.Text.Encoding.GetEncoding("Shift_JIS")));

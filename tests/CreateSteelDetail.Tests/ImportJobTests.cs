@@ -131,12 +131,6 @@ namespace CreateSteelDetail.Tests
         public void ImportEditTest_ReimportsTheProjectsImportFile_WithTheOptionsOfItsDialog()
         {
             Document doc = TestHost.Session.OpenDocument("Edit");
-            // behind the licence gate: document and paths set, ExecuteMain called
-            SteelCommandBase command = (SteelCommandBase)Activator.CreateInstance(typeof(App).Assembly.GetType("CreateSteelDetail.ImportEditTest"), true);
-            command.DbDoc = doc;
-            command.UiDoc = TestHost.Session.UIApplication.ActiveUIDocument;
-            command.AssemblyPath = TestHost.AddInFolder;
-            string msg = string.Empty;
             doc.PathName = Path.Combine(m_dir, "Edit.rvt");
             Assert.Equal(Result.Succeeded, StartImport(LinkFile("Frame.cst"), string.Empty));
             string ids = string.Concat(All<FamilyInstance>(doc).OrderBy(f => f.Symbol.FamilyName).ThenBy(f => f.GetTransform().Origin.X).Select((f, i) =>
@@ -146,7 +140,7 @@ namespace CreateSteelDetail.Tests
 
             // details as families (the default): the splice's plates and bolts replace the link import's, without the assembly the dialog turns off
             Answer<SteelDetailOptionDlg>(f => DialogDriver.Controls(f).OfType<CheckBox>().First(c => c.Name == "chkAssembly").Checked = false, "btnOK");
-            Assert.Equal(Result.Succeeded, command.ExecuteMain(new ExternalCommandData(TestHost.Session.UIApplication), ref msg, new ElementSet()));
+            Assert.Equal(Result.Succeeded, TestHost.Run(TestHost.Behind("ImportEditTest", doc)));
             Assert.False(SteelDetailOption.Instance.CreateAssembly);
             Assert.Empty(All<DirectShape>(doc));
             Assert.Equal(8, All<FamilyInstance>(doc).Count(f => f.Symbol.FamilyName == "S継手_スプライスPL"));

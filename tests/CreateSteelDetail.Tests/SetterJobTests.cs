@@ -113,18 +113,13 @@ namespace CreateSteelDetail.Tests
             return DialogDriver.Controls(form).OfType<T>().First(c => c.Name == name);
         }
 
-        private Result Run<T>(params Element[] picks) where T : SteelCommandBase, new()
+        private Result Run<T>(params Element[] picks) where T : SteelCommandBase
         {
-            T command = new T();
-            command.DbDoc = m_doc;
-            command.UiDoc = TestHost.Session.UIApplication.ActiveUIDocument;
-            command.AssemblyPath = TestHost.AddInFolder;
             if (picks.Length > 0)
             {
-                command.UiDoc.Selection.QueuePick(picks.Select(e => e.Id).ToArray());
+                TestHost.Session.UIApplication.ActiveUIDocument.Selection.QueuePick(picks.Select(e => e.Id).ToArray());
             }
-            string msg = string.Empty;
-            return command.ExecuteMain(new ExternalCommandData(TestHost.Session.UIApplication), ref msg, new ElementSet());
+            return RunInternal(typeof(T).Name);
         }
 
         private static string Use(FamilyInstance fi)
@@ -153,12 +148,7 @@ namespace CreateSteelDetail.Tests
 
         private Result RunInternal(string className)
         {
-            SteelCommandBase command = (SteelCommandBase)Activator.CreateInstance(typeof(App).Assembly.GetType("CreateSteelDetail." + className), true);
-            command.DbDoc = m_doc;
-            command.UiDoc = TestHost.Session.UIApplication.ActiveUIDocument;
-            command.AssemblyPath = TestHost.AddInFolder;
-            string msg = string.Empty;
-            return command.ExecuteMain(new ExternalCommandData(TestHost.Session.UIApplication), ref msg, new ElementSet());
+            return TestHost.Run(TestHost.Behind(className, m_doc));
         }
 
         private Color Shown(Element elem)

@@ -7,6 +7,7 @@ using Autodesk.Revit.DB;
 using Autodesk.Revit.UI;
 using RevitHost;
 using Xunit;
+using static CreateSteelDetail.Tests.TestHost;
 
 namespace CreateSteelDetail.Tests
 {
@@ -85,23 +86,6 @@ namespace CreateSteelDetail.Tests
             return string.Concat(new[] { "X", "Y", "Z" }.Zip(new[] { x, 0, z }, (axis, value) => string.Format(
                 "<CCalStbExtPropertyCLI identifier=\"{0}\" object_name=\"StbColumn\" id_object=\"{1}\" key=\"{2}{3}\" value=\"{4}\"/>",
                 RvSteel.RvSTBridge.ExtIdentifier, column, key, axis, value)));
-        }
-
-        /// <summary>The command of that class behind the gate: document and paths set.</summary>
-        private static SteelCommandBase Behind(string className, Document doc)
-        {
-            SteelCommandBase command = (SteelCommandBase)Activator.CreateInstance(typeof(App).Assembly.GetType("CreateSteelDetail." + className), true);
-            command.DbDoc = doc;
-            command.DbApp = TestHost.Session.Application;
-            command.UiDoc = TestHost.Session.UIApplication.ActiveUIDocument;
-            command.AssemblyPath = TestHost.AddInFolder;
-            return command;
-        }
-
-        private static Result Run(SteelCommandBase command)
-        {
-            string msg = string.Empty;
-            return command.ExecuteMain(new ExternalCommandData(TestHost.Session.UIApplication), ref msg, new ElementSet());
         }
 
         private static FamilyInstance[] Columns(Document doc)

@@ -1,6 +1,8 @@
 using System;
 using System.IO;
 using System.Runtime.CompilerServices;
+using Autodesk.Revit.DB;
+using Autodesk.Revit.UI;
 using RevitHost;
 
 namespace CreateSteelDetail.Tests
@@ -22,6 +24,29 @@ namespace CreateSteelDetail.Tests
         /// this file's own path, so that it holds wherever the build puts its output).
         /// </summary>
         public static string SfxHome { get { return Path.GetFullPath(Path.Combine(SourceFolder(), "..", "..", "stubs", "Sfx")); } }
+
+        /// <summary>
+        /// The add-in's command of that class (most are internal: made by name, as RevitHost makes them)
+        /// behind the licence gate: its document and paths set as Revit's start sets them.
+        /// </summary>
+        public static SteelCommandBase Behind(string className, Document doc)
+        {
+            DialogDriver.Start();
+            SteelCommandBase command = (SteelCommandBase)Activator.CreateInstance(typeof(App).Assembly.GetType("CreateSteelDetail." + className), true);
+            command.DbDoc = doc;
+            command.DbApp = Session.Application;
+            command.UiApp = Session.UIApplication;
+            command.UiDoc = Session.UIApplication.ActiveUIDocument;
+            command.AssemblyPath = AddInFolder;
+            return command;
+        }
+
+        /// <summary>The command's own part, as its Execute calls it once the licence is checked.</summary>
+        public static Result Run(SteelCommandBase command)
+        {
+            string msg = string.Empty;
+            return command.ExecuteMain(new ExternalCommandData(Session.UIApplication), ref msg, new ElementSet());
+        }
 
         private static RevitSession Start()
         {

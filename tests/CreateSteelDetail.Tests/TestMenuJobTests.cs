@@ -49,12 +49,7 @@ namespace CreateSteelDetail.Tests
 
         private static Result Run(string className, Document doc)
         {
-            SteelCommandBase command = Command<SteelCommandBase>(className);
-            command.DbDoc = doc;
-            command.UiDoc = TestHost.Session.UIApplication.ActiveUIDocument;
-            command.AssemblyPath = TestHost.AddInFolder;
-            string msg = string.Empty;
-            return command.ExecuteMain(new ExternalCommandData(TestHost.Session.UIApplication), ref msg, new ElementSet());
+            return TestHost.Run(TestHost.Behind(className, doc));
         }
 
         private static Result Run(string className)
