@@ -234,17 +234,7 @@ namespace CreateSteelDetail
         /// <returns>ホストフレームのId(設定がない場合null)</returns>
         public static ElementId GetDetailStorageHostId(Document doc, ElementId elemId)
         {
-            Element elem = doc.GetElement(elemId);
-            if (elem == null)
-            {
-                return null;
-            }
-            Entity entity = elem.GetEntity(SteelExtensionStorage.GetExt01Schema());
-            if (!entity.IsValid())
-            {
-                return null;
-            }
-            ElementId hostId = entity.Get<ElementId>("HostElementId");
+            ElementId hostId = SteelExtensionStorage.Instance.GetElementExtStorageHostId(doc, elemId);
             return (hostId == ElementId.InvalidElementId) ? null : hostId;
         }
 

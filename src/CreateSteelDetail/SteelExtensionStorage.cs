@@ -34,7 +34,7 @@ namespace CreateSteelDetail
         /// <summary>
         /// ホストフレームの情報のスキーマを取得する(未登録の場合は登録する)
         /// </summary>
-        internal static Schema GetExt01Schema()
+        private static Schema GetExt01Schema()
         {
             Schema schema = Schema.Lookup(m_guidExt01);
             if (schema != null)
