@@ -56,7 +56,7 @@ namespace CreateSteelDetail
             }
 
             FamilyInstance fi = elem as FamilyInstance;
-            bool bTarget = fi != null && IsSelectTarget(fi, pSelectColm, pSelectPost, pSelectBeam, pSelectMiddleBeam, pSelectBrace, pSelectResetColm);
+            bool bTarget = fi != null && IsSelectTarget(fi, pSelectColm, pSelectPost, pSelectBeam, pSelectMiddleBeam, pSelectBrace, pSelectResetColm, false);
             if (!bTarget)
             {
                 return (int)SelectPickBuzaiError.NotBuzai;

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using Autodesk.Revit.DB;
-using RvCommon;
 
 namespace CreateSteelDetail
 {
@@ -23,31 +22,7 @@ namespace CreateSteelDetail
             List<FamilyInstance> famList = new List<FamilyInstance>();
             foreach (FamilyInstance fi in targets)
             {
-                bool bTarget = false;
-                switch (SteelDefine.Instance.GetModelType(fi))
-                {
-                case SteelDefine.ModelType.Column:
-                    bTarget = new SteelColm(fi).IsPost() ? pCheckPost : pCheckColm;
-                    break;
-                case SteelDefine.ModelType.RCColumn:
-                    bTarget = pCheckColm;
-                    break;
-                case SteelDefine.ModelType.Girder:
-                case SteelDefine.ModelType.RCGirder:
-                    bTarget = pCheckGirder;
-                    break;
-                case SteelDefine.ModelType.Beam:
-                    bTarget = pCheckBeam;
-                    break;
-                case SteelDefine.ModelType.Brace:
-                    bTarget = pCheckBrace;
-                    break;
-                }
-                if (bTarget && pCheckExclusion && RvCommonFuncs.IsParamInstanceBuzaiUse(fi, SteelCommonConst.SharedParamValue.BUZAI_USE_EXCLUSION))
-                {
-                    bTarget = false;
-                }
-                if (bTarget && !famList.Contains(fi))
+                if (!famList.Contains(fi) && IsSelectTarget(fi, pCheckColm, pCheckPost, pCheckGirder, pCheckBeam, pCheckBrace, pCheckColm, pCheckExclusion))
                 {
                     famList.Add(fi);
                 }

@@ -615,16 +615,8 @@ namespace CreateSteelDetail
             foreach (Element elem in elems)
             {
                 FamilyInstance fi = elem as FamilyInstance;
-                if (fi == null || selBuzai.Contains(fi))
-                {
-                    continue;
-                }
-                bool bTarget = IsSelectTarget(fi, pSelectColm, pSelectPost, pSelectBeam, pSelectMiddleBeam, pSelectBrace, pSelectResetColm);
-                if (bTarget && pCheckExclusion && RvCommonFuncs.IsParamInstanceBuzaiUse(fi, SteelCommonConst.SharedParamValue.BUZAI_USE_EXCLUSION))
-                {
-                    bTarget = false;
-                }
-                if (bTarget)
+                if (fi != null && !selBuzai.Contains(fi)
+                    && IsSelectTarget(fi, pSelectColm, pSelectPost, pSelectBeam, pSelectMiddleBeam, pSelectBrace, pSelectResetColm, pCheckExclusion))
                 {
                     selBuzai.Add(fi);
                 }
@@ -635,25 +627,32 @@ namespace CreateSteelDetail
         /// <summary>
         /// 部材が選択の対象の種類かどうか
         /// </summary>
+        /// <param name="pCheckExclusion">連携対象外に設定済みの部材を対象外とする場合true</param>
         /// <returns>対象の場合true</returns>
         private static bool IsSelectTarget(FamilyInstance fi,
-            bool pSelectColm, bool pSelectPost, bool pSelectBeam, bool pSelectMiddleBeam, bool pSelectBrace, bool pSelectResetColm)
+            bool pSelectColm, bool pSelectPost, bool pSelectBeam, bool pSelectMiddleBeam, bool pSelectBrace, bool pSelectResetColm, bool pCheckExclusion)
         {
+            bool bTarget = false;
             switch (SteelDefine.Instance.GetModelType(fi))
             {
             case SteelDefine.ModelType.Column:
-                return new SteelColm(fi).IsPost() ? pSelectPost : pSelectColm;
+                bTarget = new SteelColm(fi).IsPost() ? pSelectPost : pSelectColm;
+                break;
             case SteelDefine.ModelType.RCColumn:
-                return pSelectResetColm;
+                bTarget = pSelectResetColm;
+                break;
             case SteelDefine.ModelType.Girder:
             case SteelDefine.ModelType.RCGirder:
-                return pSelectBeam;
+                bTarget = pSelectBeam;
+                break;
             case SteelDefine.ModelType.Beam:
-                return pSelectMiddleBeam;
+                bTarget = pSelectMiddleBeam;
+                break;
             case SteelDefine.ModelType.Brace:
-                return pSelectBrace;
+                bTarget = pSelectBrace;
+                break;
             }
-            return false;
+            return bTarget && !(pCheckExclusion && RvCommonFuncs.IsParamInstanceBuzaiUse(fi, SteelCommonConst.SharedParamValue.BUZAI_USE_EXCLUSION));
         }
 
         /// <summary>
