@@ -136,10 +136,7 @@ namespace CreateSteelDetail
         /// <param name="args">書式の引数</param>
         public static void LogTrace(bool bError, string sHeader, string sFormat, params object[] args)
         {
-            RvLogOut log = SteelLogOut.Instance;
-            string sText = args.Length == 0 ? sFormat : string.Format(sFormat, args);
-            log.Trace(RvLogOut.logOutLevel.Log, LogHeadLevel.Zero,
-                log.GetPreStr(bError ? RvLogOut.logInfoLevel.Error : RvLogOut.logInfoLevel.Info, sHeader) + sText);
+            LogOutput(RvLogOut.logOutLevel.Log, bError, sHeader, sFormat, args);
         }
 
         /// <summary>
@@ -150,9 +147,7 @@ namespace CreateSteelDetail
         /// <param name="args">書式の引数</param>
         public static void LogTraceDebug(string sHeader, string sFormat, params object[] args)
         {
-            RvLogOut log = SteelLogOut.Instance;
-            string sText = args.Length == 0 ? sFormat : string.Format(sFormat, args);
-            log.Trace(RvLogOut.logOutLevel.Debug, LogHeadLevel.Zero, log.GetPreStr(RvLogOut.logInfoLevel.Info, sHeader) + sText);
+            LogOutput(RvLogOut.logOutLevel.Debug, false, sHeader, sFormat, args);
         }
 
         /// <summary>
