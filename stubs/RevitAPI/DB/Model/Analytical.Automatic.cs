@@ -34,7 +34,7 @@ namespace Autodesk.Revit.DB
         }
 
         /// <summary>The member's axis: its location curve, or a column's line from base to top.</summary>
-        private Curve AxisOf(FamilyInstance instance)
+        internal Curve AxisOf(FamilyInstance instance)
         {
             LocationCurve curve = instance.Location as LocationCurve;
             if (curve != null)
@@ -46,21 +46,13 @@ namespace Autodesk.Revit.DB
             {
                 return null;
             }
-            double baseZ = LevelZ(instance, BuiltInParameter.FAMILY_BASE_LEVEL_PARAM, BuiltInParameter.FAMILY_BASE_LEVEL_OFFSET_PARAM);
-            double topZ = LevelZ(instance, BuiltInParameter.FAMILY_TOP_LEVEL_PARAM, BuiltInParameter.FAMILY_TOP_LEVEL_OFFSET_PARAM);
+            double baseZ = instance.LevelHeight(BuiltInParameter.FAMILY_BASE_LEVEL_PARAM, BuiltInParameter.FAMILY_BASE_LEVEL_OFFSET_PARAM);
+            double topZ = instance.LevelHeight(BuiltInParameter.FAMILY_TOP_LEVEL_PARAM, BuiltInParameter.FAMILY_TOP_LEVEL_OFFSET_PARAM);
             if (topZ - baseZ < 1.0e-6)
             {
                 return null;
             }
             return Line.CreateBound(new XYZ(point.Point.X, point.Point.Y, baseZ), new XYZ(point.Point.X, point.Point.Y, topZ));
-        }
-
-        private double LevelZ(FamilyInstance instance, BuiltInParameter levelParam, BuiltInParameter offsetParam)
-        {
-            Parameter level = instance.get_Parameter(levelParam);
-            Parameter offset = instance.get_Parameter(offsetParam);
-            Level lv = level == null ? null : GetElement(level.AsElementId()) as Level;
-            return (lv == null ? 0.0 : lv.Elevation) + (offset == null ? 0.0 : offset.AsDouble());
         }
     }
 }

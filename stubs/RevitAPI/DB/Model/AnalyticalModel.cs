@@ -16,13 +16,10 @@ namespace Autodesk.Revit.DB.Structure
 
         internal FamilyInstance Instance { get; private set; }
 
-        /// <summary>Stand-in: the member's own line, before the offsets.</summary>
-        internal abstract Curve GetMemberCurve();
-
-        /// <summary>The member's line with the offsets of its ends.</summary>
+        /// <summary>The member's line (its axis, as the automatic analytical member's) with the offsets of its ends.</summary>
         public Curve GetCurve()
         {
-            Curve member = GetMemberCurve();
+            Curve member = Instance.Document.AxisOf(Instance);
             return Line.CreateBound(member.GetEndPoint(0) + m_offsets[0], member.GetEndPoint(1) + m_offsets[1]);
         }
 
@@ -57,24 +54,6 @@ namespace Autodesk.Revit.DB.Structure
             AnalyticalAlignmentMethod old = m_methods[end];
             Instance.Document.RecordUndo(() => m_methods[end] = old);
             m_methods[end] = method;
-        }
-
-        internal override Curve GetMemberCurve()
-        {
-            LocationCurve locCurve = Instance.Location as LocationCurve;
-            if (locCurve != null)
-            {
-                return Line.CreateBound(locCurve.Curve.GetEndPoint(0), locCurve.Curve.GetEndPoint(1));
-            }
-            XYZ point = ((LocationPoint)Instance.Location).Point;
-            return Line.CreateBound(new XYZ(point.X, point.Y, Elevation(BuiltInParameter.FAMILY_BASE_LEVEL_PARAM, BuiltInParameter.FAMILY_BASE_LEVEL_OFFSET_PARAM)),
-                                    new XYZ(point.X, point.Y, Elevation(BuiltInParameter.FAMILY_TOP_LEVEL_PARAM, BuiltInParameter.FAMILY_TOP_LEVEL_OFFSET_PARAM)));
-        }
-
-        private double Elevation(BuiltInParameter levelParam, BuiltInParameter offsetParam)
-        {
-            Level level = Instance.Document.GetElement(Instance.get_Parameter(levelParam).AsElementId()) as Level;
-            return (level == null ? 0.0 : level.Elevation) + Instance.get_Parameter(offsetParam).AsDouble();
         }
     }
 }

@@ -85,9 +85,7 @@ namespace Autodesk.Revit.DB
             LocationCurve curve = Location as LocationCurve;
             if (curve == null)
             {
-                Parameter top = get_Parameter(BuiltInParameter.FAMILY_TOP_LEVEL_OFFSET_PARAM);
-                Level topLevel = LevelOf(BuiltInParameter.FAMILY_TOP_LEVEL_PARAM);
-                length = (topLevel == null ? 0.0 : topLevel.Elevation) + (top == null ? 0.0 : top.AsDouble()) - placement.Origin.Z;
+                length = LevelHeight(BuiltInParameter.FAMILY_TOP_LEVEL_PARAM, BuiltInParameter.FAMILY_TOP_LEVEL_OFFSET_PARAM) - placement.Origin.Z;
                 transform = placement;
             }
             else

@@ -20,8 +20,8 @@ namespace Autodesk.Revit.DB
                     Level reference = LevelOf(BuiltInParameter.INSTANCE_REFERENCE_LEVEL_PARAM);
                     if (reference == null) return;
                     LevelId = reference.Id;
-                    MoveEnds(reference.Elevation + get_Parameter(BuiltInParameter.STRUCTURAL_BEAM_END0_ELEVATION).AsDouble(),
-                             reference.Elevation + get_Parameter(BuiltInParameter.STRUCTURAL_BEAM_END1_ELEVATION).AsDouble(), false);
+                    MoveEnds(LevelHeight(BuiltInParameter.INSTANCE_REFERENCE_LEVEL_PARAM, BuiltInParameter.STRUCTURAL_BEAM_END0_ELEVATION),
+                             LevelHeight(BuiltInParameter.INSTANCE_REFERENCE_LEVEL_PARAM, BuiltInParameter.STRUCTURAL_BEAM_END1_ELEVATION), false);
                     break;
                 case BuiltInParameter.SCHEDULE_BASE_LEVEL_OFFSET_PARAM:
                     get_Parameter(BuiltInParameter.FAMILY_BASE_LEVEL_OFFSET_PARAM).Set(parameter.AsDouble());
@@ -41,8 +41,8 @@ namespace Autodesk.Revit.DB
                     Level topLevel = LevelOf(BuiltInParameter.FAMILY_TOP_LEVEL_PARAM);
                     if (baseLevel == null || topLevel == null) return;
                     LevelId = baseLevel.Id;
-                    MoveEnds(baseLevel.Elevation + get_Parameter(BuiltInParameter.FAMILY_BASE_LEVEL_OFFSET_PARAM).AsDouble(),
-                             topLevel.Elevation + get_Parameter(BuiltInParameter.FAMILY_TOP_LEVEL_OFFSET_PARAM).AsDouble(), true);
+                    MoveEnds(LevelHeight(BuiltInParameter.FAMILY_BASE_LEVEL_PARAM, BuiltInParameter.FAMILY_BASE_LEVEL_OFFSET_PARAM),
+                             LevelHeight(BuiltInParameter.FAMILY_TOP_LEVEL_PARAM, BuiltInParameter.FAMILY_TOP_LEVEL_OFFSET_PARAM), true);
                     break;
             }
         }
@@ -51,6 +51,14 @@ namespace Autodesk.Revit.DB
         {
             Parameter level = get_Parameter(levelParameter);
             return level == null ? null : Document.GetElement(level.AsElementId()) as Level;
+        }
+
+        /// <summary>Stand-in: the elevation of the level the parameter names plus the offset parameter (a missing level or offset counts 0).</summary>
+        internal double LevelHeight(BuiltInParameter levelParameter, BuiltInParameter offsetParameter)
+        {
+            Level level = LevelOf(levelParameter);
+            Parameter offset = get_Parameter(offsetParameter);
+            return (level == null ? 0.0 : level.Elevation) + (offset == null ? 0.0 : offset.AsDouble());
         }
 
         private void Mirror(BuiltInParameter from, BuiltInParameter to)
