@@ -471,7 +471,24 @@ public class SteelSystemCommon
     public void SaveParam(string sPath, ParamKey key, string sValue, bool bProject = true, string sSection = null)
     {
         string sec = string.IsNullOrEmpty(sSection) ? key.Section.ToString() : sSection;
-        SetValue(m_xml, sec, key.Name, sValue);
+        SaveValues(sPath, sec, new[] { key.Name }, new[] { sValue }, bProject);
+    }
+
+    /// <summary>
+    /// セクションの設定値を変更し、フォルダの設定XMLに保存する。
+    /// bProjectがtrueで読み込み済みのプロジェクトがある場合はプロジェクトの設定XMLにも保存する
+    /// </summary>
+    /// <param name="sPath">設定XMLのあるフォルダ</param>
+    /// <param name="sSection">セクション名</param>
+    /// <param name="names">キーの名前</param>
+    /// <param name="values">値</param>
+    /// <param name="bProject">プロジェクトの設定XMLにも保存する場合true</param>
+    private void SaveValues(string sPath, string sSection, string[] names, string[] values, bool bProject)
+    {
+        for (int i = 0; i < names.Length; i++)
+        {
+            SetValue(m_xml, sSection, names[i], values[i]);
+        }
         m_xml.Save(Path.Combine(sPath, XmlFileName));
         if (bProject && !string.IsNullOrEmpty(m_sProjectFile))
         {
@@ -479,7 +496,10 @@ public class SteelSystemCommon
             {
                 m_xmlProject = new XDocument(new XElement("SteelSystemCommon"));
             }
-            SetValue(m_xmlProject, sec, key.Name, sValue);
+            for (int i = 0; i < names.Length; i++)
+            {
+                SetValue(m_xmlProject, sSection, names[i], values[i]);
+            }
             m_xmlProject.Save(m_sProjectFile);
         }
     }
@@ -511,11 +531,7 @@ public class SteelSystemCommon
         if (nIO == 1)
         {
             // 書き込み("1"/"0")
-            for (int i = 0; i < flags.Length; i++)
-            {
-                SetValue(m_xml, sSection, m_detailViewKeys[i], flags[i] ? "1" : "0");
-            }
-            m_xml.Save(Path.Combine(sPath, XmlFileName));
+            SaveValues(sPath, sSection, m_detailViewKeys, Array.ConvertAll(flags, b => b ? "1" : "0"), false);
             return;
         }
 
@@ -554,11 +570,7 @@ public class SteelSystemCommon
         string sSection = section.ToString();
         if (nIO == 1)
         {
-            for (int i = 0; i < keys.Length; i++)
-            {
-                SetValue(m_xml, sSection, keys[i], values[i]);
-            }
-            m_xml.Save(Path.Combine(sPath, XmlFileName));
+            SaveValues(sPath, sSection, keys, values, false);
             return;
         }
         for (int i = 0; i < keys.Length; i++)
@@ -650,24 +662,8 @@ public class SteelSystemCommon
                 info.nLeaderElbowType.ToString(), info.dLeaderElbowOfsX.ToString(inv), info.dLeaderElbowOfsY.ToString(inv),
                 info.dLeaderLavelOfsX.ToString(inv), info.dLeaderLavelOfsY.ToString(inv), info.nLeaderTextDir.ToString(),
             };
-            bool bSaveProject = bProject && doc != null && !string.IsNullOrEmpty(doc.PathName) && !string.IsNullOrEmpty(m_sProjectFile);
-            if (bSaveProject && m_xmlProject == null)
-            {
-                m_xmlProject = new XDocument(new XElement("SteelSystemCommon"));
-            }
-            for (int i = 0; i < values.Length; i++)
-            {
-                SetValue(m_xml, sSection, sKey + m_detailTagKeys[i], values[i]);
-                if (bSaveProject)
-                {
-                    SetValue(m_xmlProject, sSection, sKey + m_detailTagKeys[i], values[i]);
-                }
-            }
-            m_xml.Save(Path.Combine(sPath, XmlFileName));
-            if (bSaveProject)
-            {
-                m_xmlProject.Save(m_sProjectFile);
-            }
+            SaveValues(sPath, sSection, Array.ConvertAll(m_detailTagKeys, k => sKey + k), values,
+                bProject && doc != null && !string.IsNullOrEmpty(doc.PathName));
             return;
         }
 
