@@ -34,48 +34,16 @@ namespace CreateSteelDetail.Tests
             Directory.Delete(m_dir, true);
         }
 
-        private static T Control<T>(Form form, string name) where T : System.Windows.Forms.Control
-        {
-            return DialogDriver.Controls(form).OfType<T>().First(c => c.Name == name);
-        }
-
         /// <summary>Message boxes are noted and answered Yes/OK; the dialog of type TForm is filled and its button pressed.</summary>
         private void Answer<TForm>(Action<TForm> fill, string button) where TForm : Form
         {
-            DialogDriver.Handler = form =>
-            {
-                if (DialogDriver.IsMessageBox(form))
-                {
-                    m_messages.Add(DialogDriver.MessageBoxText(form));
-                    DialogDriver.Press(form, DialogResult.Yes, DialogResult.OK);
-                    return;
-                }
-                fill((TForm)form);
-                Control<Button>(form, button).PerformClick();
-            };
-        }
-
-        private static Result Run(IExternalCommand command)
-        {
-            string msg = string.Empty;
-            ExternalCommandData data = new ExternalCommandData(TestHost.Session.UIApplication);
-            SteelCommandBase steel = command as SteelCommandBase;
-            return steel != null ? steel.ExecuteMain(data, ref msg, new ElementSet()) : command.Execute(data, ref msg, new ElementSet());
+            DialogDriver.Handler = TestHost.Answer(m_messages, fill, button, DialogResult.Yes, DialogResult.OK);
         }
 
         private FamilySymbol Symbol(Document doc, string family, BuiltInCategory category)
         {
             FamilySymbol symbol = new FilteredElementCollector(doc).OfClass(typeof(FamilySymbol)).Cast<FamilySymbol>().FirstOrDefault(s => s.FamilyName == family);
-            if (symbol != null)
-            {
-                return symbol;
-            }
-            string file = Path.Combine(m_dir, family + ".rfa");
-            File.WriteAllBytes(file, new byte[0]);
-            Assert.True(doc.LoadFamilySymbol(file, "H-200", out symbol));
-            symbol.Family.FamilyCategory = Category.GetCategory(doc, category);
-            symbol.Activate();
-            return symbol;
+            return symbol ?? TestHost.Symbol(doc, m_dir, family, "H-200", category);
         }
 
         private static Level Level(Document doc, int n)
@@ -335,7 +303,7 @@ namespace CreateSteelDetail.Tests
                 form.DialogResult = DialogResult.OK;
             };
 
-            Assert.Equal(Result.Succeeded, Run(new FamilyUpgrade()));
+            Assert.Equal(Result.Succeeded, Start("FamilyUpgrade"));
             Assert.All(families, f => Assert.True(File.GetLastWriteTime(f).Year > 2020));
             Assert.Equal(2, Directory.GetFiles(m_dir, "*", SearchOption.AllDirectories).Length);
             Assert.Equal("【ファミリ アップグレート】処理が完了しました。", m_messages.Last());

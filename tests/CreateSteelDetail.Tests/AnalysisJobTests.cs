@@ -9,6 +9,7 @@ using Autodesk.Revit.UI;
 using RevitHost;
 using RvGeom;
 using Xunit;
+using static CreateSteelDetail.Tests.TestHost;
 
 namespace CreateSteelDetail.Tests
 {
@@ -69,60 +70,28 @@ namespace CreateSteelDetail.Tests
         private static Solid Box(XYZ min, XYZ max)
         {
             XYZ a = RvGeomFuncs.MmToFeet(min), b = RvGeomFuncs.MmToFeet(max);
-            XYZ[] p = { a, new XYZ(b.X, a.Y, a.Z), new XYZ(b.X, b.Y, a.Z), new XYZ(a.X, b.Y, a.Z) };
-            CurveLoop loop = CurveLoop.Create(Enumerable.Range(0, 4).Select(i => (Curve)Line.CreateBound(p[i], p[(i + 1) % 4])).ToList());
-            return GeometryCreationUtilities.CreateExtrusionGeometry(new List<CurveLoop> { loop }, XYZ.BasisZ, b.Z - a.Z, new SolidOptions(ElementId.InvalidElementId, ElementId.InvalidElementId));
+            return Prism(new[] { a, new XYZ(b.X, a.Y, a.Z), new XYZ(b.X, b.Y, a.Z), new XYZ(a.X, b.Y, a.Z) }, XYZ.BasisZ, b.Z - a.Z);
         }
 
         private FamilySymbol Symbol(string family, BuiltInCategory category, Solid solid)
         {
-            string file = Path.Combine(m_dir, family + ".rfa");
-            File.WriteAllBytes(file, new byte[0]);
-            FamilySymbol symbol;
-            Assert.True(m_doc.LoadFamilySymbol(file, "S", out symbol));
-            symbol.Family.FamilyCategory = Category.GetCategory(m_doc, category);
-            symbol.Activate();
+            FamilySymbol symbol = TestHost.Symbol(m_doc, m_dir, family, "S", category);
             symbol.SetGeometry(new List<GeometryObject> { solid });
             return symbol;
         }
 
-        /// <summary>The command of the class named, its document and paths set as Revit's start sets them.</summary>
+        /// <summary>The command of the class named behind the gate, its settings folder this test's.</summary>
         private SteelCommandBase Behind(string className)
         {
-            DialogDriver.Start();
-            SteelCommandBase command = (SteelCommandBase)Activator.CreateInstance(typeof(App).Assembly.GetType("CreateSteelDetail." + className));
-            command.DbDoc = m_doc;
-            command.DbApp = TestHost.Session.Application;
-            command.UiApp = TestHost.Session.UIApplication;
-            command.UiDoc = TestHost.Session.UIApplication.ActiveUIDocument;
+            SteelCommandBase command = TestHost.Behind(className, m_doc);
             command.AssemblyPath = m_dir;
             return command;
         }
 
-        private static Result Run(SteelCommandBase command)
-        {
-            string msg = string.Empty;
-            return command.ExecuteMain(new ExternalCommandData(TestHost.Session.UIApplication), ref msg, new ElementSet());
-        }
-
-        /// <summary>Message boxes are noted and answered OK; a dialog is filled and its button pressed.</summary>
+        /// <summary>Message boxes are noted and answered OK; a dialog is filled (the filling presses its button).</summary>
         private void Answer(Action<Form> fill)
         {
-            DialogDriver.Handler = form =>
-            {
-                if (DialogDriver.IsMessageBox(form))
-                {
-                    m_messages.Add(DialogDriver.MessageBoxText(form));
-                    DialogDriver.Press(form, DialogResult.OK, DialogResult.Yes);
-                    return;
-                }
-                fill(form);
-            };
-        }
-
-        private static T Control<T>(Form form, string name) where T : System.Windows.Forms.Control
-        {
-            return DialogDriver.Controls(form).OfType<T>().First(c => c.Name == name);
+            DialogDriver.Handler = TestHost.Answer(m_messages, fill, null, DialogResult.OK, DialogResult.Yes);
         }
 
         private Curve AnalyticalCurve(FamilyInstance member)
@@ -409,13 +378,11 @@ namespace CreateSteelDetail.Tests
         /// <summary>A plain (ungated) command of the class named, run as Revit runs it.</summary>
         private static Result RunPlain(string className, params ElementId[] picks)
         {
-            IExternalCommand command = (IExternalCommand)Activator.CreateInstance(typeof(App).Assembly.GetType("CreateSteelDetail." + className));
             foreach (ElementId pick in picks)
             {
                 TestHost.Session.UIApplication.ActiveUIDocument.Selection.QueuePick(pick);
             }
-            string msg = string.Empty;
-            return command.Execute(new ExternalCommandData(TestHost.Session.UIApplication), ref msg, new ElementSet());
+            return Start(className);
         }
 
         [Fact]

@@ -28,13 +28,12 @@ namespace CreateSteelDetail.Tests
                 Level level = Level.Create(doc, 0.0);
                 ViewFamilyType planType = new FilteredElementCollector(doc).OfClass(typeof(ViewFamilyType)).Cast<ViewFamilyType>().First(t => t.ViewFamily == ViewFamily.StructuralPlan);
                 doc.ActiveView = ViewPlan.Create(doc, planType.Id, level.Id);
-                FamilyInstance girder = doc.Create.NewFamilyInstance(Line.CreateBound(XYZ.Zero, new XYZ(20, 0, 0)), Symbol(doc, dir, "S梁_H形鋼", BuiltInCategory.OST_StructuralFraming), level, Autodesk.Revit.DB.Structure.StructuralType.Beam);
+                FamilyInstance girder = doc.Create.NewFamilyInstance(Line.CreateBound(XYZ.Zero, new XYZ(20, 0, 0)), Symbol(doc, dir, "S梁_H形鋼", "H-400x200", BuiltInCategory.OST_StructuralFraming), level, Autodesk.Revit.DB.Structure.StructuralType.Beam);
                 // a plate type 1 ft by 0.5 ft, placed by its centre
                 ElementId category = new ElementId(BuiltInCategory.OST_StructConnectionPlates);
                 DirectShapeType plateType = DirectShapeType.Create(doc, "PL", category);
                 XYZ[] corners = { new XYZ(-0.5, -0.25, 0), new XYZ(0.5, -0.25, 0), new XYZ(0.5, 0.25, 0), new XYZ(-0.5, 0.25, 0) };
-                CurveLoop loop = CurveLoop.Create(Enumerable.Range(0, 4).Select(i => (Curve)Line.CreateBound(corners[i], corners[(i + 1) % 4])).ToList());
-                plateType.SetShape(new List<GeometryObject> { GeometryCreationUtilities.CreateExtrusionGeometry(new List<CurveLoop> { loop }, XYZ.BasisZ, 0.05, new SolidOptions(ElementId.InvalidElementId, ElementId.InvalidElementId)) });
+                plateType.SetShape(new List<GeometryObject> { Prism(corners, XYZ.BasisZ, 0.05) });
                 Func<string, string, XYZ, DirectShape> plate = (group, kind, at) =>
                 {
                     DirectShape shape = DirectShape.CreateElementInstance(doc, plateType.Id, category, "PL", Transform.CreateTranslation(at));
@@ -146,7 +145,7 @@ namespace CreateSteelDetail.Tests
         {
             Document doc = TestHost.Session.OpenDocument("DetailTag3D");
             var messages = new List<string>();
-            DialogDriver.Handler = Answer<Form>(f => { }, "btnCancel", messages);
+            DialogDriver.Handler = Answer<Form>(messages, f => { }, "btnCancel");
             Assert.Equal(Result.Failed, Run(Behind<AutoDetailTag>(doc)));
             Assert.Equal("３Ｄビューには対応していません。", Assert.Single(messages));
         }

@@ -17,27 +17,6 @@ namespace CreateSteelDetail.Tests
     /// </summary>
     public partial class CommandsJobTests
     {
-        private static T Control<T>(Form form, string name) where T : System.Windows.Forms.Control
-        {
-            return DialogDriver.Controls(form).OfType<T>().First(c => c.Name == name);
-        }
-
-        /// <summary>Presses the named button of the dialog of type TForm; message boxes are noted and answered OK.</summary>
-        private static Action<Form> Answer<TForm>(Action<TForm> fill, string button, System.Collections.Generic.List<string> messages) where TForm : Form
-        {
-            return form =>
-            {
-                if (DialogDriver.IsMessageBox(form))
-                {
-                    messages.Add(DialogDriver.MessageBoxText(form));
-                    DialogDriver.Press(form, DialogResult.OK);
-                    return;
-                }
-                fill((TForm)form);
-                Control<Button>(form, button).PerformClick();
-            };
-        }
-
         private static T Behind<T>(Document doc) where T : SteelCommandBase
         {
             return (T)TestHost.Behind(typeof(T).Name, doc);
@@ -48,7 +27,7 @@ namespace CreateSteelDetail.Tests
         {
             Document doc = TestHost.Session.OpenDocument("EditMapping");
             var messages = new System.Collections.Generic.List<string>();
-            DialogDriver.Handler = Answer<EditMappingFileDlg>(f => Control<RadioButton>(f, "rdoRug2022").Checked = true, "btnOK", messages);
+            DialogDriver.Handler = Answer<EditMappingFileDlg>(messages, f => Control<RadioButton>(f, "rdoRug2022").Checked = true, "btnOK");
             string rug2022 = Path.Combine(TestHost.AddInFolder, "SteelDefine_RUG2022.xml");
             try
             {
@@ -80,29 +59,19 @@ namespace CreateSteelDetail.Tests
             Document doc = TestHost.Session.OpenDocument("MappingCheck");
             string dir = Path.Combine(Path.GetTempPath(), "fmc-" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(dir);
-            string sharedFile = Path.Combine(dir, "shared.txt");
-            File.WriteAllText(sharedFile, string.Empty);
-            TestHost.Session.Application.SharedParametersFilename = sharedFile;
-            DefinitionGroup group = TestHost.Session.Application.OpenSharedParameterFile().Groups.Create("S");
-            CategorySet cats = new CategorySet();
-            cats.Insert(Category.GetCategory(doc, BuiltInCategory.OST_StructuralColumns));
-            cats.Insert(Category.GetCategory(doc, BuiltInCategory.OST_StructuralFraming));
             FamilyInstance column;
             FamilyInstance beam;
             using (Transaction tr = new Transaction(doc, "members"))
             {
                 tr.Start();
-                foreach (string name in new[] { "H", "B", "t1", "t2" })
-                {
-                    doc.ParameterBindings.Insert(group.Definitions.Create(new ExternalDefinitionCreationOptions(name, SpecTypeId.Length)), new TypeBinding(cats));
-                }
+                BindShared(doc, dir, ("H", SpecTypeId.Length, false), ("B", SpecTypeId.Length, false), ("t1", SpecTypeId.Length, false), ("t2", SpecTypeId.Length, false));
                 Level level = Level.Create(doc, 0.0);
-                column = doc.Create.NewFamilyInstance(XYZ.Zero, Symbol(doc, dir, "RUG2022_S柱_H形鋼", BuiltInCategory.OST_StructuralColumns), level, Autodesk.Revit.DB.Structure.StructuralType.Column);
-                beam = doc.Create.NewFamilyInstance(Line.CreateBound(XYZ.Zero, new XYZ(20, 0, 0)), Symbol(doc, dir, "RUG2022_S梁_H形鋼", BuiltInCategory.OST_StructuralFraming), level, Autodesk.Revit.DB.Structure.StructuralType.Beam);
+                column = doc.Create.NewFamilyInstance(XYZ.Zero, Symbol(doc, dir, "RUG2022_S柱_H形鋼", "H-400x200", BuiltInCategory.OST_StructuralColumns), level, Autodesk.Revit.DB.Structure.StructuralType.Column);
+                beam = doc.Create.NewFamilyInstance(Line.CreateBound(XYZ.Zero, new XYZ(20, 0, 0)), Symbol(doc, dir, "RUG2022_S梁_H形鋼", "H-400x200", BuiltInCategory.OST_StructuralFraming), level, Autodesk.Revit.DB.Structure.StructuralType.Beam);
                 tr.Commit();
             }
             var messages = new System.Collections.Generic.List<string>();
-            DialogDriver.Handler = Answer<Form>(f => { }, "btnOK", messages);
+            DialogDriver.Handler = Answer<Form>(messages, f => { }, "btnOK");
             FamilyMappingCheck command = Behind<FamilyMappingCheck>(doc);
             // the beam picked where a column is asked for is refused, and the column asked again
             command.UiDoc.Selection.QueuePick(beam.Id);
@@ -124,23 +93,12 @@ namespace CreateSteelDetail.Tests
             Assert.Equal(SteelSystemCommon.UseFamilyTypeMode.RUG2018, SteelSystemCommon.Instance.UseFamilyType);
         }
 
-        private static FamilySymbol Symbol(Document doc, string dir, string family, BuiltInCategory category)
-        {
-            string file = Path.Combine(dir, family + ".rfa");
-            File.WriteAllBytes(file, new byte[0]);
-            FamilySymbol symbol;
-            Assert.True(doc.LoadFamilySymbol(file, "H-400x200", out symbol));
-            symbol.Family.FamilyCategory = Category.GetCategory(doc, category);
-            symbol.Activate();
-            return symbol;
-        }
-
         [Fact]
         public void SelectSkeletonMaster_NeedsASavedProject_ThenLabelsTheChosenMaster()
         {
             Document doc = TestHost.Session.OpenDocument("Master");
             var messages = new System.Collections.Generic.List<string>();
-            DialogDriver.Handler = Answer<Form>(f => { }, "btnOK", messages);
+            DialogDriver.Handler = Answer<Form>(messages, f => { }, "btnOK");
             Assert.Equal(Result.Failed, Run(Behind<SelectSkeletonMaster>(doc)));
             Assert.Contains("保存", Assert.Single(messages));
 
@@ -170,7 +128,7 @@ namespace CreateSteelDetail.Tests
         {
             Document doc = TestHost.Session.OpenDocument("Rcs");
             var messages = new System.Collections.Generic.List<string>();
-            DialogDriver.Handler = Answer<SteelColumnRCDlg>(f => Control<CheckBox>(f, "chkRcs").Checked = true, "btnOK", messages);
+            DialogDriver.Handler = Answer<SteelColumnRCDlg>(messages, f => Control<CheckBox>(f, "chkRcs").Checked = true, "btnOK");
             Assert.Equal(Result.Succeeded, Run(Behind<SetRCSJointStructure>(doc)));
             var data = new SteelCreateDataStorage.CommonData01();
             Assert.True(SteelCreateDataStorage.Instance.GetCommonData01(ref data, doc));
@@ -206,19 +164,8 @@ namespace CreateSteelDetail.Tests
             string settings = Path.Combine(TestHost.AddInFolder, SteelSystemCommon.XmlFileName);
             string saved = File.ReadAllText(settings);
             var messages = new System.Collections.Generic.List<string>();
-            string button = "btnHide";
-            DialogDriver.Handler = form =>
+            Action<HideDetailShapeDlg> fill = form =>
             {
-                if (DialogDriver.IsMessageBox(form))
-                {
-                    messages.Add(DialogDriver.MessageBoxText(form));
-                    DialogDriver.Press(form, DialogResult.OK);
-                    return;
-                }
-                if (!(form is HideDetailShapeDlg))
-                {
-                    return;
-                }
                 // only the splice plates of column splices; the bolts and every other group stay shown
                 foreach (CheckBox check in DialogDriver.Controls(form).OfType<CheckBox>())
                 {
@@ -226,8 +173,8 @@ namespace CreateSteelDetail.Tests
                 }
                 Control<CheckBox>(form, "chkColmSplJnt").Checked = true;
                 Control<CheckBox>(form, "chkColmSPL").Checked = true;
-                Control<Button>(form, button).PerformClick();
             };
+            DialogDriver.Handler = Answer(messages, fill, "btnHide");
             try
             {
                 Assert.Equal(Result.Succeeded, Run(Behind<HideDetailShape>(doc)));
@@ -236,7 +183,7 @@ namespace CreateSteelDetail.Tests
                 Assert.False(bolt.IsHidden(view));
                 Assert.False(anchor.IsHidden(view));
 
-                button = "btnHideReset";
+                DialogDriver.Handler = Answer(messages, fill, "btnHideReset");
                 Assert.Equal(Result.Succeeded, Run(Behind<HideDetailShape>(doc)));
                 Assert.False(assembly.IsHidden(view));
                 Assert.False(plate.IsHidden(view));
@@ -257,11 +204,11 @@ namespace CreateSteelDetail.Tests
             DialogDriver.Start();
             string shown = null;
             var messages = new System.Collections.Generic.List<string>();
-            DialogDriver.Handler = Answer<SteelDetailVerInfo>(f =>
+            DialogDriver.Handler = Answer<SteelDetailVerInfo>(messages, f =>
             {
                 shown = Control<TextBox>(f, "txtVerInfo").Text;
                 Control<CheckBox>(f, "chkPopup").Checked = false;
-            }, "btnClose", messages);
+            }, "btnClose");
             string msg;
             try
             {
@@ -281,7 +228,7 @@ namespace CreateSteelDetail.Tests
         {
             DialogDriver.Start();
             var messages = new System.Collections.Generic.List<string>();
-            DialogDriver.Handler = Answer<LicenseManagerDlg>(f => { }, "btnACode", messages);
+            DialogDriver.Handler = Answer<LicenseManagerDlg>(messages, f => { }, "btnACode");
             string msg;
             Assert.Equal(Result.Failed, TestHost.Session.Press("LicenseManager", out msg));
             Assert.Contains("許可コード(Aコード)が正しくありません", Assert.Single(messages));
@@ -293,7 +240,7 @@ namespace CreateSteelDetail.Tests
             DialogDriver.Start();
             string shown = null;
             var messages = new System.Collections.Generic.List<string>();
-            DialogDriver.Handler = Answer<SteelDetailPathInfo>(f => shown = Control<TextBox>(f, "txtPathInfo").Text, "btnClose", messages);
+            DialogDriver.Handler = Answer<SteelDetailPathInfo>(messages, f => shown = Control<TextBox>(f, "txtPathInfo").Text, "btnClose");
             string msg;
             Assert.Equal(Result.Succeeded, TestHost.Session.Press("PathInfo", out msg));
             Assert.Contains("CreateSteelDetail.dll", shown);

@@ -36,23 +36,13 @@ namespace CreateSteelDetail.Tests
             SteelDefine.Instance.LoadXml(TestHost.AddInFolder, "SteelDefine_RUG.xml");
             m_doc = TestHost.Session.OpenDocument("Frame");
             m_doc.PathName = Path.Combine(m_dir, "Frame.rvt");
-            string sharedFile = Path.Combine(m_dir, "shared.txt");
-            File.WriteAllText(sharedFile, string.Empty);
-            TestHost.Session.Application.SharedParametersFilename = sharedFile;
-            CategorySet cats = new CategorySet();
-            cats.Insert(Category.GetCategory(m_doc, BuiltInCategory.OST_StructuralColumns));
-            cats.Insert(Category.GetCategory(m_doc, BuiltInCategory.OST_StructuralFraming));
             m_levels = new FilteredElementCollector(m_doc).OfClass(typeof(Level)).Cast<Level>().OrderBy(l => l.Elevation).ToArray();
             Assert.Equal(4000, m_levels[1].Elevation / Mm, 6);
             using (Transaction tr = new Transaction(m_doc, "frame"))
             {
                 tr.Start();
-                DefinitionGroup group = TestHost.Session.Application.OpenSharedParameterFile().Groups.Create("S");
-                foreach (string name in new[] { "H", "B", "tw", "tf", "t", "A" })
-                {
-                    m_doc.ParameterBindings.Insert(group.Definitions.Create(new ExternalDefinitionCreationOptions(name, SpecTypeId.Length)), new TypeBinding(cats));
-                }
-                m_doc.ParameterBindings.Insert(group.Definitions.Create(new ExternalDefinitionCreationOptions("部材用途", SpecTypeId.String.Text)), new InstanceBinding(cats));
+                BindShared(m_doc, m_dir, ("H", SpecTypeId.Length, false), ("B", SpecTypeId.Length, false), ("tw", SpecTypeId.Length, false),
+                    ("tf", SpecTypeId.Length, false), ("t", SpecTypeId.Length, false), ("A", SpecTypeId.Length, false), ("部材用途", SpecTypeId.String.Text, true));
                 foreach (var g in new[] { ("X1", 0.0, -1000.0, 0.0, 6000.0), ("X2", 6000.0, -1000.0, 6000.0, 6000.0),
                                           ("Y1", -1000.0, 0.0, 7000.0, 0.0), ("Y2", -1000.0, 5000.0, 7000.0, 5000.0) })
                 {
@@ -74,19 +64,8 @@ namespace CreateSteelDetail.Tests
                 tr.Commit();
             }
             DialogDriver.Start();
-            DialogDriver.Handler = form =>
-            {
-                if (DialogDriver.IsMessageBox(form))
-                {
-                    m_messages.Add(DialogDriver.MessageBoxText(form));
-                    DialogDriver.Press(form, DialogResult.OK);
-                }
-                else
-                {
-                    // the save dialog: its file name as proposed (the progress bar is left alone)
-                    DialogDriver.Controls(form).OfType<Button>().FirstOrDefault(b => b.Text == "Save")?.PerformClick();
-                }
-            };
+            // the save dialog: its file name as proposed (the progress bar is left alone)
+            DialogDriver.Handler = Answer<Form>(m_messages, f => DialogDriver.Controls(f).OfType<Button>().FirstOrDefault(b => b.Text == "Save")?.PerformClick(), null);
         }
 
         public void Dispose()
@@ -101,13 +80,8 @@ namespace CreateSteelDetail.Tests
         private FamilyInstance Member(string family, string type, XYZ start, XYZ end, StructuralType kind, Level level, double h, double b, double t1, double t2,
                                       XYZ analyticalEnd = null)
         {
-            string file = Path.Combine(m_dir, family + ".rfa");
-            File.WriteAllBytes(file, new byte[0]);
-            string typeName = type + "-" + Guid.NewGuid().ToString("N").Substring(0, 4);
-            FamilySymbol symbol;
-            Assert.True(m_doc.LoadFamilySymbol(file, typeName, out symbol));
-            symbol.Family.FamilyCategory = Category.GetCategory(m_doc, kind == StructuralType.Column ? BuiltInCategory.OST_StructuralColumns : BuiltInCategory.OST_StructuralFraming);
-            symbol.Activate();
+            FamilySymbol symbol = Symbol(m_doc, m_dir, family, type + "-" + Guid.NewGuid().ToString("N").Substring(0, 4),
+                kind == StructuralType.Column ? BuiltInCategory.OST_StructuralColumns : BuiltInCategory.OST_StructuralFraming);
             foreach (var p in new[] { ("H", h), ("A", h), ("B", b), ("tw", t1), ("t", t1), ("tf", t2) })
             {
                 symbol.LookupParameter(p.Item1).Set(p.Item2 * Mm);
@@ -119,9 +93,7 @@ namespace CreateSteelDetail.Tests
             XYZ[] corners = kind == StructuralType.Column
                 ? new[] { new XYZ(-b / 2, -h / 2, 0), new XYZ(b / 2, -h / 2, 0), new XYZ(b / 2, h / 2, 0), new XYZ(-b / 2, h / 2, 0) }
                 : new[] { new XYZ(0, -b / 2, top - h), new XYZ(0, b / 2, top - h), new XYZ(0, b / 2, top), new XYZ(0, -b / 2, top) };
-            CurveLoop loop = CurveLoop.Create(Enumerable.Range(0, 4).Select(i => (Curve)Line.CreateBound(corners[i] * Mm, corners[(i + 1) % 4] * Mm)).ToList());
-            symbol.SetGeometry(new List<GeometryObject> { GeometryCreationUtilities.CreateExtrusionGeometry(new List<CurveLoop> { loop }, axis, length,
-                new SolidOptions(ElementId.InvalidElementId, ElementId.InvalidElementId)) });
+            symbol.SetGeometry(new List<GeometryObject> { Prism(corners.Select(c => c * Mm).ToArray(), axis, length) });
             Line line = Line.CreateBound(start * Mm, end * Mm);
             FamilyInstance fi = kind == StructuralType.Column
                 ? m_doc.Create.NewFamilyInstance(start * Mm, symbol, level, kind)

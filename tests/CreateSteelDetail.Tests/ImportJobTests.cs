@@ -57,34 +57,14 @@ namespace CreateSteelDetail.Tests
         /// <summary>The dialog of type TForm is filled and its button pressed; message boxes are noted and answered OK.</summary>
         private void Answer<TForm>(Action<TForm> fill, string button) where TForm : Form
         {
-            DialogDriver.Handler = form =>
-            {
-                if (DialogDriver.IsMessageBox(form))
-                {
-                    m_messages.Add(DialogDriver.MessageBoxText(form));
-                    DialogDriver.Press(form, DialogResult.OK);
-                    return;
-                }
-                if (form is TForm)
-                {
-                    fill((TForm)form);
-                    DialogDriver.Controls(form).OfType<Button>().First(c => c.Name == button).PerformClick();
-                }
-            };
+            DialogDriver.Handler = TestHost.Answer(m_messages, fill, button);
         }
 
-        /// <summary>The command as Revit starts it (SteelImportSkeleton checks no licence): Execute on the active document.</summary>
-        private static Result Start(string className)
-        {
-            IExternalCommand command = (IExternalCommand)Activator.CreateInstance(typeof(App).Assembly.GetType("CreateSteelDetail." + className), true);
-            string msg = string.Empty;
-            return command.Execute(new ExternalCommandData(TestHost.Session.UIApplication), ref msg, new ElementSet());
-        }
-
+        /// <summary>The detailing program's start, as Revit starts the command (SteelImportSkeleton checks no licence).</summary>
         private Result StartImport(string cst, string cbr)
         {
             Answer<SteelImportSkeletonDlg>(f => { f.CstPath = cst; f.CbrPath = cbr; }, "btnOK");
-            return Start("SteelImportSkeleton");
+            return TestHost.Start("SteelImportSkeleton");
         }
 
         private static List<T> All<T>(Document doc) where T : Element

@@ -9,6 +9,7 @@ using Autodesk.Revit.UI;
 using RevitHost;
 using RvCommon;
 using Xunit;
+using static CreateSteelDetail.Tests.TestHost;
 
 namespace CreateSteelDetail.Tests
 {
@@ -30,17 +31,10 @@ namespace CreateSteelDetail.Tests
             SteelDefine.Instance.LoadXml(TestHost.AddInFolder, "SteelDefine_RUG.xml");
             m_doc = TestHost.Session.OpenDocument("Setter");
             m_settings = File.ReadAllText(Path.Combine(TestHost.AddInFolder, SteelSystemCommon.XmlFileName));
-            string sharedFile = Path.Combine(m_dir, "shared.txt");
-            File.WriteAllText(sharedFile, string.Empty);
-            TestHost.Session.Application.SharedParametersFilename = sharedFile;
-            CategorySet cats = new CategorySet();
-            cats.Insert(Category.GetCategory(m_doc, BuiltInCategory.OST_StructuralColumns));
-            cats.Insert(Category.GetCategory(m_doc, BuiltInCategory.OST_StructuralFraming));
             using (Transaction tr = new Transaction(m_doc, "model"))
             {
                 tr.Start();
-                DefinitionGroup group = TestHost.Session.Application.OpenSharedParameterFile().Groups.Create("S");
-                m_doc.ParameterBindings.Insert(group.Definitions.Create(new ExternalDefinitionCreationOptions("部材用途", SpecTypeId.String.Text)), new InstanceBinding(cats));
+                BindShared(m_doc, m_dir, ("部材用途", SpecTypeId.String.Text, true));
                 Level level1 = Level.Create(m_doc, 0.0);
                 Level.Create(m_doc, 12.0);
                 m_column = m_doc.Create.NewFamilyInstance(XYZ.Zero, Column("S柱_H形鋼"), level1, StructuralType.Column);
@@ -63,54 +57,24 @@ namespace CreateSteelDetail.Tests
             Directory.Delete(m_dir, true);
         }
 
-        private FamilySymbol Symbol(string family, BuiltInCategory category)
-        {
-            string file = Path.Combine(m_dir, family + ".rfa");
-            File.WriteAllBytes(file, new byte[0]);
-            FamilySymbol symbol;
-            Assert.True(m_doc.LoadFamilySymbol(file, "T1", out symbol));
-            symbol.Family.FamilyCategory = Category.GetCategory(m_doc, category);
-            symbol.Activate();
-            return symbol;
-        }
-
         /// <summary>A column type whose geometry is a 1 ft square shaft 12 ft tall, standing on its origin.</summary>
         private FamilySymbol Column(string family)
         {
-            FamilySymbol symbol = Symbol(family, BuiltInCategory.OST_StructuralColumns);
+            FamilySymbol symbol = Symbol(m_doc, m_dir, family, "T1", BuiltInCategory.OST_StructuralColumns);
             XYZ[] corners = { new XYZ(-0.5, -0.5, 0), new XYZ(0.5, -0.5, 0), new XYZ(0.5, 0.5, 0), new XYZ(-0.5, 0.5, 0) };
-            CurveLoop loop = CurveLoop.Create(Enumerable.Range(0, 4).Select(i => (Curve)Line.CreateBound(corners[i], corners[(i + 1) % 4])).ToList());
-            symbol.SetGeometry(new List<GeometryObject> { GeometryCreationUtilities.CreateExtrusionGeometry(new List<CurveLoop> { loop }, XYZ.BasisZ, 12.0, new SolidOptions(ElementId.InvalidElementId, ElementId.InvalidElementId)) });
+            symbol.SetGeometry(new List<GeometryObject> { Prism(corners, XYZ.BasisZ, 12.0) });
             return symbol;
         }
 
         private FamilyInstance Frame(string family, XYZ start, XYZ end, Level level, StructuralType type)
         {
-            return m_doc.Create.NewFamilyInstance(Line.CreateBound(start, end), Symbol(family, BuiltInCategory.OST_StructuralFraming), level, type);
+            return m_doc.Create.NewFamilyInstance(Line.CreateBound(start, end), Symbol(m_doc, m_dir, family, "T1", BuiltInCategory.OST_StructuralFraming), level, type);
         }
 
         /// <summary>The dialog of type TForm is filled and its button pressed; message boxes are noted and answered with the first of answers.</summary>
         private void Answer<TForm>(Action<TForm> fill, string button, params DialogResult[] answers) where TForm : Form
         {
-            DialogDriver.Handler = form =>
-            {
-                if (DialogDriver.IsMessageBox(form))
-                {
-                    m_messages.Add(DialogDriver.MessageBoxText(form));
-                    DialogDriver.Press(form, answers.Length > 0 ? answers : new[] { DialogResult.OK });
-                    return;
-                }
-                if (form is TForm)
-                {
-                    fill((TForm)form);
-                    DialogDriver.Controls(form).OfType<Button>().First(c => c.Name == button).PerformClick();
-                }
-            };
-        }
-
-        private static T Control<T>(Form form, string name) where T : System.Windows.Forms.Control
-        {
-            return DialogDriver.Controls(form).OfType<T>().First(c => c.Name == name);
+            DialogDriver.Handler = TestHost.Answer(m_messages, fill, button, answers);
         }
 
         private Result Run<T>(params Element[] picks) where T : SteelCommandBase

@@ -27,14 +27,7 @@ namespace CreateSteelDetail.Tests
             SteelSystemCommon.Instance.SaveParam(m_dir, SteelSystemCommon.ParamKey.FAMILY_PATH, Path.Combine(TestHost.SfxHome, "Family"), false, null);
             SteelDefine.Instance.LoadXml(TestHost.AddInFolder, "SteelDefine_RUG.xml");
             DialogDriver.Start();
-            DialogDriver.Handler = form =>
-            {
-                if (DialogDriver.IsMessageBox(form))
-                {
-                    m_messages.Add(DialogDriver.MessageBoxText(form));
-                    DialogDriver.Press(form, DialogResult.OK);
-                }
-            };
+            DialogDriver.Handler = Answer<Form>(m_messages, f => { }, null);
         }
 
         public void Dispose()
@@ -69,13 +62,8 @@ namespace CreateSteelDetail.Tests
                 "<StbSecFlatBar name=\"FB-9x65\" B=\"65\" t=\"9\"/></StbSecSteel></StbSections></StbModel>" +
                 Edge(1, "bottom_edge_", 0, 0) + Edge(1, "top_edge_", 0, 3500) + Edge(2, "bottom_edge_", 6000, 0) + Edge(2, "top_edge_", 6000, 3500) +
                 Edge(3, "bottom_edge_", 0, 3500) + Edge(3, "top_edge_", 0, 7000) + "</ST_BRIDGE>");
-            Type type = typeof(App).Assembly.GetType("CreateSteelDetail.SteelImport");
-            SteelCommandBase import = (SteelCommandBase)Activator.CreateInstance(type, Enum.Parse(type.GetNestedType("enProcessMode"), "AutoCreate"), true);
-            import.DbDoc = doc;
-            import.DbApp = TestHost.Session.Application;
-            import.UiDoc = TestHost.Session.UIApplication.ActiveUIDocument;
-            import.AssemblyPath = TestHost.AddInFolder;
-            Assert.Equal(0, (int)type.GetMethod("Process_DoWork").Invoke(import, new object[] { file, true, SteelSystemCommon.ExecuteMode.SkeletonCst }));
+            string code = SteelImportTests.Import(SteelImportTests.Importer(doc, "AutoCreate", true), file, true, SteelSystemCommon.ExecuteMode.SkeletonCst);
+            Assert.Equal(0, (int)Enum.Parse(typeof(App).Assembly.GetType("CreateSteelDetail.SteelImport+ErrorCode"), code));
             doc.PathName = Path.Combine(m_dir, name + ".rvt");
             return doc;
         }
@@ -83,9 +71,7 @@ namespace CreateSteelDetail.Tests
         /// <summary>A column end as the detailing program gives it: three extension properties (key + X, Y, Z).</summary>
         private static string Edge(int column, string key, double x, double z)
         {
-            return string.Concat(new[] { "X", "Y", "Z" }.Zip(new[] { x, 0, z }, (axis, value) => string.Format(
-                "<CCalStbExtPropertyCLI identifier=\"{0}\" object_name=\"StbColumn\" id_object=\"{1}\" key=\"{2}{3}\" value=\"{4}\"/>",
-                RvSteel.RvSTBridge.ExtIdentifier, column, key, axis, value)));
+            return SteelImportTests.Point("StbColumn", column, key, x, 0, z);
         }
 
         private static FamilyInstance[] Columns(Document doc)

@@ -101,7 +101,7 @@ namespace CreateSteelDetail.Tests
         }
 
         /// <summary>A point the detailing program stores as three extension properties (key + X, Y, Z).</summary>
-        private static string Point(string objectName, int id, string key, double x, double y, double z)
+        internal static string Point(string objectName, int id, string key, double x, double y, double z)
         {
             return Prop(objectName, id, key + "X", x) + Prop(objectName, id, key + "Y", y) + Prop(objectName, id, key + "Z", z);
         }
@@ -113,7 +113,7 @@ namespace CreateSteelDetail.Tests
         }
 
         /// <summary>The engine (an internal class) in the given mode, behind the gate: document and paths set.</summary>
-        private static SteelCommandBase Importer(Document doc, string mode, bool bDirectShape)
+        internal static SteelCommandBase Importer(Document doc, string mode, bool bDirectShape)
         {
             Type type = typeof(App).Assembly.GetType("CreateSteelDetail.SteelImport");
             object procMode = Enum.Parse(type.GetNestedType("enProcessMode"), mode);
@@ -126,7 +126,7 @@ namespace CreateSteelDetail.Tests
         }
 
         /// <summary>Process_DoWork(file, bNewFile, mode); the error code's name.</summary>
-        private static string Import(SteelCommandBase import, string file, bool bNewFile, SteelSystemCommon.ExecuteMode mode)
+        internal static string Import(SteelCommandBase import, string file, bool bNewFile, SteelSystemCommon.ExecuteMode mode)
         {
             return import.GetType().GetMethod("Process_DoWork").Invoke(import, new object[] { file, bNewFile, mode }).ToString();
         }

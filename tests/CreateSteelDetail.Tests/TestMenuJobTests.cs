@@ -41,22 +41,9 @@ namespace CreateSteelDetail.Tests
             Directory.Delete(m_dir, true);
         }
 
-        /// <summary>The add-in's command of that class, created by name as Revit creates it from the ribbon.</summary>
-        private static T Command<T>(string className) where T : class
-        {
-            return (T)Activator.CreateInstance(typeof(App).Assembly.GetType("CreateSteelDetail." + className));
-        }
-
         private static Result Run(string className, Document doc)
         {
             return TestHost.Run(TestHost.Behind(className, doc));
-        }
-
-        private static Result Run(string className)
-        {
-            IExternalCommand command = Command<IExternalCommand>(className);
-            string msg = string.Empty;
-            return command.Execute(new ExternalCommandData(TestHost.Session.UIApplication), ref msg, new ElementSet());
         }
 
         private static void Pick(params ElementId[] ids)
@@ -81,12 +68,7 @@ namespace CreateSteelDetail.Tests
         /// <summary>A 1 x 1 ft box along X from 0 to the length (feet), in a type's own coordinates.</summary>
         private static Solid Box(double length)
         {
-            CurveLoop loop = CurveLoop.Create(new List<Curve>
-            {
-                Line.CreateBound(new XYZ(0, -0.5, -0.5), new XYZ(0, 0.5, -0.5)), Line.CreateBound(new XYZ(0, 0.5, -0.5), new XYZ(0, 0.5, 0.5)),
-                Line.CreateBound(new XYZ(0, 0.5, 0.5), new XYZ(0, -0.5, 0.5)), Line.CreateBound(new XYZ(0, -0.5, 0.5), new XYZ(0, -0.5, -0.5)),
-            });
-            return GeometryCreationUtilities.CreateExtrusionGeometry(new List<CurveLoop> { loop }, XYZ.BasisX, length, new SolidOptions(ElementId.InvalidElementId, ElementId.InvalidElementId));
+            return TestHost.Prism(new[] { new XYZ(0, -0.5, -0.5), new XYZ(0, 0.5, -0.5), new XYZ(0, 0.5, 0.5), new XYZ(0, -0.5, 0.5) }, XYZ.BasisX, length);
         }
 
         private static T Edit<T>(Document doc, Func<T> change)
@@ -206,20 +188,20 @@ namespace CreateSteelDetail.Tests
             target.Symbol.SetGeometry(new List<GeometryObject> { Box(20) });
 
             Pick(target.Id);
-            Assert.Equal(Result.Succeeded, Run("GetSolidMinMax"));
+            Assert.Equal(Result.Succeeded, TestHost.Start("GetSolidMinMax"));
             Assert.Equal("min[0,-152.4,-152.4] max[6096,152.4,152.4]", Assert.Single(m_messages));
 
             // the plane made by SketchPlaneTest points at itself: the clean-up deletes it and keeps the hosted one
-            Assert.Equal(Result.Succeeded, Run("SketchPlaneTest"));
+            Assert.Equal(Result.Succeeded, TestHost.Start("SketchPlaneTest"));
             Assert.Equal(2, new FilteredElementCollector(doc).OfClass(typeof(SketchPlane)).GetElementCount());
-            Assert.Equal(Result.Succeeded, Run("SketchPlaneSearch"));
+            Assert.Equal(Result.Succeeded, TestHost.Start("SketchPlaneSearch"));
             Assert.Equal(hosted.Id, new FilteredElementCollector(doc).OfClass(typeof(SketchPlane)).Single().Id);
-            Assert.Equal(Result.Succeeded, Run("UnitTypeTest"));
+            Assert.Equal(Result.Succeeded, TestHost.Start("UnitTypeTest"));
 
             // the adjusted member's nearer end snaps onto the target's analytical line
             Pick(adjusted.Id);
             Pick(target.Id);
-            Assert.Equal(Result.Succeeded, Run("SelectAnalysisLineConnectionTest"));
+            Assert.Equal(Result.Succeeded, TestHost.Start("SelectAnalysisLineConnectionTest"));
             Assert.True(adjustedLine.GetCurve().GetEndPoint(0).IsAlmostEqualTo(new XYZ(5, 0, 0)));
             Assert.True(adjustedLine.GetCurve().GetEndPoint(1).IsAlmostEqualTo(new XYZ(5, 10, 0)));
         }
@@ -242,8 +224,8 @@ namespace CreateSteelDetail.Tests
             string sharedFile = Path.Combine(TestHost.AddInFolder, "MySharedParameterFile.txt");
             try
             {
-                Assert.Equal(Result.Succeeded, Run("DirectShapeParameter"));
-                Assert.Equal(Result.Succeeded, Run("DirectShapeParameter2"));
+                Assert.Equal(Result.Succeeded, TestHost.Start("DirectShapeParameter"));
+                Assert.Equal(Result.Succeeded, TestHost.Start("DirectShapeParameter2"));
                 string[] values = new FilteredElementCollector(doc).OfCategory(BuiltInCategory.OST_GenericModel).Select(e => e.LookupParameter("Test Name").AsString()).ToArray();
                 Assert.Equal(new[] { "0", "1", "2", "3", "4", "5", "6", "7", "8", "9", "0", "1", "2", "0", "1", "2", "0", "1", "2", "0" }, values);
                 Assert.Contains("Test Name", File.ReadAllText(sharedFile));
@@ -261,7 +243,7 @@ namespace CreateSteelDetail.Tests
             Document doc = TestHost.Session.OpenDocument("EndCut");
             FamilyInstance beam = Edit(doc, () => Member(doc, "S梁_H形鋼", XYZ.Zero, new XYZ(20, 0, 0), StructuralType.Beam));
             TestHost.Session.UIApplication.ActiveUIDocument.Selection.QueuePick(beam.Id, new XYZ(18, 0, 0));
-            Assert.Equal(Result.Succeeded, Run("AdvanceSteelEndCut"));
+            Assert.Equal(Result.Succeeded, TestHost.Start("AdvanceSteelEndCut"));
             using (new FabricationTransaction(doc, false, "read"))
             {
                 Beam fabricated = (Beam)FilerObject.GetFilerObject(SteelElementProperties.GetSteelElementProperties(beam).UniqueID);
