@@ -140,7 +140,6 @@ namespace CreateSteelDetail
             builder.AddSimpleField("PartsType", typeof(string));
             builder.AddSimpleField("CreatePosition", typeof(int));
             builder.AddSimpleField("CreateFlag", typeof(int));
-            builder.AddSimpleField("HostId", typeof(ElementId));
             return builder.Finish();
         }
 
@@ -176,10 +175,7 @@ namespace CreateSteelDetail
         public static void SetDetailStorage(Document doc, ElementId elemId, ElementId hostId, string sGroupType, string sPartsType, int nCreatePosition)
         {
             SetDetailStorage(doc, elemId, sGroupType, sPartsType, nCreatePosition, 0);
-            Element elem = doc.GetElement(elemId);
-            Entity entity = elem.GetEntity(GetDetailSchema());
-            entity.Set("HostId", hostId);
-            elem.SetEntity(entity);
+            SteelExtensionStorage.Instance.SetElementExtStorage01(doc, elemId, hostId);
         }
 
         /// <summary>
