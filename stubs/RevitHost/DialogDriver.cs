@@ -14,6 +14,7 @@ namespace RevitHost
         [ThreadStatic] private static Timer s_timer;
         private static System.Threading.Thread s_windowManager;
         private static readonly HashSet<Form> s_handled = new HashSet<Form>();
+        [ThreadStatic] private static int s_waited;
 
         /// <summary>Called once for each modal form that opens; null leaves forms alone.</summary>
         public static Action<Form> Handler { get; set; }
@@ -64,12 +65,24 @@ namespace RevitHost
         {
             if (Handler == null) return;
             List<Form> open = new List<Form>();
-            foreach (Form form in Application.OpenForms) open.Add(form);
-            s_handled.RemoveWhere(f => f.IsDisposed || !open.Contains(f));
-            foreach (Form form in open)
+            try
             {
-                // a form of another thread (a progress bar shown while the command works) is not answered
-                if (!form.Visible || !form.Modal || form.InvokeRequired || s_handled.Contains(form)) continue;
+                foreach (Form form in Application.OpenForms) open.Add(form);
+            }
+            catch (InvalidOperationException)
+            {
+                return;
+            }
+            s_handled.RemoveWhere(f => f.IsDisposed || !open.Contains(f));
+            // a form of another thread (a progress bar shown while the command works) is not answered
+            List<Form> waiting = open.FindAll(f => f.Visible && f.Modal && !f.InvokeRequired && !s_handled.Contains(f));
+            // Mono's X11 driver keeps one stack of modal windows for all threads: while a form of another
+            // thread (a progress bar closing) is still up, an answer would close both at once and corrupt
+            // it, so the answer waits for it, at most two seconds.
+            if (waiting.Count == 0 || (open.Exists(f => f.InvokeRequired && !f.IsDisposed && f.Visible) && s_waited++ < 40)) return;
+            s_waited = 0;
+            foreach (Form form in waiting)
+            {
                 s_handled.Add(form);
                 Handler(form);
             }
