@@ -1,9 +1,12 @@
 // RevitHost: answers the modal dialogs and message boxes an add-in opens, as the person at Revit
 // would. A WinForms timer ticks inside the dialog's own modal loop, finds the open form, hands it
 // to the current handler, and the handler fills it and presses its button. It also does the
-// window manager's part, which Xvfb lacks: each form shown, on any thread, is activated.
+// window manager's part, which Xvfb lacks: each form shown, on any thread, is activated; and it
+// keeps Mono's one stack of modal windows, shared by all threads, safe for a second UI thread.
 using System;
+using System.Collections;
 using System.Collections.Generic;
+using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
 
@@ -14,7 +17,6 @@ namespace RevitHost
         [ThreadStatic] private static Timer s_timer;
         private static System.Threading.Thread s_windowManager;
         private static readonly HashSet<Form> s_handled = new HashSet<Form>();
-        [ThreadStatic] private static int s_waited;
 
         /// <summary>Called once for each modal form that opens; null leaves forms alone.</summary>
         public static Action<Form> Handler { get; set; }
@@ -31,6 +33,51 @@ namespace RevitHost
             s_timer = new Timer { Interval = 50 };
             s_timer.Tick += (s, e) => Poll();
             s_timer.Start();
+            FieldInfo modal = typeof(Form).Assembly.GetType("System.Windows.Forms.XplatUIX11").GetField("ModalWindows", BindingFlags.NonPublic | BindingFlags.Static);
+            if (modal.GetValue(null) != null && !(modal.GetValue(null) is ModalStack))
+            {
+                modal.SetValue(null, new ModalStack((Stack)modal.GetValue(null)));
+            }
+        }
+
+        /// <summary>
+        /// The modal windows of all threads (a progress bar's thread and the command's), one lock for
+        /// all: Mono's X11 driver closes a modal window by Contains, Pop, Count and Peek one after the
+        /// other, so here Pop takes out the window that the same thread's Contains found, and Peek
+        /// of an emptied stack gives no window.
+        /// </summary>
+        private class ModalStack : Stack
+        {
+            [ThreadStatic] private static object s_closing;
+
+            public ModalStack(Stack windows) : base(Enumerable.Reverse(windows.ToArray()).ToArray()) { }
+
+            public override int Count { get { lock (this) return base.Count; } }
+
+            public override void Push(object obj) { lock (this) base.Push(obj); }
+
+            public override bool Contains(object obj)
+            {
+                lock (this)
+                {
+                    s_closing = obj;
+                    return base.Contains(obj);
+                }
+            }
+
+            public override object Pop()
+            {
+                lock (this)
+                {
+                    List<object> windows = new List<object>(base.ToArray());
+                    windows.Remove(s_closing);
+                    base.Clear();
+                    for (int i = windows.Count - 1; i >= 0; i--) base.Push(windows[i]);
+                    return s_closing;
+                }
+            }
+
+            public override object Peek() { lock (this) return base.Count > 0 ? base.Peek() : IntPtr.Zero; }
         }
 
         /// <summary>Raises Activated once for each form shown, on the form's own thread.</summary>
@@ -74,15 +121,10 @@ namespace RevitHost
                 return;
             }
             s_handled.RemoveWhere(f => f.IsDisposed || !open.Contains(f));
-            // a form of another thread (a progress bar shown while the command works) is not answered
-            List<Form> waiting = open.FindAll(f => f.Visible && f.Modal && !f.InvokeRequired && !s_handled.Contains(f));
-            // Mono's X11 driver keeps one stack of modal windows for all threads: while a form of another
-            // thread (a progress bar closing) is still up, an answer would close both at once and corrupt
-            // it, so the answer waits for it, at most two seconds.
-            if (waiting.Count == 0 || (open.Exists(f => f.InvokeRequired && !f.IsDisposed && f.Visible) && s_waited++ < 40)) return;
-            s_waited = 0;
-            foreach (Form form in waiting)
+            foreach (Form form in open)
             {
+                // a form of another thread (a progress bar shown while the command works) is not answered
+                if (!form.Visible || !form.Modal || form.InvokeRequired || s_handled.Contains(form)) continue;
                 s_handled.Add(form);
                 Handler(form);
             }
