@@ -757,7 +757,7 @@ public class SteelSystemCommon
         if (nIO == 1)
         {
             SaveParam(sPath, ParamKey.TOOL_CONNECTCHK, string.Format(System.Globalization.CultureInfo.InvariantCulture, "{0},{1},{2}",
-                dAlw, bCheckBoth ? 1 : 0, bCheckSide ? 1 : 0), false, null);
+                dAlw, B(bCheckBoth), B(bCheckSide)), false, null);
             return;
         }
         string[] read = GetParamValue(ParamKey.TOOL_CONNECTCHK).Split(',');
@@ -811,7 +811,7 @@ public class SteelSystemCommon
         {
             SaveParam(sPath, ParamKey.STB_CHECK, string.Format("{0};{1};{2},{3},{4},{5}",
                 string.Join(",", Array.ConvertAll(dAlw, d => d.ToString(inv))), string.Join(",", Array.ConvertAll(dDefaultSize, d => d.ToString(inv))),
-                bWriteError ? 1 : 0, bLinkAllowance ? 1 : 0, bInsertEqual ? 1 : 0, bLeaningPart ? 1 : 0), false, null);
+                B(bWriteError), B(bLinkAllowance), B(bInsertEqual), B(bLeaningPart)), false, null);
         }
         else
         {
@@ -857,9 +857,9 @@ public class SteelSystemCommon
     {
         if (nIO == 1)
         {
-            SaveParam(sPath, ParamKey.TOOL_RELEASE_CHECK, string.Format("{0},{1},{2},{3}", bGirder ? 1 : 0, bBeam ? 1 : 0, bPost ? 1 : 0, bCanti ? 1 : 0), false, null);
+            SaveParam(sPath, ParamKey.TOOL_RELEASE_CHECK, string.Format("{0},{1},{2},{3}", B(bGirder), B(bBeam), B(bPost), B(bCanti)), false, null);
             SaveParam(sPath, ParamKey.TOOL_RELEASE_TYPE, string.Format("{0},{1},{2},{3},{4},{5},{5}",
-                nGirderStart, nGirderEnd, bBeamPin ? 1 : 0, nPostStart, nPostEnd, bCantiPin ? 1 : 0), false, null);
+                nGirderStart, nGirderEnd, B(bBeamPin), nPostStart, nPostEnd, B(bCantiPin)), false, null);
         }
         else
         {
