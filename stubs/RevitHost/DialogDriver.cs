@@ -88,15 +88,8 @@ namespace RevitHost
             while (true)
             {
                 System.Threading.Thread.Sleep(50);
-                List<Form> open = new List<Form>();
-                try
-                {
-                    foreach (Form form in Application.OpenForms) open.Add(form);
-                }
-                catch (InvalidOperationException)
-                {
-                    continue;
-                }
+                List<Form> open = OpenForms();
+                if (open == null) continue;
                 seen.RemoveWhere(f => f.IsDisposed);
                 foreach (Form form in open)
                 {
@@ -111,15 +104,8 @@ namespace RevitHost
         private static void Poll()
         {
             if (Handler == null) return;
-            List<Form> open = new List<Form>();
-            try
-            {
-                foreach (Form form in Application.OpenForms) open.Add(form);
-            }
-            catch (InvalidOperationException)
-            {
-                return;
-            }
+            List<Form> open = OpenForms();
+            if (open == null) return;
             s_handled.RemoveWhere(f => f.IsDisposed || !open.Contains(f));
             foreach (Form form in open)
             {
@@ -127,6 +113,19 @@ namespace RevitHost
                 if (!form.Visible || !form.Modal || form.InvokeRequired || s_handled.Contains(form)) continue;
                 s_handled.Add(form);
                 Handler(form);
+            }
+        }
+
+        /// <summary>The open forms of all threads; null when another thread opened or closed one meanwhile.</summary>
+        private static List<Form> OpenForms()
+        {
+            try
+            {
+                return Application.OpenForms.Cast<Form>().ToList();
+            }
+            catch (InvalidOperationException)
+            {
+                return null;
             }
         }
 
