@@ -246,9 +246,9 @@ namespace CreateSteelDetail
       RvSteel.RvSteelGirder rvSteelGirder = new RvSteel.RvSteelGirder(hostBeem);
       XYZ pt0;
       XYZ pt1;
-      // The line is taken at the centre of the solid in both Y and Z, using global Z as the
-      // reference direction.
-      rvSteelGirder.GetSolidJustificationLine(out pt0, out pt1, ZJustification.Center, YJustification.Center, XYZ.BasisZ);
+      // The line is taken at the centre of the solid in both Y and Z, along the member's
+      // length axis (a framing member's family X).
+      rvSteelGirder.GetSolidJustificationLine(out pt0, out pt1, ZJustification.Center, YJustification.Center, XYZ.BasisX);
       using (Transaction trans = new Transaction(doc, "ListFamilyGeometry"))
       {
         trans.Start();

@@ -126,31 +126,15 @@ namespace CreateSteelDetail
         }
 
         /// <summary>
-        /// 解析オプションを確認し、マッピングでRC柱・RC梁とされるファミリが配置されていて
-        /// 解析オプションのRC柱・RC梁に登録されていない場合は登録する
+        /// 解析オプションでRC柱・RC梁に登録されたファミリを、この実行の間マッピング(SteelDefine)にRC柱・RC梁として追加する
+        /// (マッピングにあるファミリは、その定義のまま)
         /// </summary>
         public void AddAnalysisOptionRCSteelDefine()
         {
             SteelCreateDataStorage.CommonData03 data = new SteelCreateDataStorage.CommonData03();
             SteelCreateDataStorage.Instance.GetCommonData03(ref data, DbDoc);
-            bool bAdd = false;
-            List<Element> elems = FetchElements(typeof(FamilyInstance), BuiltInCategory.OST_StructuralColumns);
-            elems.AddRange(FetchElements(typeof(FamilyInstance), BuiltInCategory.OST_StructuralFraming));
-            foreach (FamilyInstance fi in elems.OfType<FamilyInstance>())
-            {
-                SteelDefine.ModelType type = SteelDefine.Instance.GetModelType(fi);
-                List<string> list = type == SteelDefine.ModelType.RCColumn ? data.listRcColm
-                    : type == SteelDefine.ModelType.RCGirder ? data.listRcBeam : null;
-                if (list != null && !list.Contains(fi.Symbol.Family.Name))
-                {
-                    list.Add(fi.Symbol.Family.Name);
-                    bAdd = true;
-                }
-            }
-            if (bAdd)
-            {
-                SteelCreateDataStorage.Instance.SetCommonData03(data, DbDoc, null, RvCommonFuncs.MenuCmdSetAnalysisOption);
-            }
+            SteelDefine.Instance.AddFamilyDefines(data.listRcColm, SteelDefine.ModelType.RCColumn);
+            SteelDefine.Instance.AddFamilyDefines(data.listRcBeam, SteelDefine.ModelType.RCGirder);
         }
 
         /// <summary>

@@ -747,6 +747,19 @@ public class SteelDefine
     }
 
     /// <summary>
+    /// マッピングにないファミリを、鉄骨種別なしの指定の部材の種類で追加する(マッピングにあるファミリは定義のまま)
+    /// </summary>
+    /// <param name="names">ファミリ名のリスト</param>
+    /// <param name="modelType">部材の種類</param>
+    public void AddFamilyDefines(IEnumerable<string> names, ModelType modelType)
+    {
+        foreach (string sName in names.Where(s => m_defines.All(d => d.Name != s)).ToList())
+        {
+            m_defines.Add(new FamilyDefine(sName, FamilyKind.None, modelType));
+        }
+    }
+
+    /// <summary>
     /// マッピングのファミリ名のリストを取得する(重複なし)
     /// </summary>
     /// <returns>ファミリ名のリスト</returns>

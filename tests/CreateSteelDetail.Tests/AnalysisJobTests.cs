@@ -279,27 +279,43 @@ namespace CreateSteelDetail.Tests
         }
 
         [Fact]
-        public void SetAnalysisOption_StoresTheTickedRcFamily()
+        public void SetAnalysisOption_StoresTheTickedRcFamily_WhichTheConnectionCheckTakesAsAnRcColumn()
         {
             Frame(0.0);
+            FamilyInstance rcColumn, girder;
             using (Transaction tr = new Transaction(m_doc, "rc"))
             {
                 tr.Start();
-                FamilySymbol rc = Symbol("RC柱", BuiltInCategory.OST_StructuralColumns, Box(new XYZ(-300, -300, 0), new XYZ(300, 300, 3500)));
-                m_doc.Create.NewFamilyInstance(RvGeomFuncs.MmToFeet(new XYZ(0, 6000, 0)), rc, m_doc.GetElement(m_columns[0].LevelId) as Level, StructuralType.Column);
+                // an RC column of a family no mapping names, joined to the first column by a girder
+                FamilySymbol rc = Symbol("RC柱_矩形", BuiltInCategory.OST_StructuralColumns, Box(new XYZ(-300, -300, 0), new XYZ(300, 300, 3500)));
+                rcColumn = m_doc.Create.NewFamilyInstance(RvGeomFuncs.MmToFeet(new XYZ(0, 6000, 0)), rc, m_doc.GetElement(m_columns[0].LevelId) as Level, StructuralType.Column);
+                girder = m_doc.Create.NewFamilyInstance(Line.CreateBound(RvGeomFuncs.MmToFeet(new XYZ(0, 0, 3500)), RvGeomFuncs.MmToFeet(new XYZ(0, 6000, 3500))), m_girder.Symbol, m_doc.GetElement(m_girder.LevelId) as Level, StructuralType.Beam);
                 tr.Commit();
             }
             Answer(f =>
             {
                 DataGridView grid = Control<DataGridView>(f, "gridColm");
-                Assert.Equal("RC柱", grid.Rows.Cast<DataGridViewRow>().Single().Cells[1].Value);
+                Assert.Equal("RC柱_矩形", grid.Rows.Cast<DataGridViewRow>().Single().Cells[1].Value);
                 grid.Rows[0].Cells[0].Value = true;
                 Control<Button>(f, "btnOK").PerformClick();
             });
             Assert.Equal(Result.Succeeded, Run(Behind("SetAnalysisOption")));
             var data = new SteelCreateDataStorage.CommonData03();
             Assert.True(SteelCreateDataStorage.Instance.GetCommonData03(ref data, m_doc));
-            Assert.Equal(new[] { "RC柱" }, data.listRcColm);
+            Assert.Equal(new[] { "RC柱_矩形" }, data.listRcColm);
+
+            CreateLines();
+            Answer(f =>
+            {
+                Control<TextBox>(f, "txtAlw").Text = "1";
+                Control<Button>(f, "btnCheck").PerformClick();
+            });
+            Assert.Equal(Result.Succeeded, Run(Behind("CheckAnalysisLine")));
+            // only the three columns' bases are free: the RC column is orange (one end), its girder connected
+            Assert.Contains("3／5本の解析線が他の解析線と接していません。 \r\n両端部未接続数：0 \r\n片端部未接続数：3", m_messages.Single());
+            Assert.False(m_doc.ActiveView.GetElementOverrides(girder.Id).ProjectionLineColor.IsValid);
+            Color orange = m_doc.ActiveView.GetElementOverrides(rcColumn.Id).ProjectionLineColor;
+            Assert.Equal(new byte[] { 205, 120, 49 }, new[] { orange.Red, orange.Green, orange.Blue });
         }
 
         [Fact]
@@ -370,9 +386,9 @@ namespace CreateSteelDetail.Tests
             command.UiDoc.Selection.QueuePick(m_girder.Id);
             Assert.Equal(Result.Succeeded, Run(command));
             Curve line = ((ModelCurve)new FilteredElementCollector(m_doc).OfClass(typeof(ModelCurve)).FirstElement()).GeometryCurve;
-            // the solid's centre line about the Z axis the command gives: through the girder's middle, bottom to top
-            AssertMm(new XYZ(3000, 0, 3100), line.GetEndPoint(0));
-            AssertMm(new XYZ(3000, 0, 3500), line.GetEndPoint(1));
+            // the solid's centre line along the girder
+            AssertMm(new XYZ(0, 0, 3300), line.GetEndPoint(0));
+            AssertMm(new XYZ(6000, 0, 3300), line.GetEndPoint(1));
         }
 
         /// <summary>A plain (ungated) command of the class named, run as Revit runs it.</summary>
