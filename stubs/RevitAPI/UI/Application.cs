@@ -264,27 +264,33 @@ namespace Autodesk.Revit.UI.Selection
     public class Selection
     {
         private readonly Document m_document;
-        private readonly Queue<IList<Reference>> m_picks = new Queue<IList<Reference>>();
+        private readonly Queue<Func<IList<Reference>>> m_picks = new Queue<Func<IList<Reference>>>();
         private readonly List<ElementId> m_selected = new List<ElementId>();
 
         internal Selection(Document document) { m_document = document; }
 
-        /// <summary>host: the person picks the elements (one pick for PickObject, one batch for PickObjects).</summary>
+        /// <summary>host: the person picks the elements (one pick for PickObject, one batch for PickObjects);
+        /// they are looked up when the pick is made, so they may be elements made in the meantime.</summary>
         public void QueuePick(params ElementId[] elementIds)
         {
-            m_picks.Enqueue(elementIds.Select(id => new Reference(m_document.GetElement(id) ?? throw new ArgumentException("No element " + id + " in the document.", "elementIds"))).ToList());
+            m_picks.Enqueue(() => elementIds.Select(id => Pick(id, null)).ToList());
         }
 
         /// <summary>host: the person picks the element at the point (model coordinates, feet).</summary>
         public void QueuePick(ElementId elementId, XYZ point)
         {
-            m_picks.Enqueue(new List<Reference> { new Reference(m_document.GetElement(elementId) ?? throw new ArgumentException("No element " + elementId + " in the document.", "elementId")) { GlobalPoint = point } });
+            m_picks.Enqueue(() => new List<Reference> { Pick(elementId, point) });
+        }
+
+        private Reference Pick(ElementId elementId, XYZ point)
+        {
+            return new Reference(m_document.GetElement(elementId) ?? throw new ArgumentException("No element " + elementId + " in the document.", "elementId")) { GlobalPoint = point };
         }
 
         private IList<Reference> NextPick()
         {
             if (m_picks.Count == 0) throw new Autodesk.Revit.Exceptions.OperationCanceledException("The user aborted the pick operation.");
-            return m_picks.Dequeue();
+            return m_picks.Dequeue()();
         }
 
         public Reference PickObject(ObjectType objectType) { return PickObject(objectType, string.Empty); }
