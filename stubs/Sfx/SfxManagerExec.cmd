@@ -5,7 +5,7 @@
 #   names its arguments and succeeds.
 # - Otherwise it is started with "... -NoBOOT <flag> <ini>", <ini> being the link settings file
 #   ([Setting] CmdArg1..9) that the add-in wrote; CmdArg9 holds the current master, which must
-#   be one of the lines of master.lst in this folder (else exit code 2).
+#   be one of the lines of master.lst in this folder, those starting with # left out (else exit code 2).
 #   -REVSET / -REVCHK (master step, SteelCommandBase.SkeltonMasterExec): choose a master or
 #     check the current one. For -REVSET the person's choice is read from the environment
 #     variable SFX_MASTER (unset: keep the current master) and written back to CmdArg9.
@@ -39,7 +39,7 @@ master="$current"
 if [ "$flag" = "-REVSET" ] && [ -n "$SFX_MASTER" ]; then
     master="$SFX_MASTER"
 fi
-if ! tr -d '\r' < "$home/master.lst" | grep -qx -- "$master"; then
+if ! tr -d '\r' < "$home/master.lst" | grep -v '^#' | grep -qx -- "$master"; then
     echo "マスター[$master]がありません。" >&2
     exit 2
 fi
