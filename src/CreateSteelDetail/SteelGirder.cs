@@ -675,8 +675,8 @@ namespace CreateSteelDetail
             bool isSuccess = false;
             if (isBuzaiUse)
             {
-                // The last argument false means the mark is added, not deleted. A result of 0
-                // (attribute not present) still counts as success.
+                // The last argument false means the mark is added, not deleted. A result above 0
+                // (already set, or attribute not present) still counts as success.
                 if (RvCommonFuncs.SetParamInstanceBuzaiUse(FamilyInstance, SteelCommonConst.SharedParamValue.BUZAI_USE_MIDDLE_BEAM, false) >= 0)
                     isSuccess = true;
             }
@@ -762,9 +762,9 @@ namespace CreateSteelDetail
         /// <param name="isStart">true:開始 false:終了</param>
         /// <param name="isDel">false:追加 true:削除</param>
         /// <returns>
-        /// 結果 = 0(属性は存在しない）
+        /// 結果 = 0（成功）
         ///        -1（エラーで更新失敗）
-        ///         1（成功）
+        ///         1（変更不要又は属性は存在しない）
         /// </returns>
         /// <remarks>部材マークの材料のプレフィックス(現場で溶接を除外する，工場で溶接を除外する）で行う</remarks>
         //--------------------------------------------------------------

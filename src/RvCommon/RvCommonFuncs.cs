@@ -472,13 +472,13 @@ namespace RvCommon
         /// <param name="inst">ファミリインスタンス</param>
         /// <param name="sUse">用途(SteelCommonConst.SharedParamValue.BUZAI_USE_～)</param>
         /// <param name="bDelete">削除する場合true、追加する場合false</param>
-        /// <returns>1:成功 0:属性(パラメータ)が存在しない -1:エラーで更新失敗</returns>
+        /// <returns>0:変更した 1:変更不要(追加済み・未設定)又は属性(パラメータ)が存在しない -1:エラーで更新失敗</returns>
         public static int SetParamInstanceBuzaiUse(FamilyInstance inst, string sUse, bool bDelete)
         {
             Parameter param = GetFamilyParameter(inst, BuzaiUseParamName);
             if (param == null || param.StorageType != StorageType.String)
             {
-                return 0;
+                return 1;
             }
             List<string> uses = SplitBuzaiUse(param.AsString());
             if (uses.Contains(sUse) != bDelete)
@@ -493,7 +493,7 @@ namespace RvCommon
             {
                 uses.Add(sUse);
             }
-            return SetParameterValue(param, string.Join(",", uses)) ? 1 : -1;
+            return SetParameterValue(param, string.Join(",", uses)) ? 0 : -1;
         }
 
         /// <summary>

@@ -98,11 +98,18 @@ namespace CreateSteelDetail.Tests
             Assert.Equal(Result.Succeeded, Run<SteelInputExclusionSetting>(m_girder, m_brace, m_column));
             Assert.All(new[] { m_girder, m_brace, m_column }, fi => Assert.Equal("Exclusion", Use(fi)));
             Assert.Equal(string.Empty, Use(m_beam));
+            Answer<SteelFamilyColorSetDlg>(f => { }, "btnOK");
+            Assert.Equal(Result.Succeeded, Run<SteelInputFamilyColorSetting>());
+            Assert.Equal(new Color(128, 128, 128), Shown(m_girder));
+            Assert.Equal(new Color(80, 80, 80), Shown(m_brace));
 
+            // clearing the attribute takes the confirmation colour off too
             Answer<SteelInitBuzaiUseParamDlg>(f => Control<CheckBox>(f, "chkExclusion").Checked = true, "btnOK");
             Assert.Equal(Result.Succeeded, Run<SteelInputInitBuzaiUseParameter>(m_girder, m_brace));
             Assert.Equal(string.Empty, Use(m_girder));
             Assert.Equal(string.Empty, Use(m_brace));
+            Assert.False(Shown(m_girder).IsValid);
+            Assert.False(Shown(m_brace).IsValid);
             Assert.Equal("Exclusion", Use(m_column));
 
             m_messages.Clear();
