@@ -49,7 +49,8 @@ namespace CreateSteelDetail.Tests
                 };
                 parts["GJ"] = assembly("GJ1", new Element[] { plate("GJ", "CHPL", new XYZ(18, 0.5, 0)), plate("GJ", "CHPL", new XYZ(18, -0.5, 0)) });
                 SteelExtensionStorage.Instance.SetElementExtStorage01(doc, parts["GJ"].Id, girder.Id);
-                parts["DIA"] = plate("PZ", "DIA", new XYZ(0, 0, 0));
+                // a diaphragm stored under the name the panel zone gives it
+                parts["DIA"] = plate("PZ", SteelSystemCommon.Instance.GetParamValue(SteelSystemCommon.ParamKey.NAMING_DIA), new XYZ(0, 0, 0));
                 assembly("PZ1", new Element[] { parts["DIA"] });
                 parts["BPL"] = assembly("BPL1", new Element[] { plate("BPL", "BPL", new XYZ(0, 5, 0)) });
                 parts["DUMPL"] = plate("Etc", "DUMPL", new XYZ(10, 0, 0));

@@ -144,6 +144,7 @@ namespace CreateSteelDetail.Tests
             DirectShape plate;
             DirectShape bolt;
             DirectShape anchor;
+            DirectShape dia;
             AssemblyInstance assembly;
             using (Transaction tr = new Transaction(doc, "detail"))
             {
@@ -152,12 +153,16 @@ namespace CreateSteelDetail.Tests
                 plate = DirectShape.CreateElement(doc, category);
                 bolt = DirectShape.CreateElement(doc, category);
                 anchor = DirectShape.CreateElement(doc, category);
+                dia = DirectShape.CreateElement(doc, category);
                 // a column splice (CJ) of a plate and a bolt, and an anchor bolt of a base outside any assembly
                 SteelCommonFuncs.SetDetailStorage(doc, plate.Id, "CJ", "CHPL", 1, 0);
                 SteelCommonFuncs.SetDetailStorage(doc, bolt.Id, "CJ", "Bh", 1, 0);
                 SteelCommonFuncs.SetDetailStorage(doc, anchor.Id, "BPL", "WPL", 1, 0);
                 assembly = AssemblyInstance.Create(doc, new System.Collections.Generic.List<ElementId> { plate.Id, bolt.Id }, category);
                 assembly.AssemblyTypeName = "CJ1";
+                // a panel zone's diaphragm, stored under the name the panel zone gives it
+                SteelCommonFuncs.SetDetailStorage(doc, dia.Id, "PZ", SteelSystemCommon.Instance.GetParamValue(SteelSystemCommon.ParamKey.NAMING_DIA), 1, 0);
+                AssemblyInstance.Create(doc, new System.Collections.Generic.List<ElementId> { dia.Id }, category).AssemblyTypeName = "PZ1";
                 tr.Commit();
             }
             Autodesk.Revit.DB.View view = doc.ActiveView;
@@ -166,13 +171,15 @@ namespace CreateSteelDetail.Tests
             var messages = new System.Collections.Generic.List<string>();
             Action<HideDetailShapeDlg> fill = form =>
             {
-                // only the splice plates of column splices; the bolts and every other group stay shown
+                // only the splice plates of column splices and the diaphragms; the bolts and every other group stay shown
                 foreach (CheckBox check in DialogDriver.Controls(form).OfType<CheckBox>())
                 {
                     check.Checked = false;
                 }
                 Control<CheckBox>(form, "chkColmSplJnt").Checked = true;
                 Control<CheckBox>(form, "chkColmSPL").Checked = true;
+                Control<CheckBox>(form, "chkPanelZone").Checked = true;
+                Control<CheckBox>(form, "chkPanelZoneDia").Checked = true;
             };
             DialogDriver.Handler = Answer(messages, fill, "btnHide");
             try
@@ -180,6 +187,7 @@ namespace CreateSteelDetail.Tests
                 Assert.Equal(Result.Succeeded, Run(Behind<HideDetailShape>(doc)));
                 Assert.True(assembly.IsHidden(view));
                 Assert.True(plate.IsHidden(view));
+                Assert.True(dia.IsHidden(view));
                 Assert.False(bolt.IsHidden(view));
                 Assert.False(anchor.IsHidden(view));
 
@@ -187,6 +195,7 @@ namespace CreateSteelDetail.Tests
                 Assert.Equal(Result.Succeeded, Run(Behind<HideDetailShape>(doc)));
                 Assert.False(assembly.IsHidden(view));
                 Assert.False(plate.IsHidden(view));
+                Assert.False(dia.IsHidden(view));
                 // each run ends with its end message and the time it took
                 Assert.Equal(2, messages.Count);
                 Assert.All(messages, m => Assert.StartsWith("処理が終了しました。", m));
