@@ -17,7 +17,7 @@ namespace CreateSteelDetail
         public class CommonData01
         {
             public bool isSkeletonCreate = false;                                   //!< 骨データ作成済みの場合true
-            public string[] sSkeletonNameAry = new string[] { string.Empty };      //!< 骨データ(マスター)名称
+            public string[] sSkeletonNameAry = new string[] { string.Empty, string.Empty }; //!< 骨データ(マスター)名称, 変換仕様
             public bool isRcSFlg = false;                                           //!< RCS接合部ありの場合true
             public List<ElementId> vLinkPriorityGridIds = new List<ElementId>();    //!< 優先通り芯
         }
@@ -126,7 +126,7 @@ namespace CreateSteelDetail
             Entity entity = storage.GetEntity(schema);
             data.isSkeletonCreate = entity.Get<bool>("isSkeletonCreate");
             IList<string> names = entity.Get<IList<string>>("sSkeletonNameAry");
-            data.sSkeletonNameAry = names.Count > 0 ? names.ToArray() : new string[] { string.Empty };
+            data.sSkeletonNameAry = names.Concat(new string[] { string.Empty, string.Empty }).Take(2).ToArray();
             data.isRcSFlg = entity.Get<bool>("isRcSFlg");
             data.vLinkPriorityGridIds = entity.Get<IList<ElementId>>("vLinkPriorityGridIds").ToList();
             return true;

@@ -193,7 +193,8 @@ namespace CreateSteelDetail
             logOut.Trace(logOut.OutLevel, 0, "{0},{1}", sMsg, bInit ? string.Empty : "マッピングファイルの定義がありません");
             foreach (System.Reflection.PropertyInfo option in GetType().GetProperties(System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.Instance))
             {
-                logOut.Trace(logOut.OutLevel, 0, "{0},{1}", option.Name, option.GetValue(this));
+                object value = option.GetValue(this);
+                logOut.Trace(logOut.OutLevel, 0, "{0},{1}", option.Name, value is List<string> list ? string.Join(",", list) : value);
             }
         }
     }

@@ -738,6 +738,7 @@ public class SteelSystemCommon
         }
         if (logOut != null)
         {
+            logOut.Trace(logOut.OutLevel, 0, "■■■■解析 全部材自動接続,");
             logOut.Trace(logOut.OutLevel, 0, "{0},{1}", ParamKey.TOOL_AUTOCONNECT_TARGET, string.Join(",", Array.ConvertAll(bConnect, b => b ? "1" : "0")));
             logOut.Trace(logOut.OutLevel, 0, "{0},{1}", ParamKey.TOOL_AUTOCONNECT_ALW, string.Join(",", Array.ConvertAll(dAlw, d => d.ToString(System.Globalization.CultureInfo.InvariantCulture))));
             logOut.Trace(logOut.OutLevel, 0, "{0},{1}", ParamKey.TOOL_AUTOCONNECT_RESET, bAutoDetect ? "1" : "0");

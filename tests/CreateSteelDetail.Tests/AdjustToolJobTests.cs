@@ -321,15 +321,24 @@ namespace CreateSteelDetail.Tests
                 Assert.Contains("保存されていません", m_messages.Last());
 
                 doc.PathName = Path.Combine(m_dir, "Tower.rvt");
+                // a master chosen, as the master selection stores it, and drawings to link
+                var data = new SteelCreateDataStorage.CommonData01 { isSkeletonCreate = true };
+                data.sSkeletonNameAry[0] = "S造_RCS";
+                Assert.True(SteelCreateDataStorage.Instance.SetCommonData01(data, doc, null, "master"));
+                SteelDetailOption.Instance.PlanLinkList = new List<string> { "1F.dwg", "2F.dwg" };
                 Assert.Equal(Result.Succeeded, Run(Behind("OutputSetting", doc)));
             }
             finally
             {
+                SteelDetailOption.Instance.PlanLinkList = new List<string>();
                 File.WriteAllText(settings, saved);
                 SteelSystemCommon.Instance.LoadXml(TestHost.AddInFolder);
             }
             string csv = File.ReadAllText(Path.Combine(m_dir, "Tower_入力画面設定値.csv"), System.Text.Encoding.GetEncoding("Shift_JIS"));
             Assert.Contains("■■■■鉄骨詳細自動生成 - マスタ・変換仕様", csv);
+            Assert.Contains("使用マスター,S造_RCS", csv);
+            Assert.Contains("PlanLinkList,1F.dwg,2F.dwg", csv);
+            Assert.Contains("■■■■解析 全部材自動接続,", csv);
             Assert.Contains("■■■■通芯丸め優先,", csv);
             Assert.Contains("TOOL_AUTOCONNECT_TARGET,1,1,1,1,1,0", csv);
             Assert.Contains("TOOL_RELEASE_TYPE,0,0,1,1,1,0,0", csv);
