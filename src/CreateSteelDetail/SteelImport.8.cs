@@ -581,7 +581,7 @@ namespace CreateSteelDetail
 			XYZ facePlaneVecZ = null;
 			if (steelColm != null)
 			{
-				int nRet = SteelColmBase.GetBaseInfoColumn(DbDoc, steelColm, info.nEdge, baseInfo.ColmFace, IsBaseDirectShapeMode, out facePlaneTrans, out hostFace, out sketchPlane, out facePlaneOriginBase, out facePlaneVecX, out facePlaneVecZ);
+				int nRet = SteelColmBase.GetBaseInfoColumn(DbDoc, steelColm, info.nEdge, baseInfo.ColmFace, IsBaseDirectShapeMode, out facePlaneTrans, out hostFace, out sketchPlane, out facePlaneOriginBase, out facePlaneVecZ, out facePlaneVecX);
 				if (nRet != 0)
 				{
 					if (nRet == 1)

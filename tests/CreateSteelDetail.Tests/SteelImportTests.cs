@@ -166,6 +166,10 @@ namespace CreateSteelDetail.Tests
             Assert.Equal(10, new FilteredElementCollector(doc).OfClass(typeof(DirectShape)).GetElementCount());
             AssemblyInstance joint = new FilteredElementCollector(doc).OfClass(typeof(AssemblyInstance)).Cast<AssemblyInstance>().Single(a => a.Name == "GJ1");
             Assert.Equal(8, joint.GetMemberIds().Count);
+            // each base plate lies flat under its column: 600 square, its 40 thickness below the column's foot
+            Assert.Equal(new[] { "50,0,-40,600", "6000,0,-40,600" }, new FilteredElementCollector(doc).OfClass(typeof(DirectShape)).Where(d => d.Name.StartsWith("BP"))
+                .Select(d => d.get_BoundingBox(null)).Select(b => string.Join(",", new[] { (b.Min.X + b.Max.X) / 2, b.Max.Z, b.Min.Z, b.Max.Y - b.Min.Y }.Select(v => Math.Round(v * 304.8))))
+                .OrderBy(s => s));
         }
 
         [Fact]
