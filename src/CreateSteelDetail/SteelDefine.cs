@@ -420,14 +420,13 @@ public class SteelDefine
         }
 
         /// <summary>
-        /// 断面が全長で同一(共通断面のキーで定義され、始端・中央・終端の断面を持たない)場合true
+        /// 断面が全長で同一(共通断面のキーで定義され、始端・中央・終端の断面を持たないか共通断面と同じパラメータ)場合true
         /// </summary>
         public bool IsSecSameH()
         {
-            return m_params.ContainsKey(ParamKey.A)
-                && !m_params.ContainsKey(ParamKey.START_H)
-                && !m_params.ContainsKey(ParamKey.CENTER_H)
-                && !m_params.ContainsKey(ParamKey.END_H);
+            string sH;
+            return m_params.TryGetValue(ParamKey.A, out sH)
+                && new[] { ParamKey.START_H, ParamKey.CENTER_H, ParamKey.END_H }.All(k => !m_params.ContainsKey(k) || m_params[k] == sH);
         }
 
         /// <summary>

@@ -76,10 +76,17 @@ namespace CreateSteelDetail.Tests
         public void LinkImport_CreatesTheMembersAndTheCbrPartsNotInTheLinkFile()
         {
             Document doc = TestHost.Session.OpenDocument("Frame");
-            Assert.Equal(Result.Succeeded, StartImport(LinkFile("Frame.cst"), Example("Frame.cbr")));
+            // a second girder of another section, on the first floor
+            string cst = LinkFile("Frame.cst");
+            File.WriteAllText(cst, File.ReadAllText(cst).Replace("</StbGirders>", "<StbGirder id=\"2\" name=\"G2\" id_node_start=\"1\" id_node_end=\"2\" id_section=\"12\" kind_structure=\"S\"/></StbGirders>")
+                .Replace("</StbSecSteel>", "<StbSecRoll-H name=\"H-500x200x10x16\" type=\"H\" A=\"500\" B=\"200\" t1=\"10\" t2=\"16\" r=\"13\"/></StbSecSteel>")
+                .Replace("<StbSecSteel>", "<StbSecBeam_S id=\"12\" name=\"G2\"><StbSecSteelFigureBeam_S><StbSecSteelBeam_S_Straight shape=\"H-500x200x10x16\" strength_main=\"SN490B\"/></StbSecSteelFigureBeam_S></StbSecBeam_S><StbSecSteel>"));
+            Assert.Equal(Result.Succeeded, StartImport(cst, Example("Frame.cbr")));
             Assert.Equal("連携データ インポート処理が終了しました。", Assert.Single(m_messages));
 
-            Assert.Equal(new[] { "S柱_角形鋼管", "S柱_角形鋼管", "S梁_H形鋼" }, All<FamilyInstance>(doc).Select(f => f.Symbol.FamilyName).OrderBy(n => n));
+            Assert.Equal(new[] { "S柱_角形鋼管", "S柱_角形鋼管", "S梁_H形鋼", "S梁_H形鋼" }, All<FamilyInstance>(doc).Select(f => f.Symbol.FamilyName).OrderBy(n => n));
+            // each girder has the type of its own section
+            Assert.Equal(new[] { 500.0, 600.0 }, All<FamilyInstance>(doc).Where(f => f.Symbol.FamilyName == "S梁_H形鋼").Select(f => Math.Round(f.Symbol.LookupParameter("H").AsDouble() * 304.8)).OrderBy(h => h));
             // the girder's splice plates come from the link file; of the CBR's parts only the erection piece, as the
             // column is the link file's, in its product's assembly
             Assert.Equal(8, All<DirectShape>(doc).Count(d => d.Name.StartsWith("SP")));
