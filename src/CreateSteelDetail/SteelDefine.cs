@@ -1051,6 +1051,10 @@ public class SteelDefine
         {
             sPrefix = sKind.EndsWith("Dbl") ? "2L-" : "L-"; keys = new ParamKey[] { keyH, keyW, ParamKey.T };
         }
+        else if (sKind.EndsWith("FB"))
+        {
+            sPrefix = "FB-"; keys = new ParamKey[] { ParamKey.T, keyW };
+        }
         else
         {
             sPrefix = null; keys = null;

@@ -199,6 +199,7 @@ namespace CreateSteelDetail
             else if (def.IsSecPipe()) kind = SEC_STEEL_ENUM_CLI.SEC_STEEL_PIPE;
             else if (def.IsSecL()) kind = SEC_STEEL_ENUM_CLI.SEC_STEEL_L;
             else if (sKind.Contains("Channel")) kind = SEC_STEEL_ENUM_CLI.SEC_STEEL_C;
+            else if (sKind.EndsWith("FB")) kind = SEC_STEEL_ENUM_CLI.SEC_STEEL_FB;
             else kind = SEC_STEEL_ENUM_CLI.SEC_STEEL_H;
             double[] dSize = new double[4];
             int nIdxH = 0, nIdxW = 0;

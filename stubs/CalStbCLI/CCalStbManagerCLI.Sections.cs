@@ -76,7 +76,7 @@ namespace CalStbCLI
 
         /// <summary>
         /// Adds a steel shape to StbSecSteel, unless one of that name is there. The sizes (mm) are in
-        /// the order of the shape's element: H A,B,t1,t2; BOX A,B,t; pipe D,t; angle A,B,t; channel A,B,t1,t2.
+        /// the order of the shape's name: H A,B,t1,t2; BOX A,B,t; pipe D,t; angle A,B,t; channel A,B,t1,t2; flat bar t,B.
         /// </summary>
         public bool AddSecSteel(SEC_STEEL_ENUM_CLI kind, string name, double[] sizes)
         {
@@ -92,6 +92,7 @@ namespace CalStbCLI
                 case SEC_STEEL_ENUM_CLI.SEC_STEEL_PIPE: element = "StbSecPipe"; keys = new[] { "D", "t" }; break;
                 case SEC_STEEL_ENUM_CLI.SEC_STEEL_L: element = "StbSecRoll-L"; keys = new[] { "A", "B", "t1" }; break;
                 case SEC_STEEL_ENUM_CLI.SEC_STEEL_C: element = "StbSecRoll-C"; keys = new[] { "A", "B", "t1", "t2" }; break;
+                case SEC_STEEL_ENUM_CLI.SEC_STEEL_FB: element = "StbSecFlatBar"; keys = new[] { "t", "B" }; break;
                 default: return false;
             }
             if (sizes.Length < keys.Length) return false;

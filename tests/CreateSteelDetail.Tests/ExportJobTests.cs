@@ -117,6 +117,14 @@ namespace CreateSteelDetail.Tests
         [Fact]
         public void SteelExport_WritesTheFrameToTheLinkFile_AndItReadsBack()
         {
+            FamilyInstance flat;
+            using (Transaction tr = new Transaction(m_doc, "flat bar"))
+            {
+                tr.Start();
+                flat = Member("Sブレース_フラットバー", "V2", new XYZ(0, 5000, 0), new XYZ(6000, 5000, 4000), StructuralType.Brace, m_levels[0], 9, 65, 9, 0);
+                m_members.Add(flat);
+                tr.Commit();
+            }
             CCalStbModelCLI model = Export();
             Assert.Empty(m_messages);
             Assert.True(File.Exists(Path.Combine(m_dir, "Frame_Export.log")));
@@ -132,7 +140,12 @@ namespace CreateSteelDetail.Tests
             Assert.True(beam.nodePnt[0].IsAlmostEqualTo(new XYZ(3000, 0, 4000)) && beam.nodePnt[1].IsAlmostEqualTo(new XYZ(3000, 5000, 4000)));
             // the brace was brought into the frame's plane
             Assert.True(((LocationCurve)m_brace.Location).Curve.GetEndPoint(1).IsAlmostEqualTo(new XYZ(6000, 0, 4000) * Mm, 1e-9));
-            Assert.True(braces.Single().nodePnt[1].IsAlmostEqualTo(new XYZ(6000, 0, 4000)));
+            Assert.True(braces.Single(b => b.nElemId == m_brace.Id.Value).nodePnt[1].IsAlmostEqualTo(new XYZ(6000, 0, 4000)));
+            // the flat-bar brace's section: thickness and width
+            Assert.Equal("FB-9x65", braces.Single(b => b.nElemId == flat.Id.Value).vSecInfo.Single().sName);
+            double[] size = new double[2];
+            model.GetSections().GetSecSteel().FindSecSteel("FB-9x65").Get(string.Empty, size, out int count);
+            Assert.Equal(new[] { 65.0, 9.0 }, size);
 
             // grids and levels, with the temporary level at the top of the upper column, which is gone again
             Assert.Equal(new[] { "X1", "X2" }, model.GetAxes().GetXAxes().Select(a => a.GetName()));
