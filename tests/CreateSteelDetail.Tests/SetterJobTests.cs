@@ -57,10 +57,12 @@ namespace CreateSteelDetail.Tests
             Directory.Delete(m_dir, true);
         }
 
-        /// <summary>A column type whose geometry is a 1 ft square shaft 12 ft tall, standing on its origin.</summary>
+        /// <summary>The stand-in column family's type, its geometry a 1 ft square shaft 12 ft tall, standing on its origin.</summary>
         private FamilySymbol Column(string family)
         {
-            FamilySymbol symbol = Symbol(m_doc, m_dir, family, "T1", BuiltInCategory.OST_StructuralColumns);
+            Assert.True(m_doc.LoadFamily(Path.Combine(TestHost.SfxHome, "Family", "鉄骨", family + ".rfa"), out Family loaded));
+            FamilySymbol symbol = (FamilySymbol)m_doc.GetElement(loaded.GetFamilySymbolIds().First());
+            symbol.Activate();
             XYZ[] corners = { new XYZ(-0.5, -0.5, 0), new XYZ(0.5, -0.5, 0), new XYZ(0.5, 0.5, 0), new XYZ(-0.5, 0.5, 0) };
             symbol.SetGeometry(new List<GeometryObject> { Prism(corners, XYZ.BasisZ, 12.0) });
             return symbol;
@@ -155,6 +157,15 @@ namespace CreateSteelDetail.Tests
             Answer<SteelFamilyColorSetDlg>(f => { }, "btnDel");
             Assert.Equal(Result.Succeeded, Run<SteelInputFamilyColorSetting>());
             Assert.False(Shown(m_post).IsValid);
+        }
+
+        [Fact]
+        public void PostColumnSetting_WithoutTheMemberUse_MarksThePostByItsColumnKind()
+        {
+            Answer<SteelColumnSetDlg>(f => DialogDriver.Controls(f).OfType<CheckBox>().ToList().ForEach(c => c.Checked = c.Name == "chkPost"), "btnOK");
+            Assert.Equal(Result.Succeeded, Run<SteelInputPostColumnSetting>(m_column));
+            Assert.Equal("ポスト", m_column.LookupParameter("柱種別").AsString());
+            Assert.Equal(string.Empty, Use(m_column));
         }
 
         [Fact]
