@@ -94,6 +94,8 @@ namespace CreateSteelDetail.Tests
             AssemblyInstance product = All<AssemblyInstance>(doc).Single(a => a.Name != "GJ1");
             Assert.Equal(new[] { piece.Id }, product.GetMemberIds());
             Assert.Equal("1節C1", product.AssemblyTypeName);
+            // the mapping names the connection tag's family
+            Assert.DoesNotContain("構造接合タグのファミリ定義の取得に失敗しました。", File.ReadAllText(Path.Combine(m_dir, "Frame_SkeletonCst_Skeleton.log"), System.Text.Encoding.GetEncoding("Shift_JIS")));
         }
 
         [Fact]
