@@ -119,6 +119,17 @@ namespace CreateSteelDetail.Tests
             m_messages.Clear();
         }
 
+        /// <summary>Runs the connection check with a 1 mm tolerance (answering its dialog; the report is noted).</summary>
+        private void CheckLines()
+        {
+            Answer(f =>
+            {
+                Control<TextBox>(f, "txtAlw").Text = "1";
+                Control<Button>(f, "btnCheck").PerformClick();
+            });
+            Assert.Equal(Result.Succeeded, Run(Behind("CheckAnalysisLine")));
+        }
+
         /// <summary>Fills the auto-connect dialog with one tolerance everywhere, re-creating the lines first.</summary>
         private static void FillConnect(Form f, string sAlw)
         {
@@ -238,12 +249,7 @@ namespace CreateSteelDetail.Tests
             Assert.Contains("解析モデルが存在しません", m_messages.Single());
 
             CreateLines();
-            Answer(f =>
-            {
-                Control<TextBox>(f, "txtAlw").Text = "1";
-                Control<Button>(f, "btnCheck").PerformClick();
-            });
-            Assert.Equal(Result.Succeeded, Run(Behind("CheckAnalysisLine")));
+            CheckLines();
             Assert.Contains("3／3本の解析線が他の解析線と接していません", m_messages.Single());
             Color red = m_doc.ActiveView.GetElementOverrides(m_girder.Id).ProjectionLineColor;
             Assert.Equal(new byte[] { 255, 0, 0 }, new[] { red.Red, red.Green, red.Blue });
@@ -305,12 +311,7 @@ namespace CreateSteelDetail.Tests
             Assert.Equal(new[] { "RC柱_矩形" }, data.listRcColm);
 
             CreateLines();
-            Answer(f =>
-            {
-                Control<TextBox>(f, "txtAlw").Text = "1";
-                Control<Button>(f, "btnCheck").PerformClick();
-            });
-            Assert.Equal(Result.Succeeded, Run(Behind("CheckAnalysisLine")));
+            CheckLines();
             // only the three columns' bases are free: the RC column is orange (one end), its girder connected
             Assert.Contains("3／5本の解析線が他の解析線と接していません。 \r\n両端部未接続数：0 \r\n片端部未接続数：3", m_messages.Single());
             Assert.False(m_doc.ActiveView.GetElementOverrides(girder.Id).ProjectionLineColor.IsValid);
