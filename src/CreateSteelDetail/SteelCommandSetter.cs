@@ -1031,7 +1031,8 @@ namespace CreateSteelDetail
             }
 
             // ファミリをロード
-            result = 0;
+            result = CheckExistFamily(SteelDefine.Instance.GetFamilyList());
+            if (result == 0 && !RvCommonFuncs.LoadFamily(DbDoc, SymbolMgr.LoadFamilyPaths, null)) result = -2;
             if (result < 0)
             {
                 RvMessageBox.Error("インポート定義のファミリロードに失敗しました。戻り値\x5b" + result.ToString() + "\x5d");

@@ -44,6 +44,9 @@ namespace RvSteel
         //コンポーネント名に対するファミリ格納パスのディクショナリ
         Dictionary<string, string> m_FamilyPath = new Dictionary<string, string>();
 
+        /// <summary>CheckExistFamilyで登録した、ドキュメントにないファミリのファイルパス</summary>
+        public string[] LoadFamilyPaths { get { return m_FamilyPath.Values.Where(p => p != null).ToArray(); } }
+
         /// <summary>
         /// Revitドキュメントにロードされているファミリの存在確認後、ロードされていないものについてファミリパスを登録します。
         /// </summary>

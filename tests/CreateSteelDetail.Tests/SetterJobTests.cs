@@ -282,10 +282,28 @@ namespace CreateSteelDetail.Tests
             Assert.Equal(Result.Cancelled, RunInternal("ImportDefineFamilyLoad"));
             Assert.Contains("SteelDefine_RUG.xml", Assert.Single(m_messages));
 
-            m_messages.Clear();
+            // a family folder that can't be searched stops the load
+            SteelSystemCommon.Instance.SaveParam(TestHost.AddInFolder, SteelSystemCommon.ParamKey.FAMILY_PATH, Path.Combine(m_dir, "none"), false, null);
             Answer<Form>(f => { }, "btnOK", DialogResult.Yes, DialogResult.OK);
-            Assert.Equal(Result.Succeeded, RunInternal("ImportDefineFamilyLoad"));
-            Assert.Equal("インポート定義より必要なファミリをロードしました。", m_messages.Last());
+            Assert.Equal(Result.Cancelled, RunInternal("ImportDefineFamilyLoad"));
+            Assert.EndsWith("戻り値[-1]", m_messages.Last());
+            Assert.Equal(5, Families().Count);
+            SteelSystemCommon.Instance.SaveParam(TestHost.AddInFolder, SteelSystemCommon.ParamKey.FAMILY_PATH, Path.Combine(TestHost.SfxHome, "Family"), false, null);
+
+            // the mapping's other seven families have a stand-in file; a second run finds nothing to load
+            for (int run = 0; run < 2; run++)
+            {
+                m_messages.Clear();
+                Answer<Form>(f => { }, "btnOK", DialogResult.Yes, DialogResult.OK);
+                Assert.Equal(Result.Succeeded, RunInternal("ImportDefineFamilyLoad"));
+                Assert.Equal("インポート定義より必要なファミリをロードしました。", m_messages.Last());
+                Assert.Equal(SteelDefine.Instance.GetFamilyList().OrderBy(n => n), Families().OrderBy(n => n));
+            }
+        }
+
+        private List<string> Families()
+        {
+            return new FilteredElementCollector(m_doc).OfClass(typeof(Family)).Select(f => f.Name).ToList();
         }
     
 
