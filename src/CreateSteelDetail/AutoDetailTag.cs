@@ -811,12 +811,20 @@ namespace CreateSteelDetail
             BoundingBoxXYZ boundingBoxXYZ = null;
             foreach (GeometryObject item in geometryElement)
             {
-                // The loop assumes each top-level geometry object is a GeometryInstance.
-                boundingBoxXYZ = (item as GeometryInstance).GetInstanceGeometry().GetBoundingBox();
+                // Top-level geometry objects that are not a GeometryInstance are skipped.
+                if (!(item is GeometryInstance geometryInstance))
+                {
+                    continue;
+                }
+                boundingBoxXYZ = geometryInstance.GetInstanceGeometry().GetBoundingBox();
                 if (boundingBoxXYZ != null)
                 {
                     break;
                 }
+            }
+            if (boundingBoxXYZ == null)
+            {
+                return null;
             }
             DetailInfo detailInfo = new DetailInfo();
             // Host info must be filled first, because the setting slot and layout below depend on
