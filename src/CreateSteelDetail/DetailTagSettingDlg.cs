@@ -253,7 +253,10 @@ namespace CreateSteelDetail
 
                 // SelectedIndex follows the order of m_sPosLabel, so the stored value round-trips
                 // through the indexing in the Set branch. It is -1 when no item is selected.
-                m_info.nLeaderBasePos = this.cmbPos.SelectedIndex;
+                if (this.cmbPos.SelectedIndex >= 0)
+                {
+                    m_info.nLeaderBasePos = this.cmbPos.SelectedIndex;
+                }
                 // These values already passed GetInputDouble above, so each Parse sees text that
                 // has been checked. The out value is discarded and the text is parsed again.
                 m_info.dLeaderBaseOfsX = double.Parse(this.txtPosX.Text);

@@ -142,6 +142,25 @@ namespace CreateSteelDetail.Tests
         }
 
         [Fact]
+        public void DetailTagSettingDlg_KeepsThePositionWhenTheComboHoldsTypedText()
+        {
+            var info = new SteelCommonFuncs.DetailTagSettingInfo();
+            info.nLeaderBasePos = 1;
+            DialogDriver.Start();
+            DialogDriver.Handler = form =>
+            {
+                // typed into the editable list rather than chosen from it: no item is selected
+                Control<ComboBox>(form, "cmbPos").SelectedIndex = -1;
+                Control<ComboBox>(form, "cmbPos").Text = "x";
+                Control<Button>(form, "btnOK").PerformClick();
+            };
+            var dlg = new DetailTagSettingDlg(info, TestHost.AddInFolder);
+            dlg.ShowDialog();
+            Assert.Equal(DetailTagSettingDlg.ResultStatusValue.Result_OK, dlg.ResultStatus);
+            Assert.Equal(1, dlg.SettingInfo.nLeaderBasePos);
+        }
+
+        [Fact]
         public void AutoDetailTag_Refuses3DViews()
         {
             Document doc = TestHost.Session.OpenDocument("DetailTag3D");
