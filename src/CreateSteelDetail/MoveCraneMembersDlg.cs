@@ -89,7 +89,8 @@ namespace CreateSteelDetail {
 			if( param != null && param.StorageType == StorageType.Double ) {
 				// Truncation toward zero turns -10.7 degrees into -10; the slider accepts only
 				// -180 to 180.
-				i = (int) RvGeomFuncs.RadianToDegree( param.AsDouble() );
+				i = (int) RvGeomFuncs.RadianToDegree( param.AsDouble() ) % 360;
+				if( i > 180 ) i -= 360; else if( i < -180 ) i += 360;
 				this.trkCraneAng.Value = i;
 				this.txtCraneAng.Text = i.ToString();
 			}
