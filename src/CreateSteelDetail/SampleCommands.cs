@@ -484,13 +484,13 @@ namespace CreateSteelDetail
                     Transform trsSPL1h = transMain.Multiply(transCAP);
                     DirectShape dsSPL1a = DirectShape.CreateElementInstance(DbDoc, dstRUR, catElementIdGeneric, "SPL1", trsSPL1a);
                     dsSPL1a.SetTypeId(dstRUR);
-                    DirectShape dsSPL1b = DirectShape.CreateElementInstance(DbDoc, dstRUB, catElementIdGeneric, "SPL2", trsSPL1b);
-                    DirectShape dsSPL1c = DirectShape.CreateElementInstance(DbDoc, dstRUB, catElementIdGeneric, "SPL2", trsSPL1c);
-                    DirectShape dsSPL1d = DirectShape.CreateElementInstance(DbDoc, dstPNL, catElementIdGeneric, "SPL3", trsSPL1d);
-                    DirectShape dsSPL1e = DirectShape.CreateElementInstance(DbDoc, dstPNL, catElementIdGeneric, "SPL3", trsSPL1e);
-                    DirectShape dsSPL1f = DirectShape.CreateElementInstance(DbDoc, dstRUR, catElementIdGeneric, "SPL1", trsSPL1h);
-                    DirectShape dsSPL1g = DirectShape.CreateElementInstance(DbDoc, dstRUB, catElementIdGeneric, "SPL2", trsSPL1f);
-                    DirectShape dsSPL1h = DirectShape.CreateElementInstance(DbDoc, dstRUB, catElementIdGeneric, "SPL2", trsSPL1g);
+                    DirectShape dsSPL1b = DirectShape.CreateElementInstance(DbDoc, dstRUR, catElementIdGeneric, "SPL1", trsSPL1b);
+                    DirectShape dsSPL1c = DirectShape.CreateElementInstance(DbDoc, dstRUR, catElementIdGeneric, "SPL1", trsSPL1c);
+                    DirectShape dsSPL1d = DirectShape.CreateElementInstance(DbDoc, dstRUB, catElementIdGeneric, "SPL2", trsSPL1d);
+                    DirectShape dsSPL1e = DirectShape.CreateElementInstance(DbDoc, dstRUB, catElementIdGeneric, "SPL2", trsSPL1e);
+                    DirectShape dsSPL1f = DirectShape.CreateElementInstance(DbDoc, dstPNL, catElementIdGeneric, "SPL3", trsSPL1f);
+                    DirectShape dsSPL1g = DirectShape.CreateElementInstance(DbDoc, dstPNL, catElementIdGeneric, "SPL3", trsSPL1g);
+                    DirectShape dsSPL1h = DirectShape.CreateElementInstance(DbDoc, dstCAP, catElementIdGeneric, "CAP", trsSPL1h);
                 } // j
             } // i
             Transform transCap = RvGeomFuncs.GetTransformFromVector(RvGeomFuncs.MmToFeet(new XYZ(-500.0, 0.0, 0.0)), XYZ.BasisX, XYZ.BasisY, XYZ.BasisZ);
