@@ -77,12 +77,12 @@ namespace CreateSteelDetail
                     XYZ PointT2 = TargetModelCurves.GetEndPoint(1);
 
                     // 調整先部材の解析線分の直線を求める。
-                    Line PT12 = Line.CreateBound( PointT1, PointT2 );
+                    Line PT12 = Line.CreateUnbound( PointT1, PointT2 - PointT1 );
 
                     // 点を指定した線上に射影して、投影点を求める。
                     IntersectionResult PM1_T;
                     IntersectionResult PM2_T;
-                    // Project on a bound line returns the nearest point within the segment.
+                    // Project on an unbound line returns the nearest point on its extension line.
                     // Distance is the gap from the member end to that point.
                     PM1_T = PT12.Project(PointM1);
                     PM2_T = PT12.Project(PointM2);
@@ -147,7 +147,7 @@ namespace CreateSteelDetail
                         );
 
                     // 3. 解析線分の位置を変更する。
-                    AnalyticalMS.SetOffset(MSelect, AdjustAmount);
+                    AnalyticalMS.SetOffset(MSelect, AnalyticalMS.GetOffset(MSelect) + AdjustAmount);
 
                     transAdjust.Commit();
                 }

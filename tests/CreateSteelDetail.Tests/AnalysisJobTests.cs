@@ -422,6 +422,9 @@ namespace CreateSteelDetail.Tests
             Assert.Equal(Result.Succeeded, RunPlain("SelectAnalysisLineConnectionTest1210", m_girder.Id, m_columns[1].Id));
             AssertMm(new XYZ(6000, 0, 3500), m_girder.GetAnalyticalModel().GetCurve().GetEndPoint(1));
             AssertMm(new XYZ(100, 0, 3500), m_girder.GetAnalyticalModel().GetCurve().GetEndPoint(0));
+            // A second run keeps the end on the target: the offset adds to the one already set.
+            Assert.Equal(Result.Succeeded, RunPlain("SelectAnalysisLineConnectionTest1210", m_girder.Id, m_columns[1].Id));
+            AssertMm(new XYZ(6000, 0, 3500), m_girder.GetAnalyticalModel().GetCurve().GetEndPoint(1));
         }
     }
 }

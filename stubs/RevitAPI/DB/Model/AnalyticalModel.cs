@@ -23,6 +23,8 @@ namespace Autodesk.Revit.DB.Structure
             return Line.CreateBound(member.GetEndPoint(0) + m_offsets[0], member.GetEndPoint(1) + m_offsets[1]);
         }
 
+        public XYZ GetOffset(AnalyticalElementSelector selector) { return m_offsets[End(selector)]; }
+
         public void SetOffset(AnalyticalElementSelector selector, XYZ offset)
         {
             if (offset == null) throw new ArgumentNullException("offset");
