@@ -44,6 +44,11 @@ namespace CreateSteelDetail
 
       // 解析モデルのオフセットを初期化
       FamilyInstance hostBeem = RvDoc.GetElement( beem ) as FamilyInstance;
+      if (hostBeem == null)
+      {
+        message = "ファミリインスタンスではない要素が選択されました。";
+        return Autodesk.Revit.UI.Result.Failed;
+      }
 
       using (Transaction trmov1 = new Transaction(RvDoc, "AnalyticalModelManual"))
       {
@@ -142,6 +147,11 @@ namespace CreateSteelDetail
 
       // 解析モデル形状自動
       FamilyInstance hostBeem = RvDoc.GetElement(beem) as FamilyInstance;
+      if (hostBeem == null)
+      {
+        message = "ファミリインスタンスではない要素が選択されました。";
+        return Autodesk.Revit.UI.Result.Failed;
+      }
       AnalyticalModel model = hostBeem.GetAnalyticalModel();
       Curve curve = model.GetCurve();
       // The end points are captured before any change, so they later serve as the target the
