@@ -963,7 +963,7 @@ namespace CreateSteelDetail
         {
             // ボルトX方向ベクトル
             plVec = null;
-            if (face == null || plVecZ == null)
+            if (plVecZ == null)
             {
                 return -1;
             }
