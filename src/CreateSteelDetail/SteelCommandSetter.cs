@@ -924,10 +924,10 @@ namespace CreateSteelDetail
                     trans.RollBack(); //中断したらタスク項目ロールバック
                     res = Autodesk.Revit.UI.Result.Failed;
                 }
-                // On normal completion the last pass leaves the transaction Committed, so this
-                // branch only runs when the loop did not end on a commit, for example when the
-                // list is empty.
-                if(trans.GetStatus() != Autodesk.Revit.DB.TransactionStatus.Committed)
+                // On normal completion the last pass leaves the transaction Committed and after
+                // an exception it is rolled back, so this branch only runs when the transaction is
+                // still started, for example when the list is empty.
+                if(trans.GetStatus() == Autodesk.Revit.DB.TransactionStatus.Started)
                 {
                     trans.Commit();
                 }
