@@ -78,19 +78,19 @@ namespace CreateSteelDetail
             if (NodeOnSolidLine == true)
             {
                 //実線基準の場合
-                if (OnColumn[0] != null && OnColumn[0] == null)
+                if (OnColumn[0] != null && OnColumn[1] == null)
                 {
                     Order = 0;
                 }
-                else if (OnColumn[0] == null && OnColumn[0] != null)
+                else if (OnColumn[0] == null && OnColumn[1] != null)
                 {
                     Order = 1;
                 }
-                else if (OnGirder[0] != null && OnGirder[0] == null)
+                else if (OnGirder[0] != null && OnGirder[1] == null)
                 {
                     Order = 0;
                 }
-                else if (OnGirder[0] == null && OnGirder[0] != null)
+                else if (OnGirder[0] == null && OnGirder[1] != null)
                 {
                     Order = 1;
                 }
@@ -114,7 +114,7 @@ namespace CreateSteelDetail
                     break;
             }
 
-            // When Order is 1, end 1 is resolved before end 0. The end equal to Order is treated
+            // When Order is 1, end 1 is resolved before end 0. The end equal to Primary is treated
             // as secondary, and a secondary end projects through the other end's node, so that
             // other end must already have its node.
             for (int nCnt = 0; nCnt < 2; ++nCnt)
@@ -125,11 +125,11 @@ namespace CreateSteelDetail
                     nPos = 1 - nCnt;
                 }
 
-                node[nPos] = FindGirderNode(ref info, nPos, OnGirder[nPos], OnColumn[nPos], ((nPos == Order) ? true : false));
+                node[nPos] = FindGirderNode(ref info, nPos, OnGirder[nPos], OnColumn[nPos], ((nPos == Primary) ? true : false));
             }
 
             // A negative node id means no node could be found or made for that end.
-            if (node[0].m_NodeId < 0 || node[1].m_NodeId < 0)
+            if (node[0] == null || node[1] == null || node[0].m_NodeId < 0 || node[1].m_NodeId < 0)
             {
                 return -1;
             }
