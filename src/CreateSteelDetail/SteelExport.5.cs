@@ -66,6 +66,8 @@ namespace CreateSteelDetail
                 // covers the cases where no adjustment was made.
                 int rt = CorrectionBracePos(ref correctedStart, ref correctedEnd, inst, stUsage);
                 if (rt < 0) return -11;
+                start = correctedStart;
+                end = correctedEnd;
             }
 
             KIND_BRACE_CLI kbc = (KIND_BRACE_CLI)stBrace.GetBraceType();
