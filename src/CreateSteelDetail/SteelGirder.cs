@@ -2674,9 +2674,9 @@ namespace CreateSteelDetail
                 }
                 else
                 {
-                    // In this non-RUG2019/2022 branch the side value is passed with flag true,
-                    // while the other paired families pass false here.
-                    values.Add(paramName, new RvCommonFuncs.ParamValue(nSide.ToString(), true));
+                    // In this non-RUG2019/2022 branch the side value is passed with flag false,
+                    // as the other paired families do here.
+                    values.Add(paramName, new RvCommonFuncs.ParamValue(nSide.ToString(), false));
                 }
             }
 
