@@ -116,6 +116,7 @@ namespace CreateSteelDetail
             // コミット前に更新を確定
             using (SubTransaction subTrans = new SubTransaction(DbDoc))
             {
+                bool bAddedType = false;
                 subTrans.Start();
                 try
                 {
@@ -169,6 +170,7 @@ namespace CreateSteelDetail
                         // Added only after both the plate type and the bolt type succeed, so a
                         // failed joint is never cached half made.
                         DicKameDsTypeFromStbId.Add(nJointId, typeInfo);
+                        bAddedType = true;
                     }
                     SteelBraceKameJoint braceKameJoint = new SteelBraceKameJoint(steelBrace, typeInfo, flangeCenter, webSide, webSideNormal, pntBolts);
 
@@ -186,6 +188,10 @@ namespace CreateSteelDetail
                 {
                     LogTraceDebug(SteelLogOut.HeaderGus, e.Message);
                     subTrans.RollBack();
+                    if (bAddedType)
+                    {
+                        DicKameDsTypeFromStbId.Remove(nJointId);
+                    }
                     return -1;
                 }
             }
@@ -412,11 +418,8 @@ namespace CreateSteelDetail
                                 // 作成成功
                                 if (ret)
                                 {
-                                    // subTransの場合はcommitは呼出側で処理する
-                                    if (transObj == null)
-                                    {
-                                        trans.Commit();
-                                    }
+                                    // サブトランザクションを確定する（親トランザクションのcommitは呼出側で処理する）
+                                    trans.Commit();
 
 
                                     SteelAssemblyManager.BUZAI buzai;
@@ -638,13 +641,10 @@ namespace CreateSteelDetail
                                         sMsg = Properties.Resources.IMP_SPL_ERR2;
                                         LogTrace(true, SteelLogOut.HeaderSplice, sMsg, new object[] { "梁", steelGirder.FamilyInstance.Id, symbolName, jntpos[index].X, jntpos[index].Y, jntpos[index].Z });
                                     }
-                                    // subTransの場合はcommitは呼出側で処理する
-                                    if (transObj == null)
-                                    {
-                                        SteelCommonFuncs.LogDebugTrace(SteelLogOut.HeaderSplice, "スプライス継手 trans.commit 開始");
-                                        trans.Commit();
-                                        SteelCommonFuncs.LogDebugTrace(SteelLogOut.HeaderSplice, "スプライス継手 trans.commit 終了");
-                                    }
+                                    // サブトランザクションを確定する（親トランザクションのcommitは呼出側で処理する）
+                                    SteelCommonFuncs.LogDebugTrace(SteelLogOut.HeaderSplice, "スプライス継手 trans.commit 開始");
+                                    trans.Commit();
+                                    SteelCommonFuncs.LogDebugTrace(SteelLogOut.HeaderSplice, "スプライス継手 trans.commit 終了");
 
                                     SteelAssemblyManager.BUZAI buzai;
                                     if (nType == 0)
