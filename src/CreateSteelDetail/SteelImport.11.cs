@@ -774,11 +774,11 @@ namespace CreateSteelDetail
 
             // 許容値を超えるオフセット値は無効とする
             double offsetLimit = SteelSystemCommon.Instance.GetParamEditAlw(0);
-            // Only positive offsets are checked against the allowed limit, which is converted from
-            // mm. Negative offsets of any size pass this check.
-            if (RvGeomFuncs.CompareDouble(dOfstZTop, RvGeomFuncs.MmToFeet(offsetLimit)) > 0)
+            // The size of each offset, positive or negative, is checked against the allowed limit,
+            // which is converted from mm.
+            if (RvGeomFuncs.CompareDouble(Math.Abs(dOfstZTop), RvGeomFuncs.MmToFeet(offsetLimit)) > 0)
                 topValid = false;
-            if (RvGeomFuncs.CompareDouble(dOfstZBottom, RvGeomFuncs.MmToFeet(offsetLimit)) > 0)
+            if (RvGeomFuncs.CompareDouble(Math.Abs(dOfstZBottom), RvGeomFuncs.MmToFeet(offsetLimit)) > 0)
                 bottomValid = false;
 
             // 編集対象外の端部はオフセット設定を無効とする
