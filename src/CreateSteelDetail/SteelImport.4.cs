@@ -344,7 +344,7 @@ namespace CreateSteelDetail
             double[] aryPipeDiaWall = new double[2];
             // パラメータ値を算出する
             GetFamilyParamValueBraceSize(
-                ref aryMetaSize, ref aryMetaSizeS, ref aryMetaSizeE, stbSecList, stbSecMain);
+                ref aryMetaSizeS, ref aryMetaSize, ref aryMetaSizeE, stbSecList, stbSecMain);
 
             Dictionary<String, RvCommonFuncs.ParamValue> dicResult
                         = new Dictionary<String, RvCommonFuncs.ParamValue>();
