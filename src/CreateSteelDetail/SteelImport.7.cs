@@ -152,10 +152,10 @@ namespace CreateSteelDetail
                                 ribGussetList = CreateRibPlateInfo(ref idFamilyGusset, idHead, idHeadNum, transObj);
                             }
 
-                            // The sub-transaction is only committed, rolled back or disposed here
-                            // when transObj is null; with an outer transaction those calls are
-                            // skipped, so it stays with the using block and the caller's
-                            // transaction.
+                            // The sub-transaction is committed on success in either case; it is
+                            // only rolled back or disposed here when transObj is null; with an
+                            // outer transaction those calls are skipped, so they stay with the
+                            // using block and the caller's transaction.
                             using (Autodesk.Revit.DB.SubTransaction trans = new SubTransaction(DbDoc))
                             {
                                 trans.Start();
@@ -243,8 +243,8 @@ namespace CreateSteelDetail
                                             AssemblyMgr.AddGusJoint(ebuzai, GussetJoint);
                                         }
 
-                                        //サブトランザクションではない場合
-                                        if (transObj == null)
+                                        //サブトランザクションが開始されている場合
+                                        if (trans.HasStarted())
                                         {
                                             SteelCommonFuncs.LogDebugTrace(SteelLogOut.HeaderGus, "ガセット継手 trans.Commit 開始");
                                             trans.Commit();

@@ -408,6 +408,10 @@ namespace Autodesk.Revit.DB
             return m_status;
         }
 
+        public bool HasStarted() { return m_status == TransactionStatus.Started; }
+
+        public bool HasEnded() { return m_status == TransactionStatus.Committed || m_status == TransactionStatus.RolledBack; }
+
         public void Dispose()
         {
             if (m_status == TransactionStatus.Started) RollBack();
