@@ -135,21 +135,24 @@ namespace CreateSteelDetail
                                 bool bRet = spljoint.CreateDirectShapeV(DbDoc, steelBrace, nIndex, evJointPnts[nIndex], splInfo, null);
                                 if (bRet)
                                 {
-                                    // When the caller supplies a transaction, the sub-transaction
-                                    // is left uncommitted here and the caller's transaction
-                                    // decides the outcome; it is committed only when no outer
-                                    // transaction is given.
-                                    if (null == transObj)
-                                    {
-                                        subTransObj.Commit();
-                                    }
+                                    // The sub-transaction is committed here; when the caller
+                                    // supplies a transaction, that transaction still decides the
+                                    // final outcome.
+                                    subTransObj.Commit();
 
                                     // 軸組登録
                                     SteelAssemblyManager.BUZAI am = SteelAssemblyManager.BUZAI.BRACE;
                                     // The joint is registered with the framing manager only after
-                                    // creation reports success; a false return skips registration
-                                    // and logging and moves on to the next end.
+                                    // creation reports success; a false return skips registration,
+                                    // logs the error and returns failure.
                                     AssemblyMgr.AddSplJoint(am, spljoint);
+                                }
+                                else
+                                {
+                                    strMsg = CreateSteelDetail.Properties.Resources.IMP_SPL_ERR1;
+                                    LogTrace(true, SteelLogOut.HeaderSplice, strMsg,
+                                    "ブレース", steelBrace.FamilyInstance.Id, strSymbol, evJointPnts[nIndex].X, evJointPnts[nIndex].Y, evJointPnts[nIndex].Z);
+                                    return 1;
                                 }
                             }
                             catch
