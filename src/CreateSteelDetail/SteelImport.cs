@@ -622,9 +622,13 @@ namespace CreateSteelDetail
             }
 
             RvSteel steel = GetRvSteelFromElementId(elemenetId);
+            if (steel == null)
+            {
+                return null;
+            }
 
-            // The model type is taken from the resolved member's family instance, so the id has to
-            // resolve to a member known to SteelMgr.
+            // The model type is taken from the resolved member's family instance. An id not known
+            // to SteelMgr returns null with the type left as None.
             mdType = SteelDefine.Instance.GetModelType(steel.FamilyInstance);
 
             return steel;
