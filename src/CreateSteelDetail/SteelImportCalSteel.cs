@@ -888,21 +888,14 @@ namespace CreateSteelDetail
 
                         }
 
-                        // Commit and rollback happen here only when no outer transaction was
-                        // passed in.
+                        // The subtransaction is committed on success and rolled back otherwise.
                         if (nRes == 0)
                         {
-                            if (transObj == null)
-                            {
-                                subTrans.Commit();
-                            }
+                            subTrans.Commit();
                         }
                         else
                         {
-                            if (transObj == null)
-                            {
-                                subTrans.RollBack();
-                            }
+                            subTrans.RollBack();
                         }
                     }
                     catch (Exception e)
@@ -910,7 +903,7 @@ namespace CreateSteelDetail
                         // An exception is only logged and processing moves on to the next plate;
                         // the method's result is not changed.
                         LogTraceDebug(SteelLogOut.HeaderPlate, e.Message);
-                        if (transObj == null)
+                        if (subTrans.HasStarted() && !subTrans.HasEnded())
                         {
                             subTrans.RollBack();
                         }
