@@ -316,9 +316,9 @@ namespace CreateSteelDetail
             if (RvSharedParameter.Instance.GetParameter(DirectShapeInstance,
                 RvSharedParameter.ParameterKey.Weight, out param) == 0)
             {
-                // The weight is read as a double but gated on AsString being non-null, so a weight
-                // parameter with no string form leaves dWeight at 0.
-                if (param != null && param.AsString() != null)
+                // The weight is read as a double only when the parameter stores a double; any other
+                // storage type leaves dWeight at 0.
+                if (param != null && param.StorageType == StorageType.Double)
                     dWeight = param.AsDouble();
             }
 
