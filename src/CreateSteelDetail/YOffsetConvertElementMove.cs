@@ -127,6 +127,7 @@ namespace CreateSteelDetail
                                 {
                                     thread.StopDummySubProgress();
                                     thread.Close();
+                                    subTrans.RollBack();
                                     trans.RollBack();
                                     return Result.Cancelled;
                                 }
