@@ -26,7 +26,7 @@ namespace RvCommon
       lblMessage.Text = sMsg;
       prgMainBar.Minimum = nMin;
       prgMainBar.Maximum = nMax;
-      prgMainBar.Value = 0;
+      prgMainBar.Value = nMin;
       m_bProcess = true;
       this.Update();
 
@@ -37,7 +37,7 @@ namespace RvCommon
     {
       prgSubBar.Minimum = nSubMin;
       prgSubBar.Maximum = nSubMax;
-      prgSubBar.Value = 0;
+      prgSubBar.Value = nSubMin;
       Start(nMin, nMax, sMsg);
     }
 
