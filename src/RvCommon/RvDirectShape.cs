@@ -1477,8 +1477,8 @@ namespace RvCommon
                     return null;					// DirectShapeの取得失敗
                 }
 
-                // An empty string is not null, so the default empty GUIDs are still assigned. When
-                // both are non-null, the data GUID is the one that remains in ApplicationId.
+                // An empty string is not null, so the default empty GUIDs are still assigned. The
+                // data GUID goes into ApplicationDataId.
                 if (AppGUID != null)
                 {
                     drShape.ApplicationId = AppGUID;
@@ -1486,7 +1486,7 @@ namespace RvCommon
 
                 if (AppDataGUID != null)
                 {
-                    drShape.ApplicationId = AppDataGUID;
+                    drShape.ApplicationDataId = AppDataGUID;
                 }
 
                 // DirectShapeに形状を設定する

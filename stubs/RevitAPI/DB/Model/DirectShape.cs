@@ -17,6 +17,7 @@ namespace Autodesk.Revit.DB
         private List<GeometryObject> m_shape = new List<GeometryObject>();
         private Transform m_placement;
         private string m_applicationId = string.Empty;
+        private string m_applicationDataId = string.Empty;
 
         private DirectShape(Document document, Category category) : base(document)
         {
@@ -92,6 +93,12 @@ namespace Autodesk.Revit.DB
         {
             get { return m_applicationId; }
             set { string old = m_applicationId; Document.RecordUndo(() => m_applicationId = old); m_applicationId = value ?? string.Empty; }
+        }
+
+        public string ApplicationDataId
+        {
+            get { return m_applicationDataId; }
+            set { string old = m_applicationDataId; Document.RecordUndo(() => m_applicationDataId = old); m_applicationDataId = value ?? string.Empty; }
         }
 
         /// <summary>Sets the element's geometry (solids, curves, points, meshes, geometry instances).</summary>
