@@ -126,11 +126,16 @@ namespace RvCommon
                 Hub thishub = DbDoc.GetElement(hubElementId) as Hub;
                 foreach (Connector con in thishub.GetHubConnectorManager().Connectors)
                 {
-                    // Every referenced owner is cast to AnalyticalMember, and the host's own
+                    // Only owners that are analytical members are listed, and the host's own
                     // member is included in the result, possibly repeated.
                     foreach (Connector a in con.AllRefs)
                     {
-                        ElementId elementId = (a.Owner as AnalyticalMember).Id;
+                        AnalyticalMember member = a.Owner as AnalyticalMember;
+                        if (member == null)
+                        {
+                            continue;
+                        }
+                        ElementId elementId = member.Id;
                         str +=  "\n⇒ connected Owner.Name[" + a.Owner.Name + "], Owner.Id[" + a.Owner.Id + "], ConnectorType["+ a.ConnectorType+ "]";
                         AMSElementIds.Add(elementId);
                     }
