@@ -476,10 +476,10 @@ namespace RvCommon
                                 {
                                     drSolidIdList.Add(drSolidId);
                                 }
-                                // Only a return of 0 skips past the rest of the run. Any other
-                                // result, such as an excluded part, moves on by one solid only.
-                                i += nDefSolidCnt - 1;
                             }
+                            // The rest of the run is skipped whatever the result, so an excluded
+                            // or failed part does not leave its remaining solids behind.
+                            i += nDefSolidCnt - 1;
                         }
                     }
 
@@ -883,8 +883,8 @@ namespace RvCommon
         {
             foreach (ExcludeItem item in ExcludeList)
             {
-                // An entry that gives only a special code lands in the last branch. Its -1 fields
-                // there match only codes that are themselves -1.
+                // An entry that gives a special code lands in the last branch. Its -1 fields
+                // there match any code.
                 if (item.SpeCode == -1 && item.BuiCode == -1)
                 {
                     if (item.BuhinCode != nBuhinCode)
@@ -920,7 +920,9 @@ namespace RvCommon
                 }
                 else
                 {
-                    if (item.SpeCode == nSpeCode && item.BuiCode == nBuiCode && item.BuhinCode == nBuhinCode)
+                    if (item.SpeCode == nSpeCode
+                        && (item.BuiCode == -1 || item.BuiCode == nBuiCode)
+                        && (item.BuhinCode == -1 || item.BuhinCode == nBuhinCode))
                     {
                         return true;
                     }
