@@ -280,6 +280,10 @@ namespace RvCommon
                 {
                     // 細かい辺を除外する
                     VertexList.RemoveAt(n);
+                    if (n == 0)
+                    {
+                        VertexList[VertexList.Count - 1] = VertexList[0];
+                    }
                     n--;
                 }
             }
@@ -470,6 +474,7 @@ namespace RvCommon
                 {
                     dRadius = dLenN;
                 }
+                VertexList[i].dR = dRadius;
 
                 // pB_r and pN_r lie on the two edges at distance dRadius from the corner.
                 XYZ pB_r = RvGeom.RvGeomFuncs.GetMovePoint(p, norm_B, dRadius);
