@@ -512,8 +512,7 @@ namespace RvCommon
             List<SpanLevelList> spanList = new List<SpanLevelList>();
             CCalStbAxesCLI stbAxis = stbModel.GetAxes();
             // The minimum starts at MaxValue and the maximum at MinValue so that the first axis
-            // sets both. If a direction has no axes, its range stays inverted, but in that case no
-            // grid in the other direction uses it.
+            // sets both. If a direction has no axes, its range is taken from the other direction.
             touriMin[0] = touriMin[1] = double.MaxValue;
             touriMax[0] = touriMax[1] = double.MinValue;
             // X方向
@@ -545,6 +544,16 @@ namespace RvCommon
                     touriMax[1] = span.Span;
                 }
                 spanList.Add(span);
+            }
+            if (touriMin[0] > touriMax[0])
+            {
+                touriMin[0] = touriMin[1];
+                touriMax[0] = touriMax[1];
+            }
+            if (touriMin[1] > touriMax[1])
+            {
+                touriMin[1] = touriMin[0];
+                touriMax[1] = touriMax[0];
             }
             UV dTouriMin = new UV(touriMin[0], touriMin[1]);
             UV dTouriMax = new UV(touriMax[0], touriMax[1]);
