@@ -69,15 +69,18 @@ namespace RvCommon
                 if (tn != null)
                 {
                     var para = tn.get_Parameter(
-                        BuiltInParameter.TEXT_ALIGN_VERT);
+                        BuiltInParameter.TEXT_ALIGN_HORZ);
 
                     if (para != null)
                     {
-                        // 水平方向をセンターにして、縦を指定
-                        RvCommonFuncs.SetParameterValue(para, TextAlignFlags.TEF_ALIGN_CENTER);
+                        // 水平方向を指定して、縦を指定
+                        RvCommonFuncs.SetParameterValue(para,
+                            horiTextAlign == HorizontalTextAlignment.Left ? TextAlignFlags.TEF_ALIGN_LEFT :
+                            horiTextAlign == HorizontalTextAlignment.Right ? TextAlignFlags.TEF_ALIGN_RIGHT :
+                            TextAlignFlags.TEF_ALIGN_CENTER);
                     }
 
-                    para = tn.get_Parameter(BuiltInParameter.TEXT_ALIGN_HORZ);
+                    para = tn.get_Parameter(BuiltInParameter.TEXT_ALIGN_VERT);
 
                     if (para != null)
                     {
