@@ -143,6 +143,7 @@ namespace RvCommon
                 if (trans == null)
                 {
                     innerTrans.RollBack();
+                    newView = null;
                 }
             }
             return newView;
