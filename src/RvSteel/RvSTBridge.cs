@@ -277,13 +277,13 @@ namespace RvSteel
                 string sExtPropKey;
                 if (i == 0)
                 {
-                    // These keys still hold the "{0}" placeholder because they are never
-                    // formatted. The names looked up are the literal strings plus X/Y/Z.
-                    sExtPropKey = ExtPropBottomEdge;    // 上フランジ下端位置
+                    // These keys have the "{0}" placeholder filled with the start/end position
+                    // name. The names looked up are the formatted strings plus X/Y/Z.
+                    sExtPropKey = string.Format(ExtPropBottomEdge, ExtPropEdgeStartEndMid[i]);    // 上フランジ下端位置
                 }
                 else
                 {
-                    sExtPropKey = ExtPropTopEdge;       // 下フランジ上端位置
+                    sExtPropKey = string.Format(ExtPropTopEdge, ExtPropEdgeStartEndMid[i]);       // 下フランジ上端位置
                 }
                 XYZ? ptEdge = GetExtPropPoint(stbColumn, sExtPropKey, ExtIdentifier);
                 if(ptEdge != null)
