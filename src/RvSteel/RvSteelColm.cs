@@ -284,10 +284,10 @@ namespace RvSteel
             if (nCutStyle == 1)
             {
                 // For cut style 1 the non-zero end uses world up instead of the instance axis; end
-                // 0 keeps the negated instance axis.
+                // 0 uses world down.
                 norm = RvGeomFuncs.GetXYZ(0, 0, 1.0);
                 if (seFlg == 0)
-                    norm = transform.BasisZ.Negate();
+                    norm = RvGeomFuncs.GetXYZ(0, 0, -1.0);
             }
 
             return RvGeomFuncs.GetFaceNearest(FamilyInstance, point, norm, RvGeomFuncs.AlwPnt, false);
