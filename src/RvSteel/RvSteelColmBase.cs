@@ -69,10 +69,11 @@ namespace RvSteel
             Location location = steelColm.GetLocation();
             // The transform origin is moved to the column base point; GetColmPoint can return
             // null.
-            transfm.Origin = steelColm.GetColmPoint(0);
+            XYZ ptBase = steelColm.GetColmPoint(0);
 
-            if (transfm == null || location == null)
+            if (transfm == null || location == null || ptBase == null)
                 return 1;
+            transfm.Origin = ptBase;
 
             // Only one-level-based families are placed; others return -1 with nothing created.
             if (fmSymbol.Family.FamilyPlacementType == FamilyPlacementType.OneLevelBased)
@@ -189,7 +190,7 @@ namespace RvSteel
                     sVal = param.AsString();
 
                 else if (param.StorageType == StorageType.Double)
-                    sVal = param.ToString();
+                    return RvGeomFuncs.FeetToMm(param.AsDouble());
 
                 if (sVal == null)
 		            return 0.0;
