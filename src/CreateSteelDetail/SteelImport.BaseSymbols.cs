@@ -374,14 +374,14 @@ namespace CreateSteelDetail
                 // the start or end keys, and GetSecEdgeKey keeps the two apart in DicSecBase.
                 for (int i = 0; i < 2; i++)
                 {
-                    bool isBottom = false;
+                    bool isTop = false;
 
                     if (i == 1)
                     {
-                        isBottom = true;
+                        isTop = true;
                     }
 
-                    CCalStbSecBaseConventional_SCLI secBase = sec.GetSecBaseConventional(isBottom);
+                    CCalStbSecBaseConventional_SCLI secBase = sec.GetSecBaseConventional(isTop);
 
                     if (secBase == null)
                         continue;

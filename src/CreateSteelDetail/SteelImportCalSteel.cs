@@ -273,7 +273,7 @@ namespace CreateSteelDetail
 
                 // The diaphragm direction is turned by the column's rotation about global Z
                 // (0,0,1), so the plate follows the rotated section.
-                XYZ diaRotateVecY = RvGeomFuncs.RotatedVector(diaVecZ, diaAngle, diaSizeInvariable);
+                XYZ diaRotateVecZ = RvGeomFuncs.RotatedVector(diaVecZ, diaAngle, diaSizeInvariable);
 
                 double dThick;
                 double dWidth;
@@ -310,7 +310,7 @@ namespace CreateSteelDetail
                     }
                 }
 
-                listDiaInfo.Add(new SteelPanelZone.DiaInfo(diaKind, dThick, dWidth, dHeight, diaCenter, diaVecY, diaRotateVecY, plMaterial, plBaseMode, dPreAngle, isFix));
+                listDiaInfo.Add(new SteelPanelZone.DiaInfo(diaKind, dThick, dWidth, dHeight, diaCenter, diaVecY, diaRotateVecZ, plMaterial, plBaseMode, dPreAngle, isFix));
             }
             SteelPanelZone.PanelZoneInfo panelzoneInfo = new SteelPanelZone.PanelZoneInfo(taikoInfo, dPosZ, listDiaInfo, sykmei);
 
