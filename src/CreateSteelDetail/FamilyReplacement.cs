@@ -315,7 +315,7 @@ namespace CreateSteelDetail
                                     // 変換前に解析モデルと関連部材を切る
                                     analyManager.RemoveAssociation(info.ElemId);
 
-                                    // #2670 Hストラット解析モデル対応（ForRevit対応用）
+                                    // Hストラット解析モデル対応（ForRevit対応用）
                                     anaE.StructuralRole = AnalyticalStructuralRole.StructuralRoleColumn;
 
                                     // 解析モデルと新規作成した部材を関連付け

@@ -730,7 +730,7 @@ namespace RvCommon
             // lookup succeeding.
             if (null == mt && !string.IsNullOrEmpty(sKikaku) && null != setelm && LogOut != null)
             {
-                string sErr = $"マテリアルの取得に失敗しました。要素ID[{setelm.Id.Value}], {sCreateErr}";// #4651-4 ログにユニークIDを表示しない
+                string sErr = $"マテリアルの取得に失敗しました。要素ID[{setelm.Id.Value}], {sCreateErr}";// ログにユニークIDを表示しない
                 RvCommonFuncs.LogTraceErr(LogOut, RvLogOut.logOutLevel.Log, HeaderMaterial, sErr, 0, true);
             }
 
@@ -976,7 +976,7 @@ namespace RvCommon
             Material mt = materialMgr.GetMaterial(sStrength, MaterialPrefix, MaterialSuffix);
             if (null == mt && bLogOut)
             {
-                // #3620 Revit-基礎でマテリアルorファミリタイプ関連エラー発生で出力を止めた形で修正
+                // Revit-基礎でマテリアルorファミリタイプ関連エラー発生で出力を止めた形で修正
                 string sErr = $"マテリアルの取得に失敗しました。取得規格名称[{(MaterialPrefix + sStrength + MaterialSuffix)}]";
                 RvCommonFuncs.LogTraceErr(LogOut, RvLogOut.logOutLevel.Log, HeaderMaterial, sErr, 0, false);
             }
@@ -1267,7 +1267,7 @@ namespace RvCommon
                 case SfxBuhinNo.BUHIN_LLCG:
                 case SfxBuhinNo.BUHIN_LLCR:
                 case SfxBuhinNo.BUHIN_LLCP:
-                case SfxBuhinNo.BUHIN_HVGUSPL:  // #6861
+                case SfxBuhinNo.BUHIN_HVGUSPL:
                     elKind = ElemKind.ElemKind_GPL;
                     break;
                 // その他プレート
