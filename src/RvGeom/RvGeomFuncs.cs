@@ -545,7 +545,7 @@ namespace RvGeom
             XYZ q = new XYZ(end.X, end.Y, end.Z);
             bResult = true;
             // 사이즈 null 이 자꾸 나와서 점길이를 늘린다/////
-            double withAlw = RvGeomFuncs.FeetToMm(RvGeomFuncs.AlwCurveLength);
+            double withAlw = bFeet ? RvGeomFuncs.FeetToMm(RvGeomFuncs.AlwCurveLength) : RvGeomFuncs.AlwCurveLength;
             double dist = start.DistanceTo(end);
             // A zero-length input returns null with bResult false, because Line.CreateBound
             // rejects it.
@@ -909,10 +909,11 @@ namespace RvGeom
                 GeometryInstance gi = obj as GeometryInstance;
                 if (null != gi)
                 {
-                    Transform tmpM = gi.Transform;
+                    Transform tmpM = bSymbolGeometry ? (trs != null ? trs.Multiply(gi.Transform) : gi.Transform) : trs;
                     GeometryElement gi_geo;
                     // Symbol geometry is in the family's own coordinates, so the recorded
-                    // transform is needed to place it in the model.
+                    // transform (composed with the outer one) is needed to place it in the model.
+                    // Instance geometry is already in the model and keeps the outer transform.
                     if (bSymbolGeometry)
                         gi_geo = gi.GetSymbolGeometry();
                     else
@@ -1256,10 +1257,12 @@ namespace RvGeom
             profileLoop.Append(outLine2);
 
             // BasisX와 BasisY 가 만나 BasisZ 펴면이 만들어지도록 transform 한다.
+            // The profile already stands at the centre in feet, so it is turned about the centre.
             XYZ bcenter = basisX.CrossProduct(basisY);
-            Transform trans3d = RvGeomFuncs.GetTransformFromVector(center, basisX, basisY, bcenter);
+            Transform trans3d = RvGeomFuncs.GetTransformFromVector(XYZ.Zero, basisX, basisY, bcenter);
             if (trans3d != null)
-                profileLoop.Transform(trans3d);
+                profileLoop.Transform(Transform.CreateTranslation(RvGeomFuncs.MmToFeet(center)).Multiply(trans3d)
+                    .Multiply(Transform.CreateTranslation(RvGeomFuncs.MmToFeet(center).Negate())));
 
             List<CurveLoop> lstcol = new List<CurveLoop>(1);
             lstcol.Add(profileLoop);
@@ -1497,7 +1500,7 @@ namespace RvGeom
         // 두 벡터 사이의 각도를 구한다.
         public static double GetVectorAbsoluteAngle2d(UV vec1, UV vec2)
         {
-            // AngleTo is unsigned, in 0..π, so the result does not tell which way vec2 lies.
+            // UV.AngleTo is measured anticlockwise from vec1, in 0..2π, so it tells which way vec2 lies.
             double dAngle = vec1.AngleTo(vec2);
             double crossZ = vec1.CrossProduct(vec2);
             
@@ -1705,7 +1708,8 @@ namespace RvGeom
             double dCentDist = ptCent1.DistanceTo(ptCent2);
             if( RvGeomFuncs.IsZero(dCentDist) )
                 return -1;
-            if (RvGeomFuncs.CompareDouble(dRadius1 + dRadius2, dCentDist, dAlw) < 0)
+            if (RvGeomFuncs.CompareDouble(dRadius1 + dRadius2, dCentDist, dAlw) < 0 ||
+                RvGeomFuncs.CompareDouble(Math.Abs(dRadius1 - dRadius2), dCentDist, dAlw) > 0)
                 return 0;
             if( 0 == RvGeomFuncs.CompareDouble(dRadius1 + dRadius2, dCentDist, dAlw))
             {
