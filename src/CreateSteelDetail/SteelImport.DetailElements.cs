@@ -864,7 +864,8 @@ namespace CreateSteelDetail
                     prgBar.Message = sMessage;
 
                     // A stop from the log trace returns before any detail work. The open
-                    // transaction is then ended by the using block's dispose.
+                    // transaction is then ended by the using block's dispose. The later stops
+                    // commit what was detailed so far.
                     if (LogTraceDateAndMemory(true, SteelLogOut.HeaderDetail, "【本柱詳細部材作成開始】") == false)
                     {
                         return 0;
@@ -957,6 +958,7 @@ namespace CreateSteelDetail
                     //----------------------------------------------
                     if (LogTraceDateAndMemory(true, SteelLogOut.HeaderDetail, "【間柱詳細部材作成開始】") == false)
                     {
+                        tran.Commit();
                         return 0;
                     }
                     sMessage = String.Format(
@@ -1032,6 +1034,7 @@ namespace CreateSteelDetail
                     //----------------------------------------------
                     if (LogTraceDateAndMemory(true, SteelLogOut.HeaderDetail, "【大梁詳細部材作成開始】") == false)
                     {
+                        tran.Commit();
                         return 0;
                     }
                     sMessage = String.Format(
@@ -1106,6 +1109,7 @@ namespace CreateSteelDetail
                     //----------------------------------------------
                     if (LogTraceDateAndMemory(true, SteelLogOut.HeaderDetail, "【小梁詳細部材作成開始】") == false)
                     {
+                        tran.Commit();
                         return 0;
                     }
                     sMessage = String.Format(
@@ -1177,6 +1181,7 @@ namespace CreateSteelDetail
                     //----------------------------------------------
                     if (LogTraceDateAndMemory(true, SteelLogOut.HeaderDetail, "【ブレース詳細部材作成開始】") == false)
                     {
+                        tran.Commit();
                         return 0;
                     }
                     sMessage = String.Format(
